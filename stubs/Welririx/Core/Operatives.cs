@@ -1,0 +1,295 @@
+// Stand-in for the Welririx data layer: where-clause operatives, evaluated against the
+// property paths of business components instead of being turned into SQL.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+
+namespace Welririx.Core.Data
+{
+	public enum ComparisonOperator
+	{
+		None,
+		Equal, Equals = Equal, EqualTo = Equal, EqualsTo = Equal,
+		NotEqual,
+		EqualOrIsNull,
+		GreaterThan,
+		GreaterThanEqual, GreaterThanOrEqualTo = GreaterThanEqual, MoreThanOrEqual = GreaterThanEqual,
+		LessThan,
+		LessThanEqual, LessThanOrEqual = LessThanEqual, LessThanOrEqualTo = LessThanEqual,
+		Like,
+		BeginsWithMC,
+		IsNull,
+		IsNotNull,
+		InCollection,
+		NotIn,
+	}
+
+	public enum Concatinator { None, And, Or }
+
+	public abstract class IDOperative
+	{
+		// How this operative joins the ones before it.
+		public Concatinator Concat { get; protected set; }
+
+		public abstract bool Matches(object row);
+	}
+
+	public class IDOperativeByCommonID : IDOperative
+	{
+		public IDOperativeByCommonID(string module, string commonID)
+			: this(module, commonID, ComparisonOperator.None, null)
+		{
+		}
+
+		public IDOperativeByCommonID(string module, string commonID, ComparisonOperator op, object value)
+		{
+			Module = module;
+			CommonID = commonID;
+			Operator = op;
+			Value = value;
+			Concat = Concatinator.And;
+		}
+
+		public string Module { get; private set; }
+		public string CommonID { get; private set; }
+		public ComparisonOperator Operator { get; private set; }
+		public object Value { get; private set; }
+
+		// The path without its leading component name: "Review.ReviewType.Code" -> "ReviewType.Code".
+		public string PropertyPath
+		{
+			get
+			{
+				int dot = CommonID.IndexOf('.');
+				return dot < 0 ? "" : CommonID.Substring(dot + 1);
+			}
+		}
+
+		public override bool Matches(object row)
+		{
+			return Operator == ComparisonOperator.None || Compare(PropertyPaths.Eval(row, PropertyPath), Operator, Value);
+		}
+
+		public static bool Compare(object actual, ComparisonOperator op, object value)
+		{
+			actual = PropertyPaths.Plain(actual);
+			value = PropertyPaths.Plain(value);
+			bool isNull = IsBlank(actual);
+			switch (op)
+			{
+				case ComparisonOperator.IsNull:
+					return isNull;
+				case ComparisonOperator.IsNotNull:
+					return !isNull;
+				case ComparisonOperator.EqualOrIsNull:
+					return isNull || CompareValues(actual, value) == 0;
+				case ComparisonOperator.Equal:
+					return IsBlank(value) ? isNull : !isNull && CompareValues(actual, value) == 0;
+				case ComparisonOperator.NotEqual:
+					return IsBlank(value) ? !isNull : isNull || CompareValues(actual, value) != 0;
+				case ComparisonOperator.InCollection:
+				case ComparisonOperator.NotIn:
+					bool found = Items(value).Any(v => !isNull && CompareValues(actual, PropertyPaths.Plain(v)) == 0);
+					return op == ComparisonOperator.InCollection ? found : !found;
+				case ComparisonOperator.Like:
+					return !isNull && Regex.IsMatch(Convert.ToString(actual, CultureInfo.InvariantCulture), LikePattern(Convert.ToString(value)), RegexOptions.IgnoreCase);
+				case ComparisonOperator.BeginsWithMC:
+					return !isNull && Convert.ToString(actual, CultureInfo.InvariantCulture).StartsWith(Convert.ToString(value), StringComparison.OrdinalIgnoreCase);
+			}
+			if (isNull || IsBlank(value))
+				return false;
+			int c = CompareValues(actual, value);
+			switch (op)
+			{
+				case ComparisonOperator.GreaterThan: return c > 0;
+				case ComparisonOperator.GreaterThanEqual: return c >= 0;
+				case ComparisonOperator.LessThan: return c < 0;
+				case ComparisonOperator.LessThanEqual: return c <= 0;
+			}
+			return false;
+		}
+
+		// SQL LIKE: % any run, _ or ? one character.
+		private static string LikePattern(string like)
+		{
+			string pattern = Regex.Escape(like ?? "").Replace("%", ".*").Replace("_", ".").Replace("\\?", ".");
+			return "^" + pattern + "$";
+		}
+
+		private static IEnumerable<object> Items(object value)
+		{
+			if (value is string || !(value is IEnumerable))
+				return new[] { value };
+			return ((IEnumerable)value).Cast<object>();
+		}
+
+		private static bool IsBlank(object value)
+		{
+			return value == null || value is DBNull || (value is string && ((string)value).Trim().Length == 0)
+				|| "null".Equals(value);
+		}
+
+		public static int CompareValues(object actual, object value)
+		{
+			if (actual is DateTime)
+				return ((DateTime)actual).CompareTo(Convert.ToDateTime(value, CultureInfo.InvariantCulture));
+			if (actual is int || actual is long || actual is decimal || actual is double || actual is short)
+			{
+				decimal d;
+				if (decimal.TryParse(Convert.ToString(value, CultureInfo.InvariantCulture), NumberStyles.Any, CultureInfo.InvariantCulture, out d))
+					return Convert.ToDecimal(actual).CompareTo(d);
+			}
+			if (actual is bool)
+			{
+				string s = Convert.ToString(value).Trim().ToUpperInvariant();
+				bool b = s == "Y" || s == "TRUE" || s == "1";
+				return ((bool)actual).CompareTo(b);
+			}
+			return string.Compare(Convert.ToString(actual, CultureInfo.InvariantCulture).Trim(),
+				Convert.ToString(value, CultureInfo.InvariantCulture).Trim(), StringComparison.OrdinalIgnoreCase);
+		}
+	}
+
+	// A nested group: joined to what comes before it by 'outer', its members joined by 'inner'.
+	public class IDOpNestCollection : IDOperative
+	{
+		public IDOpNestCollection(DBOperativeCollection operatives, Concatinator outer, Concatinator inner)
+		{
+			Operatives = operatives;
+			Concat = outer;
+			Inner = inner;
+		}
+
+		public DBOperativeCollection Operatives { get; private set; }
+		public Concatinator Inner { get; private set; }
+
+		public override bool Matches(object row)
+		{
+			return Operatives.Matches(row, Inner);
+		}
+	}
+
+	// A free SQL fragment "TABLE.COLUMN = 'value'": the stand-in reads the column as the property of that name.
+	public class IDOpFreeForm : IDOperative
+	{
+		private static readonly Regex s_Clause = new Regex(@"^\s*\w+\.(\w+)\s*=\s*'(.*)'\s*$");
+
+		public IDOpFreeForm(string clause)
+		{
+			Clause = clause;
+			Concat = Concatinator.And;
+		}
+
+		public string Clause { get; private set; }
+
+		public override bool Matches(object row)
+		{
+			Match m = s_Clause.Match(Clause);
+			if (!m.Success)
+				throw new NotImplementedException("Free-form clause: " + Clause);
+			string column = m.Groups[1].Value;
+			PropertyInfo prop = row.GetType().GetProperties().FirstOrDefault(p => p.Name.Equals(column, StringComparison.OrdinalIgnoreCase));
+			object actual = prop == null ? null : prop.GetValue(row, null);
+			return IDOperativeByCommonID.Compare(actual, ComparisonOperator.Equal, m.Groups[2].Value.Replace("''", "'"));
+		}
+	}
+
+	public class IDOpLambda<T> : IDOperative
+	{
+		private readonly Func<T, bool> m_Predicate;
+
+		public IDOpLambda(Func<T, bool> predicate)
+		{
+			m_Predicate = predicate;
+			Concat = Concatinator.And;
+		}
+
+		public override bool Matches(object row)
+		{
+			return row is T && m_Predicate((T)row);
+		}
+	}
+
+	public class DBOperativeCollection : List<IDOperative>
+	{
+		public void Add<T>(Func<T, bool> predicate)
+		{
+			Add(new IDOpLambda<T>(predicate));
+		}
+
+		public bool Matches(object row)
+		{
+			return Matches(row, Concatinator.And);
+		}
+
+		// Left to right: each operative joins what came before by its own concatinator, or all by Or when 'inner' is Or.
+		public bool Matches(object row, Concatinator inner)
+		{
+			bool? result = null;
+			foreach (IDOperative op in this)
+			{
+				var ioc = op as IDOperativeByCommonID;
+				if (ioc != null && ioc.Operator == ComparisonOperator.None)
+					continue;
+				bool m = op.Matches(row);
+				Concatinator join = inner == Concatinator.Or || op.Concat == Concatinator.Or ? Concatinator.Or : Concatinator.And;
+				result = result == null ? m : join == Concatinator.Or ? result.Value || m : result.Value && m;
+			}
+			return result ?? true;
+		}
+	}
+
+	// Reads property paths ("ReviewType.Code") off objects by reflection.
+	public static class PropertyPaths
+	{
+		public static object Eval(object target, string path)
+		{
+			if (string.IsNullOrEmpty(path))
+				return target;
+			foreach (string part in path.Split('.'))
+			{
+				if (target == null)
+					return null;
+				PropertyInfo prop = FindProperty(target.GetType(), part);
+				if (prop == null)
+					throw new ArgumentException("No property " + part + " on " + target.GetType().Name + " (path " + path + ")");
+				target = prop.GetValue(target, null);
+			}
+			return target;
+		}
+
+		public static PropertyInfo FindProperty(Type type, string name)
+		{
+			PropertyInfo found = null;
+			foreach (PropertyInfo p in type.GetProperties(BindingFlags.Public | BindingFlags.Instance))
+			{
+				if (p.Name == name && p.GetIndexParameters().Length == 0 && (found == null || p.DeclaringType.IsSubclassOf(found.DeclaringType)))
+					found = p;
+			}
+			if (found == null)
+			{
+				foreach (Type i in type.GetInterfaces())
+				{
+					found = i.GetProperty(name);
+					if (found != null)
+						break;
+				}
+			}
+			return found;
+		}
+
+		// A component compared with a plain value stands for its identity (its ToString).
+		public static object Plain(object value)
+		{
+			if (value != null && value.GetType().GetInterface("Welririx.Core.Business.IComponent") != null)
+				return value.ToString();
+			if (value is Enum)
+				return value.ToString();
+			return value;
+		}
+	}
+}

@@ -1,0 +1,64 @@
+// Stand-in for the Welririx server framework: the Result type that every call returns.
+using System;
+
+namespace Welririx.Core
+{
+	public enum ResultSeverity { Information, Warning, Failure, Error, Critical, Fatal }
+
+	public class Result
+	{
+		public static readonly Result Success = new Result(0, ResultSeverity.Information, null);
+		public static readonly Result NoDataFound = new Result(100, ResultSeverity.Information, "No data found");
+		public static readonly Result Failure = new Result(1, ResultSeverity.Failure, "Failure");
+
+		public Result(long code, ResultSeverity severity, string description, Exception exception = null)
+		{
+			Code = code;
+			Severity = severity;
+			Description = description;
+			Exception = exception;
+		}
+
+		public Result(object sender, long code, ResultSeverity severity, string description, Exception exception = null)
+			: this(code, severity, description, exception)
+		{
+		}
+
+		public long Code { get; private set; }
+		public ResultSeverity Severity { get; private set; }
+		public string Description { get; private set; }
+		public Exception Exception { get; private set; }
+
+		public bool IsSuccess { get { return Code == 0; } }
+		public bool IsNoDataFound { get { return Code == NoDataFound.Code; } }
+		public bool HasFailed { get { return !IsSuccess && !IsNoDataFound; } }
+
+		// Accumulates: the first result that is not a success stays.
+		public static Result operator +(Result a, Result b)
+		{
+			if (a == null) return b;
+			if (b == null) return a;
+			return a.IsSuccess ? b : a;
+		}
+
+		public override string ToString()
+		{
+			return IsSuccess ? "Success" : Code + ": " + Description;
+		}
+	}
+
+	public static class ResultCodesApplet
+	{
+		public const long FAILEDOperation = 1001;
+		public const long UNABLEToReadResource = 1002;
+		public const long NULLComplist = 1003;
+	}
+
+	public static class AppletResultCodes
+	{
+		public const long FAILEDOperation = ResultCodesApplet.FAILEDOperation;
+		public const long UNABLEToReadResource = ResultCodesApplet.UNABLEToReadResource;
+		public const long NULLComponent = ResultCodesApplet.NULLComplist;
+		public const long NOTFOUNDControl = 1005;
+	}
+}

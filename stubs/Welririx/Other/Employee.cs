@@ -1,0 +1,28 @@
+// Stand-in for the Welririx user-management module: employees, read from the data file's Employee rows.
+using Welririx.Core.Business;
+
+namespace Welririx.Core.UserManagement.UserComponents
+{
+	public interface IEmployeeBase
+	{
+		string EmployeeID { get; set; }
+	}
+
+	public interface IEmployee : IEmployeeBase, IComponent
+	{
+		string Name { get; set; }
+		string Department { get; set; }
+	}
+
+	public class Employee : BusinessComponent, IEmployee
+	{
+		public override string KeyName
+		{
+			get { return "EmployeeID"; }
+		}
+
+		public string EmployeeID { get { return Get<string>(); } set { Set(value); } }
+		public string Name { get { return Get<string>(); } set { Set(value); } }
+		public string Department { get { return Get<string>(); } set { Set(value); } }
+	}
+}
