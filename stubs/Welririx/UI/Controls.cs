@@ -1,0 +1,240 @@
+// Stand-in for the Welririx web UI framework's controls. They derive from System.Web controls;
+// a bound control names its value's place with Bind ("Review.ReviewType.Code"), and the host
+// fills and reads them (see Host.cs).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using Welririx.Core;
+
+namespace Welririx.UI.Web.Controls
+{
+	// A control that holds a value the user can type.
+	public interface IValueControl
+	{
+		string Bind { get; set; }
+		object Value { get; set; }
+		bool Required { get; set; }
+	}
+
+	public class EditBox : WebControl, IValueControl
+	{
+		public string Bind { get; set; }
+		public object Value { get; set; }
+		public bool Required { get; set; }
+		public string DataType { get; set; }
+		public string Caption { get; set; }
+		public bool ReadOnly { get; set; }
+		public bool HideAlways { get; set; }
+		public string ValidationMessage { get; set; }
+
+		public string Text
+		{
+			get { return Value == null ? "" : Convert.ToString(Value); }
+			set { Value = value; }
+		}
+	}
+
+	public class CheckBox : WebControl, IValueControl
+	{
+		public string Bind { get; set; }
+		public object Value { get; set; }
+		public bool Required { get; set; }
+		public string Caption { get; set; }
+
+		public bool Checked
+		{
+			get { return Value is bool && (bool)Value; }
+			set { Value = value; }
+		}
+	}
+
+	// A from..to range of a search.
+	public class SearchRange : WebControl, IValueControl
+	{
+		public string Bind { get; set; }
+		public object Value { get; set; }
+		public bool Required { get; set; }
+		public string DataType { get; set; }
+		public string Caption { get; set; }
+	}
+
+	public class Label : System.Web.UI.WebControls.Label
+	{
+		public string Bind { get; set; }
+	}
+
+	public class Button : WebControl
+	{
+		public string Text { get; set; }
+		public string OnClick { get; set; }
+	}
+
+	public class TextButton : Button
+	{
+	}
+
+	public class GroupBox : WebControl
+	{
+		public string Caption { get; set; }
+	}
+
+	public class GroupArea : GroupBox
+	{
+	}
+
+	public class NavigationBar : WebControl
+	{
+	}
+
+	public class HTMLComments : WebControl, IValueControl
+	{
+		public string Bind { get; set; }
+		public object Value { get; set; }
+		public bool Required { get; set; }
+	}
+
+	public class TextTemplate : WebControl
+	{
+	}
+
+	public class DropDownItem : WebControl
+	{
+		public string Text { get; set; }
+		public string OnClick { get; set; }
+	}
+
+	public class MapDrawer : WebControl
+	{
+	}
+
+	public class AttachmentsCtl : WebControl
+	{
+		public bool CanAdd { get; set; }
+		public bool CanDelete { get; set; }
+		public bool CanView { get; set; }
+	}
+
+	public class AssetControl : WebControl
+	{
+	}
+
+	public class GridColumn : WebControl
+	{
+		public GridColumn()
+		{
+		}
+
+		public GridColumn(string id, string header, string bind)
+		{
+			ID = id;
+			HeaderText = header;
+			Bind = bind;
+		}
+
+		public string Bind { get; set; }
+		public string HeaderText { get; set; }
+		public bool IsKey { get; set; }
+	}
+
+	public class Grid : WebControl
+	{
+		private GridState m_State;
+
+		public string Bind { get; set; }
+		public string OnAdd { get; set; }
+		public string OnChange { get; set; }
+		public string OnDelete { get; set; }
+		public string OnSelect { get; set; }
+
+		public bool CanAdd { get { return State.CanAdd; } set { State.CanAdd = value; } }
+		public bool CanEdit { get { return State.CanEdit; } set { State.CanEdit = value; } }
+		public bool CanDelete { get { return State.CanDelete; } set { State.CanDelete = value; } }
+
+		public IEnumerable<GridColumn> GridColumns
+		{
+			get { return Controls.OfType<GridColumn>(); }
+		}
+
+		// The grid's rows and selection, as the host keeps them between requests.
+		public GridState State
+		{
+			get
+			{
+				if (m_State == null)
+					m_State = new GridState(this);
+				return m_State;
+			}
+			set { m_State = value; }
+		}
+
+		public object SelectedKey
+		{
+			get { return State.SelectedKey; }
+		}
+
+		public Result AddData(DataTable table)
+		{
+			return State.AddData(table);
+		}
+
+		public Result Refresh(bool reload)
+		{
+			return State.Refresh(reload);
+		}
+	}
+
+	public class TabPane : WebControl
+	{
+		public string SelectedTab { get; set; }
+
+		public IEnumerable<TabPage> Pages
+		{
+			get { return Controls.OfType<TabPage>(); }
+		}
+	}
+
+	public class TabPage : WebControl
+	{
+		public string Title { get; set; }
+		public string Text { get { return Title; } set { Title = value; } }
+		// The view (.ascx) the tab shows, and the handler its click fires.
+		public string ContentPage { get; set; }
+		public string OnClick { get; set; }
+		public string AccessPath { get; set; }
+	}
+
+	// Holds a contained applet (a moniker) or a user control inside a view.
+	public class UserControlContainer : WebControl
+	{
+		public string AppletMoniker { get; set; }
+		public string AppletId { get; set; }
+		public string Source { get; set; }
+		public object Key { get; set; }
+	}
+
+	public class MenuCommand
+	{
+		public MenuCommand()
+		{
+		}
+
+		public MenuCommand(string text, string handler)
+		{
+			Text = text;
+			Handler = handler;
+		}
+
+		public string ID { get; set; }
+		public string Text { get; set; }
+		public string Handler { get; set; }
+		public bool Enabled { get; set; }
+	}
+
+	public class MenuCommandCollection : List<MenuCommand>
+	{
+	}
+}

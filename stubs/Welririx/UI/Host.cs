@@ -1,0 +1,723 @@
+// Stand-in for the Welririx server's applet host: it signs a user in, creates applets by moniker,
+// loads their views (ViewLoader), binds controls to the applets' components, runs handlers and
+// keeps the stack of windows. ReviewHost and the tests drive it.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Web.UI;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.Core.Data;
+using Welririx.Core.Security;
+using Welririx.Search;
+using Welririx.UI.Web.Controls;
+using Page = Welririx.UI.Web.Controls.Page;
+
+namespace Welririx.UI.Web
+{
+	public class Window
+	{
+		public VisualApplet Applet { get; set; }
+		public string ViewFile { get; set; }
+		public string Title { get; set; }
+		public bool Modal { get; set; }
+		public Control Root { get; set; }
+		public EventDelegate SearchCallback { get; set; }
+		// An applet outside this module: only its moniker and arguments are shown.
+		public string OutsideMoniker { get; set; }
+		public object[] OutsideArgs { get; set; }
+		public EventDelegate OutsideCallback { get; set; }
+		public VisualApplet OutsideCaller { get; set; }
+		public List<string> Messages = new List<string>();
+		public Dictionary<string, string> ValidationMessages = new Dictionary<string, string>();
+	}
+
+	public class AppletHost
+	{
+		private readonly List<Window> m_Windows = new List<Window>();
+		private readonly Dictionary<VisualApplet, Tuple<VisualApplet, EventDelegate>> m_Callers = new Dictionary<VisualApplet, Tuple<VisualApplet, EventDelegate>>();
+		private readonly Hashtable m_Session = new Hashtable();
+		private readonly HashSet<IValueControl> m_Typed = new HashSet<IValueControl>();
+		private int m_NextInstance = 1;
+
+		public AppletHost(string dataFile)
+		{
+			Database.Load(dataFile);
+			Users = User.LoadUsers();
+			CurrentUser = Users.FirstOrDefault();
+			ViewFolder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Views");
+		}
+
+		public IList<User> Users { get; private set; }
+		public User CurrentUser { get; private set; }
+		public string ViewFolder { get; set; }
+
+		public IList<Window> Windows
+		{
+			get { return m_Windows; }
+		}
+
+		public Window Top
+		{
+			get { return m_Windows.LastOrDefault(); }
+		}
+
+		public Result SignIn(string name)
+		{
+			User user = Users.FirstOrDefault(u => string.Equals(u.Name, name, StringComparison.OrdinalIgnoreCase));
+			if (user == null)
+				return new Result(1, ResultSeverity.Error, "No user " + name);
+			CurrentUser = user;
+			m_Session.Clear();
+			return Result.Success;
+		}
+
+		#region Applets
+
+		// Creates the applet of that moniker, SetDefaultValues, then InitView with the arguments.
+		public Result Open(string moniker, params object[] args)
+		{
+			return CallChild(null, moniker, null, args);
+		}
+
+		public VisualApplet Create(string moniker, VisualApplet parentDelegate)
+		{
+			Type type = ServerApplication.FindType(moniker);
+			if (type == null || !typeof(VisualApplet).IsAssignableFrom(type))
+				return null;
+			var applet = (VisualApplet)Activator.CreateInstance(type);
+			applet.Host = this;
+			applet.ParentDelegate = parentDelegate;
+			applet.VContext = new ViewContext("a" + m_NextInstance++, m_Session) { CurrentUser = CurrentUser };
+			applet.SetDefaultValues();
+			return applet;
+		}
+
+		public Result CallChild(VisualApplet caller, string moniker, EventDelegate callback, object[] args)
+		{
+			args = args ?? new object[0];
+			VisualApplet applet = Create(moniker, null);
+			if (applet == null)
+			{
+				m_Windows.Add(new Window { Title = "Called " + moniker, OutsideMoniker = moniker, OutsideArgs = args, OutsideCallback = callback, OutsideCaller = caller });
+				return Result.Success;
+			}
+			m_Callers[applet] = Tuple.Create(caller, callback);
+			return Invoke(applet, "InitView", args);
+		}
+
+		// Calls a method of an applet by name with the arguments, as the server does for a request.
+		public Result Invoke(VisualApplet applet, string method, object[] args)
+		{
+			MethodInfo target = FindMethod(applet.GetType(), method, args);
+			if (target == null)
+				return new Result(1, ResultSeverity.Error, "No method " + method + " taking " + args.Length + " values on " + applet.GetType().Name);
+			object[] values = Arguments(target, args);
+			Result result = applet.BeforeRequest();
+			object returned;
+			try
+			{
+				returned = target.Invoke(applet, values);
+			}
+			catch (TargetInvocationException e)
+			{
+				throw new InvalidOperationException(method + " failed: " + e.InnerException.Message, e.InnerException);
+			}
+			if (IsOpen(applet))
+			{
+				applet.AfterRequest(false);
+				Refresh(applet);
+			}
+			return result + (returned as Result ?? Result.Success);
+		}
+
+		private static MethodInfo FindMethod(Type type, string name, object[] args)
+		{
+			var methods = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+				.Where(m => m.Name == name).ToList();
+			return methods.FirstOrDefault(m => Fits(m, args, true)) ?? methods.FirstOrDefault(m => Fits(m, args, false));
+		}
+
+		private static bool IsParams(ParameterInfo p)
+		{
+			return p.GetCustomAttributes(typeof(ParamArrayAttribute), false).Length > 0;
+		}
+
+		private static bool Fits(MethodInfo m, object[] args, bool exact)
+		{
+			ParameterInfo[] ps = m.GetParameters();
+			if (ps.Length == 1 && IsParams(ps[0]))
+				return true;
+			if (ps.Length != args.Length)
+				return false;
+			for (int i = 0; i < ps.Length; i++)
+			{
+				if (args[i] == null)
+					continue;
+				if (ps[i].ParameterType.IsInstanceOfType(args[i]))
+					continue;
+				if (exact || !CanConvert(args[i], ps[i].ParameterType))
+					return false;
+			}
+			return true;
+		}
+
+		private static bool CanConvert(object value, Type type)
+		{
+			try
+			{
+				ConvertArgument(value, type);
+				return true;
+			}
+			catch (Exception)
+			{
+				return false;
+			}
+		}
+
+		private static object ConvertArgument(object value, Type type)
+		{
+			if (value == null || type.IsInstanceOfType(value))
+				return value;
+			if (type.IsEnum)
+				return Enum.Parse(type, Convert.ToString(value, CultureInfo.InvariantCulture), true);
+			return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+		}
+
+		private static object[] Arguments(MethodInfo m, object[] args)
+		{
+			ParameterInfo[] ps = m.GetParameters();
+			if (ps.Length == 1 && IsParams(ps[0]) && !(args.Length == 1 && args[0] is object[]))
+				return new object[] { args };
+			return ps.Select((p, i) => ConvertArgument(args[i], p.ParameterType)).ToArray();
+		}
+
+		private bool IsOpen(VisualApplet applet)
+		{
+			return m_Windows.Any(w => w.Applet == applet) || ContainedApplets().Contains(applet);
+		}
+
+		// Closes every window of the applet and hands the values to its caller's callback.
+		public Result CloseApplet(VisualApplet applet, object[] values)
+		{
+			m_Windows.RemoveAll(w => w.Applet == applet || (w.Applet != null && w.Applet.ParentDelegate == applet));
+			applet.AfterRequest(true);
+			Tuple<VisualApplet, EventDelegate> caller;
+			if (m_Callers.TryGetValue(applet, out caller))
+			{
+				m_Callers.Remove(applet);
+				if (caller.Item2 != null)
+					return RunCallback(caller.Item1, caller.Item2, values);
+			}
+			return Result.Success;
+		}
+
+		private Result RunCallback(VisualApplet applet, EventDelegate callback, object[] values)
+		{
+			if (applet != null)
+				applet.BeforeRequest();
+			Result result = callback(values ?? new object[0]);
+			if (applet != null && IsOpen(applet))
+			{
+				applet.AfterRequest(false);
+				Refresh(applet);
+			}
+			return result;
+		}
+
+		// Closes the applet's top modal window; then calls 'method' of the applet when given.
+		public Result CloseModal(VisualApplet applet, string method)
+		{
+			Window modal = m_Windows.LastOrDefault(w => w.Applet == applet && w.Modal);
+			if (modal != null)
+				m_Windows.Remove(modal);
+			if (method == null)
+				return Result.Success;
+			MethodInfo target = FindMethod(applet.GetType(), method, new object[0]);
+			return target == null ? Result.Success : (Result)target.Invoke(applet, Arguments(target, new object[0])) ?? Result.Success;
+		}
+
+		// 'return': closes the top window of an applet outside this module, passing the values to its caller.
+		public Result Return(object[] values)
+		{
+			Window top = Top;
+			if (top == null || top.OutsideMoniker == null)
+				return new Result(1, ResultSeverity.Error, "The top window is not an outside applet.");
+			m_Windows.Remove(top);
+			return top.OutsideCallback == null ? Result.Success : RunCallback(top.OutsideCaller, top.OutsideCallback, values);
+		}
+
+		// 'close': the top window.
+		public Result CloseTop()
+		{
+			Window top = Top;
+			if (top == null)
+				return Result.NoDataFound;
+			if (top.Applet == null || top.Modal || m_Windows.Count(w => w.Applet == top.Applet) > 1)
+			{
+				m_Windows.Remove(top);
+				return Result.Success;
+			}
+			return CloseApplet(top.Applet, new object[0]);
+		}
+
+		public Result OpenSearchPopup(VisualApplet applet, EventDelegate callback, string path, bool search)
+		{
+			Result result = OpenView(applet, path, null, true);
+			Top.SearchCallback = callback;
+			var searcher = applet as SearchApplet;
+			if (result.IsSuccess && search && searcher != null)
+				result = searcher.PerformSearch();
+			return result;
+		}
+
+		#endregion
+
+		#region Views
+
+		public Result OpenView(VisualApplet applet, string url, string title, bool modal)
+		{
+			string file = System.IO.Path.GetFileName(url);
+			var window = new Window { Applet = applet, ViewFile = file, Title = title, Modal = modal };
+			window.Root = ViewLoader.Load(System.IO.Path.Combine(ViewFolder, file));
+			var page = window.Root as Page;
+			if (page != null)
+			{
+				page.CommandSink = command => Apply(window, command);
+				applet.VContext.Page = page;
+				if (title == null)
+					window.Title = page.HeaderTitle;
+			}
+			m_Windows.Add(window);
+			Fill(applet);
+			Result result = applet.RunInitialLoad(null);
+			Refresh(applet);
+			return result;
+		}
+
+		public IEnumerable<Control> Controls(VisualApplet applet)
+		{
+			return m_Windows.Where(w => w.Applet == applet && w.Root != null).Reverse().SelectMany(w => ViewLoader.All(w.Root));
+		}
+
+		private IEnumerable<VisualApplet> ContainedApplets()
+		{
+			return Enumerable.Empty<VisualApplet>();
+		}
+
+		public IEnumerable<IValueControl> ValueControls(VisualApplet applet)
+		{
+			return Controls(applet).OfType<IValueControl>();
+		}
+
+		public string DecoratedName(VisualApplet applet, string id)
+		{
+			if (id == null)
+				return null;
+			string prefix = applet.VContext.InstanceId + "_";
+			return id.StartsWith(prefix) ? id : prefix + id;
+		}
+
+		public Control FindControl(VisualApplet applet, string id)
+		{
+			if (id == null)
+				return null;
+			string plain = id.StartsWith(applet.VContext.InstanceId + "_") ? id.Substring(applet.VContext.InstanceId.Length + 1) : id;
+			return Controls(applet).FirstOrDefault(c => c.ID == plain);
+		}
+
+		public object GetControlValue(VisualApplet applet, string id)
+		{
+			return ValueOf(FindControl(applet, id));
+		}
+
+		private static object ValueOf(Control control)
+		{
+			if (control is Grid)
+				return ((Grid)control).State;
+			if (control is Controls.CheckBox)
+				return ((Controls.CheckBox)control).Checked;
+			if (control is IValueControl)
+				return ((IValueControl)control).Value;
+			if (control is System.Web.UI.WebControls.Label)
+				return ((System.Web.UI.WebControls.Label)control).Text;
+			return null;
+		}
+
+		public Result SetControlValue(VisualApplet applet, string id, object value)
+		{
+			Control control = FindControl(applet, id);
+			if (control == null)
+				return Result.NoDataFound;
+			var vc = control as IValueControl;
+			if (vc != null)
+			{
+				vc.Value = value;
+				Push(applet, vc);
+			}
+			else if (control is System.Web.UI.WebControls.Label)
+				((System.Web.UI.WebControls.Label)control).Text = Convert.ToString(value);
+			UpdateControlValues(applet);
+			return Result.Success;
+		}
+
+		// Fills the bound controls of the applet from its components.
+		private void Fill(VisualApplet applet)
+		{
+			foreach (Control control in Controls(applet))
+			{
+				var grid = control as Grid;
+				if (grid != null && !string.IsNullOrEmpty(grid.Bind) && Resolve(applet, grid.Bind) != null)
+				{
+					string bind = grid.Bind;
+					grid.State.Reload = state => FillGrid(applet, state, bind);
+					FillGrid(applet, grid.State, bind);
+					continue;
+				}
+				var vc = control as IValueControl;
+				if (vc != null && !string.IsNullOrEmpty(vc.Bind) && Resolve(applet, vc.Bind) != null)
+				{
+					object value = Eval(applet, vc.Bind);
+					vc.Value = value is IComponent ? value.ToString() : value;
+				}
+			}
+			UpdateControlValues(applet);
+		}
+
+		private Result FillGrid(VisualApplet applet, GridState state, string bind)
+		{
+			var rows = Eval(applet, bind) as IEnumerable;
+			List<object> selected = state.SelectedKeys.ToList();
+			state.Rows.Clear();
+			state.SelectedRows.Clear();
+			if (rows == null)
+				return Result.NoDataFound;
+			foreach (object item in rows)
+			{
+				string name = item is IComponent ? ((IComponent)item).ComponentName + "." : "";
+				GridState.GridRow row = state.NewRow(column =>
+				{
+					string path = column.Bind ?? "";
+					if (name.Length > 0 && path.StartsWith(name))
+						path = path.Substring(name.Length);
+					return PropertyPaths.Plain(PropertyPaths.Eval(item, path));
+				});
+				state.Rows.Add(row);
+				if (selected.Any(k => Convert.ToString(k) == Convert.ToString(row.Key)))
+					state.SelectedRows.Add(row);
+			}
+			return Result.Success;
+		}
+
+		// The component of the bind's first segment in the applet's CompList.
+		private static IComponent Resolve(VisualApplet applet, string bind)
+		{
+			return applet.CompList.GetByID(bind.Split('.')[0]);
+		}
+
+		private static object Eval(VisualApplet applet, string bind)
+		{
+			IComponent comp = Resolve(applet, bind);
+			int dot = bind.IndexOf('.');
+			return PropertyPaths.Eval(comp, dot < 0 ? "" : bind.Substring(dot + 1));
+		}
+
+		// Writes a typed value into the bound component property.
+		private static void Push(VisualApplet applet, IValueControl control)
+		{
+			if (string.IsNullOrEmpty(control.Bind) || Resolve(applet, control.Bind) == null)
+				return;
+			int last = control.Bind.LastIndexOf('.');
+			if (last < 0)
+				return;
+			object target = Eval(applet, control.Bind.Substring(0, last));
+			if (target == null)
+				return;
+			PropertyInfo prop = PropertyPaths.FindProperty(target.GetType(), control.Bind.Substring(last + 1));
+			if (prop == null || !prop.CanWrite || typeof(IComponent).IsAssignableFrom(prop.PropertyType))
+				return;
+			prop.SetValue(target, BusinessComponent.ConvertTo(control.Value, prop.PropertyType), null);
+		}
+
+		// After a request: the controls show the components again, and ControlValues holds every value.
+		private void Refresh(VisualApplet applet)
+		{
+			Fill(applet);
+		}
+
+		private void UpdateControlValues(VisualApplet applet)
+		{
+			applet.VContext.ControlValues.Clear();
+			foreach (Control control in Controls(applet))
+			{
+				if (control.ID == null || !(control is IValueControl || control is Grid))
+					continue;
+				applet.VContext.ControlValues[DecoratedName(applet, control.ID)] = ValueOf(control);
+			}
+		}
+
+		#endregion
+
+		#region User actions
+
+		private Window ActiveWindow()
+		{
+			Window top = Top;
+			if (top == null || top.Applet == null)
+				throw new InvalidOperationException("No applet window is open.");
+			return top;
+		}
+
+		private Control TopControl(string id)
+		{
+			Window top = ActiveWindow();
+			Control control = ViewLoader.All(top.Root).FirstOrDefault(c => c.ID == id);
+			if (control == null)
+				throw new ArgumentException("No control " + id + " in " + top.ViewFile);
+			return control;
+		}
+
+		// 'set': types a value into a control of the top window.
+		public Result Type(string id, string text)
+		{
+			Window top = ActiveWindow();
+			var control = TopControl(id) as IValueControl;
+			if (control == null)
+				throw new ArgumentException(id + " takes no typed value");
+			top.ValidationMessages.Remove(id);
+			if (control is Controls.CheckBox)
+				control.Value = bool.Parse(text);
+			else if (control is SearchRange)
+			{
+				string[] parts = text.Split(new[] { ".." }, StringSplitOptions.None);
+				control.Value = new SearchRangeValue(ParseValue(parts[0]), parts.Length > 1 ? ParseValue(parts[1]) : null);
+			}
+			else
+				control.Value = text;
+			m_Typed.Add(control);
+			UpdateControlValues(top.Applet);
+			return Result.Success;
+		}
+
+		private static object ParseValue(string text)
+		{
+			int n;
+			DateTime d;
+			if (text.Length == 0)
+				return null;
+			if (int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out n))
+				return n;
+			if (DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out d))
+				return d;
+			return text;
+		}
+
+		// 'select': selects rows of a grid of the top window by key.
+		public Result Select(string gridId, IEnumerable<string> keys)
+		{
+			var grid = TopControl(gridId) as Grid;
+			if (grid == null)
+				throw new ArgumentException(gridId + " is not a grid");
+			grid.State.SelectedRows.Clear();
+			foreach (string key in keys)
+			{
+				GridState.GridRow row = grid.State.FindRow(key);
+				if (row == null)
+					throw new ArgumentException("No row " + key + " in " + gridId);
+				grid.State.SelectedRows.Add(row);
+			}
+			Window top = Top;
+			if (top.SearchCallback != null)
+			{
+				m_Windows.Remove(top);
+				return RunCallback(top.Applet, top.SearchCallback, new object[] { grid.State });
+			}
+			UpdateControlValues(top.Applet);
+			return Result.Success;
+		}
+
+		// 'call': fires a handler of the top window's applet.
+		public Result Call(string method, object[] args)
+		{
+			Window top = ActiveWindow();
+			top.Messages.Clear();
+			VisualApplet applet = top.Applet;
+			applet.VContext.SourceID = null;
+			foreach (IValueControl typed in m_Typed.ToList())
+				Push(applet, typed);
+			m_Typed.Clear();
+			UpdateControlValues(applet);
+			return Invoke(applet, method, args);
+		}
+
+		#endregion
+
+		#region Messages and commands
+
+		public void ShowMessage(VisualApplet applet, string message)
+		{
+			Window window = m_Windows.LastOrDefault(w => w.Applet == applet) ?? Top;
+			if (window != null)
+				window.Messages.Add(message);
+		}
+
+		public void SetValidationMessage(VisualApplet applet, string id, string message)
+		{
+			Control control = FindControl(applet, id);
+			Window window = m_Windows.LastOrDefault(w => w.Applet == applet) ?? Top;
+			window.ValidationMessages[control != null ? control.ID : id] = message;
+		}
+
+		// Required controls must hold a value.
+		public Result ValidatePageControls(VisualApplet applet)
+		{
+			Result result = Result.Success;
+			foreach (IValueControl control in ValueControls(applet))
+			{
+				var web = (Control)control;
+				if (control.Required && web.Visible && (control.Value == null || Convert.ToString(control.Value).Trim().Length == 0))
+				{
+					SetValidationMessage(applet, web.ID, "A value is required.");
+					result += new Result(1, ResultSeverity.Error, web.ID + " requires a value.");
+				}
+			}
+			return result;
+		}
+
+		private void Apply(Window window, PageCommand command)
+		{
+			var attribute = command as CmdSetControlAttribute;
+			if (attribute != null)
+			{
+				Control control = FindControl(window.Applet, attribute.ControlID);
+				PropertyInfo prop = control == null ? null : control.GetType().GetProperty(attribute.Attribute);
+				if (prop != null)
+					prop.SetValue(control, ConvertArgument(attribute.Value, prop.PropertyType), null);
+				return;
+			}
+			var validation = command as CmdSetValidationMsg;
+			if (validation != null)
+			{
+				SetValidationMessage(window.Applet, validation.ControlID, validation.Message);
+				return;
+			}
+			var tab = command as CmdShowTab;
+			if (tab != null)
+			{
+				Control page = FindControl(window.Applet, tab.TabPageID);
+				if (page != null)
+					page.Visible = tab.Show;
+				return;
+			}
+			var disabled = command as CmdSetInternalButtonDisabled;
+			if (disabled != null)
+			{
+				var button = FindControl(window.Applet, disabled.ButtonID ?? disabled.ControlID) as System.Web.UI.WebControls.WebControl;
+				if (button != null)
+					button.Enabled = !disabled.Disabled;
+				return;
+			}
+			var box = command as CmdShowMessageBox;
+			if (box != null)
+				window.Messages.Add(box.Message);
+		}
+
+		#endregion
+
+		#region Show
+
+		// 'show': the top window and the windows under it.
+		public string Show()
+		{
+			var text = new StringBuilder();
+			for (int i = m_Windows.Count - 1; i >= 0; i--)
+			{
+				Window window = m_Windows[i];
+				if (i < m_Windows.Count - 1)
+				{
+					text.AppendLine("under it: " + Describe(window));
+					continue;
+				}
+				text.AppendLine("window: " + Describe(window));
+				if (window.OutsideMoniker != null)
+				{
+					text.AppendLine("  called " + window.OutsideMoniker + "(" + string.Join(", ", window.OutsideArgs.Select(Format)) + ")");
+				}
+				else
+				{
+					foreach (Control control in ViewLoader.All(window.Root).Where(Shown))
+						ShowControl(text, control);
+				}
+				foreach (var message in window.ValidationMessages)
+					text.AppendLine("  validation " + message.Key + ": " + message.Value);
+				foreach (string message in window.Messages)
+					text.AppendLine("  message: " + message);
+			}
+			if (m_Windows.Count == 0)
+				text.AppendLine("no window is open");
+			return text.ToString();
+		}
+
+		private static string Describe(Window window)
+		{
+			string name = window.OutsideMoniker ?? (window.Applet.GetType().Name + " " + window.ViewFile);
+			return (window.Title ?? "") + " [" + name + (window.Modal ? ", modal" : "") + "]";
+		}
+
+		private static bool Shown(Control control)
+		{
+			for (Control c = control; c != null; c = c.Parent)
+				if (!c.Visible)
+					return false;
+			return true;
+		}
+
+		private static void ShowControl(StringBuilder text, Control control)
+		{
+			var web = control as System.Web.UI.WebControls.WebControl;
+			string mark = web != null && !web.Enabled ? " (disabled)" : "";
+			var grid = control as Grid;
+			if (grid != null)
+			{
+				List<GridColumn> columns = grid.State.Columns.Where(c => c.Visible).ToList();
+				text.AppendLine("  grid " + grid.ID + mark + ": " + string.Join(" | ", columns.Select(c => c.HeaderText ?? c.ID)));
+				foreach (GridState.GridRow row in grid.State.Rows)
+				{
+					string selected = grid.State.SelectedRows.Contains(row) ? "* " : "  ";
+					text.AppendLine("   " + selected + string.Join(" | ", row.Cells.Where(c => c.Column.Visible).Select(c => Format(c.Value))));
+				}
+				return;
+			}
+			if (control is IValueControl && control.ID != null)
+				text.AppendLine("  " + control.ID + mark + " = " + Format(((IValueControl)control).Value));
+			else if (control is System.Web.UI.WebControls.Label && control.ID != null)
+				text.AppendLine("  " + control.ID + " : " + ((System.Web.UI.WebControls.Label)control).Text);
+			else if ((control is Button || control is TabPage) && control.ID != null)
+				text.AppendLine("  [" + control.ID + "]" + mark);
+		}
+
+		public static string Format(object value)
+		{
+			if (value == null || value is DBNull)
+				return "";
+			if (value is DateTime)
+			{
+				var d = (DateTime)value;
+				return d.TimeOfDay == TimeSpan.Zero ? d.ToString("yyyy-MM-dd") : d.ToString("yyyy-MM-dd HH:mm");
+			}
+			if (value is GridState)
+				return "(" + ((GridState)value).Rows.Count + " rows)";
+			if (value is IComponent)
+				return ((IComponent)value).ComponentName + "#" + value;
+			if (value is Array)
+				return "[" + string.Join(", ", ((Array)value).Cast<object>().Select(Format)) + "]";
+			return Convert.ToString(value, CultureInfo.InvariantCulture);
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,154 @@
+// Stand-in for the Welririx web UI framework: the page base classes of the views and the page
+// commands an applet sends to change what the window shows.
+using System;
+using System.Collections.Generic;
+
+namespace Welririx.UI.Web.Controls
+{
+	public class Page : System.Web.UI.Page
+	{
+		private readonly List<PageCommand> m_Commands = new List<PageCommand>();
+
+		public string HeaderTitle { get; set; }
+
+		public virtual string PageUrl
+		{
+			get { return GetType().Name; }
+		}
+
+		public IList<PageCommand> Commands
+		{
+			get { return m_Commands; }
+		}
+
+		// The host carries out each command on the window when it is added.
+		public Action<PageCommand> CommandSink { get; set; }
+
+		public void AddCommand(PageCommand command)
+		{
+			m_Commands.Add(command);
+			if (CommandSink != null)
+				CommandSink(command);
+		}
+	}
+
+	public class InfoViewerPage : Page
+	{
+	}
+
+	public abstract class PageCommand
+	{
+	}
+
+	public class CmdSetControlAttribute : PageCommand
+	{
+		public CmdSetControlAttribute(string controlID, string attribute, object value)
+		{
+			ControlID = controlID;
+			Attribute = attribute;
+			Value = value;
+		}
+
+		public string ControlID { get; private set; }
+		public string Attribute { get; private set; }
+		public object Value { get; private set; }
+	}
+
+	public class CmdSetValidationMsg : PageCommand
+	{
+		public CmdSetValidationMsg(string controlID, string message)
+		{
+			ControlID = controlID;
+			Message = message;
+		}
+
+		public string ControlID { get; private set; }
+		public string Message { get; private set; }
+	}
+
+	public class CmdShowTab : PageCommand
+	{
+		public CmdShowTab(string tabPaneID, string tabPageID, bool show)
+		{
+			TabPaneID = tabPaneID;
+			TabPageID = tabPageID;
+			Show = show;
+		}
+
+		public string TabPaneID { get; private set; }
+		public string TabPageID { get; private set; }
+		public bool Show { get; private set; }
+	}
+
+	public class CmdSetInternalButtonDisabled : PageCommand
+	{
+		public CmdSetInternalButtonDisabled(string controlID, string buttonID, bool disabled)
+		{
+			ControlID = controlID;
+			ButtonID = buttonID;
+			Disabled = disabled;
+		}
+
+		public string ControlID { get; private set; }
+		public string ButtonID { get; private set; }
+		public bool Disabled { get; private set; }
+	}
+
+	public class CmdShowMessageBox : PageCommand
+	{
+		public enum MessageBoxType { OK, Ok = OK, OKOnly = OK, ERROR }
+
+		public CmdShowMessageBox(string message, MessageBoxType type)
+		{
+			Message = message;
+			Type = type;
+		}
+
+		public string Message { get; private set; }
+		public MessageBoxType Type { get; private set; }
+	}
+
+	public class CmdInvokeMethod : PageCommand
+	{
+		public CmdInvokeMethod(string controlID, string method)
+		{
+			ControlID = controlID;
+			Method = method;
+		}
+
+		public string ControlID { get; private set; }
+		public string Method { get; private set; }
+	}
+
+	public class CmdSelectMultipleGridRows : PageCommand
+	{
+		public CmdSelectMultipleGridRows(string gridID, object keys, bool append)
+		{
+			GridID = gridID;
+			Keys = keys;
+			Append = append;
+		}
+
+		public string GridID { get; private set; }
+		public object Keys { get; private set; }
+		public bool Append { get; private set; }
+	}
+
+	public class CmdSetActionButtonCommandsVisibility : PageCommand
+	{
+		public CmdSetActionButtonCommandsVisibility(string buttonID, bool visible, string commandID, bool show)
+		{
+			ButtonID = buttonID;
+			CommandID = commandID;
+			Show = visible && show;
+		}
+
+		public string ButtonID { get; private set; }
+		public string CommandID { get; private set; }
+		public bool Show { get; private set; }
+	}
+
+	public class CmdUpdateRecordSuccess : PageCommand
+	{
+	}
+}
