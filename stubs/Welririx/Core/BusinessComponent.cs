@@ -1,6 +1,7 @@
 // Stand-in for the Welririx business-component framework: components keep their values in a
 // row of the in-memory Database; component-typed properties hold the key of the other row.
 using System;
+using Welririx.Core.ServerApplication;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
@@ -8,6 +9,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Welririx.Core.Data;
 using Welririx.Core.Security;
+using Welririx.Core.ServerApplication;
 
 namespace Welririx.Core.Business
 {
@@ -73,7 +75,7 @@ namespace Welririx.Core.Business
 				object loaded;
 				if (m_Loaded.TryGetValue(name, out loaded))
 					return (T)loaded;
-				var comp = (IComponent)ServerApplication.NewComponent(typeof(T), CurrentUser);
+				var comp = (IComponent)Server.Current.NewComponent(typeof(T), CurrentUser);
 				if (HasKey(value))
 				{
 					comp.Key = value;
@@ -148,7 +150,7 @@ namespace Welririx.Core.Business
 			string cacheName = "children:" + typeof(TColl).Name;
 			if (m_Loaded.TryGetValue(cacheName, out cached))
 				return (TColl)cached;
-			var coll = (IComponentCollection)ServerApplication.NewComponent(typeof(TColl), CurrentUser);
+			var coll = (IComponentCollection)Server.Current.NewComponent(typeof(TColl), CurrentUser);
 			string key = KeyText;
 			coll.LoadWhere(row => HasKey(key) && key == Convert.ToString(row.Raw(parentProperty), CultureInfo.InvariantCulture));
 			m_Loaded[cacheName] = coll;
@@ -271,10 +273,10 @@ namespace Welririx.Core.Business
 
 		private IEnumerable<BusinessComponent> AllRows()
 		{
-			var proto = (BusinessComponent)ServerApplication.NewComponent(typeof(T), CurrentUser);
+			var proto = (BusinessComponent)Server.Current.NewComponent(typeof(T), CurrentUser);
 			foreach (string key in Database.Keys(proto.ComponentName))
 			{
-				var comp = (BusinessComponent)ServerApplication.NewComponent(typeof(T), CurrentUser);
+				var comp = (BusinessComponent)Server.Current.NewComponent(typeof(T), CurrentUser);
 				comp.LoadRow(Database.Row(proto.ComponentName, key));
 				yield return comp;
 			}
@@ -354,4 +356,58 @@ namespace Welririx.Core.Business
 			return IDOperativeByCommonID.CompareValues(a, b);
 		}
 	}
+
+	public class ComponentList : List<IComponent>
+	{
+		private readonly Dictionary<string, IComponent> m_ById = new Dictionary<string, IComponent>();
+
+		public User CurrentUser { get; set; }
+
+		public IComponent GetByID(string id)
+		{
+			IComponent comp;
+			return id != null && m_ById.TryGetValue(id, out comp) ? comp : null;
+		}
+
+		public T GetById<T>(string id) where T : class
+		{
+			return GetByID(id) as T;
+		}
+
+		public void Add(IComponent component, string id)
+		{
+			Remove(id);
+			m_ById[id] = component;
+			Add(component);
+		}
+
+		public IComponent Add(string moniker, string id)
+		{
+			var comp = (IComponent)Server.Current.NewComponent(moniker, null, CurrentUser);
+			Add(comp, id);
+			return comp;
+		}
+
+		public void Remove(string id)
+		{
+			IComponent old;
+			if (m_ById.TryGetValue(id, out old))
+			{
+				m_ById.Remove(id);
+				Remove(old);
+			}
+		}
+
+		public new void Clear()
+		{
+			m_ById.Clear();
+			base.Clear();
+		}
+
+		public IEnumerable<string> IDs
+		{
+			get { return m_ById.Keys; }
+		}
+	}
+
 }

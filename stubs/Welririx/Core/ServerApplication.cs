@@ -7,36 +7,40 @@ using Welririx.Core.Business;
 using Welririx.Core.Data;
 using Welririx.Core.Security;
 
-namespace Welririx.Core
+namespace Welririx.Core.ServerApplication
 {
-	public static class ServerApplication
+	// Two first-commit files import the namespace Welririx.Core.ServerApplication, so the server
+	// object is reached as Server.Current, and applets reach it through their ServerApplication property.
+	public sealed class Server
 	{
-		private static DateTime? s_Today;
+		public static readonly Server Current = new Server();
+
+		private DateTime? s_Today;
 
 		// The date the server takes as today: the machine's, unless a test or the data file fixes it.
-		public static DateTime? FixedToday
+		public DateTime? FixedToday
 		{
 			get { return s_Today; }
 			set { s_Today = value; }
 		}
 
-		public static DateTime GetDateToday()
+		public DateTime GetDateToday()
 		{
 			return (s_Today ?? DateTime.Now).Date;
 		}
 
-		public static DateTime GetDateNow()
+		public DateTime GetDateNow()
 		{
 			return s_Today.HasValue ? s_Today.Value.Date + DateTime.Now.TimeOfDay : DateTime.Now;
 		}
 
-		public static LocalStrings Strings
+		public LocalStrings Strings
 		{
 			get { return LocalStrings.Instance; }
 		}
 
 		// "Welririx.CDR.Project.Review" -> the type of that full name in the loaded assemblies.
-		public static Type FindType(string moniker)
+		public Type FindType(string moniker)
 		{
 			foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
 			{
@@ -48,7 +52,7 @@ namespace Welririx.Core
 		}
 
 		// An interface IReview is made by the class Review beside it.
-		public static Type ImplementationOf(Type type)
+		public Type ImplementationOf(Type type)
 		{
 			if (!type.IsInterface && !type.IsAbstract)
 				return type;
@@ -68,13 +72,13 @@ namespace Welririx.Core
 			catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); }
 		}
 
-		public static object NewComponent(string moniker, object parent, User user)
+		public object NewComponent(string moniker, object parent, User user)
 		{
 			Type type = FindType(moniker);
 			return type == null ? null : NewComponent(type, user);
 		}
 
-		public static object NewComponent(Type type, User user)
+		public object NewComponent(Type type, User user)
 		{
 			object comp = Activator.CreateInstance(ImplementationOf(type));
 			var ic = comp as IComponent;
@@ -83,12 +87,12 @@ namespace Welririx.Core
 			return comp;
 		}
 
-		public static T NewComponent<T>(User user)
+		public T NewComponent<T>(User user)
 		{
 			return (T)NewComponent(typeof(T), user);
 		}
 
-		public static SchemaLoader GetSchemaLoader(Provider provider)
+		public SchemaLoader GetSchemaLoader(Provider provider)
 		{
 			return new SchemaLoader();
 		}

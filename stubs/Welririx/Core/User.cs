@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using Welririx.Core.Business;
+using Welririx.Core.ServerApplication;
 using Welririx.Core.Data;
 using Welririx.Core.UserManagement.UserComponents;
 
@@ -39,7 +40,7 @@ namespace Welririx.Core.Security
 		{
 			get
 			{
-				var employee = (IEmployee)ServerApplication.NewComponent(typeof(IEmployee), this);
+				var employee = (IEmployee)Server.Current.NewComponent(typeof(IEmployee), this);
 				employee.Key = EmployeeKey;
 				return employee.LoadByKey().IsSuccess ? employee : null;
 			}

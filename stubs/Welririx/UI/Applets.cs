@@ -7,13 +7,13 @@ using System.Linq;
 using System.Reflection;
 using Welririx.Core;
 using Welririx.Core.Business;
+using Welririx.Core.ServerApplication;
 using Welririx.Core.Security;
 using Welririx.UI.Web.Controls;
+using Welririx.UI.Web.Events;
 
 namespace Welririx.UI.Web
 {
-	public delegate Result EventDelegate(params object[] values);
-
 	// What the applet knows of the current request.
 	public class ViewContext
 	{
@@ -31,59 +31,6 @@ namespace Welririx.UI.Web
 		public Hashtable ControlValues { get; private set; }
 		public Page Page { get; set; }
 		public User CurrentUser { get; set; }
-	}
-
-	public class ComponentList : List<IComponent>
-	{
-		private readonly Dictionary<string, IComponent> m_ById = new Dictionary<string, IComponent>();
-
-		public User CurrentUser { get; set; }
-
-		public IComponent GetByID(string id)
-		{
-			IComponent comp;
-			return id != null && m_ById.TryGetValue(id, out comp) ? comp : null;
-		}
-
-		public T GetById<T>(string id) where T : class
-		{
-			return GetByID(id) as T;
-		}
-
-		public void Add(IComponent component, string id)
-		{
-			Remove(id);
-			m_ById[id] = component;
-			Add(component);
-		}
-
-		public IComponent Add(string moniker, string id)
-		{
-			var comp = (IComponent)ServerApplication.NewComponent(moniker, null, CurrentUser);
-			Add(comp, id);
-			return comp;
-		}
-
-		public void Remove(string id)
-		{
-			IComponent old;
-			if (m_ById.TryGetValue(id, out old))
-			{
-				m_ById.Remove(id);
-				Remove(old);
-			}
-		}
-
-		public new void Clear()
-		{
-			m_ById.Clear();
-			base.Clear();
-		}
-
-		public IEnumerable<string> IDs
-		{
-			get { return m_ById.Keys; }
-		}
 	}
 
 	public abstract class VisualApplet
@@ -119,6 +66,11 @@ namespace Welririx.UI.Web
 		protected virtual string PageUrl
 		{
 			get { return PagePath + "/" + GetType().Name.Replace("Applet", "") + ".aspx"; }
+		}
+
+		public Server ServerApplication
+		{
+			get { return Server.Current; }
 		}
 
 		public Page Page
@@ -210,6 +162,16 @@ namespace Welririx.UI.Web
 				CleanUpStateSettings();
 		}
 
+		public bool IsClean { get; set; }
+		public bool PerformToWindow { get; set; }
+		public string DefaultTitle { get; set; }
+
+		public virtual Result GetMainBusObjPageCollection(out BusObjPageCollection collection)
+		{
+			collection = new BusObjPageCollection();
+			return Result.Success;
+		}
+
 		public virtual Result OnValidate()
 		{
 			return ValidatePageControls();
@@ -221,37 +183,37 @@ namespace Welririx.UI.Web
 
 		public object NewComponent(string moniker)
 		{
-			return ServerApplication.NewComponent(moniker, null, CurrentUser);
+			return Server.Current.NewComponent(moniker, null, CurrentUser);
 		}
 
 		public object NewComponent(string moniker, User user)
 		{
-			return ServerApplication.NewComponent(moniker, null, user);
+			return Server.Current.NewComponent(moniker, null, user);
 		}
 
 		public object NewComponent(string moniker, object parent, User user)
 		{
-			return ServerApplication.NewComponent(moniker, parent, user);
+			return Server.Current.NewComponent(moniker, parent, user);
 		}
 
 		public object NewComponent(Type type)
 		{
-			return ServerApplication.NewComponent(type, CurrentUser);
+			return Server.Current.NewComponent(type, CurrentUser);
 		}
 
 		public object NewComponent(Type type, User user)
 		{
-			return ServerApplication.NewComponent(type, user);
+			return Server.Current.NewComponent(type, user);
 		}
 
 		public T NewComponent<T>()
 		{
-			return ServerApplication.NewComponent<T>(CurrentUser);
+			return Server.Current.NewComponent<T>(CurrentUser);
 		}
 
 		public T NewComponent<T>(User user)
 		{
-			return ServerApplication.NewComponent<T>(user);
+			return Server.Current.NewComponent<T>(user);
 		}
 
 		#endregion
@@ -387,12 +349,12 @@ namespace Welririx.UI.Web
 
 		public Result LoadLocalString(ref string text, string key)
 		{
-			return ServerApplication.Strings.LoadLocalString(ref text, this, key);
+			return Server.Current.Strings.LoadLocalString(ref text, this, key);
 		}
 
 		public Result LoadLocalString(ref string text, string key, string[] args)
 		{
-			return ServerApplication.Strings.LoadLocalString(ref text, this, key, args);
+			return Server.Current.Strings.LoadLocalString(ref text, this, key, args);
 		}
 
 		public string LoadLocalString(string key)
@@ -416,7 +378,7 @@ namespace Welririx.UI.Web
 
 		public LocalStrings Strings
 		{
-			get { return ServerApplication.Strings; }
+			get { return Server.Current.Strings; }
 		}
 
 		#endregion
@@ -453,5 +415,18 @@ namespace Welririx.UI.Web
 			Container = ucc;
 			return Result.Success;
 		}
+	}
+}
+
+namespace Welririx.UI.Web.Events
+{
+	public delegate Welririx.Core.Result EventDelegate(params object[] values);
+}
+
+namespace Welririx.UI.Web
+{
+	// The business objects a page edits, as the server's page framework lists them.
+	public class BusObjPageCollection : List<IComponent>
+	{
 	}
 }

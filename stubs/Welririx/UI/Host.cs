@@ -11,10 +11,12 @@ using System.Text;
 using System.Web.UI;
 using Welririx.Core;
 using Welririx.Core.Business;
+using Welririx.Core.ServerApplication;
 using Welririx.Core.Data;
 using Welririx.Core.Security;
 using Welririx.Search;
 using Welririx.UI.Web.Controls;
+using Welririx.UI.Web.Events;
 using Page = Welririx.UI.Web.Controls.Page;
 
 namespace Welririx.UI.Web
@@ -86,7 +88,7 @@ namespace Welririx.UI.Web
 
 		public VisualApplet Create(string moniker, VisualApplet parentDelegate)
 		{
-			Type type = ServerApplication.FindType(moniker);
+			Type type = Server.Current.FindType(moniker);
 			if (type == null || !typeof(VisualApplet).IsAssignableFrom(type))
 				return null;
 			var applet = (VisualApplet)Activator.CreateInstance(type);

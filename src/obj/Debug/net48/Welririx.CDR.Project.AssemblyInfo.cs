@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("Welririx.CDR.Project")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+9c21646f2268a71d14f7361ae606d720ac4cad33")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+8293beac56e1e740d514be0fa174a05953edabfe")]
 [assembly: System.Reflection.AssemblyProductAttribute("Welririx.CDR.Project")]
 [assembly: System.Reflection.AssemblyTitleAttribute("Welririx.CDR.Project")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]

@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("Welririx")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+92ffa5c9a322a6bb6d9c8c3583bfffdf8c04c43c")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+8293beac56e1e740d514be0fa174a05953edabfe")]
 [assembly: System.Reflection.AssemblyProductAttribute("Welririx")]
 [assembly: System.Reflection.AssemblyTitleAttribute("Welririx")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]

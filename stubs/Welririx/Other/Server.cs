@@ -1,0 +1,106 @@
+// Stand-in for the Welririx server's to-do list and calendar contracts, and the Document namespace
+// type the module's pages alias.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.Core.Security;
+using Welririx.Core.UserManagement.UserComponents;
+using Welririx.UI.Web.Controls;
+
+namespace Welririx.Core.AccessControl
+{
+	public interface IAccessUser
+	{
+		IEmployee Employee { get; }
+	}
+}
+
+namespace Welririx.UI.Web
+{
+	// The server's to-do list hands a grid to the applet and asks it for rows and commands.
+	public interface IToDoList
+	{
+		Result InitializeToDoListGrid(Grid grid, Welririx.Core.AccessControl.IAccessUser user, StringDictionary parameters);
+		Result UpdateToDoListGrid(string gridId, GridState state, Welririx.Core.AccessControl.IAccessUser user, StringDictionary parameters);
+		Result SetToDoListGridId(string gridId);
+		Result PopulateToDoListActionCommands(MenuCommandCollection commands);
+	}
+
+	public class BusObjPageItem
+	{
+		public BusObjPageItem(string page, string module, string component)
+		{
+			Page = page;
+			Module = module;
+			Component = component;
+		}
+
+		public string Page { get; private set; }
+		public string Module { get; private set; }
+		public string Component { get; private set; }
+	}
+}
+
+namespace Welririx.Core.Calendar
+{
+	// The server's calendar asks a populator for the items of the shown range and employees.
+	public interface ICalendarPopulator
+	{
+		Result GetSummaryCalendarItems(ISummaryCalendarItemCollection items, string[] employeeIds, bool showCompleted, bool showUnassigned);
+		Result GetDetailCalendarItems(IDetailCalendarItemCollection items, string[] employeeIds, bool showCompleted, bool showUnassigned);
+		Result OnZoom(string key);
+		Result OnRescheduleItem(string key, string employeeId, DateTime startDate, IDetailCalendarItemCollection items);
+	}
+
+	public class SummaryCalendarItem
+	{
+		public SummaryCalendarItem(DateTime date, string caption)
+		{
+			Date = date;
+			Caption = caption;
+		}
+
+		public DateTime Date { get; private set; }
+		public string Caption { get; private set; }
+	}
+
+	public class DetailCalendarItem
+	{
+		public DetailCalendarItem(string key, DateTime start, DateTime end, string type, string employeeId, string description, IComponent component)
+		{
+			Key = key;
+			Start = start;
+			End = end;
+			Type = type;
+			EmployeeId = employeeId;
+			Description = description;
+			Component = component;
+		}
+
+		public string Key { get; private set; }
+		public DateTime Start { get; private set; }
+		public DateTime End { get; private set; }
+		public string Type { get; private set; }
+		public string EmployeeId { get; private set; }
+		public string Description { get; private set; }
+		public IComponent Component { get; private set; }
+		public bool CanReschedule { get; set; }
+	}
+
+	public interface ISummaryCalendarItemCollection
+	{
+		DateTime StartDate { get; }
+		DateTime EndDate { get; }
+		void Add(SummaryCalendarItem item);
+	}
+
+	public interface IDetailCalendarItemCollection
+	{
+		DateTime StartDate { get; }
+		DateTime EndDate { get; }
+		void Add(DetailCalendarItem item);
+		void SetCanReschedule(bool canReschedule, string type);
+	}
+}
