@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("Welririx")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+9c21646f2268a71d14f7361ae606d720ac4cad33")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+92ffa5c9a322a6bb6d9c8c3583bfffdf8c04c43c")]
 [assembly: System.Reflection.AssemblyProductAttribute("Welririx")]
 [assembly: System.Reflection.AssemblyTitleAttribute("Welririx")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]

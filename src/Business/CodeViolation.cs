@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Welririx.Core;
+using Welririx.Core.AccessControl;
+using Welririx.Core.Business;
+using Welririx.Core.Data;
+using Welririx.Core.Security;
+using Welririx.Core.UserManagement.UserComponents;
+
+namespace Welririx.CDR.Project
+{
+	#region ICodeViolation
+
+	public interface ICodeViolation : IComponent
+	{
+		string Code { get; set; }
+		string CodeText { get; set; }
+		string Description { get; set; }
+		ICodeViolationGroup CodeViolationGroup { get; set; }
+		DateTime? EffectiveDate { get; set; }
+		DateTime? ExpireDate { get; set; }
+	}
+
+	#endregion
+
+	#region CodeViolation
+
+	public class CodeViolation : BusinessComponent, ICodeViolation
+	{
+		public override string KeyName
+		{
+			get { return "Code"; }
+		}
+
+		public string Code { get { return Get<string>(); } set { Set(value); } }
+		public string CodeText { get { return Get<string>(); } set { Set(value); } }
+		public string Description { get { return Get<string>(); } set { Set(value); } }
+		public ICodeViolationGroup CodeViolationGroup { get { return Get<ICodeViolationGroup>(); } set { Set(value); } }
+		public DateTime? EffectiveDate { get { return Get<DateTime?>(); } set { Set(value); } }
+		public DateTime? ExpireDate { get { return Get<DateTime?>(); } set { Set(value); } }
+	}
+
+	#endregion
+
+	#region ICodeViolationCollection
+
+	public interface ICodeViolationCollection : IComponentCollection, IEnumerable<ICodeViolation>
+	{
+		ICodeViolation this[int index] { get; }
+		void Add(ICodeViolation item);
+		Result Clear();
+		Result Load();
+		Result Load(DBOperativeCollection wheres);
+		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
+		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
+	}
+
+	#endregion
+
+	#region CodeViolationCollection
+
+	public class CodeViolationCollection : ComponentCollection<ICodeViolation>, ICodeViolationCollection
+	{
+
+		public new Result Clear()
+		{
+			base.Clear();
+			return Result.Success;
+		}
+	}
+
+	#endregion
+
+	#region ICodeViolationGroup
+
+	public interface ICodeViolationGroup : IComponent
+	{
+		string Code { get; set; }
+		string Description { get; set; }
+	}
+
+	#endregion
+
+	#region CodeViolationGroup
+
+	public class CodeViolationGroup : BusinessComponent, ICodeViolationGroup
+	{
+		public override string KeyName
+		{
+			get { return "Code"; }
+		}
+
+		public string Code { get { return Get<string>(); } set { Set(value); } }
+		public string Description { get { return Get<string>(); } set { Set(value); } }
+	}
+
+	#endregion
+}

@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Welririx.Core;
+using Welririx.Core.AccessControl;
+using Welririx.Core.Business;
+using Welririx.Core.Data;
+using Welririx.Core.Security;
+using Welririx.Core.UserManagement.UserComponents;
+
+namespace Welririx.CDR.Project
+{
+	#region IConstraint
+
+	public interface IConstraint : IComponent
+	{
+		int ConstraintKey { get; set; }
+		CDRConstraintsEnum Setting { get; set; }
+
+		Result Clear();
+		Result Load(DBOperativeCollection wheres);
+	}
+
+	#endregion
+
+	#region Constraint
+
+	public class Constraint : BusinessComponent, IConstraint
+	{
+		public int ConstraintKey { get { return Get<int>(); } set { Set(value); } }
+		public CDRConstraintsEnum Setting { get { return Get<CDRConstraintsEnum>(); } set { Set(value); } }
+
+		public Result Clear()
+		{
+			return ComponentReset.Clear(this);
+		}
+
+		// Loads the first constraint the operatives select.
+		public Result Load(DBOperativeCollection wheres)
+		{
+			var all = (IConstraintCollection)ServerApplication.NewComponent(typeof(IConstraintCollection), CurrentUser);
+			Result result = all.Load(wheres);
+			if (!result.IsSuccess)
+				return result;
+			Key = all[0].Key;
+			return LoadByKey();
+		}
+	}
+
+	#endregion
+
+	#region IConstraintCollection
+
+	public interface IConstraintCollection : IComponentCollection, IEnumerable<IConstraint>
+	{
+		IConstraint this[int index] { get; }
+		void Add(IConstraint item);
+		Result Clear();
+		Result Load();
+		Result Load(DBOperativeCollection wheres);
+		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
+		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
+	}
+
+	#endregion
+
+	#region ConstraintCollection
+
+	public class ConstraintCollection : ComponentCollection<IConstraint>, IConstraintCollection
+	{
+
+		public new Result Clear()
+		{
+			base.Clear();
+			return Result.Success;
+		}
+	}
+
+	#endregion
+}

@@ -1,0 +1,68 @@
+using System;
+
+namespace Welririx.CDR.Project
+{
+	#region Enums
+
+	// Where callers spell one value in two ways, the second spelling is an alias of the first.
+	public enum CDRConstraintsEnum
+	{
+		Show,
+		Hide,
+		Lock,
+	}
+
+	public enum CDRConstraintControlEnum
+	{
+		Address,
+		CalculatedValuation,
+		Comments,
+		DeclaredValuation,
+		NoOfPages,
+		NoOfProjs,
+		OccupancyType,
+		PhaseName,
+		PhaseNo,
+		Priority,
+		Site,
+		SizeArea,
+		SizeDescription,
+		SubdivisionName,
+		WorkType,
+	}
+
+	public enum CDRProductFamily
+	{
+		Project = 1,
+		PROJECT = Project,
+		Projects = Project,
+	}
+
+	public enum CDRFilterCodeGroupType
+	{
+		ReviewResult = 1,
+		RVResult = ReviewResult,
+		REVIEW_RESULT_TYPE = ReviewResult,
+		RC = ReviewResult,
+	}
+
+	public enum ProjectReviewResultAction
+	{
+		None,
+		ReReview,
+		RE_REVIEW = ReReview,
+		Close,
+		CLOSE = Close,
+		Resolve,
+		Reschedule,
+	}
+
+	public enum CopyStatus
+	{
+		Active,
+		CheckedOut,
+		CheckedIn,
+	}
+
+	#endregion
+}

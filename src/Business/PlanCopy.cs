@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Welririx.Core;
+using Welririx.Core.AccessControl;
+using Welririx.Core.Business;
+using Welririx.Core.Data;
+using Welririx.Core.Security;
+using Welririx.Core.UserManagement.UserComponents;
+
+namespace Welririx.CDR.Project
+{
+	#region IPlanCopy
+
+	public interface IPlanCopy : IComponent
+	{
+		int PlanCopyKey { get; set; }
+		int CopyNumber { get; set; }
+		CopyStatus CopyStatus { get; set; }
+		DateTime CopyStatusDateTime { get; set; }
+		IPlanCopyLocation CurrentLocation { get; set; }
+		DateTime CurrentLocationDateTime { get; set; }
+		string LogComments { get; set; }
+		IEmployee Reviewer { get; set; }
+
+		Result Load();
+		Result CheckInCopy();
+		Result CheckOutToReviewer();
+		Result ReassignAndCheckOutToReviewer(IEmployee reviewer);
+	}
+
+	#endregion
+
+	#region PlanCopy
+
+	public class PlanCopy : BusinessComponent, IPlanCopy
+	{
+		public int PlanCopyKey { get { return Get<int>(); } set { Set(value); } }
+		public int CopyNumber { get { return Get<int>(); } set { Set(value); } }
+		public CopyStatus CopyStatus { get { return Get<CopyStatus>(); } set { Set(value); } }
+		public DateTime CopyStatusDateTime { get { return Get<DateTime>(); } set { Set(value); } }
+		public IPlanCopyLocation CurrentLocation { get { return Get<IPlanCopyLocation>(); } set { Set(value); } }
+		public DateTime CurrentLocationDateTime { get { return Get<DateTime>(); } set { Set(value); } }
+		public string LogComments { get { return Get<string>(); } set { Set(value); } }
+		public IEmployee Reviewer { get { return Get<IEmployee>(); } set { Set(value); } }
+
+		#region Methods
+
+		public Result Load()
+		{
+			return LoadByKey();
+		}
+
+		public Result CheckInCopy()
+		{
+			CopyStatus = CopyStatus.CheckedIn;
+			CopyStatusDateTime = ServerApplication.GetDateNow();
+			return Update();
+		}
+
+		public Result CheckOutToReviewer()
+		{
+			CopyStatus = CopyStatus.CheckedOut;
+			CopyStatusDateTime = ServerApplication.GetDateNow();
+			return Update();
+		}
+
+		public Result ReassignAndCheckOutToReviewer(IEmployee reviewer)
+		{
+			Reviewer = reviewer;
+			return CheckOutToReviewer();
+		}
+
+		#endregion
+	}
+
+	#endregion
+
+	#region IPlanCopyCollection
+
+	public interface IPlanCopyCollection : IComponentCollection, IEnumerable<IPlanCopy>
+	{
+		IPlanCopy this[int index] { get; }
+		void Add(IPlanCopy item);
+		Result Clear();
+		Result Load();
+		Result Load(DBOperativeCollection wheres);
+		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
+		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
+	}
+
+	#endregion
+
+	#region PlanCopyCollection
+
+	public class PlanCopyCollection : ComponentCollection<IPlanCopy>, IPlanCopyCollection
+	{
+
+		public new Result Clear()
+		{
+			base.Clear();
+			return Result.Success;
+		}
+	}
+
+	#endregion
+
+	#region IPlanCopyLocation
+
+	public interface IPlanCopyLocation : IComponent
+	{
+		string Code { get; set; }
+		string Description { get; set; }
+	}
+
+	#endregion
+
+	#region PlanCopyLocation
+
+	public class PlanCopyLocation : BusinessComponent, IPlanCopyLocation
+	{
+		public override string KeyName
+		{
+			get { return "Code"; }
+		}
+
+		public string Code { get { return Get<string>(); } set { Set(value); } }
+		public string Description { get { return Get<string>(); } set { Set(value); } }
+	}
+
+	#endregion
+}

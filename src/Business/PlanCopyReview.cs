@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Welririx.Core;
+using Welririx.Core.AccessControl;
+using Welririx.Core.Business;
+using Welririx.Core.Data;
+using Welririx.Core.Security;
+using Welririx.Core.UserManagement.UserComponents;
+
+namespace Welririx.CDR.Project
+{
+	#region IPlanCopyReview
+
+	public interface IPlanCopyReview : IComponent
+	{
+		int PlanCopyReviewKey { get; set; }
+		IPlanCopy PlanCopy { get; set; }
+		IReview Review { get; set; }
+
+		Result Clear();
+		Result AssignReview();
+		Result ReassignReviewer();
+		Result ReassignReviewPlanCopy(IPlanCopy planCopy, IPlanCopy savedPlanCopy, IPlanCopyLocation location);
+	}
+
+	#endregion
+
+	#region PlanCopyReview
+
+	public class PlanCopyReview : BusinessComponent, IPlanCopyReview
+	{
+		public int PlanCopyReviewKey { get { return Get<int>(); } set { Set(value); } }
+		public IPlanCopy PlanCopy { get { return Get<IPlanCopy>(); } set { Set(value); } }
+		public IReview Review { get { return Get<IReview>(); } set { Set(value); } }
+
+		#region Methods
+
+		public Result Clear()
+		{
+			return ComponentReset.Clear(this);
+		}
+
+		// Ties the plan copy to the review.
+		public Result AssignReview()
+		{
+			return HasKey(Key) && !IsNew ? Update() : Add();
+		}
+
+		// What moves with the copy on a reassignment is not clear from the callers.
+		public Result ReassignReviewer()
+		{
+			throw new NotImplementedException();
+		}
+
+		public Result ReassignReviewPlanCopy(IPlanCopy planCopy, IPlanCopy savedPlanCopy, IPlanCopyLocation location)
+		{
+			throw new NotImplementedException();
+		}
+
+		#endregion
+	}
+
+	#endregion
+
+	#region IPlanCopyReviewCollection
+
+	public interface IPlanCopyReviewCollection : IComponentCollection, IEnumerable<IPlanCopyReview>
+	{
+		IPlanCopyReview this[int index] { get; }
+		int Review { get; set; }
+		int PlanCopy { get; set; }
+		void Add(IPlanCopyReview item);
+		Result Clear();
+		Result Load();
+		Result Load(DBOperativeCollection wheres);
+		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
+		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
+	}
+
+	#endregion
+
+	#region PlanCopyReviewCollection
+
+	public class PlanCopyReviewCollection : ComponentCollection<IPlanCopyReview>, IPlanCopyReviewCollection
+	{
+		public int Review { get; set; }
+		public int PlanCopy { get; set; }
+
+		public new Result Clear()
+		{
+			base.Clear();
+			return Result.Success;
+		}
+
+		public override Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts)
+		{
+			var all = new DBOperativeCollection();
+			if (wheres != null)
+				all.AddRange(wheres);
+			if (BusinessComponent.HasKey(Review))
+				all.Add<IPlanCopyReview>(r => r.Review.ReviewKey == Review);
+			if (BusinessComponent.HasKey(PlanCopy))
+				all.Add<IPlanCopyReview>(r => r.PlanCopy.PlanCopyKey == PlanCopy);
+			return base.Load(columns, all, sorts);
+		}
+	}
+
+	#endregion
+}

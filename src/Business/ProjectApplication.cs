@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Welririx.Core;
+using Welririx.Core.AccessControl;
+using Welririx.Core.Business;
+using Welririx.Core.Data;
+using Welririx.Core.Security;
+using Welririx.Core.UserManagement.UserComponents;
+
+namespace Welririx.CDR.Project
+{
+	#region IProjectApplication
+
+	public interface IProjectApplication : IApplication, IComponent
+	{
+		int ProjectApplicationKey { get; set; }
+		string ApplicationNumber { get; set; }
+		IApplicationType ApplicationType { get; set; }
+		IProjectApplicationStatus ProjectApplicationStatus { get; set; }
+		IProcessState ProcessState { get; set; }
+		IApplication Application { get; }
+		IApplicationDetailCollection Details { get; }
+		IReviewCollection Reviews { get; }
+
+		Result LoadByID(string applicationNumber);
+		Result AddReview(IReview review);
+		Result DeleteReview(IReview review);
+		Result ProcessNextState();
+	}
+
+	#endregion
+
+	#region ProjectApplication
+
+	public class ProjectApplication : BusinessComponent, IProjectApplication
+	{
+		public int ProjectApplicationKey { get { return Get<int>(); } set { Set(value); } }
+		public string ApplicationNumber { get { return Get<string>(); } set { Set(value); } }
+		public IApplicationType ApplicationType { get { return Get<IApplicationType>(); } set { Set(value); } }
+		public IProjectApplicationStatus ProjectApplicationStatus { get { return Get<IProjectApplicationStatus>(); } set { Set(value); } }
+		public IProcessState ProcessState { get { return Get<IProcessState>(); } set { Set(value); } }
+
+		// A project application is the CDR application of the same key.
+		public int ApplicationKey
+		{
+			get { return ProjectApplicationKey; }
+		}
+
+		public IApplication Application
+		{
+			get { return this; }
+		}
+
+		#region Children
+
+		public IApplicationDetailCollection Details
+		{
+			get { return Children<IApplicationDetailCollection>("ProjectApplication"); }
+		}
+
+		public IReviewCollection Reviews
+		{
+			get { return Children<IReviewCollection>("ProjectApplication"); }
+		}
+
+		#endregion
+
+		#region Methods
+
+		public Result LoadByID(string applicationNumber)
+		{
+			var all = (IProjectApplicationCollection)ServerApplication.NewComponent(typeof(IProjectApplicationCollection), CurrentUser);
+			var ops = new DBOperativeCollection();
+			ops.Add<IProjectApplication>(a => string.Equals(a.ApplicationNumber.Trim(), (applicationNumber ?? "").Trim(), StringComparison.OrdinalIgnoreCase));
+			Result result = all.Load(ops);
+			if (!result.IsSuccess)
+				return result;
+			Key = all[0].Key;
+			return LoadByKey();
+		}
+
+		public Result AddReview(IReview review)
+		{
+			review.ProjectApplication = this;
+			Result result = review.Add();
+			ForgetChildren();
+			return result;
+		}
+
+		public Result DeleteReview(IReview review)
+		{
+			Result result = review.Delete();
+			ForgetChildren();
+			return result;
+		}
+
+		// Moving the application to its next process state follows workflow rules the callers do not show.
+		public Result ProcessNextState()
+		{
+			throw new NotImplementedException();
+		}
+
+		#endregion
+	}
+
+	#endregion
+
+	#region IProjectApplicationCollection
+
+	public interface IProjectApplicationCollection : IComponentCollection, IEnumerable<IProjectApplication>
+	{
+		IProjectApplication this[int index] { get; }
+		void Add(IProjectApplication item);
+		Result Clear();
+		Result Load();
+		Result Load(DBOperativeCollection wheres);
+		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
+		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
+	}
+
+	#endregion
+
+	#region ProjectApplicationCollection
+
+	public class ProjectApplicationCollection : ComponentCollection<IProjectApplication>, IProjectApplicationCollection
+	{
+
+		public new Result Clear()
+		{
+			base.Clear();
+			return Result.Success;
+		}
+	}
+
+	#endregion
+
+	#region IProjectApplicationStatus
+
+	public interface IProjectApplicationStatus : IComponent
+	{
+		string Code { get; set; }
+		string Description { get; set; }
+	}
+
+	#endregion
+
+	#region ProjectApplicationStatus
+
+	public class ProjectApplicationStatus : BusinessComponent, IProjectApplicationStatus
+	{
+		public override string KeyName
+		{
+			get { return "Code"; }
+		}
+
+		public string Code { get { return Get<string>(); } set { Set(value); } }
+		public string Description { get { return Get<string>(); } set { Set(value); } }
+	}
+
+	#endregion
+
+	#region IProcessState
+
+	public interface IProcessState : IComponent
+	{
+		int ProcessStateKey { get; set; }
+		string Description { get; set; }
+	}
+
+	#endregion
+
+	#region ProcessState
+
+	public class ProcessState : BusinessComponent, IProcessState
+	{
+		public int ProcessStateKey { get { return Get<int>(); } set { Set(value); } }
+		public string Description { get { return Get<string>(); } set { Set(value); } }
+	}
+
+	#endregion
+}

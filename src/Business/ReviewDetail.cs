@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Welririx.Core;
+using Welririx.Core.AccessControl;
+using Welririx.Core.Business;
+using Welririx.Core.Data;
+using Welririx.Core.Security;
+using Welririx.Core.UserManagement.UserComponents;
+
+namespace Welririx.CDR.Project
+{
+	#region IReviewDetail
+
+	public interface IReviewDetail : IComponent
+	{
+		int ReviewDetailKey { get; set; }
+		IReview Review { get; set; }
+		IReviewDetailType ReviewDetailType { get; set; }
+
+		Result AddReviewDetail();
+		Result UpdateReviewDetail();
+		Result RemoveAgencyChildren();
+	}
+
+	#endregion
+
+	#region ReviewDetail
+
+	public class ReviewDetail : BusinessComponent, IReviewDetail
+	{
+		public int ReviewDetailKey { get { return Get<int>(); } set { Set(value); } }
+		public IReview Review { get { return Get<IReview>(); } set { Set(value); } }
+		public IReviewDetailType ReviewDetailType { get { return Get<IReviewDetailType>(); } set { Set(value); } }
+
+		public Result AddReviewDetail()
+		{
+			return Add();
+		}
+
+		public Result UpdateReviewDetail()
+		{
+			return Update();
+		}
+
+		// Which agency-specific children a detail has is not clear from the callers.
+		public Result RemoveAgencyChildren()
+		{
+			throw new NotImplementedException();
+		}
+	}
+
+	#endregion
+
+	#region IReviewDetailCollection
+
+	public interface IReviewDetailCollection : IComponentCollection, IEnumerable<IReviewDetail>
+	{
+		IReviewDetail this[int index] { get; }
+		void Add(IReviewDetail item);
+		Result Clear();
+		Result Load();
+		Result Load(DBOperativeCollection wheres);
+		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
+		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
+	}
+
+	#endregion
+
+	#region ReviewDetailCollection
+
+	public class ReviewDetailCollection : ComponentCollection<IReviewDetail>, IReviewDetailCollection
+	{
+
+		public new Result Clear()
+		{
+			base.Clear();
+			return Result.Success;
+		}
+	}
+
+	#endregion
+
+	#region IReviewDetailType
+
+	public interface IReviewDetailType : IComponent
+	{
+		int ReviewDetailTypeKey { get; set; }
+		string Description { get; set; }
+		IReviewType ReviewType { get; set; }
+		AccessItem AccessItem { get; set; }
+		User UserInfo { get; }
+	}
+
+	#endregion
+
+	#region ReviewDetailType
+
+	public class ReviewDetailType : BusinessComponent, IReviewDetailType
+	{
+		public int ReviewDetailTypeKey { get { return Get<int>(); } set { Set(value); } }
+		public string Description { get { return Get<string>(); } set { Set(value); } }
+		public IReviewType ReviewType { get { return Get<IReviewType>(); } set { Set(value); } }
+
+		// The access item of the stored id.
+		public AccessItem AccessItem
+		{
+			get { return new AccessItem(Get<int>()); }
+			set { Set(value == null ? 0 : value.AccessId); }
+		}
+
+		public User UserInfo
+		{
+			get { return CurrentUser; }
+		}
+	}
+
+	#endregion
+
+	#region IReviewDetailLog
+
+	public interface IReviewDetailLog : IComponent
+	{
+		int ReviewDetailLogKey { get; set; }
+		IReviewDetail ReviewDetail { get; set; }
+	}
+
+	#endregion
+
+	#region ReviewDetailLog
+
+	public class ReviewDetailLog : BusinessComponent, IReviewDetailLog
+	{
+		public int ReviewDetailLogKey { get { return Get<int>(); } set { Set(value); } }
+		public IReviewDetail ReviewDetail { get { return Get<IReviewDetail>(); } set { Set(value); } }
+	}
+
+	#endregion
+
+	#region IReviewDetailLogCollection
+
+	public interface IReviewDetailLogCollection : IComponentCollection, IEnumerable<IReviewDetailLog>
+	{
+		IReviewDetailLog this[int index] { get; }
+		int ReviewDetail { get; set; }
+		void Add(IReviewDetailLog item);
+		Result Clear();
+		Result Load();
+		Result Load(DBOperativeCollection wheres);
+		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
+		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
+	}
+
+	#endregion
+
+	#region ReviewDetailLogCollection
+
+	public class ReviewDetailLogCollection : ComponentCollection<IReviewDetailLog>, IReviewDetailLogCollection
+	{
+		public int ReviewDetail { get; set; }
+
+		public new Result Clear()
+		{
+			base.Clear();
+			return Result.Success;
+		}
+
+		public override Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts)
+		{
+			var all = new DBOperativeCollection();
+			if (wheres != null)
+				all.AddRange(wheres);
+			if (BusinessComponent.HasKey(ReviewDetail))
+				all.Add<IReviewDetailLog>(r => r.ReviewDetail.ReviewDetailKey == ReviewDetail);
+			return base.Load(columns, all, sorts);
+		}
+	}
+
+	#endregion
+}

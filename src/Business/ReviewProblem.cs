@@ -1,0 +1,203 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Welririx.Core;
+using Welririx.Core.AccessControl;
+using Welririx.Core.Business;
+using Welririx.Core.Data;
+using Welririx.Core.Security;
+using Welririx.Core.UserManagement.UserComponents;
+
+namespace Welririx.CDR.Project
+{
+	#region IReviewProblemBase
+
+	public interface IReviewProblemBase
+	{
+		IReview Review { get; set; }
+	}
+
+	#endregion
+
+	#region IReviewProblem
+
+	public interface IReviewProblem : IReviewProblemBase, IComponent
+	{
+		int ReviewProblemKey { get; set; }
+		ICodeViolation CodeViolation { get; set; }
+		string Comments { get; set; }
+		IEmployee RecordedBy { get; set; }
+		DateTime RecordedDate { get; set; }
+		string RecordedVersion { get; set; }
+		IProblemResolution Resolution { get; set; }
+		DateTime? ResolutionDate { get; set; }
+		string ResolutionVersion { get; set; }
+		IEmployee ResolvedBy { get; set; }
+
+		Result AddReviewProblem();
+		Result UpdateReviewProblem();
+		Result DeleteReviewProblem();
+		Result CopyFrom(IReviewProblem other);
+		Result BeginTransaction();
+		Result CommitTransaction();
+		Result RollBackTransaction();
+	}
+
+	#endregion
+
+	#region ReviewProblem
+
+	public class ReviewProblem : BusinessComponent, IReviewProblem
+	{
+		public int ReviewProblemKey { get { return Get<int>(); } set { Set(value); } }
+		public IReview Review { get { return Get<IReview>(); } set { Set(value); } }
+		public ICodeViolation CodeViolation { get { return Get<ICodeViolation>(); } set { Set(value); } }
+		public string Comments { get { return Get<string>(); } set { Set(value); } }
+		public IEmployee RecordedBy { get { return Get<IEmployee>(); } set { Set(value); } }
+		public DateTime RecordedDate { get { return Get<DateTime>(); } set { Set(value); } }
+		public string RecordedVersion { get { return Get<string>(); } set { Set(value); } }
+		public IProblemResolution Resolution { get { return Get<IProblemResolution>(); } set { Set(value); } }
+		public DateTime? ResolutionDate { get { return Get<DateTime?>(); } set { Set(value); } }
+		public string ResolutionVersion { get { return Get<string>(); } set { Set(value); } }
+		public IEmployee ResolvedBy { get { return Get<IEmployee>(); } set { Set(value); } }
+
+		#region Methods
+
+		public Result AddReviewProblem()
+		{
+			return Add();
+		}
+
+		public Result UpdateReviewProblem()
+		{
+			return Update();
+		}
+
+		public Result DeleteReviewProblem()
+		{
+			return Delete();
+		}
+
+		// Everything but the key and the review.
+		public Result CopyFrom(IReviewProblem other)
+		{
+			CodeViolation = other.CodeViolation;
+			Comments = other.Comments;
+			RecordedBy = other.RecordedBy;
+			RecordedDate = other.RecordedDate;
+			RecordedVersion = other.RecordedVersion;
+			Resolution = other.Resolution;
+			ResolutionDate = other.ResolutionDate;
+			ResolutionVersion = other.ResolutionVersion;
+			ResolvedBy = other.ResolvedBy;
+			return Result.Success;
+		}
+
+		public Result BeginTransaction()
+		{
+			Database.BeginTransaction();
+			return Result.Success;
+		}
+
+		public Result CommitTransaction()
+		{
+			Database.CommitTransaction();
+			return Result.Success;
+		}
+
+		public Result RollBackTransaction()
+		{
+			Database.RollBackTransaction();
+			return Result.Success;
+		}
+
+		#endregion
+	}
+
+	#endregion
+
+	#region IReviewProblemCollection
+
+	public interface IReviewProblemCollection : IComponentCollection, IEnumerable<IReviewProblem>
+	{
+		IReviewProblem this[int index] { get; }
+		int Review { get; set; }
+		void Add(IReviewProblem item);
+		Result Clear();
+		Result ManageBulkAddReviewProblems();
+		Result ManageBulkUpdateReviewProblems();
+		Result Load();
+		Result Load(DBOperativeCollection wheres);
+		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
+		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
+	}
+
+	#endregion
+
+	#region ReviewProblemCollection
+
+	public class ReviewProblemCollection : ComponentCollection<IReviewProblem>, IReviewProblemCollection
+	{
+		public int Review { get; set; }
+
+		public new Result Clear()
+		{
+			base.Clear();
+			return Result.Success;
+		}
+
+		public override Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts)
+		{
+			var all = new DBOperativeCollection();
+			if (wheres != null)
+				all.AddRange(wheres);
+			if (BusinessComponent.HasKey(Review))
+				all.Add<IReviewProblem>(r => r.Review.ReviewKey == Review);
+			return base.Load(columns, all, sorts);
+		}
+
+		public Result ManageBulkAddReviewProblems()
+		{
+			Result result = Result.Success;
+			foreach (IReviewProblem problem in this)
+				result += problem.AddReviewProblem();
+			return result;
+		}
+
+		public Result ManageBulkUpdateReviewProblems()
+		{
+			Result result = Result.Success;
+			foreach (IReviewProblem problem in this)
+				result += problem.UpdateReviewProblem();
+			return result;
+		}
+	}
+
+	#endregion
+
+	#region IProblemResolution
+
+	public interface IProblemResolution : IComponent
+	{
+		string Code { get; set; }
+		string Description { get; set; }
+	}
+
+	#endregion
+
+	#region ProblemResolution
+
+	public class ProblemResolution : BusinessComponent, IProblemResolution
+	{
+		public override string KeyName
+		{
+			get { return "Code"; }
+		}
+
+		public string Code { get { return Get<string>(); } set { Set(value); } }
+		public string Description { get { return Get<string>(); } set { Set(value); } }
+	}
+
+	#endregion
+}

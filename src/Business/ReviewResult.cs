@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Welririx.Core;
+using Welririx.Core.AccessControl;
+using Welririx.Core.Business;
+using Welririx.Core.Data;
+using Welririx.Core.Security;
+using Welririx.Core.UserManagement.UserComponents;
+
+namespace Welririx.CDR.Project
+{
+	#region IComponentCode
+
+	public interface IComponentCode
+	{
+		string Code { get; set; }
+	}
+
+	#endregion
+
+	#region IReviewResult
+
+	public interface IReviewResult : IComponentCode, IComponent
+	{
+		new string Code { get; set; }
+		string Description { get; set; }
+		ProjectReviewResultAction ResultAction { get; set; }
+		IProblemResolution AutoResolveProblem { get; set; }
+	}
+
+	#endregion
+
+	#region ReviewResult
+
+	public class ReviewResult : BusinessComponent, IReviewResult
+	{
+		public override string KeyName
+		{
+			get { return "Code"; }
+		}
+
+		public string Code { get { return Get<string>(); } set { Set(value); } }
+		public string Description { get { return Get<string>(); } set { Set(value); } }
+		public ProjectReviewResultAction ResultAction { get { return Get<ProjectReviewResultAction>(); } set { Set(value); } }
+		public IProblemResolution AutoResolveProblem { get { return Get<IProblemResolution>(); } set { Set(value); } }
+	}
+
+	#endregion
+
+	#region IReviewResultCollection
+
+	public interface IReviewResultCollection : IComponentCollection, IEnumerable<IReviewResult>
+	{
+		IReviewResult this[int index] { get; }
+		Result FindByKey(object key, ref IReviewResult existing);
+		void Add(IReviewResult item);
+		Result Clear();
+		Result Load();
+		Result Load(DBOperativeCollection wheres);
+		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
+		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
+	}
+
+	#endregion
+
+	#region ReviewResultCollection
+
+	public class ReviewResultCollection : ComponentCollection<IReviewResult>, IReviewResultCollection
+	{
+
+		public new Result Clear()
+		{
+			base.Clear();
+			return Result.Success;
+		}
+
+		// The member of this collection with that key, or null.
+		public Result FindByKey(object key, ref IReviewResult existing)
+		{
+			string text = Convert.ToString(key, CultureInfo.InvariantCulture);
+			existing = this.FirstOrDefault(item => Convert.ToString(item.Key, CultureInfo.InvariantCulture) == text);
+			return existing == null ? Result.NoDataFound : Result.Success;
+		}
+	}
+
+	#endregion
+}

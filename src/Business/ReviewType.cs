@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Welririx.Core;
+using Welririx.Core.AccessControl;
+using Welririx.Core.Business;
+using Welririx.Core.Data;
+using Welririx.Core.Security;
+using Welririx.Core.UserManagement.UserComponents;
+
+namespace Welririx.CDR.Project
+{
+	#region IReviewType
+
+	public interface IReviewType : IComponent
+	{
+		int ReviewTypeKey { get; set; }
+		string Code { get; set; }
+		string Description { get; set; }
+		IApplicationType ApplicationType { get; set; }
+		DateTime? EffectiveDateTime { get; set; }
+		DateTime? ExpireDateTime { get; set; }
+
+		Result Load();
+	}
+
+	#endregion
+
+	#region ReviewType
+
+	public class ReviewType : BusinessComponent, IReviewType
+	{
+		public int ReviewTypeKey { get { return Get<int>(); } set { Set(value); } }
+		public string Code { get { return Get<string>(); } set { Set(value); } }
+		public string Description { get { return Get<string>(); } set { Set(value); } }
+		public IApplicationType ApplicationType { get { return Get<IApplicationType>(); } set { Set(value); } }
+		public DateTime? EffectiveDateTime { get { return Get<DateTime?>(); } set { Set(value); } }
+		public DateTime? ExpireDateTime { get { return Get<DateTime?>(); } set { Set(value); } }
+
+		// Loads the review type of this Code (and of this application type, where one is set).
+		public Result Load()
+		{
+			var all = (IReviewTypeCollection)ServerApplication.NewComponent(typeof(IReviewTypeCollection), CurrentUser);
+			string code = Code.Trim();
+			int applicationType = ApplicationType.ApplicationTypeKey;
+			var ops = new DBOperativeCollection();
+			ops.Add<IReviewType>(t => string.Equals(t.Code.Trim(), code, StringComparison.OrdinalIgnoreCase)
+				&& (!HasKey(applicationType) || t.ApplicationType.ApplicationTypeKey == applicationType));
+			Result result = all.Load(ops);
+			if (!result.IsSuccess)
+				return result;
+			Key = all[0].Key;
+			return LoadByKey();
+		}
+	}
+
+	#endregion
+
+	#region IReviewTypeCollection
+
+	public interface IReviewTypeCollection : IComponentCollection, IEnumerable<IReviewType>
+	{
+		IReviewType this[int index] { get; }
+		Result FindByKey(object key, ref IReviewType existing);
+		void Add(IReviewType item);
+		Result Clear();
+		Result Load();
+		Result Load(DBOperativeCollection wheres);
+		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
+		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
+	}
+
+	#endregion
+
+	#region ReviewTypeCollection
+
+	public class ReviewTypeCollection : ComponentCollection<IReviewType>, IReviewTypeCollection
+	{
+
+		public new Result Clear()
+		{
+			base.Clear();
+			return Result.Success;
+		}
+
+		// The member of this collection with that key, or null.
+		public Result FindByKey(object key, ref IReviewType existing)
+		{
+			string text = Convert.ToString(key, CultureInfo.InvariantCulture);
+			existing = this.FirstOrDefault(item => Convert.ToString(item.Key, CultureInfo.InvariantCulture) == text);
+			return existing == null ? Result.NoDataFound : Result.Success;
+		}
+	}
+
+	#endregion
+}
