@@ -45,7 +45,7 @@ namespace Welririx.CDR.Project
 	public interface IApplicationDetailCollection : IComponentCollection, IEnumerable<IApplicationDetail>
 	{
 		IApplicationDetail this[int index] { get; }
-		void Add(IApplicationDetail item);
+		Result Add(IApplicationDetail item);
 		Result Clear();
 		Result Load();
 		Result Load(DBOperativeCollection wheres);
@@ -59,6 +59,12 @@ namespace Welririx.CDR.Project
 
 	public class ApplicationDetailCollection : ComponentCollection<IApplicationDetail>, IApplicationDetailCollection
 	{
+
+		public new Result Add(IApplicationDetail item)
+		{
+			base.Add(item);
+			return Result.Success;
+		}
 
 		public new Result Clear()
 		{

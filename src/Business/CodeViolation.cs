@@ -49,7 +49,7 @@ namespace Welririx.CDR.Project
 	public interface ICodeViolationCollection : IComponentCollection, IEnumerable<ICodeViolation>
 	{
 		ICodeViolation this[int index] { get; }
-		void Add(ICodeViolation item);
+		Result Add(ICodeViolation item);
 		Result Clear();
 		Result Load();
 		Result Load(DBOperativeCollection wheres);
@@ -63,6 +63,12 @@ namespace Welririx.CDR.Project
 
 	public class CodeViolationCollection : ComponentCollection<ICodeViolation>, ICodeViolationCollection
 	{
+
+		public new Result Add(ICodeViolation item)
+		{
+			base.Add(item);
+			return Result.Success;
+		}
 
 		public new Result Clear()
 		{

@@ -55,7 +55,7 @@ namespace Welririx.CDR.Project
 	public interface IConstraintCollection : IComponentCollection, IEnumerable<IConstraint>
 	{
 		IConstraint this[int index] { get; }
-		void Add(IConstraint item);
+		Result Add(IConstraint item);
 		Result Clear();
 		Result Load();
 		Result Load(DBOperativeCollection wheres);
@@ -69,6 +69,12 @@ namespace Welririx.CDR.Project
 
 	public class ConstraintCollection : ComponentCollection<IConstraint>, IConstraintCollection
 	{
+
+		public new Result Add(IConstraint item)
+		{
+			base.Add(item);
+			return Result.Success;
+		}
 
 		public new Result Clear()
 		{

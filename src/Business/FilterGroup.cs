@@ -41,7 +41,7 @@ namespace Welririx.CDR.Project
 	{
 		IFilterGroup this[int index] { get; }
 		Result FindByKey(object key, ref IFilterGroup existing);
-		void Add(IFilterGroup item);
+		Result Add(IFilterGroup item);
 		Result Clear();
 		Result Load();
 		Result Load(DBOperativeCollection wheres);
@@ -55,6 +55,12 @@ namespace Welririx.CDR.Project
 
 	public class FilterGroupCollection : ComponentCollection<IFilterGroup>, IFilterGroupCollection
 	{
+
+		public new Result Add(IFilterGroup item)
+		{
+			base.Add(item);
+			return Result.Success;
+		}
 
 		public new Result Clear()
 		{
@@ -108,7 +114,7 @@ namespace Welririx.CDR.Project
 	public interface IReviewResultGroupLinkCollection : IComponentCollection, IEnumerable<IReviewResultGroupLink>
 	{
 		IReviewResultGroupLink this[int index] { get; }
-		void Add(IReviewResultGroupLink item);
+		Result Add(IReviewResultGroupLink item);
 		Result Clear();
 		Result Load();
 		Result Load(DBOperativeCollection wheres);
@@ -122,6 +128,12 @@ namespace Welririx.CDR.Project
 
 	public class ReviewResultGroupLinkCollection : ComponentCollection<IReviewResultGroupLink>, IReviewResultGroupLinkCollection
 	{
+
+		public new Result Add(IReviewResultGroupLink item)
+		{
+			base.Add(item);
+			return Result.Success;
+		}
 
 		public new Result Clear()
 		{

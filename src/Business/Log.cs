@@ -83,7 +83,7 @@ namespace Welririx.CDR.Project
 		ILog this[int index] { get; }
 		int ProjectApplication { get; set; }
 		int Review { get; set; }
-		void Add(ILog item);
+		Result Add(ILog item);
 		Result Clear();
 		Result Load();
 		Result Load(DBOperativeCollection wheres);
@@ -99,6 +99,12 @@ namespace Welririx.CDR.Project
 	{
 		public int ProjectApplication { get; set; }
 		public int Review { get; set; }
+
+		public new Result Add(ILog item)
+		{
+			base.Add(item);
+			return Result.Success;
+		}
 
 		public new Result Clear()
 		{

@@ -82,7 +82,7 @@ namespace Welririx.CDR.Project
 	public interface IPlanCopyCollection : IComponentCollection, IEnumerable<IPlanCopy>
 	{
 		IPlanCopy this[int index] { get; }
-		void Add(IPlanCopy item);
+		Result Add(IPlanCopy item);
 		Result Clear();
 		Result Load();
 		Result Load(DBOperativeCollection wheres);
@@ -96,6 +96,12 @@ namespace Welririx.CDR.Project
 
 	public class PlanCopyCollection : ComponentCollection<IPlanCopy>, IPlanCopyCollection
 	{
+
+		public new Result Add(IPlanCopy item)
+		{
+			base.Add(item);
+			return Result.Success;
+		}
 
 		public new Result Clear()
 		{

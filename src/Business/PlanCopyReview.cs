@@ -71,7 +71,7 @@ namespace Welririx.CDR.Project
 		IPlanCopyReview this[int index] { get; }
 		int Review { get; set; }
 		int PlanCopy { get; set; }
-		void Add(IPlanCopyReview item);
+		Result Add(IPlanCopyReview item);
 		Result Clear();
 		Result Load();
 		Result Load(DBOperativeCollection wheres);
@@ -87,6 +87,12 @@ namespace Welririx.CDR.Project
 	{
 		public int Review { get; set; }
 		public int PlanCopy { get; set; }
+
+		public new Result Add(IPlanCopyReview item)
+		{
+			base.Add(item);
+			return Result.Success;
+		}
 
 		public new Result Clear()
 		{

@@ -8,6 +8,8 @@ using Welririx.Core.Business;
 using Welririx.Core.Data;
 using Welririx.Core.Security;
 using Welririx.Core.UserManagement.UserComponents;
+using Welririx.AssetManagement;
+using Welririx.Property;
 
 namespace Welririx.CDR.Project
 {
@@ -20,6 +22,15 @@ namespace Welririx.CDR.Project
 		IApplicationType ApplicationType { get; set; }
 		IProjectApplicationStatus ProjectApplicationStatus { get; set; }
 		IProcessState ProcessState { get; set; }
+		DateTime? ExpireDateTime { get; set; }
+		double LinearFromFeet { get; set; }
+		double LinearToFeet { get; set; }
+		IAddress Address { get; set; }
+		IParcel Parcel { get; set; }
+		IProperty Property { get; set; }
+		IAsset Asset { get; set; }
+		bool IsLoaded { get; }
+		IPlanCopyCollection PlanCopies { get; }
 		IApplication Application { get; }
 		IApplicationDetailCollection Details { get; }
 		IReviewCollection Reviews { get; }
@@ -41,6 +52,18 @@ namespace Welririx.CDR.Project
 		public IApplicationType ApplicationType { get { return Get<IApplicationType>(); } set { Set(value); } }
 		public IProjectApplicationStatus ProjectApplicationStatus { get { return Get<IProjectApplicationStatus>(); } set { Set(value); } }
 		public IProcessState ProcessState { get { return Get<IProcessState>(); } set { Set(value); } }
+		public DateTime? ExpireDateTime { get { return Get<DateTime?>(); } set { Set(value); } }
+		public double LinearFromFeet { get { return Get<double>(); } set { Set(value); } }
+		public double LinearToFeet { get { return Get<double>(); } set { Set(value); } }
+		public IAddress Address { get { return Get<IAddress>(); } set { Set(value); } }
+		public IParcel Parcel { get { return Get<IParcel>(); } set { Set(value); } }
+		public IProperty Property { get { return Get<IProperty>(); } set { Set(value); } }
+		public IAsset Asset { get { return Get<IAsset>(); } set { Set(value); } }
+
+		public bool IsLoaded
+		{
+			get { return HasKey(Key) && !IsNew; }
+		}
 
 		// A project application is the CDR application of the same key.
 		public int ApplicationKey
@@ -63,6 +86,11 @@ namespace Welririx.CDR.Project
 		public IReviewCollection Reviews
 		{
 			get { return Children<IReviewCollection>("ProjectApplication"); }
+		}
+
+		public IPlanCopyCollection PlanCopies
+		{
+			get { return Children<IPlanCopyCollection>("ProjectApplication"); }
 		}
 
 		#endregion
@@ -112,7 +140,7 @@ namespace Welririx.CDR.Project
 	public interface IProjectApplicationCollection : IComponentCollection, IEnumerable<IProjectApplication>
 	{
 		IProjectApplication this[int index] { get; }
-		void Add(IProjectApplication item);
+		Result Add(IProjectApplication item);
 		Result Clear();
 		Result Load();
 		Result Load(DBOperativeCollection wheres);
@@ -126,6 +154,12 @@ namespace Welririx.CDR.Project
 
 	public class ProjectApplicationCollection : ComponentCollection<IProjectApplication>, IProjectApplicationCollection
 	{
+
+		public new Result Add(IProjectApplication item)
+		{
+			base.Add(item);
+			return Result.Success;
+		}
 
 		public new Result Clear()
 		{

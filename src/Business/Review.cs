@@ -138,7 +138,7 @@ namespace Welririx.CDR.Project
 
 		public int GetOpenProblemCount()
 		{
-			return ReviewProblems.Count(problem => problem.ResolutionDate == null);
+			return ReviewProblems.Count(problem => problem.ResolutionDate == DateTime.MinValue);
 		}
 
 		// Stores the result code and the completion data.
@@ -178,10 +178,10 @@ namespace Welririx.CDR.Project
 			result += RecordReviewResult();
 			if (result.IsSuccess && resolution != null)
 			{
-				foreach (IReviewProblem problem in ReviewProblems.Where(p => p.ResolutionDate == null).ToList())
+				foreach (IReviewProblem problem in ReviewProblems.Where(p => p.ResolutionDate == DateTime.MinValue).ToList())
 				{
 					problem.Resolution = resolution.Resolution;
-					problem.ResolutionDate = resolution.ResolutionDate ?? ServerApplication.GetDateNow();
+					problem.ResolutionDate = resolution.ResolutionDate != DateTime.MinValue ? resolution.ResolutionDate : ServerApplication.GetDateNow();
 					problem.ResolvedBy = HasKey(resolution.ResolvedBy.EmployeeID) ? resolution.ResolvedBy : ResultBy;
 					problem.ResolutionVersion = resolution.ResolutionVersion;
 					result += problem.UpdateReviewProblem();
@@ -227,7 +227,7 @@ namespace Welririx.CDR.Project
 	{
 		IReview this[int index] { get; }
 		int ProjectApplication { get; set; }
-		void Add(IReview review);
+		Result Add(IReview review);
 		Result Clear();
 		Result Load();
 		Result Load(DBOperativeCollection wheres);
@@ -243,6 +243,12 @@ namespace Welririx.CDR.Project
 	{
 		// Where set, Load reads only the reviews of this project application.
 		public int ProjectApplication { get; set; }
+
+		public new Result Add(IReview item)
+		{
+			base.Add(item);
+			return Result.Success;
+		}
 
 		public new Result Clear()
 		{

@@ -36,7 +36,7 @@ namespace Welririx.CDR.Project
 	public interface IReviewAttachmentCollection : IComponentCollection, IEnumerable<IReviewAttachment>
 	{
 		IReviewAttachment this[int index] { get; }
-		void Add(IReviewAttachment item);
+		Result Add(IReviewAttachment item);
 		Result Clear();
 		Result Load();
 		Result Load(DBOperativeCollection wheres);
@@ -50,6 +50,12 @@ namespace Welririx.CDR.Project
 
 	public class ReviewAttachmentCollection : ComponentCollection<IReviewAttachment>, IReviewAttachmentCollection
 	{
+
+		public new Result Add(IReviewAttachment item)
+		{
+			base.Add(item);
+			return Result.Success;
+		}
 
 		public new Result Clear()
 		{

@@ -58,7 +58,7 @@ namespace Welririx.CDR.Project
 	public interface IReviewDetailCollection : IComponentCollection, IEnumerable<IReviewDetail>
 	{
 		IReviewDetail this[int index] { get; }
-		void Add(IReviewDetail item);
+		Result Add(IReviewDetail item);
 		Result Clear();
 		Result Load();
 		Result Load(DBOperativeCollection wheres);
@@ -72,6 +72,12 @@ namespace Welririx.CDR.Project
 
 	public class ReviewDetailCollection : ComponentCollection<IReviewDetail>, IReviewDetailCollection
 	{
+
+		public new Result Add(IReviewDetail item)
+		{
+			base.Add(item);
+			return Result.Success;
+		}
 
 		public new Result Clear()
 		{
@@ -89,6 +95,7 @@ namespace Welririx.CDR.Project
 		int ReviewDetailTypeKey { get; set; }
 		string Description { get; set; }
 		IReviewType ReviewType { get; set; }
+		string ClassName { get; set; }
 		AccessItem AccessItem { get; set; }
 		User UserInfo { get; }
 	}
@@ -102,6 +109,7 @@ namespace Welririx.CDR.Project
 		public int ReviewDetailTypeKey { get { return Get<int>(); } set { Set(value); } }
 		public string Description { get { return Get<string>(); } set { Set(value); } }
 		public IReviewType ReviewType { get { return Get<IReviewType>(); } set { Set(value); } }
+		public string ClassName { get { return Get<string>(); } set { Set(value); } }
 
 		// The access item of the stored id.
 		public AccessItem AccessItem
@@ -144,7 +152,7 @@ namespace Welririx.CDR.Project
 	{
 		IReviewDetailLog this[int index] { get; }
 		int ReviewDetail { get; set; }
-		void Add(IReviewDetailLog item);
+		Result Add(IReviewDetailLog item);
 		Result Clear();
 		Result Load();
 		Result Load(DBOperativeCollection wheres);
@@ -159,6 +167,12 @@ namespace Welririx.CDR.Project
 	public class ReviewDetailLogCollection : ComponentCollection<IReviewDetailLog>, IReviewDetailLogCollection
 	{
 		public int ReviewDetail { get; set; }
+
+		public new Result Add(IReviewDetailLog item)
+		{
+			base.Add(item);
+			return Result.Success;
+		}
 
 		public new Result Clear()
 		{

@@ -31,7 +31,7 @@ namespace Welririx.CDR.Project
 		DateTime RecordedDate { get; set; }
 		string RecordedVersion { get; set; }
 		IProblemResolution Resolution { get; set; }
-		DateTime? ResolutionDate { get; set; }
+		DateTime ResolutionDate { get; set; }
 		string ResolutionVersion { get; set; }
 		IEmployee ResolvedBy { get; set; }
 
@@ -58,7 +58,7 @@ namespace Welririx.CDR.Project
 		public DateTime RecordedDate { get { return Get<DateTime>(); } set { Set(value); } }
 		public string RecordedVersion { get { return Get<string>(); } set { Set(value); } }
 		public IProblemResolution Resolution { get { return Get<IProblemResolution>(); } set { Set(value); } }
-		public DateTime? ResolutionDate { get { return Get<DateTime?>(); } set { Set(value); } }
+		public DateTime ResolutionDate { get { return Get<DateTime>(); } set { Set(value); } }
 		public string ResolutionVersion { get { return Get<string>(); } set { Set(value); } }
 		public IEmployee ResolvedBy { get { return Get<IEmployee>(); } set { Set(value); } }
 
@@ -123,7 +123,7 @@ namespace Welririx.CDR.Project
 	{
 		IReviewProblem this[int index] { get; }
 		int Review { get; set; }
-		void Add(IReviewProblem item);
+		Result Add(IReviewProblem item);
 		Result Clear();
 		Result ManageBulkAddReviewProblems();
 		Result ManageBulkUpdateReviewProblems();
@@ -140,6 +140,12 @@ namespace Welririx.CDR.Project
 	public class ReviewProblemCollection : ComponentCollection<IReviewProblem>, IReviewProblemCollection
 	{
 		public int Review { get; set; }
+
+		public new Result Add(IReviewProblem item)
+		{
+			base.Add(item);
+			return Result.Success;
+		}
 
 		public new Result Clear()
 		{

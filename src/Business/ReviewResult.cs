@@ -28,6 +28,8 @@ namespace Welririx.CDR.Project
 		string Description { get; set; }
 		ProjectReviewResultAction ResultAction { get; set; }
 		IProblemResolution AutoResolveProblem { get; set; }
+
+		Result Clear();
 	}
 
 	#endregion
@@ -45,6 +47,11 @@ namespace Welririx.CDR.Project
 		public string Description { get { return Get<string>(); } set { Set(value); } }
 		public ProjectReviewResultAction ResultAction { get { return Get<ProjectReviewResultAction>(); } set { Set(value); } }
 		public IProblemResolution AutoResolveProblem { get { return Get<IProblemResolution>(); } set { Set(value); } }
+
+		public Result Clear()
+		{
+			return ComponentReset.Clear(this);
+		}
 	}
 
 	#endregion
@@ -55,7 +62,7 @@ namespace Welririx.CDR.Project
 	{
 		IReviewResult this[int index] { get; }
 		Result FindByKey(object key, ref IReviewResult existing);
-		void Add(IReviewResult item);
+		Result Add(IReviewResult item);
 		Result Clear();
 		Result Load();
 		Result Load(DBOperativeCollection wheres);
@@ -69,6 +76,12 @@ namespace Welririx.CDR.Project
 
 	public class ReviewResultCollection : ComponentCollection<IReviewResult>, IReviewResultCollection
 	{
+
+		public new Result Add(IReviewResult item)
+		{
+			base.Add(item);
+			return Result.Success;
+		}
 
 		public new Result Clear()
 		{

@@ -23,6 +23,7 @@ namespace Welririx.CDR.Project
 		DateTime? ExpireDateTime { get; set; }
 
 		Result Load();
+		Result ValidateReviewType();
 	}
 
 	#endregion
@@ -37,6 +38,12 @@ namespace Welririx.CDR.Project
 		public IApplicationType ApplicationType { get { return Get<IApplicationType>(); } set { Set(value); } }
 		public DateTime? EffectiveDateTime { get { return Get<DateTime?>(); } set { Set(value); } }
 		public DateTime? ExpireDateTime { get { return Get<DateTime?>(); } set { Set(value); } }
+
+		// Which rules make a review type valid (dates, application type) is not clear from the callers.
+		public Result ValidateReviewType()
+		{
+			throw new NotImplementedException();
+		}
 
 		// Loads the review type of this Code (and of this application type, where one is set).
 		public Result Load()
@@ -63,7 +70,7 @@ namespace Welririx.CDR.Project
 	{
 		IReviewType this[int index] { get; }
 		Result FindByKey(object key, ref IReviewType existing);
-		void Add(IReviewType item);
+		Result Add(IReviewType item);
 		Result Clear();
 		Result Load();
 		Result Load(DBOperativeCollection wheres);
@@ -77,6 +84,12 @@ namespace Welririx.CDR.Project
 
 	public class ReviewTypeCollection : ComponentCollection<IReviewType>, IReviewTypeCollection
 	{
+
+		public new Result Add(IReviewType item)
+		{
+			base.Add(item);
+			return Result.Success;
+		}
 
 		public new Result Clear()
 		{

@@ -23,3 +23,49 @@ namespace Welririx.CDR
 		int ApplicationKey { get; }
 	}
 }
+
+namespace Welririx.Property
+{
+	public interface IAddress : IComponent
+	{
+		int AddressKey { get; set; }
+	}
+
+	public class Address : BusinessComponent, IAddress
+	{
+		public int AddressKey { get { return Get<int>(); } set { Set(value); } }
+	}
+
+	public interface IParcel : IComponent
+	{
+		int ParcelKey { get; set; }
+	}
+
+	public class Parcel : BusinessComponent, IParcel
+	{
+		public int ParcelKey { get { return Get<int>(); } set { Set(value); } }
+	}
+
+	public interface IProperty : IComponent
+	{
+		int PropertyKey { get; set; }
+	}
+
+	public class Property : BusinessComponent, IProperty
+	{
+		public int PropertyKey { get { return Get<int>(); } set { Set(value); } }
+	}
+}
+
+namespace Welririx.AssetManagement
+{
+	public interface IAsset : IComponent
+	{
+		int AssetKey { get; set; }
+	}
+
+	public class Asset : BusinessComponent, IAsset
+	{
+		public int AssetKey { get { return Get<int>(); } set { Set(value); } }
+	}
+}

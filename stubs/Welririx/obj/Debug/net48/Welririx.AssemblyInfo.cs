@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("Welririx")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+92ffa5c9a322a6bb6d9c8c3583bfffdf8c04c43c")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+328cd3d8995aceb973f1a3df10dec06c3619f535")]
 [assembly: System.Reflection.AssemblyProductAttribute("Welririx")]
 [assembly: System.Reflection.AssemblyTitleAttribute("Welririx")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]
