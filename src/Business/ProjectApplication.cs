@@ -1,0 +1,217 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Welririx.Core;
+using Welririx.Core.AccessControl;
+using Welririx.Core.Business;
+using Welririx.Core.Data;
+using Welririx.Core.Security;
+using Welririx.Core.UserManagement.UserComponents;
+using Welririx.AssetManagement;
+using Welririx.Property;
+
+namespace Welririx.CDR.Project
+{
+	#region IProjectApplication
+
+	public interface IProjectApplication : IApplication, IComponent
+	{
+		int ProjectApplicationKey { get; set; }
+		string ApplicationNumber { get; set; }
+		IApplicationType ApplicationType { get; set; }
+		IProjectApplicationStatus ProjectApplicationStatus { get; set; }
+		IProcessState ProcessState { get; set; }
+		DateTime? ExpireDateTime { get; set; }
+		double LinearFromFeet { get; set; }
+		double LinearToFeet { get; set; }
+		IAddress Address { get; set; }
+		IParcel Parcel { get; set; }
+		IProperty Property { get; set; }
+		IAsset Asset { get; set; }
+		bool IsLoaded { get; }
+		IPlanCopyCollection PlanCopies { get; }
+		IApplication Application { get; }
+		IApplicationDetailCollection Details { get; }
+		IReviewCollection Reviews { get; }
+
+		Result LoadByID(string applicationNumber);
+		Result AddReview(IReview review);
+		Result DeleteReview(IReview review);
+		Result ProcessNextState();
+	}
+
+	#endregion
+
+	#region ProjectApplication
+
+	public class ProjectApplication : BusinessComponent, IProjectApplication
+	{
+		public int ProjectApplicationKey { get { return Get<int>(); } set { Set(value); } }
+		public string ApplicationNumber { get { return Get<string>(); } set { Set(value); } }
+		public IApplicationType ApplicationType { get { return Get<IApplicationType>(); } set { Set(value); } }
+		public IProjectApplicationStatus ProjectApplicationStatus { get { return Get<IProjectApplicationStatus>(); } set { Set(value); } }
+		public IProcessState ProcessState { get { return Get<IProcessState>(); } set { Set(value); } }
+		public DateTime? ExpireDateTime { get { return Get<DateTime?>(); } set { Set(value); } }
+		public double LinearFromFeet { get { return Get<double>(); } set { Set(value); } }
+		public double LinearToFeet { get { return Get<double>(); } set { Set(value); } }
+		public IAddress Address { get { return Get<IAddress>(); } set { Set(value); } }
+		public IParcel Parcel { get { return Get<IParcel>(); } set { Set(value); } }
+		public IProperty Property { get { return Get<IProperty>(); } set { Set(value); } }
+		public IAsset Asset { get { return Get<IAsset>(); } set { Set(value); } }
+
+		public bool IsLoaded
+		{
+			get { return HasKey(Key) && !IsNew; }
+		}
+
+		// A project application is the CDR application of the same key.
+		public int ApplicationKey
+		{
+			get { return ProjectApplicationKey; }
+		}
+
+		public IApplication Application
+		{
+			get { return this; }
+		}
+
+		#region Children
+
+		public IApplicationDetailCollection Details
+		{
+			get { return Children<IApplicationDetailCollection>("ProjectApplication"); }
+		}
+
+		public IReviewCollection Reviews
+		{
+			get { return Children<IReviewCollection>("ProjectApplication"); }
+		}
+
+		public IPlanCopyCollection PlanCopies
+		{
+			get { return Children<IPlanCopyCollection>("ProjectApplication"); }
+		}
+
+		#endregion
+
+		#region Methods
+
+		public Result LoadByID(string applicationNumber)
+		{
+			var all = (IProjectApplicationCollection)ServerApplication.NewComponent(typeof(IProjectApplicationCollection), CurrentUser);
+			var ops = new DBOperativeCollection();
+			ops.Add<IProjectApplication>(a => string.Equals(a.ApplicationNumber.Trim(), (applicationNumber ?? "").Trim(), StringComparison.OrdinalIgnoreCase));
+			Result result = all.Load(ops);
+			if (!result.IsSuccess)
+				return result;
+			Key = all[0].Key;
+			return LoadByKey();
+		}
+
+		public Result AddReview(IReview review)
+		{
+			review.ProjectApplication = this;
+			Result result = review.Add();
+			ForgetChildren();
+			return result;
+		}
+
+		public Result DeleteReview(IReview review)
+		{
+			Result result = review.Delete();
+			ForgetChildren();
+			return result;
+		}
+
+		// Moving the application to its next process state follows workflow rules the callers do not show.
+		public Result ProcessNextState()
+		{
+			throw new NotImplementedException();
+		}
+
+		#endregion
+	}
+
+	#endregion
+
+	#region IProjectApplicationCollection
+
+	public interface IProjectApplicationCollection : IComponentCollection, IEnumerable<IProjectApplication>
+	{
+		IProjectApplication this[int index] { get; }
+		Result Add(IProjectApplication item);
+		Result Clear();
+		Result Load();
+		Result Load(DBOperativeCollection wheres);
+		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
+		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
+	}
+
+	#endregion
+
+	#region ProjectApplicationCollection
+
+	public class ProjectApplicationCollection : ComponentCollection<IProjectApplication>, IProjectApplicationCollection
+	{
+
+		public new Result Add(IProjectApplication item)
+		{
+			base.Add(item);
+			return Result.Success;
+		}
+
+		public new Result Clear()
+		{
+			base.Clear();
+			return Result.Success;
+		}
+	}
+
+	#endregion
+
+	#region IProjectApplicationStatus
+
+	public interface IProjectApplicationStatus : IComponent
+	{
+		string Code { get; set; }
+		string Description { get; set; }
+	}
+
+	#endregion
+
+	#region ProjectApplicationStatus
+
+	public class ProjectApplicationStatus : BusinessComponent, IProjectApplicationStatus
+	{
+		public override string KeyName
+		{
+			get { return "Code"; }
+		}
+
+		public string Code { get { return Get<string>(); } set { Set(value); } }
+		public string Description { get { return Get<string>(); } set { Set(value); } }
+	}
+
+	#endregion
+
+	#region IProcessState
+
+	public interface IProcessState : IComponent
+	{
+		int ProcessStateKey { get; set; }
+		string Description { get; set; }
+	}
+
+	#endregion
+
+	#region ProcessState
+
+	public class ProcessState : BusinessComponent, IProcessState
+	{
+		public int ProcessStateKey { get { return Get<int>(); } set { Set(value); } }
+		public string Description { get { return Get<string>(); } set { Set(value); } }
+	}
+
+	#endregion
+}

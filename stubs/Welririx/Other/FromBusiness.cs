@@ -1,0 +1,71 @@
+// Stand-in for types of the Welririx framework and the CDR common module that the project
+// module's business components need as property types: the access item of a detail type, and
+// the CDR application a project application is.
+using Welririx.Core.Business;
+
+namespace Welririx.Core.AccessControl
+{
+	public class AccessItem
+	{
+		public AccessItem(int accessId)
+		{
+			AccessId = accessId;
+		}
+
+		public int AccessId { get; private set; }
+	}
+}
+
+namespace Welririx.CDR
+{
+	public interface IApplication : IComponent
+	{
+		int ApplicationKey { get; }
+	}
+}
+
+namespace Welririx.Property
+{
+	public interface IAddress : IComponent
+	{
+		int AddressKey { get; set; }
+	}
+
+	public class Address : BusinessComponent, IAddress
+	{
+		public int AddressKey { get { return Get<int>(); } set { Set(value); } }
+	}
+
+	public interface IParcel : IComponent
+	{
+		int ParcelKey { get; set; }
+	}
+
+	public class Parcel : BusinessComponent, IParcel
+	{
+		public int ParcelKey { get { return Get<int>(); } set { Set(value); } }
+	}
+
+	public interface IProperty : IComponent
+	{
+		int PropertyKey { get; set; }
+	}
+
+	public class Property : BusinessComponent, IProperty
+	{
+		public int PropertyKey { get { return Get<int>(); } set { Set(value); } }
+	}
+}
+
+namespace Welririx.AssetManagement
+{
+	public interface IAsset : IComponent
+	{
+		int AssetKey { get; set; }
+	}
+
+	public class Asset : BusinessComponent, IAsset
+	{
+		public int AssetKey { get { return Get<int>(); } set { Set(value); } }
+	}
+}
