@@ -1,7 +1,6 @@
 // Stand-in for the Welririx business-component framework: components keep their values in a
 // row of the in-memory Database; component-typed properties hold the key of the other row.
 using System;
-using Welririx.Core.ServerApplication;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
@@ -9,7 +8,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Welririx.Core.Data;
 using Welririx.Core.Security;
-using Welririx.Core.ServerApplication;
 
 namespace Welririx.Core.Business
 {
@@ -75,7 +73,7 @@ namespace Welririx.Core.Business
 				object loaded;
 				if (m_Loaded.TryGetValue(name, out loaded))
 					return (T)loaded;
-				var comp = (IComponent)Server.Current.NewComponent(typeof(T), CurrentUser);
+				var comp = (IComponent)ServerApplication.NewComponent(typeof(T), CurrentUser);
 				if (HasKey(value))
 				{
 					comp.Key = value;
@@ -150,7 +148,7 @@ namespace Welririx.Core.Business
 			string cacheName = "children:" + typeof(TColl).Name;
 			if (m_Loaded.TryGetValue(cacheName, out cached))
 				return (TColl)cached;
-			var coll = (IComponentCollection)Server.Current.NewComponent(typeof(TColl), CurrentUser);
+			var coll = (IComponentCollection)ServerApplication.NewComponent(typeof(TColl), CurrentUser);
 			string key = KeyText;
 			coll.LoadWhere(row => HasKey(key) && key == Convert.ToString(row.Raw(parentProperty), CultureInfo.InvariantCulture));
 			m_Loaded[cacheName] = coll;
@@ -273,10 +271,10 @@ namespace Welririx.Core.Business
 
 		private IEnumerable<BusinessComponent> AllRows()
 		{
-			var proto = (BusinessComponent)Server.Current.NewComponent(typeof(T), CurrentUser);
+			var proto = (BusinessComponent)ServerApplication.NewComponent(typeof(T), CurrentUser);
 			foreach (string key in Database.Keys(proto.ComponentName))
 			{
-				var comp = (BusinessComponent)Server.Current.NewComponent(typeof(T), CurrentUser);
+				var comp = (BusinessComponent)ServerApplication.NewComponent(typeof(T), CurrentUser);
 				comp.LoadRow(Database.Row(proto.ComponentName, key));
 				yield return comp;
 			}
@@ -383,7 +381,7 @@ namespace Welririx.Core.Business
 
 		public IComponent Add(string moniker, string id)
 		{
-			var comp = (IComponent)Server.Current.NewComponent(moniker, null, CurrentUser);
+			var comp = (IComponent)ServerApplication.NewComponent(moniker, null, CurrentUser);
 			Add(comp, id);
 			return comp;
 		}

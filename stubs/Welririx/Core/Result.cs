@@ -41,9 +41,28 @@ namespace Welririx.Core
 			return a.IsSuccess ? b : a;
 		}
 
+		public static implicit operator bool(Result result)
+		{
+			return result != null && result.IsSuccess;
+		}
+
 		public override string ToString()
 		{
 			return IsSuccess ? "Success" : Code + ": " + Description;
+		}
+	}
+
+	public static class Converter
+	{
+		public static string CastToString(object value)
+		{
+			return value == null || value is DBNull ? "" : System.Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		public static int CastToInt(object value)
+		{
+			string text = CastToString(value).Trim();
+			return text.Length == 0 ? 0 : int.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
 		}
 	}
 

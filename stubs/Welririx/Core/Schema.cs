@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Welririx.Core.Business;
-using Welririx.Core.ServerApplication;
 using Welririx.Core.Data.Paging;
 using Welririx.Core.Security;
 
@@ -60,7 +59,7 @@ namespace Welririx.Core.Data
 		// one column a selected path (named by the path, "Review.ReviewType.Code").
 		public static DataTablePager Query(string module, string component, IList<string> paths, DBOperativeCollection wheres, DBOperativeCollection sorts)
 		{
-			Type type = Server.Current.FindType("Welririx." + module + "." + component);
+			Type type = ServerApplication.FindType("Welririx." + module + "." + component);
 			if (type == null)
 				throw new ArgumentException("No component " + component + " in " + module);
 			var table = new DataTablePager();
@@ -68,7 +67,7 @@ namespace Welririx.Core.Data
 				table.Columns.Add(path, typeof(object));
 			var rows = Database.Keys(component).Select(key =>
 			{
-				var comp = (BusinessComponent)Server.Current.NewComponent(type, null);
+				var comp = (BusinessComponent)ServerApplication.NewComponent(type, null);
 				comp.Key = key;
 				comp.LoadByKey();
 				return comp;

@@ -7,40 +7,36 @@ using Welririx.Core.Business;
 using Welririx.Core.Data;
 using Welririx.Core.Security;
 
-namespace Welririx.Core.ServerApplication
+namespace Welririx.Core
 {
-	// Two first-commit files import the namespace Welririx.Core.ServerApplication, so the server
-	// object is reached as Server.Current, and applets reach it through their ServerApplication property.
-	public sealed class Server
+	public static class ServerApplication
 	{
-		public static readonly Server Current = new Server();
-
-		private DateTime? s_Today;
+		private static DateTime? s_Today;
 
 		// The date the server takes as today: the machine's, unless a test or the data file fixes it.
-		public DateTime? FixedToday
+		public static DateTime? FixedToday
 		{
 			get { return s_Today; }
 			set { s_Today = value; }
 		}
 
-		public DateTime GetDateToday()
+		public static DateTime GetDateToday()
 		{
 			return (s_Today ?? DateTime.Now).Date;
 		}
 
-		public DateTime GetDateNow()
+		public static DateTime GetDateNow()
 		{
 			return s_Today.HasValue ? s_Today.Value.Date + DateTime.Now.TimeOfDay : DateTime.Now;
 		}
 
-		public LocalStrings Strings
+		public static LocalStrings Strings
 		{
 			get { return LocalStrings.Instance; }
 		}
 
 		// "Welririx.CDR.Project.Review" -> the type of that full name in the loaded assemblies.
-		public Type FindType(string moniker)
+		public static Type FindType(string moniker)
 		{
 			foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
 			{
@@ -52,7 +48,7 @@ namespace Welririx.Core.ServerApplication
 		}
 
 		// An interface IReview is made by the class Review beside it.
-		public Type ImplementationOf(Type type)
+		public static Type ImplementationOf(Type type)
 		{
 			if (!type.IsInterface && !type.IsAbstract)
 				return type;
@@ -72,13 +68,13 @@ namespace Welririx.Core.ServerApplication
 			catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); }
 		}
 
-		public object NewComponent(string moniker, object parent, User user)
+		public static object NewComponent(string moniker, object parent, User user)
 		{
 			Type type = FindType(moniker);
 			return type == null ? null : NewComponent(type, user);
 		}
 
-		public object NewComponent(Type type, User user)
+		public static object NewComponent(Type type, User user)
 		{
 			object comp = Activator.CreateInstance(ImplementationOf(type));
 			var ic = comp as IComponent;
@@ -87,12 +83,12 @@ namespace Welririx.Core.ServerApplication
 			return comp;
 		}
 
-		public T NewComponent<T>(User user)
+		public static T NewComponent<T>(User user)
 		{
 			return (T)NewComponent(typeof(T), user);
 		}
 
-		public SchemaLoader GetSchemaLoader(Provider provider)
+		public static SchemaLoader GetSchemaLoader(Provider provider)
 		{
 			return new SchemaLoader();
 		}

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using Welririx.Core.Business;
-using Welririx.Core.ServerApplication;
 using Welririx.Core.Data;
 using Welririx.Core.UserManagement.UserComponents;
 
@@ -40,7 +39,7 @@ namespace Welririx.Core.Security
 		{
 			get
 			{
-				var employee = (IEmployee)Server.Current.NewComponent(typeof(IEmployee), this);
+				var employee = (IEmployee)ServerApplication.NewComponent(typeof(IEmployee), this);
 				employee.Key = EmployeeKey;
 				return employee.LoadByKey().IsSuccess ? employee : null;
 			}

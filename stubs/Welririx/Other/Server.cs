@@ -104,3 +104,11 @@ namespace Welririx.Core.Calendar
 		void SetCanReschedule(bool canReschedule, string type);
 	}
 }
+
+namespace Welririx
+{
+	// The document type the module's pages alias as Document; nothing of it is called.
+	public class Document
+	{
+	}
+}

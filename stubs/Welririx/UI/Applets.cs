@@ -7,7 +7,6 @@ using System.Linq;
 using System.Reflection;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.ServerApplication;
 using Welririx.Core.Security;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
@@ -68,11 +67,6 @@ namespace Welririx.UI.Web
 			get { return PagePath + "/" + GetType().Name.Replace("Applet", "") + ".aspx"; }
 		}
 
-		public Server ServerApplication
-		{
-			get { return Server.Current; }
-		}
-
 		public Page Page
 		{
 			get { return VContext.Page; }
@@ -100,9 +94,25 @@ namespace Welririx.UI.Web
 
 		#region Life cycle
 
-		public virtual Result SetDefaultValues()
+		protected virtual Result SetDefaultValues()
 		{
 			CompList.CurrentUser = CurrentUser;
+			return Result.Success;
+		}
+
+		internal Result RunSetDefaultValues()
+		{
+			return SetDefaultValues();
+		}
+
+		protected virtual Result LoadPrimaryComponent()
+		{
+			return Result.Success;
+		}
+
+		// A grid's delete: the host calls it with the grid state whose DeletedKeys the user marked.
+		protected virtual Result DeleteGridRows(GridState gridState)
+		{
 			return Result.Success;
 		}
 
@@ -183,37 +193,37 @@ namespace Welririx.UI.Web
 
 		public object NewComponent(string moniker)
 		{
-			return Server.Current.NewComponent(moniker, null, CurrentUser);
+			return ServerApplication.NewComponent(moniker, null, CurrentUser);
 		}
 
 		public object NewComponent(string moniker, User user)
 		{
-			return Server.Current.NewComponent(moniker, null, user);
+			return ServerApplication.NewComponent(moniker, null, user);
 		}
 
 		public object NewComponent(string moniker, object parent, User user)
 		{
-			return Server.Current.NewComponent(moniker, parent, user);
+			return ServerApplication.NewComponent(moniker, parent, user);
 		}
 
 		public object NewComponent(Type type)
 		{
-			return Server.Current.NewComponent(type, CurrentUser);
+			return ServerApplication.NewComponent(type, CurrentUser);
 		}
 
 		public object NewComponent(Type type, User user)
 		{
-			return Server.Current.NewComponent(type, user);
+			return ServerApplication.NewComponent(type, user);
 		}
 
 		public T NewComponent<T>()
 		{
-			return Server.Current.NewComponent<T>(CurrentUser);
+			return ServerApplication.NewComponent<T>(CurrentUser);
 		}
 
 		public T NewComponent<T>(User user)
 		{
-			return Server.Current.NewComponent<T>(user);
+			return ServerApplication.NewComponent<T>(user);
 		}
 
 		#endregion
@@ -349,12 +359,12 @@ namespace Welririx.UI.Web
 
 		public Result LoadLocalString(ref string text, string key)
 		{
-			return Server.Current.Strings.LoadLocalString(ref text, this, key);
+			return ServerApplication.Strings.LoadLocalString(ref text, this, key);
 		}
 
 		public Result LoadLocalString(ref string text, string key, string[] args)
 		{
-			return Server.Current.Strings.LoadLocalString(ref text, this, key, args);
+			return ServerApplication.Strings.LoadLocalString(ref text, this, key, args);
 		}
 
 		public string LoadLocalString(string key)
@@ -378,7 +388,7 @@ namespace Welririx.UI.Web
 
 		public LocalStrings Strings
 		{
-			get { return Server.Current.Strings; }
+			get { return ServerApplication.Strings; }
 		}
 
 		#endregion

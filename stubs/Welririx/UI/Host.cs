@@ -11,7 +11,6 @@ using System.Text;
 using System.Web.UI;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.ServerApplication;
 using Welririx.Core.Data;
 using Welririx.Core.Security;
 using Welririx.Search;
@@ -88,14 +87,14 @@ namespace Welririx.UI.Web
 
 		public VisualApplet Create(string moniker, VisualApplet parentDelegate)
 		{
-			Type type = Server.Current.FindType(moniker);
+			Type type = ServerApplication.FindType(moniker);
 			if (type == null || !typeof(VisualApplet).IsAssignableFrom(type))
 				return null;
 			var applet = (VisualApplet)Activator.CreateInstance(type);
 			applet.Host = this;
 			applet.ParentDelegate = parentDelegate;
 			applet.VContext = new ViewContext("a" + m_NextInstance++, m_Session) { CurrentUser = CurrentUser };
-			applet.SetDefaultValues();
+			applet.RunSetDefaultValues();
 			return applet;
 		}
 

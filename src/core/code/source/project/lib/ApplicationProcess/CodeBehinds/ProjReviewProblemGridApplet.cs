@@ -1,7 +1,7 @@
 using Welririx.CDR;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.ServerApplication;
+using static Welririx.Core.ServerApplication;
 using Welririx.Resources;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;

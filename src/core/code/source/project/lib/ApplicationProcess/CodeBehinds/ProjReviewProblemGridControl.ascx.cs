@@ -1,7 +1,7 @@
 using System;
 using Welririx.UI.Web;
 using Welririx.Core;
-using Welririx.Core.ServerApplication;
+using static Welririx.Core.ServerApplication;
 using Welririx.Core.Business;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
