@@ -154,9 +154,16 @@ namespace Welririx.UI.Web.Controls
 		public bool CanEdit { get { return State.CanEdit; } set { State.CanEdit = value; } }
 		public bool CanDelete { get { return State.CanDelete; } set { State.CanDelete = value; } }
 
+		private readonly List<GridColumn> m_Columns = new List<GridColumn>();
+
+		public List<GridColumn> Columns
+		{
+			get { return m_Columns; }
+		}
+
 		public IEnumerable<GridColumn> GridColumns
 		{
-			get { return Controls.OfType<GridColumn>(); }
+			get { return m_Columns; }
 		}
 
 		// The grid's rows and selection, as the host keeps them between requests.

@@ -694,7 +694,7 @@ namespace Welririx.UI.Web
 				return;
 			}
 			if (control is IValueControl && control.ID != null)
-				text.AppendLine("  " + control.ID + mark + " = " + Format(((IValueControl)control).Value));
+				text.AppendLine("  " + control.ID + mark + " = " + Format(ValueOf(control)));
 			else if (control is System.Web.UI.WebControls.Label && control.ID != null)
 				text.AppendLine("  " + control.ID + " : " + ((System.Web.UI.WebControls.Label)control).Text);
 			else if ((control is Button || control is TabPage) && control.ID != null)
@@ -710,6 +710,8 @@ namespace Welririx.UI.Web
 				var d = (DateTime)value;
 				return d.TimeOfDay == TimeSpan.Zero ? d.ToString("yyyy-MM-dd") : d.ToString("yyyy-MM-dd HH:mm");
 			}
+			if (value is bool)
+				return (bool)value ? "true" : "false";
 			if (value is GridState)
 				return "(" + ((GridState)value).Rows.Count + " rows)";
 			if (value is IComponent)

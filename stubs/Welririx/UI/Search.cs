@@ -133,7 +133,7 @@ namespace Welririx.Search
 
 		public override string ToString()
 		{
-			return From + ".." + To;
+			return Welririx.UI.Web.AppletHost.Format(From) + ".." + Welririx.UI.Web.AppletHost.Format(To);
 		}
 	}
 }

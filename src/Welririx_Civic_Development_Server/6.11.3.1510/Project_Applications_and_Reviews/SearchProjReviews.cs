@@ -165,7 +165,7 @@ namespace Welririx.CDR.Project
                             collect2.Add(
                                 new IDOperativeByCommonID(
                                     "CDR.Project", "Review.ReviewResult.Code", ComparisonOperator.Equal, " "));
-                            collect.Add(new IDOpNestCollection(collect2, Concatinator.Or, Concatinator.And));
+                            collect.Add(new IDOpNestCollection(collect2, Concatinator.And, Concatinator.Or));
                         }
                     }
                 }
