@@ -7,7 +7,7 @@ using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
 using Welririx.Core.Security;
-using Welririx.Core.UserManagement.UserComponents;
+using Welririx.Resources;
 
 namespace Welririx.CDR.Project
 {
@@ -31,10 +31,6 @@ namespace Welririx.CDR.Project
 		public int ConstraintKey { get { return Get<int>(); } set { Set(value); } }
 		public CDRConstraintsEnum Setting { get { return Get<CDRConstraintsEnum>(); } set { Set(value); } }
 
-		public Result Clear()
-		{
-			return ComponentReset.Clear(this);
-		}
 
 		// Loads the first constraint the operatives select.
 		public Result Load(DBOperativeCollection wheres)

@@ -31,21 +31,6 @@ namespace Welririx.CDR.Project
 		WorkType,
 	}
 
-	public enum CDRProductFamily
-	{
-		Project = 1,
-		PROJECT = Project,
-		Projects = Project,
-	}
-
-	public enum CDRFilterCodeGroupType
-	{
-		ReviewResult = 1,
-		RVResult = ReviewResult,
-		REVIEW_RESULT_TYPE = ReviewResult,
-		RC = ReviewResult,
-	}
-
 	public enum ProjectReviewResultAction
 	{
 		None,

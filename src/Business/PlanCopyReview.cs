@@ -7,7 +7,7 @@ using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
 using Welririx.Core.Security;
-using Welririx.Core.UserManagement.UserComponents;
+using Welririx.Resources;
 
 namespace Welririx.CDR.Project
 {
@@ -37,10 +37,6 @@ namespace Welririx.CDR.Project
 
 		#region Methods
 
-		public Result Clear()
-		{
-			return ComponentReset.Clear(this);
-		}
 
 		// Ties the plan copy to the review.
 		public Result AssignReview()

@@ -7,7 +7,7 @@ using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
 using Welririx.Core.Security;
-using Welririx.Core.UserManagement.UserComponents;
+using Welririx.Resources;
 using Welririx.AssetManagement;
 using Welririx.Property;
 
@@ -35,7 +35,7 @@ namespace Welririx.CDR.Project
 		IApplicationDetailCollection Details { get; }
 		IReviewCollection Reviews { get; }
 
-		Result LoadByID(string applicationNumber);
+		Result LoadByID();
 		Result AddReview(IReview review);
 		Result DeleteReview(IReview review);
 		Result ProcessNextState();
@@ -97,8 +97,10 @@ namespace Welririx.CDR.Project
 
 		#region Methods
 
-		public Result LoadByID(string applicationNumber)
+		// Loads the application whose number ApplicationNumber holds.
+		public Result LoadByID()
 		{
+			string applicationNumber = ApplicationNumber;
 			var all = (IProjectApplicationCollection)ServerApplication.NewComponent(typeof(IProjectApplicationCollection), CurrentUser);
 			var ops = new DBOperativeCollection();
 			ops.Add<IProjectApplication>(a => string.Equals(a.ApplicationNumber.Trim(), (applicationNumber ?? "").Trim(), StringComparison.OrdinalIgnoreCase));

@@ -4,7 +4,7 @@ using System.Linq;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
-using Welririx.Core.UserManagement.UserComponents;
+using Welririx.Resources;
 
 namespace Welririx.CDR.Project
 {
@@ -116,11 +116,6 @@ namespace Welririx.CDR.Project
 
 		#region Methods
 
-		public Result Clear()
-		{
-			ForgetChildren();
-			return ComponentReset.Clear(this);
-		}
 
 		public Result AssignReview(IEmployee employee)
 		{

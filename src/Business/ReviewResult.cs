@@ -7,7 +7,7 @@ using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
 using Welririx.Core.Security;
-using Welririx.Core.UserManagement.UserComponents;
+using Welririx.Resources;
 
 namespace Welririx.CDR.Project
 {
@@ -48,10 +48,6 @@ namespace Welririx.CDR.Project
 		public ProjectReviewResultAction ResultAction { get { return Get<ProjectReviewResultAction>(); } set { Set(value); } }
 		public IProblemResolution AutoResolveProblem { get { return Get<IProblemResolution>(); } set { Set(value); } }
 
-		public Result Clear()
-		{
-			return ComponentReset.Clear(this);
-		}
 	}
 
 	#endregion

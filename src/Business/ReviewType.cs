@@ -7,7 +7,7 @@ using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
 using Welririx.Core.Security;
-using Welririx.Core.UserManagement.UserComponents;
+using Welririx.Resources;
 
 namespace Welririx.CDR.Project
 {

@@ -36,7 +36,6 @@ namespace Welririx.Foundation.Builders.Configuration { internal static class Nam
 namespace Welririx.LU { internal static class NamespaceMarker { } }
 namespace Welririx.Policy { internal static class NamespaceMarker { } }
 namespace Welririx.Property { internal static class NamespaceMarker { } }
-namespace Welririx.Resources { internal static class NamespaceMarker { } }
 namespace Welririx.Security { internal static class NamespaceMarker { } }
 namespace Welririx.Security.Policy { internal static class NamespaceMarker { } }
 namespace Welririx.Staff { internal static class NamespaceMarker { } }
@@ -49,3 +48,4 @@ namespace Welririx.Util { internal static class NamespaceMarker { } }
 namespace Welririx.Utility { internal static class NamespaceMarker { } }
 namespace Welririx.Web.NetControls { internal static class NamespaceMarker { } }
 namespace Welririx.Core.UserManagement { internal static class NamespaceMarker { } }
+namespace Welririx.Core.UserManagement.UserComponents { internal static class NamespaceMarker { } }

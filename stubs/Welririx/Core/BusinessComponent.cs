@@ -16,6 +16,8 @@ namespace Welririx.Core.Business
 		User CurrentUser { get; set; }
 		string ComponentName { get; }
 		object Key { get; set; }
+		object PrimaryKey { get; set; }
+		Result Clear();
 		Result LoadByKey();
 		Result Add();
 		Result Update();
@@ -45,6 +47,20 @@ namespace Welririx.Core.Business
 		{
 			get { return Raw(KeyName); }
 			set { m_Values[KeyName] = value; }
+		}
+
+		public object PrimaryKey
+		{
+			get { return Key; }
+			set { Key = value; }
+		}
+
+		// Empties every value: the component stands for no row until it is given a key again.
+		public virtual Result Clear()
+		{
+			m_Values = new Dictionary<string, object>();
+			m_Loaded.Clear();
+			return Result.Success;
 		}
 
 		protected string KeyText
@@ -214,6 +230,31 @@ namespace Welririx.Core.Business
 		}
 	}
 
+	// The framework's empty values.
+	public static class NullDefault
+	{
+		public const string StringDefault = "";
+		public static readonly DateTime DateTimeDefault = DateTime.MinValue;
+	}
+
+	public interface IReadOnlyComponent
+	{
+		Welririx.Core.Security.Provider GetProvider();
+	}
+
+	// The framework's business strings (action names and the like), from the data file's
+	// <BusinessResources><Resource Key=".." Value=".." /></BusinessResources>; the default where none is set.
+	public static class BusinessResource
+	{
+		public static string Get(string key, User user, string defaultValue)
+		{
+			System.Xml.Linq.XElement resources = Database.Document == null ? null : Database.Document.Element("BusinessResources");
+			System.Xml.Linq.XElement found = resources == null ? null
+				: resources.Elements("Resource").FirstOrDefault(r => (string)r.Attribute("Key") == key);
+			return found == null ? defaultValue : (string)found.Attribute("Value");
+		}
+	}
+
 	public interface IComponentCollection : IComponent, IEnumerable
 	{
 		int Count { get; }
@@ -233,6 +274,12 @@ namespace Welririx.Core.Business
 		}
 
 		public object Key { get; set; }
+
+		public object PrimaryKey
+		{
+			get { return Key; }
+			set { Key = value; }
+		}
 
 		public int Count
 		{
@@ -254,9 +301,10 @@ namespace Welririx.Core.Business
 			return m_Items.Remove(item);
 		}
 
-		public void Clear()
+		public virtual Result Clear()
 		{
 			m_Items.Clear();
+			return Result.Success;
 		}
 
 		public IEnumerator<T> GetEnumerator()
@@ -396,10 +444,11 @@ namespace Welririx.Core.Business
 			}
 		}
 
-		public new void Clear()
+		public new Result Clear()
 		{
 			m_ById.Clear();
 			base.Clear();
+			return Result.Success;
 		}
 
 		public IEnumerable<string> IDs

@@ -37,10 +37,39 @@ namespace Welririx.Core.Data
 				string table = row.Name.LocalName;
 				var values = row.Attributes().ToDictionary(a => a.Name.LocalName, a => (object)a.Value);
 				object key;
-				if (!values.TryGetValue(table + "Key", out key) && !values.TryGetValue("Code", out key))
-					values.TryGetValue(table + "ID", out key);
+				values.TryGetValue(KeyName(table), out key);
 				Table(table)[Convert.ToString(key)] = values;
 			}
+		}
+
+		// The key column of a table: the KeyName of the component class of that name, else "<Table>Key".
+		private static readonly Dictionary<string, string> s_KeyNames = new Dictionary<string, string>();
+
+		private static string KeyName(string table)
+		{
+			string known;
+			if (s_KeyNames.TryGetValue(table, out known))
+				return known;
+			return s_KeyNames[table] = FindKeyName(table);
+		}
+
+		private static string FindKeyName(string table)
+		{
+			foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				Type type;
+				try
+				{
+					type = assembly.GetTypes().FirstOrDefault(t => t.Name == table && typeof(Welririx.Core.Business.BusinessComponent).IsAssignableFrom(t) && !t.IsAbstract);
+				}
+				catch (System.Reflection.ReflectionTypeLoadException)
+				{
+					continue;
+				}
+				if (type != null)
+					return ((Welririx.Core.Business.BusinessComponent)Activator.CreateInstance(type)).KeyName;
+			}
+			return table + "Key";
 		}
 
 		private static SortedDictionary<string, Dictionary<string, object>> Table(string table)

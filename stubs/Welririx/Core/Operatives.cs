@@ -30,12 +30,30 @@ namespace Welririx.Core.Data
 
 	public enum Concatinator { None, And, Or }
 
-	public abstract class IDOperative
+	// An operative naming a table (of a column list); it narrows nothing.
+	public class IDOperative
 	{
+		protected IDOperative()
+		{
+		}
+
+		public IDOperative(string module, string table)
+		{
+			Concat = Concatinator.And;
+		}
+
 		// How this operative joins the ones before it.
 		public Concatinator Concat { get; protected set; }
 
-		public abstract bool Matches(object row);
+		public virtual object Value
+		{
+			get { return null; }
+		}
+
+		public virtual bool Matches(object row)
+		{
+			return true;
+		}
 	}
 
 	public class IDOperativeByCommonID : IDOperative
@@ -45,19 +63,37 @@ namespace Welririx.Core.Data
 		{
 		}
 
+		public IDOperativeByCommonID(string module, string commonID, ComparisonOperator op)
+			: this(module, commonID, op, null)
+		{
+		}
+
 		public IDOperativeByCommonID(string module, string commonID, ComparisonOperator op, object value)
 		{
 			Module = module;
 			CommonID = commonID;
 			Operator = op;
-			Value = value;
+			m_Value = value;
 			Concat = Concatinator.And;
 		}
+
+		private readonly object m_Value;
 
 		public string Module { get; private set; }
 		public string CommonID { get; private set; }
 		public ComparisonOperator Operator { get; private set; }
-		public object Value { get; private set; }
+
+		public override object Value
+		{
+			get { return m_Value; }
+		}
+
+		// The path the operative reads, as "Component.Property...".
+		public string QualifiedCommonID
+		{
+			get { return CommonID; }
+			set { CommonID = value; }
+		}
 
 		// The path without its leading component name: "Review.ReviewType.Code" -> "ReviewType.Code".
 		public string PropertyPath
@@ -69,9 +105,10 @@ namespace Welririx.Core.Data
 			}
 		}
 
+		// A path through a collection matches when any of its items does, as a join would.
 		public override bool Matches(object row)
 		{
-			return Operator == ComparisonOperator.None || Compare(PropertyPaths.Eval(row, PropertyPath), Operator, Value);
+			return Operator == ComparisonOperator.None || PropertyPaths.EvalAll(row, PropertyPath).Any(v => Compare(v, Operator, Value));
 		}
 
 		public static bool Compare(object actual, ComparisonOperator op, object value)
@@ -260,6 +297,25 @@ namespace Welririx.Core.Data
 				target = prop.GetValue(target, null);
 			}
 			return target;
+		}
+
+		// Every value a path reaches, following each item of a collection on the way.
+		public static IEnumerable<object> EvalAll(object target, string path)
+		{
+			if (string.IsNullOrEmpty(path))
+				return new[] { target };
+			int dot = path.IndexOf('.');
+			string part = dot < 0 ? path : path.Substring(0, dot);
+			string rest = dot < 0 ? "" : path.Substring(dot + 1);
+			if (target == null)
+				return new object[] { null };
+			var items = target as IEnumerable;
+			if (items != null && !(target is string))
+			{
+				List<object> found = items.Cast<object>().SelectMany(item => EvalAll(item, path)).ToList();
+				return found;
+			}
+			return EvalAll(Eval(target, part), rest);
 		}
 
 		public static PropertyInfo FindProperty(Type type, string name)

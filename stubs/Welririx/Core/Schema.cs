@@ -10,6 +10,12 @@ using Welririx.Core.Security;
 
 namespace Welririx.Core.Data
 {
+	public static class Sql
+	{
+		// Joins the parts of a column's name in a result table: "ReviewDetailType.ReviewDetailTypeKey".
+		public const string KeySep = ".";
+	}
+
 	public class CDBSchema
 	{
 		public CDBSchema(string module, string commonID)

@@ -88,6 +88,21 @@ namespace Welririx.Core
 			return (T)NewComponent(typeof(T), user);
 		}
 
+		public static Result GetPageExtensionCollection(System.Collections.ArrayList classNames, out Welririx.UI.Web.AgencyPageExtensionColl extensions)
+		{
+			extensions = new Welririx.UI.Web.AgencyPageExtensionColl();
+			var root = Database.Document == null ? null : Database.Document.Element("PageExtensions");
+			if (root != null)
+			{
+				foreach (var extension in root.Elements("PageExtension"))
+				{
+					if (classNames.Contains((string)extension.Attribute("Class")))
+						extensions.Add((string)extension.Attribute("View"));
+				}
+			}
+			return extensions.Count > 0 ? Result.Success : Result.NoDataFound;
+		}
+
 		public static SchemaLoader GetSchemaLoader(Provider provider)
 		{
 			return new SchemaLoader();

@@ -7,11 +7,11 @@ using System.Linq;
 using System.Xml.Linq;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
-using Welririx.Core.UserManagement.UserComponents;
+using Welririx.Resources;
 
 namespace Welririx.Core.Security
 {
-	public class User : IReadOnlyComponent
+	public class User : IReadOnlyComponent, Welririx.Core.AccessControl.IAccessUser
 	{
 		private readonly List<string[]> m_Rights;
 
@@ -59,6 +59,11 @@ namespace Welririx.Core.Security
 			return users.Elements("User").Select(u => new User(
 				(string)u.Attribute("Name"), (string)u.Attribute("Employee"),
 				u.Elements("Right").Select(r => (string)r.Attribute("Path")))).ToList();
+		}
+
+		public bool HasAccess(IList<string> path)
+		{
+			return HasAccess(path.ToArray());
 		}
 
 		public bool HasAccess(params string[] path)
@@ -109,10 +114,12 @@ namespace Welririx.Core.Security
 			return Result.Success;
 		}
 
-		public Result GetAccessPath(int accessId, out string path)
+		public Result GetAccessPath(int accessId, out IList<string> path)
 		{
-			path = null;
-			return GetAccPath(accessId, ref path);
+			string text = null;
+			Result result = GetAccPath(accessId, ref text);
+			path = text == null ? null : text.Split('/').ToList();
+			return result;
 		}
 
 		public Result GetAccessId(string[] path, out Result result)
@@ -128,11 +135,6 @@ namespace Welririx.Core.Security
 		{
 			return false;
 		}
-	}
-
-	public interface IReadOnlyComponent
-	{
-		Provider GetProvider();
 	}
 
 	public class Provider

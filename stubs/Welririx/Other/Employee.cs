@@ -1,7 +1,7 @@
-// Stand-in for the Welririx user-management module: employees, read from the data file's Employee rows.
+// Stand-in for the Welririx Resources module (staff): employees, read from the data file's Employee rows.
 using Welririx.Core.Business;
 
-namespace Welririx.Core.UserManagement.UserComponents
+namespace Welririx.Resources
 {
 	public interface IEmployeeBase
 	{

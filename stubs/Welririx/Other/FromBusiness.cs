@@ -1,7 +1,9 @@
 // Stand-in for types of the Welririx framework and the CDR common module that the project
 // module's business components need as property types: the access item of a detail type, and
 // the CDR application a project application is.
+using Welririx.Core;
 using Welririx.Core.Business;
+using Welririx.Core.Data;
 
 namespace Welririx.Core.AccessControl
 {
@@ -29,11 +31,26 @@ namespace Welririx.Property
 	public interface IAddress : IComponent
 	{
 		int AddressKey { get; set; }
+		Result GetSearchParams(string module, string commonID, DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts, bool compact, bool required);
+		Result AddTablesToSchema(SchemaLoader loader, string module, string commonID, ref CDBSchema schema);
 	}
 
 	public class Address : BusinessComponent, IAddress
 	{
 		public int AddressKey { get { return Get<int>(); } set { Set(value); } }
+
+		// An address column of a search: the address (its key) at that path.
+		public Result GetSearchParams(string module, string commonID, DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts, bool compact, bool required)
+		{
+			if (columns != null)
+				columns.Add(new IDOperativeByCommonID(module, commonID));
+			return Result.Success;
+		}
+
+		public Result AddTablesToSchema(SchemaLoader loader, string module, string commonID, ref CDBSchema schema)
+		{
+			return loader.AddToSchemaByCommonID(module, commonID, ref schema);
+		}
 	}
 
 	public interface IParcel : IComponent

@@ -6,7 +6,7 @@ using System.Collections.Specialized;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Security;
-using Welririx.Core.UserManagement.UserComponents;
+using Welririx.Resources;
 using Welririx.UI.Web.Controls;
 
 namespace Welririx.Core.AccessControl
@@ -91,15 +91,15 @@ namespace Welririx.Core.Calendar
 
 	public interface ISummaryCalendarItemCollection
 	{
-		DateTime StartDate { get; }
-		DateTime EndDate { get; }
+		DateTime BeginRange { get; }
+		DateTime EndRange { get; }
 		void Add(SummaryCalendarItem item);
 	}
 
 	public interface IDetailCalendarItemCollection
 	{
-		DateTime StartDate { get; }
-		DateTime EndDate { get; }
+		DateTime BeginRange { get; }
+		DateTime EndRange { get; }
 		void Add(DetailCalendarItem item);
 		void SetCanReschedule(bool canReschedule, string type);
 	}
@@ -110,5 +110,24 @@ namespace Welririx
 	// The document type the module's pages alias as Document; nothing of it is called.
 	public class Document
 	{
+	}
+}
+
+namespace Welririx.UI.Web
+{
+	// Agency page extensions: views registered for a review detail type's class name, in the data
+	// file's <PageExtensions><PageExtension Class=".." View="..ascx" /></PageExtensions>.
+	public class AgencyPageExtensionColl : List<string>
+	{
+	}
+
+	public static class ServerControlUtils
+	{
+		public static Result AddPageExtensionCollection(AgencyPageExtensionColl views, string page, System.Web.UI.Control container)
+		{
+			foreach (string view in views)
+				container.Controls.Add(ViewLoader.Load(System.IO.Path.Combine(AppletHost.Current.ViewFolder, view)));
+			return Result.Success;
+		}
 	}
 }

@@ -13,23 +13,40 @@ using Welririx.UI.Web.Events;
 
 namespace Welririx.UI.Web
 {
-	// What the applet knows of the current request.
-	public class ViewContext
+	public enum PageValidationMode { None, Full }
+
+	// What an applet holds of another applet (its parent or a contained child).
+	public class VisualDelegate
 	{
-		public ViewContext(string instanceId, Hashtable session)
+		public VisualDelegate(VisualApplet applet)
 		{
-			InstanceId = instanceId;
-			Session = session;
-			ControlValues = new Hashtable();
+			Applet = applet;
 		}
 
-		public string InstanceId { get; private set; }
-		public Hashtable Session { get; private set; }
-		// The decorated ID of the control that fired the handler.
-		public string SourceID { get; set; }
-		public Hashtable ControlValues { get; private set; }
-		public Page Page { get; set; }
-		public User CurrentUser { get; set; }
+		public VisualApplet Applet { get; private set; }
+
+		public string AppletID
+		{
+			get { return Applet.VContext.InstanceId; }
+		}
+
+		public string Moniker
+		{
+			get { return Applet.Moniker; }
+		}
+	}
+
+	// Names the applet a call goes to: its instance ID and moniker.
+	public class VisualContext
+	{
+		public VisualContext(string callerInstanceId, Page page, object session, string appletId, string moniker, object args, object values)
+		{
+			AppletID = appletId;
+			Moniker = moniker;
+		}
+
+		public string AppletID { get; private set; }
+		public string Moniker { get; private set; }
 	}
 
 	public abstract class VisualApplet
@@ -42,9 +59,59 @@ namespace Welririx.UI.Web
 		}
 
 		public AppletHost Host { get; set; }
-		public ViewContext VContext { get; set; }
+		public Context VContext { get; set; }
 		public ComponentList CompList { get; private set; }
-		public VisualApplet ParentDelegate { get; set; }
+		public VisualDelegate ParentDelegate { get; set; }
+		public object PrimaryKey { get; set; }
+		public PageValidationMode PageValidationMode { get; set; }
+
+		public Context Context
+		{
+			get { return VContext; }
+		}
+
+		// The applets contained in this applet's views.
+		public IEnumerable<VisualDelegate> ChildDelegates
+		{
+			get { return Host.ContainedApplets(this).Select(a => new VisualDelegate(a)); }
+		}
+
+		public VisualDelegate FindChild(string moniker)
+		{
+			return ChildDelegates.FirstOrDefault(d => d.Moniker == moniker);
+		}
+
+		// Calls a method of the applet the context names, as the server does for a request.
+		public static Result CallEventProc(VisualContext context, string method, object[] args, bool refresh)
+		{
+			VisualApplet applet = AppletHost.Current.FindApplet(context.AppletID);
+			return applet == null ? Result.NoDataFound : AppletHost.Current.Invoke(applet, method, args ?? new object[0]);
+		}
+
+		// The grids show their bound collections again.
+		public Result UpdateGridStates()
+		{
+			Host.Refresh(this);
+			return Result.Success;
+		}
+
+		// The usual close of a look-up popup: its value (or the selected key of its grid) goes into
+		// the control that opened it.
+		public Result SystemPopupClosed(params object[] values)
+		{
+			if (values == null || values.Length == 0 || VContext.SourceID == null)
+				return Result.Success;
+			var state = values[0] as GridState;
+			object value = state != null ? state.SelectedKey : values[0];
+			return value == null ? Result.Success : SetControlValue(VContext.SourceID, Converter.CastToString(value));
+		}
+
+		// A key handed over as a one-item array is the item.
+		public object UnwrapArray(object value)
+		{
+			var array = value as Array;
+			return array != null && array.Length == 1 ? array.GetValue(0) : value;
+		}
 
 		public User CurrentUser
 		{
@@ -173,6 +240,12 @@ namespace Welririx.UI.Web
 		}
 
 		public bool IsClean { get; set; }
+
+		// Whether the applet shows a view of its own (not only the server's to-do list grid).
+		public bool InViewPage
+		{
+			get { return Host.Windows.Any(w => w.Applet == this); }
+		}
 		public bool PerformToWindow { get; set; }
 		public string DefaultTitle { get; set; }
 
@@ -267,9 +340,26 @@ namespace Welririx.UI.Web
 			return Host.CallChild(this, moniker, callback, args);
 		}
 
-		public Result CallChildApplet(EventDelegate callback, string moniker, params object[] args)
+		// Calls a method of a contained child applet.
+		public Result CallChildApplet(VisualDelegate child, string method, params object[] args)
 		{
-			return Host.CallChild(this, moniker, callback, args);
+			return Host.Invoke(child.Applet, method, args);
+		}
+
+		// Shows another view in a UserControlContainer of this applet's window.
+		public Result SwapView(string containerID, string url, out CmdSwapView command)
+		{
+			command = new CmdSwapView(containerID, url);
+			return Host.SwapView(this, containerID, url);
+		}
+
+		public Result SetCurrentTab(string tabPaneID, string tabPageID)
+		{
+			var pane = FindControl(tabPaneID) as TabPane;
+			if (pane == null)
+				return Result.NoDataFound;
+			pane.SelectedTab = tabPageID;
+			return Result.Success;
 		}
 
 		public Result OpenMessageBox(string message)
@@ -329,6 +419,27 @@ namespace Welririx.UI.Web
 		public object GetControlValContaining(string part)
 		{
 			return GetControlValueContaining(part);
+		}
+
+		public T GetControlValueContaining<T>(string part)
+		{
+			object value = GetControlValueContaining(part);
+			return value is T ? (T)value : default(T);
+		}
+
+		public T GetControlValContaining<T>(string part)
+		{
+			return GetControlValueContaining<T>(part);
+		}
+
+		public Result ShowControl(string id, bool show)
+		{
+			return SetControlAttribute(id, "Visible", show);
+		}
+
+		public Result SetControlAttribute(string id, string attribute, object value)
+		{
+			return Page.AddCommand(new CmdSetControlAttribute(id, attribute, value));
 		}
 
 		public Result SetControlValue(string id, object value)
@@ -395,17 +506,17 @@ namespace Welririx.UI.Web
 
 		#region Parent delegate
 
-		public object GetDelegateProperty(VisualApplet applet, string property)
+		public object GetDelegateProperty(VisualDelegate applet, string property)
 		{
 			if (applet == null)
 				return null;
-			PropertyInfo prop = applet.GetType().GetProperty(property, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-			return prop == null ? null : prop.GetValue(applet, null);
+			PropertyInfo prop = applet.Applet.GetType().GetProperty(property, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+			return prop == null ? null : prop.GetValue(applet.Applet, null);
 		}
 
 		public Result CallParentDelegate(string method, params object[] args)
 		{
-			return ParentDelegate == null ? Result.NoDataFound : Host.Invoke(ParentDelegate, method, args);
+			return ParentDelegate == null ? Result.NoDataFound : Host.Invoke(ParentDelegate.Applet, method, args);
 		}
 
 		#endregion
@@ -420,10 +531,12 @@ namespace Welririx.UI.Web
 	{
 		public UserControlContainer Container { get; set; }
 
+		// Loads the applet's view (PageUrl) into the container; the key is the hosting applet's.
 		public virtual Result InitViewEx(object key, UserControlContainer ucc)
 		{
 			Container = ucc;
-			return Result.Success;
+			PrimaryKey = key;
+			return Host.OpenView(this, PageUrl, null, false);
 		}
 	}
 }
@@ -436,7 +549,7 @@ namespace Welririx.UI.Web.Events
 namespace Welririx.UI.Web
 {
 	// The business objects a page edits, as the server's page framework lists them.
-	public class BusObjPageCollection : List<IComponent>
+	public class BusObjPageCollection : ArrayList
 	{
 	}
 }

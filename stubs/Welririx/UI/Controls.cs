@@ -65,6 +65,12 @@ namespace Welririx.UI.Web.Controls
 	public class Label : System.Web.UI.WebControls.Label
 	{
 		public string Bind { get; set; }
+
+		public bool IsVisible
+		{
+			get { return Visible; }
+			set { Visible = value; }
+		}
 	}
 
 	public class Button : WebControl
@@ -111,12 +117,18 @@ namespace Welririx.UI.Web.Controls
 	{
 	}
 
+	// Access IDs: 0 allows, -1 denies.
 	public class AttachmentsCtl : WebControl
 	{
 		public bool CanAdd { get; set; }
 		public bool CanDelete { get; set; }
 		public bool CanView { get; set; }
+		public int ViewAccessId { get; set; }
+		public int AddAccessId { get; set; }
+		public int DeleteAccessId { get; set; }
 	}
+
+	public enum DataType { String, Integer, Decimal, Date, DateTime, Boolean }
 
 	public class AssetControl : WebControl
 	{
@@ -138,6 +150,20 @@ namespace Welririx.UI.Web.Controls
 		public string Bind { get; set; }
 		public string HeaderText { get; set; }
 		public bool IsKey { get; set; }
+		public DataType DataType { get; set; }
+		public int DecimalPlaces { get; set; }
+		// The component a row stands for, and the viewer a click on the cell opens (with the key of ZoomColumn).
+		public string Moniker { get; set; }
+		public string Zoom { get; set; }
+		public string ZoomColumn { get; set; }
+		public string SourceMoniker { get; set; }
+		public string SourceMode { get; set; }
+
+		public bool HideAlways
+		{
+			get { return !Visible; }
+			set { Visible = !value; }
+		}
 	}
 
 	public class Grid : WebControl
@@ -149,6 +175,15 @@ namespace Welririx.UI.Web.Controls
 		public string OnChange { get; set; }
 		public string OnDelete { get; set; }
 		public string OnSelect { get; set; }
+		public bool UseBindForId { get; set; }
+		public bool MultiSelect { get; set; }
+		public string SortColumn { get; set; }
+		// The ID of the column whose value is a row's key.
+		public string KeyColumn { get; set; }
+		// Access IDs: 0 allows, -1 denies.
+		public int ViewAccessID { get { return Visible ? 0 : -1; } set { Visible = value >= 0; } }
+		public int AddAccessID { get { return CanAdd ? 0 : -1; } set { CanAdd = value >= 0; } }
+		public int DeleteAccessID { get { return CanDelete ? 0 : -1; } set { CanDelete = value >= 0; } }
 
 		public bool CanAdd { get { return State.CanAdd; } set { State.CanAdd = value; } }
 		public bool CanEdit { get { return State.CanEdit; } set { State.CanEdit = value; } }
@@ -212,6 +247,15 @@ namespace Welririx.UI.Web.Controls
 		public string ContentPage { get; set; }
 		public string OnClick { get; set; }
 		public string AccessPath { get; set; }
+		// The applet whose handler (Method) a click on the tab fires.
+		public string Moniker { get; set; }
+		public string Method { get; set; }
+		public string AppletId { get; set; }
+
+		public Result LoadContent(string url)
+		{
+			return Welririx.UI.Web.AppletHost.Current.LoadContent(this, url);
+		}
 	}
 
 	// Holds a contained applet (a moniker) or a user control inside a view.

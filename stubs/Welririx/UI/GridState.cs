@@ -26,6 +26,11 @@ namespace Welririx.UI.Web.Controls
 
 		public Grid Grid { get; private set; }
 
+		public string ID
+		{
+			get { return Grid.ID; }
+		}
+
 		public List<GridColumn> Columns
 		{
 			get { return Grid.GridColumns.ToList(); }
@@ -56,7 +61,7 @@ namespace Welririx.UI.Web.Controls
 		// The column whose value is a row's key: the one marked IsKey, else the first.
 		public GridColumn KeyColumn
 		{
-			get { return Columns.FirstOrDefault(c => c.IsKey) ?? Columns.FirstOrDefault(); }
+			get { return Columns.FirstOrDefault(c => c.IsKey || (Grid.KeyColumn != null && c.ID == Grid.KeyColumn)) ?? Columns.FirstOrDefault(); }
 		}
 
 		public GridRow NewRow(Func<GridColumn, object> valueOf)
@@ -93,6 +98,12 @@ namespace Welririx.UI.Web.Controls
 			return Result.Success;
 		}
 
+		public Result ClearSelections()
+		{
+			SelectedRows.Clear();
+			return Result.Success;
+		}
+
 		public Result Refresh(bool reload)
 		{
 			SelectedRows.Clear();
@@ -116,11 +127,11 @@ namespace Welririx.UI.Web.Controls
 		{
 			public GridRow()
 			{
-				Cells = new List<GridCell>();
+				Cells = new GridCellCollection();
 			}
 
 			public object Key { get; set; }
-			public List<GridCell> Cells { get; private set; }
+			public GridCellCollection Cells { get; private set; }
 
 			public object this[string bind]
 			{
@@ -129,6 +140,21 @@ namespace Welririx.UI.Web.Controls
 					GridCell cell = Cells.FirstOrDefault(c => c.Column.Bind == bind || c.Column.ID == bind);
 					return cell == null ? null : cell.Value;
 				}
+			}
+		}
+
+		public class GridCellCollection : List<GridCell>
+		{
+			// The cell of the column with that ID or bind (or whose bind ends with it).
+			public GridCell this[string column]
+			{
+				get { return GetByInternalColumnID(column); }
+			}
+
+			public GridCell GetByInternalColumnID(string column)
+			{
+				return this.FirstOrDefault(c => c.Column.ID == column || c.Column.Bind == column)
+					?? this.FirstOrDefault(c => c.Column.Bind != null && c.Column.Bind.EndsWith("." + column));
 			}
 		}
 

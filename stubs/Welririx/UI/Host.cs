@@ -43,6 +43,8 @@ namespace Welririx.UI.Web
 		private readonly Dictionary<VisualApplet, Tuple<VisualApplet, EventDelegate>> m_Callers = new Dictionary<VisualApplet, Tuple<VisualApplet, EventDelegate>>();
 		private readonly Hashtable m_Session = new Hashtable();
 		private readonly HashSet<IValueControl> m_Typed = new HashSet<IValueControl>();
+		// A contained applet and the container of its view.
+		private readonly Dictionary<VisualApplet, UserControlContainer> m_Contained = new Dictionary<VisualApplet, UserControlContainer>();
 		private int m_NextInstance = 1;
 
 		public AppletHost(string dataFile)
@@ -51,7 +53,11 @@ namespace Welririx.UI.Web
 			Users = User.LoadUsers();
 			CurrentUser = Users.FirstOrDefault();
 			ViewFolder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Views");
+			Current = this;
 		}
+
+		// The host of the running request, for the framework's static calls.
+		public static AppletHost Current { get; private set; }
 
 		public IList<User> Users { get; private set; }
 		public User CurrentUser { get; private set; }
@@ -85,7 +91,7 @@ namespace Welririx.UI.Web
 			return CallChild(null, moniker, null, args);
 		}
 
-		public VisualApplet Create(string moniker, VisualApplet parentDelegate)
+		public VisualApplet Create(string moniker, VisualDelegate parentDelegate)
 		{
 			Type type = ServerApplication.FindType(moniker);
 			if (type == null || !typeof(VisualApplet).IsAssignableFrom(type))
@@ -93,7 +99,7 @@ namespace Welririx.UI.Web
 			var applet = (VisualApplet)Activator.CreateInstance(type);
 			applet.Host = this;
 			applet.ParentDelegate = parentDelegate;
-			applet.VContext = new ViewContext("a" + m_NextInstance++, m_Session) { CurrentUser = CurrentUser };
+			applet.VContext = new Context("a" + m_NextInstance++, m_Session) { CurrentUser = CurrentUser };
 			applet.RunSetDefaultValues();
 			return applet;
 		}
@@ -199,13 +205,27 @@ namespace Welririx.UI.Web
 
 		private bool IsOpen(VisualApplet applet)
 		{
-			return m_Windows.Any(w => w.Applet == applet) || ContainedApplets().Contains(applet);
+			return m_Windows.Any(w => w.Applet == applet) || m_Contained.ContainsKey(applet);
+		}
+
+		public VisualApplet FindApplet(string instanceId)
+		{
+			return m_Windows.Select(w => w.Applet).Concat(m_Contained.Keys)
+				.FirstOrDefault(a => a != null && a.VContext.InstanceId == instanceId);
+		}
+
+		public IEnumerable<VisualApplet> ContainedApplets(VisualApplet parent)
+		{
+			return m_Contained.Keys.Where(a => a.ParentDelegate != null && a.ParentDelegate.Applet == parent).ToList();
 		}
 
 		// Closes every window of the applet and hands the values to its caller's callback.
 		public Result CloseApplet(VisualApplet applet, object[] values)
 		{
-			m_Windows.RemoveAll(w => w.Applet == applet || (w.Applet != null && w.Applet.ParentDelegate == applet));
+			foreach (VisualApplet child in ContainedApplets(applet))
+				CloseApplet(child, null);
+			m_Windows.RemoveAll(w => w.Applet == applet);
+			m_Contained.Remove(applet);
 			applet.AfterRequest(true);
 			Tuple<VisualApplet, EventDelegate> caller;
 			if (m_Callers.TryGetValue(applet, out caller))
@@ -280,11 +300,24 @@ namespace Welririx.UI.Web
 
 		#region Views
 
+		private Control LoadView(string url)
+		{
+			return ViewLoader.Load(System.IO.Path.Combine(ViewFolder, System.IO.Path.GetFileName(url)));
+		}
+
+		// A contained applet's view goes into its container; another applet's into a new window.
 		public Result OpenView(VisualApplet applet, string url, string title, bool modal)
 		{
+			UserControlContainer container;
+			if (m_Contained.TryGetValue(applet, out container))
+			{
+				container.Controls.Clear();
+				container.Controls.Add(LoadView(url));
+				return Result.Success;
+			}
 			string file = System.IO.Path.GetFileName(url);
 			var window = new Window { Applet = applet, ViewFile = file, Title = title, Modal = modal };
-			window.Root = ViewLoader.Load(System.IO.Path.Combine(ViewFolder, file));
+			window.Root = LoadView(url);
 			var page = window.Root as Page;
 			if (page != null)
 			{
@@ -296,18 +329,81 @@ namespace Welririx.UI.Web
 			m_Windows.Add(window);
 			Fill(applet);
 			Result result = applet.RunInitialLoad(null);
+			result += StartContained(applet, window.Root);
 			Refresh(applet);
 			return result;
 		}
 
-		public IEnumerable<Control> Controls(VisualApplet applet)
+		// Creates the applet of each UserControlContainer that names one, with the hosting applet
+		// as its parent delegate, and calls InitViewEx with the host's primary key.
+		private Result StartContained(VisualApplet parent, Control root)
 		{
-			return m_Windows.Where(w => w.Applet == applet && w.Root != null).Reverse().SelectMany(w => ViewLoader.All(w.Root));
+			Result result = Result.Success;
+			foreach (UserControlContainer ucc in ViewLoader.All(root).OfType<UserControlContainer>().Where(u => !string.IsNullOrEmpty(u.AppletMoniker)).ToList())
+			{
+				if (m_Contained.ContainsValue(ucc))
+					continue;
+				VisualApplet child = Create(ucc.AppletMoniker, new VisualDelegate(parent));
+				if (child == null)
+					continue;
+				m_Contained[child] = ucc;
+				var contained = child as ContainedVisualApplet;
+				if (contained != null)
+					contained.Container = ucc;
+				result += Invoke(child, "InitViewEx", new object[] { ucc.Key ?? parent.PrimaryKey, ucc });
+				Fill(child);
+				result += child.RunInitialLoad(null);
+				Refresh(child);
+			}
+			return result;
 		}
 
-		private IEnumerable<VisualApplet> ContainedApplets()
+		public Result SwapView(VisualApplet applet, string containerID, string url)
 		{
-			return Enumerable.Empty<VisualApplet>();
+			var container = FindControl(applet, containerID);
+			if (container == null)
+				return Result.NoDataFound;
+			container.Controls.Clear();
+			container.Controls.Add(LoadView(url));
+			Fill(applet);
+			return Result.Success;
+		}
+
+		// A tab page's content view, loaded into the tab page.
+		public Result LoadContent(TabPage page, string url)
+		{
+			page.Controls.Clear();
+			page.Controls.Add(LoadView(url));
+			VisualApplet owner = m_Windows.Where(w => w.Root != null && ViewLoader.All(w.Root).Contains(page)).Select(w => w.Applet).LastOrDefault();
+			if (owner != null)
+			{
+				Fill(owner);
+				return StartContained(owner, page);
+			}
+			return Result.Success;
+		}
+
+		// The controls of the applet's windows (or of its container), less those of applets contained in them.
+		public IEnumerable<Control> Controls(VisualApplet applet)
+		{
+			UserControlContainer container;
+			IEnumerable<Control> roots = m_Contained.TryGetValue(applet, out container)
+				? new Control[] { container }
+				: m_Windows.Where(w => w.Applet == applet && w.Root != null).Reverse().Select(w => w.Root);
+			return roots.SelectMany(r => Own(r));
+		}
+
+		private IEnumerable<Control> Own(Control root)
+		{
+			foreach (Control child in root.Controls)
+			{
+				yield return child;
+				var ucc = child as UserControlContainer;
+				if (ucc != null && m_Contained.ContainsValue(ucc))
+					continue;
+				foreach (Control below in Own(child))
+					yield return below;
+			}
 		}
 
 		public IEnumerable<IValueControl> ValueControls(VisualApplet applet)
@@ -445,7 +541,7 @@ namespace Welririx.UI.Web
 		}
 
 		// After a request: the controls show the components again, and ControlValues holds every value.
-		private void Refresh(VisualApplet applet)
+		public void Refresh(VisualApplet applet)
 		{
 			Fill(applet);
 		}
@@ -459,6 +555,10 @@ namespace Welririx.UI.Web
 					continue;
 				applet.VContext.ControlValues[DecoratedName(applet, control.ID)] = ValueOf(control);
 			}
+			var search = applet as SearchApplet;
+			Grid grid = search == null ? null : Controls(applet).OfType<Grid>().FirstOrDefault();
+			if (grid != null)
+				applet.VContext.ControlValues[search.EditBoxGridName] = DecoratedName(applet, grid.ID);
 		}
 
 		#endregion

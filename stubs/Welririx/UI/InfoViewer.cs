@@ -28,6 +28,13 @@ namespace Welririx.UI.Web
 			throw new NotImplementedException();
 		}
 
+		// What the viewer does after the applet saved: the shown component is clean again.
+		public Result DefaultSaveRule()
+		{
+			IsClean = true;
+			return Result.Success;
+		}
+
 		public virtual Result InfoEditButtonClicked(string editID)
 		{
 			throw new NotImplementedException();

@@ -2,6 +2,7 @@
 // commands an applet sends to change what the window shows.
 using System;
 using System.Collections.Generic;
+using Welririx.Core;
 
 namespace Welririx.UI.Web.Controls
 {
@@ -10,6 +11,8 @@ namespace Welririx.UI.Web.Controls
 		private readonly List<PageCommand> m_Commands = new List<PageCommand>();
 
 		public string HeaderTitle { get; set; }
+		// The moniker of the applet the page belongs to.
+		public string Applet { get; set; }
 
 		public virtual string PageUrl
 		{
@@ -24,11 +27,12 @@ namespace Welririx.UI.Web.Controls
 		// The host carries out each command on the window when it is added.
 		public Action<PageCommand> CommandSink { get; set; }
 
-		public void AddCommand(PageCommand command)
+		public Result AddCommand(PageCommand command)
 		{
 			m_Commands.Add(command);
 			if (CommandSink != null)
 				CommandSink(command);
+			return Result.Success;
 		}
 	}
 
@@ -82,6 +86,11 @@ namespace Welririx.UI.Web.Controls
 
 	public class CmdSetInternalButtonDisabled : PageCommand
 	{
+		public CmdSetInternalButtonDisabled(string buttonID, bool disabled)
+			: this(null, buttonID, disabled)
+		{
+		}
+
 		public CmdSetInternalButtonDisabled(string controlID, string buttonID, bool disabled)
 		{
 			ControlID = controlID;
@@ -150,5 +159,18 @@ namespace Welririx.UI.Web.Controls
 
 	public class CmdUpdateRecordSuccess : PageCommand
 	{
+	}
+
+	// Shows another view (.ascx) in a UserControlContainer of the page.
+	public class CmdSwapView : PageCommand
+	{
+		public CmdSwapView(string containerID, string url)
+		{
+			ContainerID = containerID;
+			Url = url;
+		}
+
+		public string ContainerID { get; private set; }
+		public string Url { get; private set; }
 	}
 }

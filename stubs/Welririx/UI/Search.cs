@@ -20,6 +20,12 @@ namespace Welririx.Search
 		private const string c_Filter = "__SearchFilter";
 		private const string c_Callback = "__SearchCallback";
 
+		// The control value that holds the decorated name of the results grid.
+		public string EditBoxGridName
+		{
+			get { return VContext.InstanceId + "_GridName"; }
+		}
+
 		// Opens the search view; 'search' runs the search at once; 'filter' narrows every search.
 		public Result InitView(bool search, string path)
 		{

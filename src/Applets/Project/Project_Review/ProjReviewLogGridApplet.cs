@@ -92,7 +92,7 @@ namespace Welririx.CDR.Project {
 		#region ContainedGridApplet Methods
 		protected override Result InitialLoad() {
 			Result result = base.InitialLoad();
-			int appletID = ParentDelegate.AppletID;
+			string appletID = ParentDelegate.AppletID;
 			Welririx.UI.Web.Controls.Grid grdLog = (Welririx.UI.Web.Controls.Grid)FindControl(EventLogAppEventsGridID);
 			if (grdLog != null) {
 				result += SetAccessIdsFromRevType();

@@ -205,7 +205,7 @@ namespace Welririx.CDR.Project
         {
             // Get the base class's result for the first time in this lifecycle method.
             Result theResult = base.InitialLoad();
-            Int32 nAppID = ParentDelegate.AppletID;
+            String nAppID = ParentDelegate.AppletID;
             Grid grdId = (Grid)FindControl("gReviewProblems");
             if (grdId != null)
             {
