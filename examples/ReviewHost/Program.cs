@@ -49,14 +49,27 @@ namespace ReviewHost
 				case "open": return host.Open(rest[0], rest.Skip(1).Select(Value).ToArray());
 				case "set": return host.Type(rest[0], string.Join(" ", rest.Skip(1)));
 				case "select": return host.Select(rest[0], rest.Skip(1));
+				case "delete": return host.Delete(rest[0], rest.Skip(1));
+				case "add": return host.AddRow(rest[0], Cells(rest.Skip(1)));
+				case "edit": return host.EditRow(rest[0], rest[1], Cells(rest.Skip(2)));
 				case "call": return host.Call(rest[0], rest.Skip(1).Select(Value).ToArray());
 				case "return": return host.Return(rest.Select(Value).ToArray());
 				case "close": return host.CloseTop();
+				case "todo": return host.ToDo(rest[0]);
+				case "calendar":
+					return host.Calendar(rest[0], (DateTime)Value(rest[1]), (DateTime)Value(rest[2]), rest[3].Split(','),
+						rest.Contains("completed"), rest.Contains("unassigned"));
 				case "show":
 					Console.Write(host.Show());
 					return Result.Success;
 			}
 			throw new ArgumentException("Unknown command " + command);
+		}
+
+		// BIND=VALUE pairs of a grid row.
+		private static Dictionary<string, string> Cells(IEnumerable<string> pairs)
+		{
+			return pairs.Select(p => p.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "");
 		}
 
 		// Words of a line; a quoted word may hold spaces.

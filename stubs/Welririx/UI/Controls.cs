@@ -30,6 +30,8 @@ namespace Welririx.UI.Web.Controls
 		public bool ReadOnly { get; set; }
 		public bool HideAlways { get; set; }
 		public string ValidationMessage { get; set; }
+		// The handler of the look-up button beside the box.
+		public string OnPopup { get; set; }
 
 		public string Text
 		{

@@ -34,6 +34,10 @@ namespace Welririx.UI.Web
 		public EventDelegate OutsideCallback { get; set; }
 		public VisualApplet OutsideCaller { get; set; }
 		public List<string> Messages = new List<string>();
+		// What the server hands a handler of this window beyond the user's values (the to-do grid's
+		// ID, the calendar's items), and the server's own lines of the window (commands, items).
+		public List<object> Extras = new List<object>();
+		public Func<IEnumerable<string>> ServerLines { get; set; }
 		public Dictionary<string, string> ValidationMessages = new Dictionary<string, string>();
 	}
 
@@ -152,6 +156,21 @@ namespace Welririx.UI.Web
 		private static bool IsParams(ParameterInfo p)
 		{
 			return p.GetCustomAttributes(typeof(ParamArrayAttribute), false).Length > 0;
+		}
+
+		// The server's values a handler takes after the user's: those of the window of the applet.
+		private object[] WithExtras(VisualApplet applet, string method, object[] args)
+		{
+			Window window = m_Windows.LastOrDefault(w => w.Applet == applet);
+			if (window == null || window.Extras.Count == 0 || FindMethod(applet.GetType(), method, args) != null)
+				return args;
+			for (int n = 1; n <= window.Extras.Count; n++)
+			{
+				object[] longer = args.Concat(window.Extras.Take(n)).ToArray();
+				if (FindMethod(applet.GetType(), method, longer) != null)
+					return longer;
+			}
+			return args;
 		}
 
 		private static bool Fits(MethodInfo m, object[] args, bool exact)
@@ -582,11 +601,29 @@ namespace Welririx.UI.Web
 			return control;
 		}
 
+		// The applet whose view holds the control: a contained applet, else the window's.
+		private VisualApplet OwnerOf(Control control)
+		{
+			VisualApplet contained = m_Contained.Keys.FirstOrDefault(a => Controls(a).Contains(control));
+			return contained ?? ActiveWindow().Applet;
+		}
+
+		// The applets of the top window: its own, then those contained in it.
+		private IEnumerable<VisualApplet> TopApplets()
+		{
+			Window top = ActiveWindow();
+			var applets = new List<VisualApplet> { top.Applet };
+			for (int i = 0; i < applets.Count; i++)
+				applets.AddRange(ContainedApplets(applets[i]).Where(a => ViewLoader.All(top.Root).Contains(m_Contained[a])));
+			return applets;
+		}
+
 		// 'set': types a value into a control of the top window.
 		public Result Type(string id, string text)
 		{
 			Window top = ActiveWindow();
-			var control = TopControl(id) as IValueControl;
+			Control found = TopControl(id);
+			var control = found as IValueControl;
 			if (control == null)
 				throw new ArgumentException(id + " takes no typed value");
 			top.ValidationMessages.Remove(id);
@@ -600,7 +637,7 @@ namespace Welririx.UI.Web
 			else
 				control.Value = text;
 			m_Typed.Add(control);
-			UpdateControlValues(top.Applet);
+			UpdateControlValues(OwnerOf(found));
 			return Result.Success;
 		}
 
@@ -617,42 +654,186 @@ namespace Welririx.UI.Web
 			return text;
 		}
 
-		// 'select': selects rows of a grid of the top window by key.
-		public Result Select(string gridId, IEnumerable<string> keys)
+		private Grid TopGrid(string gridId)
 		{
 			var grid = TopControl(gridId) as Grid;
 			if (grid == null)
 				throw new ArgumentException(gridId + " is not a grid");
+			return grid;
+		}
+
+		private GridState.GridRow Row(Grid grid, string key)
+		{
+			GridState.GridRow row = grid.State.FindRow(key);
+			if (row == null)
+				throw new ArgumentException("No row " + key + " in " + grid.ID);
+			return row;
+		}
+
+		// 'select': selects rows of a grid of the top window by key; in a search popup, that is the choice.
+		public Result Select(string gridId, IEnumerable<string> keys)
+		{
+			Grid grid = TopGrid(gridId);
 			grid.State.SelectedRows.Clear();
 			foreach (string key in keys)
-			{
-				GridState.GridRow row = grid.State.FindRow(key);
-				if (row == null)
-					throw new ArgumentException("No row " + key + " in " + gridId);
-				grid.State.SelectedRows.Add(row);
-			}
+				grid.State.SelectedRows.Add(Row(grid, key));
 			Window top = Top;
 			if (top.SearchCallback != null)
 			{
 				m_Windows.Remove(top);
 				return RunCallback(top.Applet, top.SearchCallback, new object[] { grid.State });
 			}
-			UpdateControlValues(top.Applet);
+			UpdateControlValues(OwnerOf(grid));
 			return Result.Success;
 		}
 
-		// 'call': fires a handler of the top window's applet.
+		// 'delete': marks the rows deleted, then fires the grid's delete handler (else DeleteGridRows).
+		public Result Delete(string gridId, IEnumerable<string> keys)
+		{
+			Grid grid = TopGrid(gridId);
+			foreach (string key in keys)
+			{
+				GridState.GridRow row = Row(grid, key);
+				grid.State.Rows.Remove(row);
+				grid.State.SelectedRows.Remove(row);
+				grid.State.DeletedKeys.Add(row.Key);
+			}
+			return FireGrid(grid, grid.OnDelete, "DeleteGridRows");
+		}
+
+		// 'add': an inline row, its cells given as BIND=VALUE, then the grid's add handler.
+		public Result AddRow(string gridId, IDictionary<string, string> cells)
+		{
+			Grid grid = TopGrid(gridId);
+			GridState.GridRow row = grid.State.NewRow(column => CellValue(column, cells, null));
+			grid.State.Rows.Add(row);
+			grid.State.AddedRows.Add(row);
+			return FireGrid(grid, grid.OnAdd, null);
+		}
+
+		// 'edit': changes cells of a row, then the grid's change handler.
+		public Result EditRow(string gridId, string key, IDictionary<string, string> cells)
+		{
+			Grid grid = TopGrid(gridId);
+			GridState.GridRow row = Row(grid, key);
+			foreach (GridState.GridCell cell in row.Cells)
+				cell.Value = CellValue(cell.Column, cells, cell.Value);
+			grid.State.UpdatedRows.Add(row);
+			return FireGrid(grid, grid.OnChange, null);
+		}
+
+		private static object CellValue(GridColumn column, IDictionary<string, string> cells, object old)
+		{
+			string text;
+			if ((column.Bind != null && cells.TryGetValue(column.Bind, out text)) || (column.ID != null && cells.TryGetValue(column.ID, out text)))
+				return ParseValue(text);
+			return old;
+		}
+
+		private Result FireGrid(Grid grid, string handler, string fallback)
+		{
+			VisualApplet owner = OwnerOf(grid);
+			UpdateControlValues(owner);
+			Result result;
+			if (!string.IsNullOrEmpty(handler))
+				result = Fire(owner, handler, new object[0]);
+			else if (fallback != null)
+				result = Fire(owner, fallback, new object[] { grid.State });
+			else
+				throw new InvalidOperationException(grid.ID + " has no handler for that");
+			grid.State.AddedRows.Clear();
+			grid.State.UpdatedRows.Clear();
+			grid.State.DeletedKeys.Clear();
+			return result;
+		}
+
+		// 'call': fires a handler of the top window's applet (or of an applet contained in its view).
 		public Result Call(string method, object[] args)
 		{
-			Window top = ActiveWindow();
-			top.Messages.Clear();
-			VisualApplet applet = top.Applet;
-			applet.VContext.SourceID = null;
+			VisualApplet applet = TopApplets().FirstOrDefault(a => FindMethod(a.GetType(), method, args) != null) ?? ActiveWindow().Applet;
+			applet.VContext.SourceID = SourceOf(applet, method);
+			return Fire(applet, method, WithExtras(applet, method, args));
+		}
+
+		// The control a handler belongs to, as the server names it in SourceID: the edit box whose
+		// popup it is, the button or menu item it is clicked from, or the tab pane of a tab.
+		private string SourceOf(VisualApplet applet, string method)
+		{
+			foreach (Control control in Controls(applet))
+			{
+				var box = control as EditBox;
+				var button = control as Button;
+				var item = control as DropDownItem;
+				var tab = control as TabPage;
+				if ((box != null && box.OnPopup == method) || (button != null && button.OnClick == method) || (item != null && item.OnClick == method))
+					return DecoratedName(applet, control.ID);
+				if (tab != null && (tab.OnClick == method || tab.Method == method) && tab.Parent != null)
+					return DecoratedName(applet, tab.Parent.ID);
+			}
+			return null;
+		}
+
+		private Result Fire(VisualApplet applet, string method, object[] args)
+		{
+			ActiveWindow().Messages.Clear();
 			foreach (IValueControl typed in m_Typed.ToList())
-				Push(applet, typed);
+				Push(OwnerOf((Control)typed), typed);
 			m_Typed.Clear();
-			UpdateControlValues(applet);
+			foreach (VisualApplet a in TopApplets())
+				UpdateControlValues(a);
 			return Invoke(applet, method, args);
+		}
+
+		#endregion
+
+		#region To-do list and calendar
+
+		// 'todo': the server's to-do list: a grid handed to the applet, its rows and its action commands.
+		public Result ToDo(string moniker)
+		{
+			VisualApplet applet = Create(moniker, null);
+			var todo = applet as IToDoList;
+			if (todo == null)
+				throw new ArgumentException(moniker + " is no to-do list");
+			var page = new Page();
+			var grid = new Grid { ID = "gToDo" };
+			page.Controls.Add(grid);
+			var window = new Window { Applet = applet, Title = "To Do List", Root = page, ViewFile = "(to-do list)" };
+			page.CommandSink = command => Apply(window, command);
+			applet.VContext.Page = page;
+			m_Windows.Add(window);
+			string gridId = DecoratedName(applet, grid.ID);
+			var parameters = new System.Collections.Specialized.StringDictionary();
+			var commands = new MenuCommandCollection();
+			Result result = todo.SetToDoListGridId(gridId);
+			result += todo.InitializeToDoListGrid(grid, CurrentUser, parameters);
+			result += todo.PopulateToDoListActionCommands(commands);
+			window.Extras.Add(gridId);
+			window.ServerLines = () => commands.Select(c => "command: " + c.Text + " -> call " + c.Handler);
+			grid.State.Reload = state => todo.UpdateToDoListGrid(gridId, state, CurrentUser, parameters);
+			UpdateControlValues(applet);
+			return result;
+		}
+
+		// 'calendar': the server's calendar of the range for those employees, filled by the populator.
+		public Result Calendar(string moniker, DateTime from, DateTime to, string[] employees, bool showCompleted, bool showUnassigned)
+		{
+			VisualApplet applet = Create(moniker, null);
+			var populator = applet as Welririx.Core.Calendar.ICalendarPopulator;
+			if (populator == null)
+				throw new ArgumentException(moniker + " is no calendar populator");
+			var summary = new CalendarItems(from, to);
+			var detail = new CalendarItems(from, to);
+			var page = new Page();
+			var window = new Window { Applet = applet, Title = "Calendar " + Format(from) + " to " + Format(to), Root = page, ViewFile = "(calendar)" };
+			page.CommandSink = command => Apply(window, command);
+			applet.VContext.Page = page;
+			m_Windows.Add(window);
+			Result result = populator.GetSummaryCalendarItems(summary, employees, showCompleted, showUnassigned);
+			result += populator.GetDetailCalendarItems(detail, employees, showCompleted, showUnassigned);
+			window.Extras.Add(detail);
+			window.ServerLines = () => summary.Lines().Concat(detail.Lines());
+			return result;
 		}
 
 		#endregion
@@ -753,6 +934,9 @@ namespace Welririx.UI.Web
 					foreach (Control control in ViewLoader.All(window.Root).Where(Shown))
 						ShowControl(text, control);
 				}
+				if (window.ServerLines != null)
+					foreach (string line in window.ServerLines())
+						text.AppendLine("  " + line);
 				foreach (var message in window.ValidationMessages)
 					text.AppendLine("  validation " + message.Key + ": " + message.Value);
 				foreach (string message in window.Messages)
@@ -822,5 +1006,60 @@ namespace Welririx.UI.Web
 		}
 
 		#endregion
+	}
+
+	// The server's calendar item lists.
+	public class CalendarItems : Welririx.Core.Calendar.ISummaryCalendarItemCollection, Welririx.Core.Calendar.IDetailCalendarItemCollection
+	{
+		private readonly List<Welririx.Core.Calendar.SummaryCalendarItem> m_Summary = new List<Welririx.Core.Calendar.SummaryCalendarItem>();
+		private readonly List<Welririx.Core.Calendar.DetailCalendarItem> m_Detail = new List<Welririx.Core.Calendar.DetailCalendarItem>();
+		private readonly Dictionary<string, bool> m_CanReschedule = new Dictionary<string, bool>();
+
+		public CalendarItems(DateTime begin, DateTime end)
+		{
+			BeginRange = begin;
+			EndRange = end;
+		}
+
+		public DateTime BeginRange { get; private set; }
+		public DateTime EndRange { get; private set; }
+
+		public IList<Welririx.Core.Calendar.SummaryCalendarItem> Summary
+		{
+			get { return m_Summary; }
+		}
+
+		public IList<Welririx.Core.Calendar.DetailCalendarItem> Detail
+		{
+			get { return m_Detail; }
+		}
+
+		public void Add(Welririx.Core.Calendar.SummaryCalendarItem item)
+		{
+			m_Summary.Add(item);
+		}
+
+		public void Add(Welririx.Core.Calendar.DetailCalendarItem item)
+		{
+			m_Detail.RemoveAll(d => d.Key == item.Key);
+			m_Detail.Add(item);
+		}
+
+		public void SetCanReschedule(bool canReschedule, string type)
+		{
+			m_CanReschedule[type ?? ""] = canReschedule;
+		}
+
+		public IEnumerable<string> Lines()
+		{
+			foreach (var item in m_Summary.OrderBy(i => i.Date))
+				yield return "day " + AppletHost.Format(item.Date) + ": " + item.Caption;
+			foreach (var item in m_Detail.OrderBy(i => i.Start).ThenBy(i => i.Key))
+			{
+				bool canReschedule;
+				bool movable = item.CanReschedule || (m_CanReschedule.TryGetValue(item.Type ?? "", out canReschedule) && canReschedule);
+				yield return "item " + item.Key + " " + AppletHost.Format(item.Start) + " " + item.EmployeeId + " " + item.Type + ": " + item.Description + (movable ? " (can reschedule)" : "");
+			}
+		}
 	}
 }
