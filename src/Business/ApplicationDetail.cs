@@ -42,15 +42,8 @@ namespace Welririx.CDR.Project
 
 	#region IApplicationDetailCollection
 
-	public interface IApplicationDetailCollection : IComponentCollection, IEnumerable<IApplicationDetail>
+	public interface IApplicationDetailCollection : IComponentCollection<IApplicationDetail>
 	{
-		IApplicationDetail this[int index] { get; }
-		Result Add(IApplicationDetail item);
-		Result Clear();
-		Result Load();
-		Result Load(DBOperativeCollection wheres);
-		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
-		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
 	}
 
 	#endregion
@@ -60,17 +53,6 @@ namespace Welririx.CDR.Project
 	public class ApplicationDetailCollection : ComponentCollection<IApplicationDetail>, IApplicationDetailCollection
 	{
 
-		public new Result Add(IApplicationDetail item)
-		{
-			base.Add(item);
-			return Result.Success;
-		}
-
-		public new Result Clear()
-		{
-			base.Clear();
-			return Result.Success;
-		}
 	}
 
 	#endregion

@@ -46,15 +46,8 @@ namespace Welririx.CDR.Project
 
 	#region ICodeViolationCollection
 
-	public interface ICodeViolationCollection : IComponentCollection, IEnumerable<ICodeViolation>
+	public interface ICodeViolationCollection : IComponentCollection<ICodeViolation>
 	{
-		ICodeViolation this[int index] { get; }
-		Result Add(ICodeViolation item);
-		Result Clear();
-		Result Load();
-		Result Load(DBOperativeCollection wheres);
-		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
-		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
 	}
 
 	#endregion
@@ -64,17 +57,6 @@ namespace Welririx.CDR.Project
 	public class CodeViolationCollection : ComponentCollection<ICodeViolation>, ICodeViolationCollection
 	{
 
-		public new Result Add(ICodeViolation item)
-		{
-			base.Add(item);
-			return Result.Success;
-		}
-
-		public new Result Clear()
-		{
-			base.Clear();
-			return Result.Success;
-		}
 	}
 
 	#endregion

@@ -31,7 +31,6 @@ namespace Welririx.CDR.Project
 		public int ConstraintKey { get { return Get<int>(); } set { Set(value); } }
 		public CDRConstraintsEnum Setting { get { return Get<CDRConstraintsEnum>(); } set { Set(value); } }
 
-
 		// Loads the first constraint the operatives select.
 		public Result Load(DBOperativeCollection wheres)
 		{
@@ -48,15 +47,8 @@ namespace Welririx.CDR.Project
 
 	#region IConstraintCollection
 
-	public interface IConstraintCollection : IComponentCollection, IEnumerable<IConstraint>
+	public interface IConstraintCollection : IComponentCollection<IConstraint>
 	{
-		IConstraint this[int index] { get; }
-		Result Add(IConstraint item);
-		Result Clear();
-		Result Load();
-		Result Load(DBOperativeCollection wheres);
-		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
-		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
 	}
 
 	#endregion
@@ -66,17 +58,6 @@ namespace Welririx.CDR.Project
 	public class ConstraintCollection : ComponentCollection<IConstraint>, IConstraintCollection
 	{
 
-		public new Result Add(IConstraint item)
-		{
-			base.Add(item);
-			return Result.Success;
-		}
-
-		public new Result Clear()
-		{
-			base.Clear();
-			return Result.Success;
-		}
 	}
 
 	#endregion

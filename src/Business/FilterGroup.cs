@@ -37,16 +37,9 @@ namespace Welririx.CDR.Project
 
 	#region IFilterGroupCollection
 
-	public interface IFilterGroupCollection : IComponentCollection, IEnumerable<IFilterGroup>
+	public interface IFilterGroupCollection : IComponentCollection<IFilterGroup>
 	{
-		IFilterGroup this[int index] { get; }
 		Result FindByKey(object key, ref IFilterGroup existing);
-		Result Add(IFilterGroup item);
-		Result Clear();
-		Result Load();
-		Result Load(DBOperativeCollection wheres);
-		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
-		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
 	}
 
 	#endregion
@@ -55,18 +48,6 @@ namespace Welririx.CDR.Project
 
 	public class FilterGroupCollection : ComponentCollection<IFilterGroup>, IFilterGroupCollection
 	{
-
-		public new Result Add(IFilterGroup item)
-		{
-			base.Add(item);
-			return Result.Success;
-		}
-
-		public new Result Clear()
-		{
-			base.Clear();
-			return Result.Success;
-		}
 
 		// The member of this collection with that key, or null.
 		public Result FindByKey(object key, ref IFilterGroup existing)
@@ -111,15 +92,8 @@ namespace Welririx.CDR.Project
 
 	#region IReviewResultGroupLinkCollection
 
-	public interface IReviewResultGroupLinkCollection : IComponentCollection, IEnumerable<IReviewResultGroupLink>
+	public interface IReviewResultGroupLinkCollection : IComponentCollection<IReviewResultGroupLink>
 	{
-		IReviewResultGroupLink this[int index] { get; }
-		Result Add(IReviewResultGroupLink item);
-		Result Clear();
-		Result Load();
-		Result Load(DBOperativeCollection wheres);
-		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
-		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
 	}
 
 	#endregion
@@ -129,17 +103,6 @@ namespace Welririx.CDR.Project
 	public class ReviewResultGroupLinkCollection : ComponentCollection<IReviewResultGroupLink>, IReviewResultGroupLinkCollection
 	{
 
-		public new Result Add(IReviewResultGroupLink item)
-		{
-			base.Add(item);
-			return Result.Success;
-		}
-
-		public new Result Clear()
-		{
-			base.Clear();
-			return Result.Success;
-		}
 	}
 
 	#endregion

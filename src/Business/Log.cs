@@ -51,7 +51,6 @@ namespace Welririx.CDR.Project
 
 		#region Methods
 
-
 		public Result AddLog()
 		{
 			return Add();
@@ -74,17 +73,10 @@ namespace Welririx.CDR.Project
 
 	#region ILogCollection
 
-	public interface ILogCollection : IComponentCollection, IEnumerable<ILog>
+	public interface ILogCollection : IComponentCollection<ILog>
 	{
-		ILog this[int index] { get; }
 		int ProjectApplication { get; set; }
 		int Review { get; set; }
-		Result Add(ILog item);
-		Result Clear();
-		Result Load();
-		Result Load(DBOperativeCollection wheres);
-		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
-		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
 	}
 
 	#endregion
@@ -95,18 +87,6 @@ namespace Welririx.CDR.Project
 	{
 		public int ProjectApplication { get; set; }
 		public int Review { get; set; }
-
-		public new Result Add(ILog item)
-		{
-			base.Add(item);
-			return Result.Success;
-		}
-
-		public new Result Clear()
-		{
-			base.Clear();
-			return Result.Success;
-		}
 
 		public override Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts)
 		{

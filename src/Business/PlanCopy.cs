@@ -79,15 +79,8 @@ namespace Welririx.CDR.Project
 
 	#region IPlanCopyCollection
 
-	public interface IPlanCopyCollection : IComponentCollection, IEnumerable<IPlanCopy>
+	public interface IPlanCopyCollection : IComponentCollection<IPlanCopy>
 	{
-		IPlanCopy this[int index] { get; }
-		Result Add(IPlanCopy item);
-		Result Clear();
-		Result Load();
-		Result Load(DBOperativeCollection wheres);
-		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
-		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
 	}
 
 	#endregion
@@ -97,17 +90,6 @@ namespace Welririx.CDR.Project
 	public class PlanCopyCollection : ComponentCollection<IPlanCopy>, IPlanCopyCollection
 	{
 
-		public new Result Add(IPlanCopy item)
-		{
-			base.Add(item);
-			return Result.Success;
-		}
-
-		public new Result Clear()
-		{
-			base.Clear();
-			return Result.Success;
-		}
 	}
 
 	#endregion

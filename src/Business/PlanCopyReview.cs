@@ -37,7 +37,6 @@ namespace Welririx.CDR.Project
 
 		#region Methods
 
-
 		// Ties the plan copy to the review.
 		public Result AssignReview()
 		{
@@ -62,17 +61,10 @@ namespace Welririx.CDR.Project
 
 	#region IPlanCopyReviewCollection
 
-	public interface IPlanCopyReviewCollection : IComponentCollection, IEnumerable<IPlanCopyReview>
+	public interface IPlanCopyReviewCollection : IComponentCollection<IPlanCopyReview>
 	{
-		IPlanCopyReview this[int index] { get; }
 		int Review { get; set; }
 		int PlanCopy { get; set; }
-		Result Add(IPlanCopyReview item);
-		Result Clear();
-		Result Load();
-		Result Load(DBOperativeCollection wheres);
-		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
-		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
 	}
 
 	#endregion
@@ -83,18 +75,6 @@ namespace Welririx.CDR.Project
 	{
 		public int Review { get; set; }
 		public int PlanCopy { get; set; }
-
-		public new Result Add(IPlanCopyReview item)
-		{
-			base.Add(item);
-			return Result.Success;
-		}
-
-		public new Result Clear()
-		{
-			base.Clear();
-			return Result.Success;
-		}
 
 		public override Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts)
 		{

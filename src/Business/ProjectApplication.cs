@@ -139,15 +139,8 @@ namespace Welririx.CDR.Project
 
 	#region IProjectApplicationCollection
 
-	public interface IProjectApplicationCollection : IComponentCollection, IEnumerable<IProjectApplication>
+	public interface IProjectApplicationCollection : IComponentCollection<IProjectApplication>
 	{
-		IProjectApplication this[int index] { get; }
-		Result Add(IProjectApplication item);
-		Result Clear();
-		Result Load();
-		Result Load(DBOperativeCollection wheres);
-		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
-		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
 	}
 
 	#endregion
@@ -157,17 +150,6 @@ namespace Welririx.CDR.Project
 	public class ProjectApplicationCollection : ComponentCollection<IProjectApplication>, IProjectApplicationCollection
 	{
 
-		public new Result Add(IProjectApplication item)
-		{
-			base.Add(item);
-			return Result.Success;
-		}
-
-		public new Result Clear()
-		{
-			base.Clear();
-			return Result.Success;
-		}
 	}
 
 	#endregion

@@ -116,7 +116,6 @@ namespace Welririx.CDR.Project
 
 		#region Methods
 
-
 		public Result AssignReview(IEmployee employee)
 		{
 			AssignedTo = employee;
@@ -218,16 +217,10 @@ namespace Welririx.CDR.Project
 
 	#region IReviewCollection
 
-	public interface IReviewCollection : IComponentCollection, IEnumerable<IReview>
+	public interface IReviewCollection : IComponentCollection<IReview>
 	{
-		IReview this[int index] { get; }
 		int ProjectApplication { get; set; }
 		Result Add(IReview review);
-		Result Clear();
-		Result Load();
-		Result Load(DBOperativeCollection wheres);
-		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
-		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
 	}
 
 	#endregion
@@ -238,18 +231,6 @@ namespace Welririx.CDR.Project
 	{
 		// Where set, Load reads only the reviews of this project application.
 		public int ProjectApplication { get; set; }
-
-		public new Result Add(IReview item)
-		{
-			base.Add(item);
-			return Result.Success;
-		}
-
-		public new Result Clear()
-		{
-			base.Clear();
-			return Result.Success;
-		}
 
 		public override Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts)
 		{

@@ -33,15 +33,8 @@ namespace Welririx.CDR.Project
 
 	#region IReviewAttachmentCollection
 
-	public interface IReviewAttachmentCollection : IComponentCollection, IEnumerable<IReviewAttachment>
+	public interface IReviewAttachmentCollection : IComponentCollection<IReviewAttachment>
 	{
-		IReviewAttachment this[int index] { get; }
-		Result Add(IReviewAttachment item);
-		Result Clear();
-		Result Load();
-		Result Load(DBOperativeCollection wheres);
-		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
-		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
 	}
 
 	#endregion
@@ -51,17 +44,6 @@ namespace Welririx.CDR.Project
 	public class ReviewAttachmentCollection : ComponentCollection<IReviewAttachment>, IReviewAttachmentCollection
 	{
 
-		public new Result Add(IReviewAttachment item)
-		{
-			base.Add(item);
-			return Result.Success;
-		}
-
-		public new Result Clear()
-		{
-			base.Clear();
-			return Result.Success;
-		}
 	}
 
 	#endregion

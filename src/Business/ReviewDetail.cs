@@ -55,15 +55,8 @@ namespace Welririx.CDR.Project
 
 	#region IReviewDetailCollection
 
-	public interface IReviewDetailCollection : IComponentCollection, IEnumerable<IReviewDetail>
+	public interface IReviewDetailCollection : IComponentCollection<IReviewDetail>
 	{
-		IReviewDetail this[int index] { get; }
-		Result Add(IReviewDetail item);
-		Result Clear();
-		Result Load();
-		Result Load(DBOperativeCollection wheres);
-		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
-		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
 	}
 
 	#endregion
@@ -73,17 +66,6 @@ namespace Welririx.CDR.Project
 	public class ReviewDetailCollection : ComponentCollection<IReviewDetail>, IReviewDetailCollection
 	{
 
-		public new Result Add(IReviewDetail item)
-		{
-			base.Add(item);
-			return Result.Success;
-		}
-
-		public new Result Clear()
-		{
-			base.Clear();
-			return Result.Success;
-		}
 	}
 
 	#endregion
@@ -148,16 +130,9 @@ namespace Welririx.CDR.Project
 
 	#region IReviewDetailLogCollection
 
-	public interface IReviewDetailLogCollection : IComponentCollection, IEnumerable<IReviewDetailLog>
+	public interface IReviewDetailLogCollection : IComponentCollection<IReviewDetailLog>
 	{
-		IReviewDetailLog this[int index] { get; }
 		int ReviewDetail { get; set; }
-		Result Add(IReviewDetailLog item);
-		Result Clear();
-		Result Load();
-		Result Load(DBOperativeCollection wheres);
-		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
-		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
 	}
 
 	#endregion
@@ -167,18 +142,6 @@ namespace Welririx.CDR.Project
 	public class ReviewDetailLogCollection : ComponentCollection<IReviewDetailLog>, IReviewDetailLogCollection
 	{
 		public int ReviewDetail { get; set; }
-
-		public new Result Add(IReviewDetailLog item)
-		{
-			base.Add(item);
-			return Result.Success;
-		}
-
-		public new Result Clear()
-		{
-			base.Clear();
-			return Result.Success;
-		}
 
 		public override Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts)
 		{

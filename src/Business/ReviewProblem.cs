@@ -119,18 +119,11 @@ namespace Welririx.CDR.Project
 
 	#region IReviewProblemCollection
 
-	public interface IReviewProblemCollection : IComponentCollection, IEnumerable<IReviewProblem>
+	public interface IReviewProblemCollection : IComponentCollection<IReviewProblem>
 	{
-		IReviewProblem this[int index] { get; }
 		int Review { get; set; }
-		Result Add(IReviewProblem item);
-		Result Clear();
 		Result ManageBulkAddReviewProblems();
 		Result ManageBulkUpdateReviewProblems();
-		Result Load();
-		Result Load(DBOperativeCollection wheres);
-		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
-		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
 	}
 
 	#endregion
@@ -140,18 +133,6 @@ namespace Welririx.CDR.Project
 	public class ReviewProblemCollection : ComponentCollection<IReviewProblem>, IReviewProblemCollection
 	{
 		public int Review { get; set; }
-
-		public new Result Add(IReviewProblem item)
-		{
-			base.Add(item);
-			return Result.Success;
-		}
-
-		public new Result Clear()
-		{
-			base.Clear();
-			return Result.Success;
-		}
 
 		public override Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts)
 		{

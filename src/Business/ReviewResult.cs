@@ -54,16 +54,9 @@ namespace Welririx.CDR.Project
 
 	#region IReviewResultCollection
 
-	public interface IReviewResultCollection : IComponentCollection, IEnumerable<IReviewResult>
+	public interface IReviewResultCollection : IComponentCollection<IReviewResult>
 	{
-		IReviewResult this[int index] { get; }
 		Result FindByKey(object key, ref IReviewResult existing);
-		Result Add(IReviewResult item);
-		Result Clear();
-		Result Load();
-		Result Load(DBOperativeCollection wheres);
-		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
-		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
 	}
 
 	#endregion
@@ -72,18 +65,6 @@ namespace Welririx.CDR.Project
 
 	public class ReviewResultCollection : ComponentCollection<IReviewResult>, IReviewResultCollection
 	{
-
-		public new Result Add(IReviewResult item)
-		{
-			base.Add(item);
-			return Result.Success;
-		}
-
-		public new Result Clear()
-		{
-			base.Clear();
-			return Result.Success;
-		}
 
 		// The member of this collection with that key, or null.
 		public Result FindByKey(object key, ref IReviewResult existing)

@@ -66,16 +66,9 @@ namespace Welririx.CDR.Project
 
 	#region IReviewTypeCollection
 
-	public interface IReviewTypeCollection : IComponentCollection, IEnumerable<IReviewType>
+	public interface IReviewTypeCollection : IComponentCollection<IReviewType>
 	{
-		IReviewType this[int index] { get; }
 		Result FindByKey(object key, ref IReviewType existing);
-		Result Add(IReviewType item);
-		Result Clear();
-		Result Load();
-		Result Load(DBOperativeCollection wheres);
-		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
-		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
 	}
 
 	#endregion
@@ -84,18 +77,6 @@ namespace Welririx.CDR.Project
 
 	public class ReviewTypeCollection : ComponentCollection<IReviewType>, IReviewTypeCollection
 	{
-
-		public new Result Add(IReviewType item)
-		{
-			base.Add(item);
-			return Result.Success;
-		}
-
-		public new Result Clear()
-		{
-			base.Clear();
-			return Result.Success;
-		}
 
 		// The member of this collection with that key, or null.
 		public Result FindByKey(object key, ref IReviewType existing)

@@ -261,8 +261,18 @@ namespace Welririx.Core.Business
 		void LoadWhere(Func<BusinessComponent, bool> filter);
 	}
 
+	public interface IComponentCollection<T> : IComponentCollection, IEnumerable<T>
+	{
+		T this[int index] { get; }
+		Result Add(T item);
+		Result Load();
+		Result Load(DBOperativeCollection wheres);
+		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
+		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
+	}
+
 	// A list of components of one table, loaded by operatives evaluated against each row.
-	public abstract class ComponentCollection<T> : IComponentCollection, IEnumerable<T> where T : class
+	public abstract class ComponentCollection<T> : IComponentCollection<T> where T : class
 	{
 		protected List<T> m_Items = new List<T>();
 
@@ -291,9 +301,10 @@ namespace Welririx.Core.Business
 			get { return m_Items[index]; }
 		}
 
-		public virtual void Add(T item)
+		public virtual Result Add(T item)
 		{
 			m_Items.Add(item);
+			return Result.Success;
 		}
 
 		public virtual bool Remove(T item)
