@@ -130,7 +130,7 @@ namespace Welririx.Core.Data
 					return IsBlank(value) ? !isNull : isNull || CompareValues(actual, value) != 0;
 				case ComparisonOperator.InCollection:
 				case ComparisonOperator.NotIn:
-					bool found = Items(value).Any(v => !isNull && CompareValues(actual, PropertyPaths.Plain(v)) == 0);
+					bool found = Items(value).Any(v => isNull ? IsBlank(v) : !IsBlank(v) && CompareValues(actual, PropertyPaths.Plain(v)) == 0);
 					return op == ComparisonOperator.InCollection ? found : !found;
 				case ComparisonOperator.Like:
 					return !isNull && Regex.IsMatch(Convert.ToString(actual, CultureInfo.InvariantCulture), LikePattern(Convert.ToString(value)), RegexOptions.IgnoreCase);

@@ -822,8 +822,10 @@ namespace Welririx.UI.Web
 			var populator = applet as Welririx.Core.Calendar.ICalendarPopulator;
 			if (populator == null)
 				throw new ArgumentException(moniker + " is no calendar populator");
-			var summary = new CalendarItems(from, to);
-			var detail = new CalendarItems(from, to);
+			// The range takes in the whole of its last day.
+			DateTime end = to.Date.AddDays(1).AddSeconds(-1);
+			var summary = new CalendarItems(from.Date, end);
+			var detail = new CalendarItems(from.Date, end);
 			var page = new Page();
 			var window = new Window { Applet = applet, Title = "Calendar " + Format(from) + " to " + Format(to), Root = page, ViewFile = "(calendar)" };
 			page.CommandSink = command => Apply(window, command);
