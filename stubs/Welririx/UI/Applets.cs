@@ -177,10 +177,10 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
-		// A grid's delete: the host calls it with the grid state whose DeletedKeys the user marked.
+		// A grid's delete: the rows of DeletedKeys go from the collection the grid is bound to.
 		protected virtual Result DeleteGridRows(GridState gridState)
 		{
-			return Result.Success;
+			return Host.DeleteBoundRows(this, gridState);
 		}
 
 		public virtual Result InitView()
@@ -199,9 +199,10 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
+		// Runs after a part of the view (a tab's content) is loaded.
 		protected virtual Result InitialLoad(string id)
 		{
-			return InitialLoad();
+			return Result.Success;
 		}
 
 		internal Result RunInitialLoad(string id)

@@ -34,6 +34,8 @@ namespace Welririx.UI.Web
 		public EventDelegate OutsideCallback { get; set; }
 		public VisualApplet OutsideCaller { get; set; }
 		public List<string> Messages = new List<string>();
+		// The controls an info viewer's edit opened.
+		public List<System.Web.UI.WebControls.WebControl> Editing = new List<System.Web.UI.WebControls.WebControl>();
 		// What the server hands a handler of this window beyond the user's values (the to-do grid's
 		// ID, the calendar's items), and the server's own lines of the window (commands, items).
 		public List<object> Extras = new List<object>();
@@ -146,11 +148,17 @@ namespace Welririx.UI.Web
 			return result + (returned as Result ?? Result.Success);
 		}
 
+		// The overload the values fit best: the same types, then assignable ones, then a params array,
+		// then values that convert.
 		private static MethodInfo FindMethod(Type type, string name, object[] args)
 		{
 			var methods = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
 				.Where(m => m.Name == name).ToList();
-			return methods.FirstOrDefault(m => Fits(m, args, true)) ?? methods.FirstOrDefault(m => Fits(m, args, false));
+			Func<MethodInfo, bool> plain = m => !(m.GetParameters().Length == 1 && IsParams(m.GetParameters()[0]));
+			return methods.FirstOrDefault(m => plain(m) && Fits(m, args, true) && m.GetParameters().Select((p, i) => args[i] == null || p.ParameterType == args[i].GetType()).All(b => b))
+				?? methods.FirstOrDefault(m => plain(m) && Fits(m, args, true))
+				?? methods.FirstOrDefault(m => !plain(m))
+				?? methods.FirstOrDefault(m => Fits(m, args, false));
 		}
 
 		private static bool IsParams(ParameterInfo p)
@@ -373,6 +381,43 @@ namespace Welririx.UI.Web
 				Fill(child);
 				result += child.RunInitialLoad(null);
 				Refresh(child);
+			}
+			return result;
+		}
+
+		public Result RunInitialLoad(VisualApplet applet, string id)
+		{
+			Result result = applet.RunInitialLoad(id);
+			Refresh(applet);
+			return result;
+		}
+
+		public Result BeginEdit(VisualApplet applet, Control area)
+		{
+			Window window = m_Windows.LastOrDefault(w => w.Applet == applet);
+			if (window == null)
+				return Result.NoDataFound;
+			IEnumerable<Control> controls = area == null ? Controls(applet) : new[] { area }.Concat(Own(area));
+			foreach (var control in controls.OfType<IValueControl>().OfType<System.Web.UI.WebControls.WebControl>().Where(c => !c.Enabled))
+			{
+				control.Enabled = true;
+				window.Editing.Add(control);
+			}
+			return Result.Success;
+		}
+
+		// The rows of DeletedKeys go from the collection the grid is bound to.
+		public Result DeleteBoundRows(VisualApplet applet, GridState state)
+		{
+			if (string.IsNullOrEmpty(state.Grid.Bind) || Resolve(applet, state.Grid.Bind) == null)
+				return Result.NoDataFound;
+			var items = Eval(applet, state.Grid.Bind) as IEnumerable;
+			Result result = Result.Success;
+			foreach (object key in state.DeletedKeys)
+			{
+				var item = items == null ? null : items.OfType<IComponent>().FirstOrDefault(c => Convert.ToString(c.Key, CultureInfo.InvariantCulture) == Convert.ToString(key, CultureInfo.InvariantCulture));
+				if (item != null)
+					result += item.Delete();
 			}
 			return result;
 		}
@@ -905,6 +950,13 @@ namespace Welririx.UI.Web
 					button.Enabled = !disabled.Disabled;
 				return;
 			}
+			if (command is CmdUpdateRecordSuccess)
+			{
+				foreach (var control in window.Editing)
+					control.Enabled = false;
+				window.Editing.Clear();
+				return;
+			}
 			var box = command as CmdShowMessageBox;
 			if (box != null)
 				window.Messages.Add(box.Message);
@@ -955,11 +1007,18 @@ namespace Welririx.UI.Web
 			return (window.Title ?? "") + " [" + name + (window.Modal ? ", modal" : "") + "]";
 		}
 
+		// Visible, and not inside a tab page other than its pane's selected one (else the first with content).
 		private static bool Shown(Control control)
 		{
 			for (Control c = control; c != null; c = c.Parent)
+			{
 				if (!c.Visible)
 					return false;
+				var page = c.Parent as TabPage;
+				var pane = page == null ? null : page.Parent as TabPane;
+				if (pane != null && page.ID != (pane.SelectedTab ?? pane.Pages.Where(p => p.Visible && p.Controls.Count > 0).Select(p => p.ID).FirstOrDefault()))
+					return false;
+			}
 			return true;
 		}
 
