@@ -96,7 +96,8 @@ namespace ReviewHost
 			{
 				var comp = (IComponent)ServerApplication.NewComponent("Welririx.CDR.Project." + component.Groups[1].Value, null, null);
 				comp.Key = component.Groups[2].Value;
-				if (!comp.LoadByKey().IsSuccess)
+				Result loaded = comp.LoadByKey();
+				if (!loaded.IsSuccess || loaded.IsNoDataFound)
 					throw new ArgumentException("No " + word);
 				return comp;
 			}

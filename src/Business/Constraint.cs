@@ -36,7 +36,7 @@ namespace Welririx.CDR.Project
 		{
 			var all = (IConstraintCollection)ServerApplication.NewComponent(typeof(IConstraintCollection), CurrentUser);
 			Result result = all.Load(wheres);
-			if (!result.IsSuccess)
+			if (!result.IsSuccess || result.IsNoDataFound)
 				return result;
 			Key = all[0].Key;
 			return LoadByKey();

@@ -105,7 +105,7 @@ namespace Welririx.CDR.Project
 			var ops = new DBOperativeCollection();
 			ops.Add<IProjectApplication>(a => string.Equals(a.ApplicationNumber.Trim(), (applicationNumber ?? "").Trim(), StringComparison.OrdinalIgnoreCase));
 			Result result = all.Load(ops);
-			if (!result.IsSuccess)
+			if (!result.IsSuccess || result.IsNoDataFound)
 				return result;
 			Key = all[0].Key;
 			return LoadByKey();

@@ -55,7 +55,7 @@ namespace Welririx.CDR.Project
 			ops.Add<IReviewType>(t => string.Equals(t.Code.Trim(), code, StringComparison.OrdinalIgnoreCase)
 				&& (!HasKey(applicationType) || t.ApplicationType.ApplicationTypeKey == applicationType));
 			Result result = all.Load(ops);
-			if (!result.IsSuccess)
+			if (!result.IsSuccess || result.IsNoDataFound)
 				return result;
 			Key = all[0].Key;
 			return LoadByKey();

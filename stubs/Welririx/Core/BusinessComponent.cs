@@ -93,7 +93,8 @@ namespace Welririx.Core.Business
 				if (HasKey(value))
 				{
 					comp.Key = value;
-					if (!comp.LoadByKey().IsSuccess)
+					Result result = comp.LoadByKey();
+					if (!result.IsSuccess || result.IsNoDataFound)
 						comp.Key = null;
 				}
 				m_Loaded[name] = comp;

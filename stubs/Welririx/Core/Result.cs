@@ -29,9 +29,10 @@ namespace Welririx.Core
 		public string Description { get; private set; }
 		public Exception Exception { get; private set; }
 
-		public bool IsSuccess { get { return Code == 0; } }
+		// "No data found" is a success that found nothing.
+		public bool IsSuccess { get { return Severity <= ResultSeverity.Warning; } }
 		public bool IsNoDataFound { get { return Code == NoDataFound.Code; } }
-		public bool HasFailed { get { return !IsSuccess && !IsNoDataFound; } }
+		public bool HasFailed { get { return !IsSuccess; } }
 
 		// Accumulates: the first result that is not a success stays.
 		public static Result operator +(Result a, Result b)

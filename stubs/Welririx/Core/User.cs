@@ -41,7 +41,8 @@ namespace Welririx.Core.Security
 			{
 				var employee = (IEmployee)ServerApplication.NewComponent(typeof(IEmployee), this);
 				employee.Key = EmployeeKey;
-				return employee.LoadByKey().IsSuccess ? employee : null;
+				Result result = employee.LoadByKey();
+				return result.IsSuccess && !result.IsNoDataFound ? employee : null;
 			}
 		}
 
