@@ -9,7 +9,6 @@ namespace Welririx.Core
 	{
 		public static readonly Result Success = new Result(0, ResultSeverity.Information, null);
 		public static readonly Result NoDataFound = new Result(100, ResultSeverity.Information, "No data found");
-		public static readonly Result Failure = new Result(1, ResultSeverity.Failure, "Failure");
 
 		public Result(long code, ResultSeverity severity, string description, Exception exception = null)
 		{

@@ -390,10 +390,10 @@ namespace Welririx.UI.Web
 
 		#region Controls
 
-		// The decorated (page-unique) ID of a control of this applet's views.
+		// The decorated (page-unique) ID of a control of this applet's views; null where it has none.
 		public string GetDecoratedName(string id)
 		{
-			return Host.DecoratedName(this, id);
+			return FindControl(id) == null ? null : Host.DecoratedName(this, id);
 		}
 
 		public System.Web.UI.Control FindControl(string id)
@@ -413,6 +413,8 @@ namespace Welririx.UI.Web
 
 		public object GetControlValueContaining(string part)
 		{
+			if (part == null)
+				return null;
 			string key = VContext.ControlValues.Keys.Cast<string>().FirstOrDefault(k => k.Contains(part));
 			return key == null ? null : VContext.ControlValues[key];
 		}
@@ -450,6 +452,8 @@ namespace Welririx.UI.Web
 
 		public Result SetControlValueContaining(string part, object value)
 		{
+			if (part == null)
+				return Result.NoDataFound;
 			string key = VContext.ControlValues.Keys.Cast<string>().FirstOrDefault(k => k.Contains(part));
 			return key == null ? Result.NoDataFound : SetControlValue(key, value);
 		}
