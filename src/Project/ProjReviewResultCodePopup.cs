@@ -386,7 +386,7 @@ namespace Welririx.CDR.Project
                             {
                                 oOperativeColl.Add(new IDOperativeByCommonID("CDR.Project", linktable + "." + BOname + ".Description", ComparisonOperator.Like, objRevResult.Description));
                             }
-                            string chkEffdt = GetDecoratedName("cbEffectiveOnly");
+                            string chkEffdt = GetDecoratedName("ckEffectiveOnly");
                             if (chkEffdt == null || (bool)GetControlValue(chkEffdt) == true)
                             {
                                 DBOperativeCollection EffDateWhereClause = new DBOperativeCollection();

@@ -268,7 +268,7 @@ namespace Welririx.Core.Business
 		Result Add(T item);
 		Result Load();
 		Result Load(DBOperativeCollection wheres);
-		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
+		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres);
 		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
 	}
 
@@ -355,9 +355,10 @@ namespace Welririx.Core.Business
 			return Load(null, wheres, null);
 		}
 
-		public virtual Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts)
+		// The columns (tables) to read, then the wheres.
+		public virtual Result Load(DBOperativeCollection columns, DBOperativeCollection wheres)
 		{
-			return Load(null, wheres, sorts);
+			return Load(columns, wheres, null);
 		}
 
 		// The first collection (the columns to read) does not narrow what a component holds.

@@ -210,7 +210,8 @@ namespace Welririx.Core.Data
 		}
 	}
 
-	// A free SQL fragment "TABLE.COLUMN = 'value'": the stand-in reads the column as the property of that name.
+	// A free SQL fragment "TABLE.COLUMN = 'value'": the stand-in reads the column as the property of
+	// that name, else the one whose name ends with it (RESULT: ReviewResult).
 	public class IDOpFreeForm : IDOperative
 	{
 		private static readonly Regex s_Clause = new Regex(@"^\s*\w+\.(\w+)\s*=\s*'(.*)'\s*$");
@@ -229,7 +230,8 @@ namespace Welririx.Core.Data
 			if (!m.Success)
 				throw new NotImplementedException("Free-form clause: " + Clause);
 			string column = m.Groups[1].Value;
-			PropertyInfo prop = row.GetType().GetProperties().FirstOrDefault(p => p.Name.Equals(column, StringComparison.OrdinalIgnoreCase));
+			PropertyInfo prop = row.GetType().GetProperties().FirstOrDefault(p => p.Name.Equals(column, StringComparison.OrdinalIgnoreCase))
+				?? row.GetType().GetProperties().FirstOrDefault(p => p.Name.EndsWith(column, StringComparison.OrdinalIgnoreCase));
 			object actual = prop == null ? null : prop.GetValue(row, null);
 			return IDOperativeByCommonID.Compare(actual, ComparisonOperator.Equal, m.Groups[2].Value.Replace("''", "'"));
 		}
