@@ -52,17 +52,16 @@ namespace Welririx.CDR.Project
 			return LoadByKey();
 		}
 
+		// The callers set the status date, location, reviewer and log comments the copy moves with.
 		public Result CheckInCopy()
 		{
 			CopyStatus = CopyStatus.CheckedIn;
-			CopyStatusDateTime = ServerApplication.GetDateNow();
 			return Update();
 		}
 
 		public Result CheckOutToReviewer()
 		{
 			CopyStatus = CopyStatus.CheckedOut;
-			CopyStatusDateTime = ServerApplication.GetDateNow();
 			return Update();
 		}
 

@@ -43,10 +43,10 @@ namespace Welririx.CDR.Project
 			return HasKey(Key) && !IsNew ? Update() : Add();
 		}
 
-		// What moves with the copy on a reassignment is not clear from the callers.
+		// Stores the plan copy the caller gave this review's copy assignment.
 		public Result ReassignReviewer()
 		{
-			throw new NotImplementedException();
+			return Update();
 		}
 
 		public Result ReassignReviewPlanCopy(IPlanCopy planCopy, IPlanCopy savedPlanCopy, IPlanCopyLocation location)

@@ -330,10 +330,12 @@ namespace Welririx.UI.Web
 		}
 
 		// Closes this applet's modal window; with a method name, then calls that method of the applet.
+		// Without one, where that was the applet's last window, the applet closes and hands the values to its caller.
 		public Result CloseModalView(params object[] values)
 		{
 			string method = values.Length > 0 ? values[0] as string : null;
-			return Host.CloseModal(this, method);
+			Result result = Host.CloseModal(this, method);
+			return method == null && Host.FindApplet(VContext.InstanceId) == null ? result + Host.CloseApplet(this, values) : result;
 		}
 
 		public Result CallChildApplet(string moniker, EventDelegate callback, params object[] args)

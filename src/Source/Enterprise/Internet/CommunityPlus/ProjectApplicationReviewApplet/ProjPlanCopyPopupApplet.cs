@@ -239,6 +239,7 @@ namespace Welririx.CDR.Project
 				"Welririx.CDR.Project.ReviewCollection", null, CurrentUser );
 			IPlanCopyReviewCollection planCopyReviews = (IPlanCopyReviewCollection) ServerApplication.NewComponent(
 				"Welririx.CDR.Project.PlanCopyReviewCollection", null, CurrentUser );
+			IPlanCopyReviewCollection heldPlanCopyReviews = (IPlanCopyReviewCollection) NewComponent( "Welririx.CDR.Project.PlanCopyReviewCollection" );
 			if( reviews != null && planCopyReviews != null )
 			{
 				reviews.ProjectApplication = app.Application.ApplicationKey;
@@ -257,10 +258,13 @@ namespace Welririx.CDR.Project
                         //filter the plan copies
                         if (subResult.IsSuccess && !subResult.IsNoDataFound)
                         {
-                            result += FilterPlanCopies(planCopyReviews, planCopies, planCopyCollection);
+                            foreach (IPlanCopyReview planCopyReview in planCopyReviews)
+                                heldPlanCopyReviews.Add(planCopyReview);
                             bPlanCopyFound = true;
                         }
                     }
+                    if (bPlanCopyFound)
+                        result += FilterPlanCopies(heldPlanCopyReviews, planCopies, planCopyCollection);
                 }
 			}
 
