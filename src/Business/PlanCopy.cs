@@ -52,16 +52,19 @@ namespace Welririx.CDR.Project
 			return LoadByKey();
 		}
 
-		// The callers set the status date, location, reviewer and log comments the copy moves with.
+		// The callers set the location, its date, the reviewer and the log comments the copy moves with;
+		// the status changes as of the date the copy reached its location.
 		public Result CheckInCopy()
 		{
 			CopyStatus = CopyStatus.CheckedIn;
+			CopyStatusDateTime = CurrentLocationDateTime;
 			return Update();
 		}
 
 		public Result CheckOutToReviewer()
 		{
 			CopyStatus = CopyStatus.CheckedOut;
+			CopyStatusDateTime = CurrentLocationDateTime;
 			return Update();
 		}
 

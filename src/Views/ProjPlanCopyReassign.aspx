@@ -7,6 +7,7 @@
     <wx:GridColumn id="gcCopyStatus" runat="server" HeaderText="Status" Bind="CopyStatus" />
     <wx:GridColumn id="gcLocation" runat="server" HeaderText="Location" Bind="CurrentLocation.Code" />
     <wx:GridColumn id="gcReviewer" runat="server" HeaderText="Reviewer" Bind="Reviewer.EmployeeID" />
+    <wx:GridColumn id="gcStatusDate" runat="server" HeaderText="Status Date" Bind="CopyStatusDateTime" />
   </wx:Grid>
 </wx:GroupBox>
 <wx:GroupBox id="GroupBox2" runat="server" Caption="Location">

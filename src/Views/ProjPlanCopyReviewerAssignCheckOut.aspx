@@ -7,11 +7,13 @@
     <wx:GridColumn id="gcCopyStatus" runat="server" HeaderText="Status" Bind="CopyStatus" />
     <wx:GridColumn id="gcLocation" runat="server" HeaderText="Location" Bind="CurrentLocation.Code" />
     <wx:GridColumn id="gcReviewer" runat="server" HeaderText="Reviewer" Bind="Reviewer.EmployeeID" />
+    <wx:GridColumn id="gcStatusDate" runat="server" HeaderText="Status Date" Bind="CopyStatusDateTime" />
   </wx:Grid>
 </wx:GroupBox>
 <wx:GroupBox id="Groupbox3" runat="server" Caption="Check Out To">
   <wx:EditBox id="ebLocation" runat="server" Caption="Location" Bind="PlanCopyLocation.Code" />
   <wx:EditBox id="ebStatusDate" runat="server" Caption="Status Date" Bind="PlanCopy.CurrentLocationDateTime" DataType="DateTime" />
+  <wx:EditBox id="ebCheckInLocation" runat="server" Caption="Check In Copy Out To" Bind="PlanCopy.CurrentLocation.Code" />
   <menu>
     <wx:DropDownItem id="ddiCheckedIn" runat="server" Text="Checked In" />
     <wx:DropDownItem id="ddiReviewer" runat="server" Text="Reviewer" />
