@@ -53,7 +53,10 @@ namespace ReviewHost
 				case "add": return host.AddRow(rest[0], Cells(rest.Skip(1)));
 				case "edit": return host.EditRow(rest[0], rest[1], Cells(rest.Skip(2)));
 				case "call": return host.Call(rest[0], rest.Skip(1).Select(Value).ToArray());
-				case "return": return host.Return(rest.Select(Value).ToArray());
+				case "return":
+					if (rest.Count > 0 && rest.All(w => w.Contains("=")))
+						return host.ReturnRow(Cells(rest));
+					return host.Return(rest.Select(Value).ToArray());
 				case "close": return host.CloseTop();
 				case "todo": return host.ToDo(rest[0]);
 				case "calendar":

@@ -116,17 +116,18 @@ namespace Welririx.CDR.Project
 
 		#region Methods
 
+		// A review is assigned while it has an employee or a department.
 		public Result AssignReview(IEmployee employee)
 		{
 			AssignedTo = employee;
-			IsAssigned = employee != null && employee.EmployeeID.Trim().Length > 0;
+			IsAssigned = HasKey(AssignedTo.EmployeeID) || Department.Trim().Length > 0;
 			return Update();
 		}
 
 		public Result AssignDepartment(string department)
 		{
 			Department = department;
-			IsAssigned = department != null && department.Trim().Length > 0;
+			IsAssigned = HasKey(AssignedTo.EmployeeID) || Department.Trim().Length > 0;
 			return Update();
 		}
 

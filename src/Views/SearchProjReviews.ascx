@@ -1,11 +1,11 @@
 <%@ Control Language="c#" Inherits="Welririx.CDR.Project.SearchProjReviews" %>
 <wx:NavigationBar id="nbSearchProjReview" runat="server" />
 <wx:GroupBox id="gbSearchCriteria" runat="server" Caption="Search Criteria">
-  <wx:EditBox id="ebApNumber" runat="server" Caption="A/P #" Bind="Review.ProjectApplication.ApplicationNumber" />
+  <wx:EditBox id="ebApNumber" runat="server" Caption="A/P #" Bind="Review.ProjectApplication.ApplicationNumber" OnPopup="ProjApplicationsPopup" />
   <wx:EditBox id="ebApplType" runat="server" Caption="Application Type" Bind="Review.ProjectApplication.ApplicationType.ApplicationType" />
   <wx:EditBox id="ebApplName" runat="server" Caption="Application Name" Bind="Review.ProjectApplication.Description" />
-  <wx:EditBox id="ebGroupName" runat="server" Caption="Group" />
-  <wx:EditBox id="ebReviewType" runat="server" Caption="Review Type" Bind="Review.ReviewType.Code" />
+  <wx:EditBox id="ebGroupName" runat="server" Caption="Group" OnPopup="OnGroupNamePopup" />
+  <wx:EditBox id="ebReviewType" runat="server" Caption="Review Type" Bind="Review.ReviewType.Code" OnPopup="ShowReviewAppTypePopup" />
   <wx:SearchRange id="srReviewNo" runat="server" Caption="Review #" Bind="Review.ReviewKey" />
   <wx:EditBox id="ebAssignedTo" runat="server" Caption="Assigned To" Bind="Review.AssignedTo.EmployeeID" />
   <wx:EditBox id="ebDepartment" runat="server" Caption="Department" Bind="Review.Department" />
@@ -23,6 +23,8 @@
   <wx:MapDrawer id="MapDrawer1" runat="server" />
   <wx:Button id="button1" runat="server" Text="Search" OnClick="PerformSearch" />
 </wx:GroupBox>
+<wx:Button id="btAssignTo" runat="server" Text="Assign To" OnClick="OnReviewAssignTo" />
+<wx:Button id="btDelete" runat="server" Text="Delete" OnClick="OnDeleteReview" />
 <wx:Grid id="gProjReviews" runat="server">
   <wx:GridColumn id="gridColumn1" runat="server" HeaderText="Review #" Bind="Review.ReviewKey" IsKey="true" />
   <wx:GridColumn id="gridColumn2" runat="server" HeaderText="A/P #" Bind="Review.ProjectApplication.ApplicationNumber" />

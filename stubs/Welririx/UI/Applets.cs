@@ -326,7 +326,7 @@ namespace Welririx.UI.Web
 
 		public Result CloseView(params object[] values)
 		{
-			return Host.CloseApplet(this, values);
+			return Host.CloseView(this, values);
 		}
 
 		// Closes this applet's modal window; with a method name, then calls that method of the applet.

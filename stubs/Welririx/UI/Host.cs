@@ -251,7 +251,10 @@ namespace Welririx.UI.Web
 		{
 			foreach (VisualApplet child in ContainedApplets(applet))
 				CloseApplet(child, null);
+			List<string> messages = m_Windows.Where(w => w.Applet == applet).SelectMany(w => w.Messages).ToList();
 			m_Windows.RemoveAll(w => w.Applet == applet);
+			if (Top != null)
+				Top.Messages.AddRange(messages);
 			m_Contained.Remove(applet);
 			applet.AfterRequest(true);
 			Tuple<VisualApplet, EventDelegate> caller;
@@ -289,6 +292,29 @@ namespace Welririx.UI.Web
 			return target == null ? Result.Success : (Result)target.Invoke(applet, Arguments(target, new object[0])) ?? Result.Success;
 		}
 
+		// An applet's CloseView: from a modal window over another window of the same applet only that
+		// window closes; else the applet closes.
+		public Result CloseView(VisualApplet applet, object[] values)
+		{
+			Window top = m_Windows.LastOrDefault(w => w.Applet == applet);
+			if (top != null && top.Modal && m_Windows.Count(w => w.Applet == applet) > 1)
+				return CloseModal(applet, null);
+			return CloseApplet(applet, values);
+		}
+
+		// 'return BIND=VALUE ...': an outside look-up's choice, handed to its caller as the grid state of
+		// a one-row grid with those columns, the row selected (the first column is the key).
+		public Result ReturnRow(IDictionary<string, string> cells)
+		{
+			var grid = new Grid { ID = "gOutside" };
+			foreach (string bind in cells.Keys)
+				grid.Columns.Add(new GridColumn(bind, bind, bind));
+			GridState.GridRow row = grid.State.NewRow(column => ParseValue(cells[column.Bind]));
+			grid.State.Rows.Add(row);
+			grid.State.SelectedRows.Add(row);
+			return Return(new object[] { grid.State });
+		}
+
 		// 'return': closes the top window of an applet outside this module, passing the values to its caller.
 		public Result Return(object[] values)
 		{
@@ -317,6 +343,7 @@ namespace Welririx.UI.Web
 		{
 			Result result = OpenView(applet, path, null, true);
 			Top.SearchCallback = callback;
+			UpdateControlValues(applet);
 			var searcher = applet as SearchApplet;
 			if (result.IsSuccess && search && searcher != null)
 				result = searcher.PerformSearch();
@@ -472,7 +499,14 @@ namespace Welririx.UI.Web
 
 		public IEnumerable<IValueControl> ValueControls(VisualApplet applet)
 		{
-			return Controls(applet).OfType<IValueControl>();
+			return Posted(applet).OfType<IValueControl>();
+		}
+
+		// The controls a request of the applet posts: its open search popup's own, else those of all its windows.
+		private IEnumerable<Control> Posted(VisualApplet applet)
+		{
+			Window top = m_Windows.LastOrDefault(w => w.Applet == applet);
+			return top != null && top.SearchCallback != null ? Own(top.Root) : Controls(applet);
 		}
 
 		public string DecoratedName(VisualApplet applet, string id)
@@ -613,14 +647,14 @@ namespace Welririx.UI.Web
 		private void UpdateControlValues(VisualApplet applet)
 		{
 			applet.VContext.ControlValues.Clear();
-			foreach (Control control in Controls(applet))
+			foreach (Control control in Posted(applet))
 			{
 				if (control.ID == null || !(control is IValueControl || control is Grid))
 					continue;
 				applet.VContext.ControlValues[DecoratedName(applet, control.ID)] = ValueOf(control);
 			}
 			var search = applet as SearchApplet;
-			Grid grid = search == null ? null : Controls(applet).OfType<Grid>().FirstOrDefault();
+			Grid grid = search == null ? null : Posted(applet).OfType<Grid>().FirstOrDefault();
 			if (grid != null)
 				applet.VContext.ControlValues[search.EditBoxGridName] = DecoratedName(applet, grid.ID);
 		}
@@ -726,6 +760,7 @@ namespace Welririx.UI.Web
 			if (top.SearchCallback != null)
 			{
 				m_Windows.Remove(top);
+				UpdateControlValues(top.Applet);
 				return RunCallback(top.Applet, top.SearchCallback, new object[] { grid.State });
 			}
 			UpdateControlValues(OwnerOf(grid));
