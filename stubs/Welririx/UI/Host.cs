@@ -536,6 +536,9 @@ namespace Welririx.UI.Web
 				return ((Grid)control).State;
 			if (control is Controls.CheckBox)
 				return ((Controls.CheckBox)control).Checked;
+			// An empty edit box posts an empty text.
+			if (control is EditBox)
+				return ((EditBox)control).Value ?? "";
 			if (control is IValueControl)
 				return ((IValueControl)control).Value;
 			if (control is System.Web.UI.WebControls.Label)
