@@ -9,7 +9,6 @@ namespace Welririx.Core
 	{
 		public static readonly Result Success = new Result(0, ResultSeverity.Information, null);
 		public static readonly Result NoDataFound = new Result(100, ResultSeverity.Information, "No data found");
-		public static readonly Result Failure = new Result(1, ResultSeverity.Failure, "Failure");
 
 		public Result(long code, ResultSeverity severity, string description, Exception exception = null)
 		{
@@ -29,9 +28,10 @@ namespace Welririx.Core
 		public string Description { get; private set; }
 		public Exception Exception { get; private set; }
 
-		public bool IsSuccess { get { return Code == 0; } }
+		// "No data found" is a success that found nothing.
+		public bool IsSuccess { get { return Severity <= ResultSeverity.Warning; } }
 		public bool IsNoDataFound { get { return Code == NoDataFound.Code; } }
-		public bool HasFailed { get { return !IsSuccess && !IsNoDataFound; } }
+		public bool HasFailed { get { return !IsSuccess; } }
 
 		// Accumulates: the first result that is not a success stays.
 		public static Result operator +(Result a, Result b)
