@@ -111,10 +111,23 @@ namespace Welririx.CDR.Project
 			return LoadByKey();
 		}
 
+		// Stores the review under the next key; a review type the application type does not have fails with 3622004.
 		public Result AddReview(IReview review)
 		{
+			Result result = Result.Success;
+			if (!IsLoaded)
+				result += LoadByID();
+			if (!result.IsSuccess)
+				return result;
+			int reviewType = review.ReviewType.ReviewTypeKey;
+			int applicationType = ApplicationType.ApplicationTypeKey;
+			var types = (IReviewTypeCollection)ServerApplication.NewComponent(typeof(IReviewTypeCollection), CurrentUser);
+			var ops = new DBOperativeCollection();
+			ops.Add<IReviewType>(t => HasKey(reviewType) && t.ReviewTypeKey == reviewType && t.ApplicationType.ApplicationTypeKey == applicationType);
+			if (!types.Load(ops).IsSuccess)
+				return new Result(3622004, ResultSeverity.Error, "The application type has no review type " + review.ReviewType.Code + ".");
 			review.ProjectApplication = this;
-			Result result = review.Add();
+			result += review.Add();
 			ForgetChildren();
 			return result;
 		}
@@ -126,10 +139,27 @@ namespace Welririx.CDR.Project
 			return result;
 		}
 
-		// Moving the application to its next process state follows workflow rules the callers do not show.
+		// Moves the application to the process state of its type that follows its current one (in key
+		// order), and to that state's status; the last state stays.
 		public Result ProcessNextState()
 		{
-			throw new NotImplementedException();
+			Result result = Result.Success;
+			if (!IsLoaded)
+				result += LoadByID();
+			if (!result.IsSuccess)
+				return result;
+			int applicationType = ApplicationType.ApplicationTypeKey;
+			int current = ProcessState.ProcessStateKey;
+			var states = (IProcessStateCollection)ServerApplication.NewComponent(typeof(IProcessStateCollection), CurrentUser);
+			var ops = new DBOperativeCollection();
+			ops.Add<IProcessState>(s => s.ApplicationType.ApplicationTypeKey == applicationType && s.ProcessStateKey > current);
+			var sorts = new DBOperativeCollection();
+			sorts.Add(new IDOperativeByCommonID("CDR.Project", "ProcessState.ProcessStateKey"));
+			if (!states.Load(ops, sorts).IsSuccess)
+				return Result.Success;
+			ProcessState = states[0];
+			ProjectApplicationStatus = states[0].ProjectApplicationStatus;
+			return Update();
 		}
 
 		#endregion
@@ -185,6 +215,8 @@ namespace Welririx.CDR.Project
 	{
 		int ProcessStateKey { get; set; }
 		string Description { get; set; }
+		IApplicationType ApplicationType { get; set; }
+		IProjectApplicationStatus ProjectApplicationStatus { get; set; }
 	}
 
 	#endregion
@@ -195,6 +227,25 @@ namespace Welririx.CDR.Project
 	{
 		public int ProcessStateKey { get { return Get<int>(); } set { Set(value); } }
 		public string Description { get { return Get<string>(); } set { Set(value); } }
+		public IApplicationType ApplicationType { get { return Get<IApplicationType>(); } set { Set(value); } }
+		public IProjectApplicationStatus ProjectApplicationStatus { get { return Get<IProjectApplicationStatus>(); } set { Set(value); } }
+	}
+
+	#endregion
+
+	#region IProcessStateCollection
+
+	public interface IProcessStateCollection : IComponentCollection<IProcessState>
+	{
+	}
+
+	#endregion
+
+	#region ProcessStateCollection
+
+	public class ProcessStateCollection : ComponentCollection<IProcessState>, IProcessStateCollection
+	{
+
 	}
 
 	#endregion

@@ -164,7 +164,8 @@ namespace Welririx.CDR.Project
 			return RecordReviewResult();
 		}
 
-		// Records the result; a re-review is added to the same application, and a resolution closes the open problems.
+		// Records the result; for a re-review action the re-review is added as a review of the same type and
+		// application, and a resolution closes the open problems.
 		public Result RecordReviewResult(IReview reReview, IReviewProblem resolution)
 		{
 			Result result = Result.Success;
@@ -181,9 +182,10 @@ namespace Welririx.CDR.Project
 					result += problem.UpdateReviewProblem();
 				}
 			}
-			if (result.IsSuccess && reReview != null)
+			if (result.IsSuccess && reReview != null && ReviewResult.ResultAction == ProjectReviewResultAction.ReReview)
 			{
 				reReview.ProjectApplication = ProjectApplication;
+				reReview.ReviewType = ReviewType;
 				result += reReview.Add();
 			}
 			if (result.IsSuccess)

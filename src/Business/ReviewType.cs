@@ -19,8 +19,8 @@ namespace Welririx.CDR.Project
 		string Code { get; set; }
 		string Description { get; set; }
 		IApplicationType ApplicationType { get; set; }
-		DateTime? EffectiveDateTime { get; set; }
-		DateTime? ExpireDateTime { get; set; }
+		DateTime? EffectiveDate { get; set; }
+		DateTime? ExpireDate { get; set; }
 
 		Result Load();
 		Result ValidateReviewType();
@@ -36,13 +36,13 @@ namespace Welririx.CDR.Project
 		public string Code { get { return Get<string>(); } set { Set(value); } }
 		public string Description { get { return Get<string>(); } set { Set(value); } }
 		public IApplicationType ApplicationType { get { return Get<IApplicationType>(); } set { Set(value); } }
-		public DateTime? EffectiveDateTime { get { return Get<DateTime?>(); } set { Set(value); } }
-		public DateTime? ExpireDateTime { get { return Get<DateTime?>(); } set { Set(value); } }
+		public DateTime? EffectiveDate { get { return Get<DateTime?>(); } set { Set(value); } }
+		public DateTime? ExpireDate { get { return Get<DateTime?>(); } set { Set(value); } }
 
-		// Which rules make a review type valid (dates, application type) is not clear from the callers.
+		// Finds the review type of this Code within its application type (where one is set).
 		public Result ValidateReviewType()
 		{
-			throw new NotImplementedException();
+			return Load();
 		}
 
 		// Loads the review type of this Code (and of this application type, where one is set).

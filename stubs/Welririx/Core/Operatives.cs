@@ -135,7 +135,8 @@ namespace Welririx.Core.Data
 				case ComparisonOperator.Like:
 					return !isNull && Regex.IsMatch(Convert.ToString(actual, CultureInfo.InvariantCulture), LikePattern(Convert.ToString(value)), RegexOptions.IgnoreCase);
 				case ComparisonOperator.BeginsWithMC:
-					return !isNull && Convert.ToString(actual, CultureInfo.InvariantCulture).StartsWith(Convert.ToString(value), StringComparison.OrdinalIgnoreCase);
+					// SQL's LIKE 'value%': wildcards in the value work as in Like.
+					return !isNull && Regex.IsMatch(Convert.ToString(actual, CultureInfo.InvariantCulture), LikePattern(Convert.ToString(value) + "%"), RegexOptions.IgnoreCase);
 			}
 			if (isNull || IsBlank(value))
 				return false;

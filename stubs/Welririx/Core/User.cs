@@ -122,10 +122,11 @@ namespace Welririx.Core.Security
 			return result;
 		}
 
+		// An access item's '*' segment stands for any one segment (an item set up for every type).
 		public Result GetAccessId(string[] path, out Result result)
 		{
-			string joined = string.Join("/", path);
-			XElement item = AccessItems().FirstOrDefault(i => string.Equals((string)i.Attribute("Path"), joined, StringComparison.OrdinalIgnoreCase));
+			XElement item = AccessItems().FirstOrDefault(i => ((string)i.Attribute("Path")).Split('/').Length == path.Length
+				&& Grants(((string)i.Attribute("Path")).Split('/'), path));
 			result = item == null ? Result.NoDataFound : Result.Success;
 			return result;
 		}

@@ -328,11 +328,12 @@ namespace Welririx.UI.Web
 			return Host.CloseApplet(this, values);
 		}
 
-		// Closes this applet's modal window; with a method name, then calls that method of the applet.
+		// Closes this applet's modal window; with a method name, then calls that method of the applet
+		// (with the values after the name) as the next request.
 		public Result CloseModalView(params object[] values)
 		{
 			string method = values.Length > 0 ? values[0] as string : null;
-			return Host.CloseModal(this, method);
+			return Host.CloseModal(this, method, values.Skip(1).ToArray());
 		}
 
 		public Result CallChildApplet(string moniker, EventDelegate callback, params object[] args)

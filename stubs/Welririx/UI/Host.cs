@@ -50,6 +50,11 @@ namespace Welririx.UI.Web
 		// A contained applet and the container of its view.
 		private readonly Dictionary<VisualApplet, UserControlContainer> m_Contained = new Dictionary<VisualApplet, UserControlContainer>();
 		private int m_NextInstance = 1;
+		// Applets whose InitView runs, with the steps their views take once it has returned.
+		private readonly Dictionary<VisualApplet, List<Func<Result>>> m_Starting = new Dictionary<VisualApplet, List<Func<Result>>>();
+		// Methods CloseModalView names: the next requests, run after the current one.
+		private readonly List<Tuple<VisualApplet, string, object[]>> m_Next = new List<Tuple<VisualApplet, string, object[]>>();
+		private int m_Depth;
 
 		public AppletHost(string dataFile)
 		{
@@ -118,7 +123,36 @@ namespace Welririx.UI.Web
 				return Result.Success;
 			}
 			m_Callers[applet] = Tuple.Create(caller, callback);
-			return Invoke(applet, "InitView", args);
+			// As the server renders the page after the request, a view opened in InitView loads
+			// (InitialLoad, contained applets, the first search) once InitView has returned.
+			m_Starting[applet] = new List<Func<Result>>();
+			Result result = Invoke(applet, "InitView", args);
+			List<Func<Result>> steps = m_Starting[applet];
+			m_Starting.Remove(applet);
+			if (steps.Count > 0 && IsOpen(applet))
+			{
+				result += applet.BeforeRequest();
+				foreach (Func<Result> step in steps)
+					result += step();
+				if (IsOpen(applet))
+				{
+					applet.AfterRequest(false);
+					Refresh(applet);
+				}
+			}
+			return result;
+		}
+
+		// Runs the step now, or once the applet's InitView has returned.
+		public Result WhenLoaded(VisualApplet applet, Func<Result> step)
+		{
+			List<Func<Result>> steps;
+			if (m_Starting.TryGetValue(applet, out steps))
+			{
+				steps.Add(step);
+				return Result.Success;
+			}
+			return step();
 		}
 
 		// Calls a method of an applet by name with the arguments, as the server does for a request.
@@ -130,6 +164,7 @@ namespace Welririx.UI.Web
 			object[] values = Arguments(target, args);
 			Result result = applet.BeforeRequest();
 			object returned;
+			m_Depth++;
 			try
 			{
 				returned = target.Invoke(applet, values);
@@ -138,12 +173,30 @@ namespace Welririx.UI.Web
 			{
 				throw new InvalidOperationException(method + " failed: " + e.InnerException.Message, e.InnerException);
 			}
+			finally
+			{
+				m_Depth--;
+			}
 			if (IsOpen(applet))
 			{
 				applet.AfterRequest(false);
 				Refresh(applet);
 			}
-			return result + (returned as Result ?? Result.Success);
+			return result + (returned as Result ?? Result.Success) + RunNext();
+		}
+
+		// The requests CloseModalView asked for, once the current one is done.
+		private Result RunNext()
+		{
+			Result result = Result.Success;
+			while (m_Depth == 0 && m_Next.Count > 0)
+			{
+				Tuple<VisualApplet, string, object[]> next = m_Next[0];
+				m_Next.RemoveAt(0);
+				if (IsOpen(next.Item1))
+					result += Invoke(next.Item1, next.Item2, next.Item3);
+			}
+			return result;
 		}
 
 		private static MethodInfo FindMethod(Type type, string name, object[] args)
@@ -266,19 +319,19 @@ namespace Welririx.UI.Web
 				applet.AfterRequest(false);
 				Refresh(applet);
 			}
-			return result;
+			return result + RunNext();
 		}
 
-		// Closes the applet's top modal window; then calls 'method' of the applet when given.
-		public Result CloseModal(VisualApplet applet, string method)
+		// Closes the applet's top modal window; then, as the next request, calls 'method' of the
+		// applet with the values when given.
+		public Result CloseModal(VisualApplet applet, string method, object[] values)
 		{
 			Window modal = m_Windows.LastOrDefault(w => w.Applet == applet && w.Modal);
 			if (modal != null)
 				m_Windows.Remove(modal);
-			if (method == null)
-				return Result.Success;
-			MethodInfo target = FindMethod(applet.GetType(), method, new object[0]);
-			return target == null ? Result.Success : (Result)target.Invoke(applet, Arguments(target, new object[0])) ?? Result.Success;
+			if (method != null)
+				m_Next.Add(Tuple.Create(applet, method, values ?? new object[0]));
+			return Result.Success;
 		}
 
 		// 'return': closes the top window of an applet outside this module, passing the values to its caller.
@@ -346,11 +399,14 @@ namespace Welririx.UI.Web
 					window.Title = page.HeaderTitle;
 			}
 			m_Windows.Add(window);
-			Fill(applet);
-			Result result = applet.RunInitialLoad(null);
-			result += StartContained(applet, window.Root);
-			Refresh(applet);
-			return result;
+			return WhenLoaded(applet, () =>
+			{
+				Fill(applet);
+				Result result = applet.RunInitialLoad(null);
+				result += StartContained(applet, window.Root);
+				Refresh(applet);
+				return result;
+			});
 		}
 
 		// Creates the applet of each UserControlContainer that names one, with the hosting applet
@@ -557,6 +613,11 @@ namespace Welririx.UI.Web
 			if (prop == null || !prop.CanWrite || typeof(IComponent).IsAssignableFrom(prop.PropertyType))
 				return;
 			prop.SetValue(target, BusinessComponent.ConvertTo(control.Value, prop.PropertyType), null);
+			// A key typed into a referenced component (a code, an employee ID) picks that row, as the
+			// server's look-up fields do.
+			var picked = target as BusinessComponent;
+			if (picked != null && control.Bind.IndexOf('.') < last && prop.Name == picked.KeyName && BusinessComponent.HasKey(picked.Key))
+				picked.LoadByKey();
 		}
 
 		// After a request: the controls show the components again, and ControlValues holds every value.

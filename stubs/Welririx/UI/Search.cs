@@ -45,9 +45,12 @@ namespace Welririx.Search
 		public Result InitView(bool modal, bool search, string path, DBOperativeCollection filter)
 		{
 			SaveStateValue(c_Filter, filter);
-			Result result = modal ? OpenModalWindow(path, 0, 0, null) : OpenWindow(path, 0, 0);
+			Result result = modal ? OpenModalWindow(path, 0, 0, DefaultTitle) : OpenWindow(path, 0, 0);
+			// A modal search is a look-up: choosing a row closes it with the grid state.
+			if (result.IsSuccess && modal)
+				Host.Top.SearchCallback = values => CloseView(values);
 			if (result.IsSuccess && search)
-				result = PerformSearch();
+				result = Host.WhenLoaded(this, () => PerformSearch());
 			return result;
 		}
 
@@ -115,6 +118,13 @@ namespace Welririx.Search
 			List<string> binds = grid.GridColumns.Select(c => c.Bind).Where(b => !string.IsNullOrEmpty(b)).ToList();
 			string component = binds.Count > 0 ? binds[0].Split('.')[0] : grid.Bind;
 			DataTablePager table = DataSource.Query("CDR.Project", component, binds, all, null);
+			// The server's result columns are also named by the grid columns' IDs (their data fields).
+			foreach (GridColumn column in grid.GridColumns.Where(c => c.ID != null && !string.IsNullOrEmpty(c.Bind) && !table.Columns.Contains(c.ID)))
+			{
+				table.Columns.Add(column.ID, typeof(object));
+				foreach (DataRow row in table.Rows)
+					row[column.ID] = row[column.Bind];
+			}
 			Result result = LoadGridData(table, grid.State);
 			return result.IsSuccess && table.Rows.Count == 0 ? Result.NoDataFound : result;
 		}
