@@ -1,0 +1,195 @@
+using System;
+using System.Linq;
+using Welririx.CDR.Project;
+using Welririx.Core;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using Xunit;
+
+// The host's database and current host are static: test classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Welririx.CDR.Project.Tests
+{
+	// J5-J7: creating a review, through the host as ReviewHost drives it, on the shipped data.
+	public class CreateTests
+	{
+		private const string c_Create = "Welririx.CDR.Project.CreateProjReviewApplet";
+		private readonly AppletHost m_Host;
+
+		public CreateTests()
+		{
+			typeof(CreateProjReviewApplet).ToString();
+			m_Host = new AppletHost(null);
+		}
+
+		private void Open(string user, string applicationNumber)
+		{
+			Assert.True(m_Host.SignIn(user).IsSuccess);
+			Assert.True(m_Host.Open(c_Create, applicationNumber).IsSuccess);
+		}
+
+		private void Set(params string[] idValues)
+		{
+			for (int i = 0; i < idValues.Length; i += 2)
+				m_Host.Type(idValues[i], idValues[i + 1]);
+		}
+
+		private System.Web.UI.Control Find(string id)
+		{
+			return ViewLoader.All(m_Host.Top.Root).First(c => c.ID == id);
+		}
+
+		private static IReview Review(int key)
+		{
+			var review = ServerApplication.NewComponent<IReview>(null);
+			review.Key = key;
+			return review.LoadByKey().IsSuccess ? review : null;
+		}
+
+		private static IProjectApplication Application(int key)
+		{
+			var application = ServerApplication.NewComponent<IProjectApplication>(null);
+			application.Key = key;
+			application.LoadByKey();
+			return application;
+		}
+
+		[Fact]
+		public void J5_SaveAddsTheReviewUnderTheNextKeyAndHandsOn()
+		{
+			Open("admin", "P-2026-0001");
+			Set("ebReviewType", "STRUCT", "ebAssignedTo", "MBROWN", "ebDepartment", "FIRE",
+				"ebIssuedDate", "2026-12-01", "ebDueDate", "2026-12-20", "hcComments", "Second pass");
+			Assert.True(m_Host.Call("SaveProjReview", new object[0]).IsSuccess);
+
+			Assert.Equal("Welririx.CDR.Project.ProjectApplicationStatusApplet", m_Host.Top.OutsideMoniker);
+			Assert.Equal(new object[] { true, true, 2, "Successfully created Review #", "7", "", "Welririx.CDR.Project.ProjReviewViewerApplet", 7 }, m_Host.Top.OutsideArgs);
+			IReview review = Review(7);
+			Assert.Equal(2, review.ProjectApplication.ProjectApplicationKey);
+			Assert.Equal("STRUCT", review.ReviewType.Code);
+			Assert.Equal("MBROWN", review.AssignedTo.EmployeeID);
+			Assert.Equal("FIRE", review.Department);
+			Assert.Equal(new DateTime(2026, 12, 20), review.DueDate);
+			Assert.Equal("Second pass", review.Comments);
+			Assert.Equal("JSMITH", review.ScheduledBy.EmployeeID);
+			Assert.Equal(2, Application(2).ProcessState.ProcessStateKey);
+		}
+
+		[Fact]
+		public void J5_AResultCodeMovesTheApplicationToItsNextState()
+		{
+			Open("admin", "P-2026-0001");
+			Set("ebReviewType", "FIRE", "ebReviewResult", "APPR");
+			Assert.True(m_Host.Call("SaveProjReview", new object[0]).IsSuccess);
+
+			Assert.Equal("APPR", Review(7).ReviewResult.Code);
+			Assert.Equal("JSMITH", Review(7).ResultBy.EmployeeID);
+			IProjectApplication application = Application(2);
+			Assert.Equal(3, application.ProcessState.ProcessStateKey);
+			Assert.Equal("INREV", application.ProjectApplicationStatus.Code);
+		}
+
+		[Theory]
+		[InlineData("admin", "P-2026-0001", "STRUCT", "", "-2", "ebReviewActualTime", "NegativeActualTime")]
+		[InlineData("admin", "P-2026-0001", "XYZ", "", "", "ebReviewType", "InvalidReviewType")]
+		[InlineData("viewer", "P-2026-0001", "FIRE", "", "", "ebReviewType", "InvalidUserAccessReviewType")]
+		[InlineData("admin", "S-2026-0001", "GRADE", "", "", "ebReviewType", "InvalidReviewTypeAccess")]
+		[InlineData("creator", "P-2026-0001", "FIRE", "APPR", "", "ebReviewResult", "InvalidResultsAccess")]
+		[InlineData("admin", "P-2026-0001", "STRUCT", "COMM", "", "ebReviewResult", "InvalidResult")]
+		[InlineData("admin", "P-2026-0001", "", "", "", "ebReviewType", null)]
+		public void AnErrorShowsOnItsFieldAndStoresNothing(string user, string application, string type, string resultCode, string actualTime, string field, string messageKey)
+		{
+			Open(user, application);
+			Set("ebReviewType", type, "ebReviewResult", resultCode, "ebReviewActualTime", actualTime);
+			m_Host.Call("SaveProjReview", new object[0]);
+
+			Assert.Equal("CreateProjReview.aspx", m_Host.Top.ViewFile);
+			string expected = messageKey == null ? "A value is required." : LocalStrings.Find(typeof(CreateProjReviewApplet).Assembly, messageKey);
+			Assert.Equal(expected, m_Host.Top.ValidationMessages[field]);
+			Assert.Null(Review(7));
+		}
+
+		[Fact]
+		public void J6_SeveralMatchesOpenThePopupAndTheChoiceFillsTheType()
+		{
+			Open("admin", "P-2026-0001");
+			Set("ebReviewType", "ST%");
+			m_Host.Call("SaveProjReview", new object[0]);
+			var grid = (Grid)Find("gReviewTypes");
+			Assert.Equal(new object[] { 2, 3 }, grid.State.Rows.Select(r => r.Key).ToArray());
+
+			m_Host.Select("gReviewTypes", new[] { "3" });
+			Assert.Equal("STRM", ((EditBox)Find("ebReviewType")).Value);
+			Assert.True(m_Host.Call("SaveProjReview", new object[0]).IsSuccess);
+			Assert.Equal(3, Review(7).ReviewType.ReviewTypeKey);
+		}
+
+		[Fact]
+		public void ThePopupListsOnlyEffectiveTypesOfTheApplicationTypeTheUserMayCreate()
+		{
+			Open("admin", "P-2026-0001");
+			Set("ebReviewType", "ST%");
+			m_Host.Call("SaveProjReview", new object[0]);
+			var grid = (Grid)Find("gReviewTypes");
+			Assert.False(((GridColumn)Find("gcApplicationType")).Visible);
+			m_Host.Type("ckEffectiveOnly", "false");
+			m_Host.Call("PerformSearch", new object[0]);
+			Assert.Equal(new object[] { 2, 3, 5 }, grid.State.Rows.Select(r => r.Key).ToArray());
+
+			m_Host.CloseTop();
+			m_Host.CloseTop();
+			Open("viewer", "P-2026-0001");
+			Set("ebReviewType", "ST%");
+			m_Host.Call("SaveProjReview", new object[0]);
+			Assert.Empty(((Grid)Find("gReviewTypes")).State.Rows);
+		}
+
+		[Fact]
+		public void OneMatchFillsTheDescription()
+		{
+			Open("viewer", "P-2026-0001");
+			Set("ebReviewType", "FIRE");
+			m_Host.Call("SaveProjReview", new object[0]);
+			Assert.Equal("Fire review", ((EditBox)Find("ebReviewDescription")).Value);
+		}
+
+		[Fact]
+		public void J7_AReReviewResultSchedulesTheFollowUpReview()
+		{
+			Open("admin", "P-2026-0001");
+			Set("ebReviewType", "STRUCT", "ebAssignedTo", "JSMITH", "ebDueDate", "2026-12-10", "ebReviewResult", "CORR");
+			m_Host.Call("SaveProjReview", new object[0]);
+			Assert.Equal("ProjReReview.aspx", m_Host.Top.ViewFile);
+			Assert.Null(Review(7));
+
+			Set("ebIssuedDate", "2026-12-11", "ebDueDate", "2027-01-15", "ebDepartment", "PLAN", "ebAssign", "AKHAN");
+			Assert.True(m_Host.Call("OnReReviewOkay", new object[0]).IsSuccess);
+
+			Assert.Equal("Welririx.CDR.Project.ProjectApplicationStatusApplet", m_Host.Top.OutsideMoniker);
+			IReview review = Review(7);
+			Assert.Equal("CORR", review.ReviewResult.Code);
+			Assert.NotNull(review.CompletedDateTime);
+			IReview reReview = Review(8);
+			Assert.Equal(2, reReview.ProjectApplication.ProjectApplicationKey);
+			Assert.Equal(2, reReview.ReviewType.ReviewTypeKey);
+			Assert.Equal("AKHAN", reReview.AssignedTo.EmployeeID);
+			Assert.True(reReview.IsAssigned);
+			Assert.Equal("PLAN", reReview.Department);
+			Assert.Equal(new DateTime(2026, 12, 11), reReview.IssuedDateTime);
+			Assert.Equal(new DateTime(2027, 1, 15), reReview.DueDate);
+		}
+
+		[Fact]
+		public void CancellingTheReReviewSavesNothing()
+		{
+			Open("admin", "P-2026-0001");
+			Set("ebReviewType", "STRUCT", "ebReviewResult", "CORR");
+			m_Host.Call("SaveProjReview", new object[0]);
+			m_Host.Call("OnCancelClick", new object[0]);
+
+			Assert.Equal("CreateProjReview.aspx", m_Host.Top.ViewFile);
+			Assert.Null(Review(7));
+		}
+	}
+}
