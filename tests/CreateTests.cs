@@ -41,7 +41,8 @@ namespace Welririx.CDR.Project.Tests
 		{
 			var review = ServerApplication.NewComponent<IReview>(null);
 			review.Key = key;
-			return review.LoadByKey().IsSuccess ? review : null;
+			Result loaded = review.LoadByKey();
+			return loaded.IsSuccess && !loaded.IsNoDataFound ? review : null;
 		}
 
 		private static IProjectApplication Application(int key)

@@ -124,7 +124,8 @@ namespace Welririx.CDR.Project
 			var types = (IReviewTypeCollection)ServerApplication.NewComponent(typeof(IReviewTypeCollection), CurrentUser);
 			var ops = new DBOperativeCollection();
 			ops.Add<IReviewType>(t => HasKey(reviewType) && t.ReviewTypeKey == reviewType && t.ApplicationType.ApplicationTypeKey == applicationType);
-			if (!types.Load(ops).IsSuccess)
+			Result found = types.Load(ops);
+			if (!found.IsSuccess || found.IsNoDataFound)
 				return new Result(3622004, ResultSeverity.Error, "The application type has no review type " + review.ReviewType.Code + ".");
 			review.ProjectApplication = this;
 			result += review.Add();
@@ -155,7 +156,8 @@ namespace Welririx.CDR.Project
 			ops.Add<IProcessState>(s => s.ApplicationType.ApplicationTypeKey == applicationType && s.ProcessStateKey > current);
 			var sorts = new DBOperativeCollection();
 			sorts.Add(new IDOperativeByCommonID("CDR.Project", "ProcessState.ProcessStateKey"));
-			if (!states.Load(ops, sorts).IsSuccess)
+			Result found = states.Load(null, ops, sorts);
+			if (!found.IsSuccess || found.IsNoDataFound)
 				return Result.Success;
 			ProcessState = states[0];
 			ProjectApplicationStatus = states[0].ProjectApplicationStatus;

@@ -110,7 +110,7 @@ namespace Welririx.Core.Security
 		{
 			XElement item = AccessItems().FirstOrDefault(i => (int)i.Attribute("Id") == accessId);
 			if (item == null)
-				return Result.NoDataFound;
+				return new Result(1, ResultSeverity.Error, "No access item " + accessId + ".");
 			path = (string)item.Attribute("Path");
 			return Result.Success;
 		}
@@ -128,7 +128,7 @@ namespace Welririx.Core.Security
 		{
 			XElement item = AccessItems().FirstOrDefault(i => ((string)i.Attribute("Path")).Split('/').Length == path.Length
 				&& Grants(((string)i.Attribute("Path")).Split('/'), path));
-			result = item == null ? Result.NoDataFound : Result.Success;
+			result = item == null ? new Result(1, ResultSeverity.Error, "No access item for " + string.Join("/", path) + ".") : Result.Success;
 			return result;
 		}
 

@@ -351,7 +351,7 @@ namespace Welririx.UI.Web
 		{
 			Window top = m_Windows.LastOrDefault(w => w.Applet == applet);
 			if (top != null && top.Modal && m_Windows.Count(w => w.Applet == applet) > 1)
-				return CloseModal(applet, null);
+				return CloseModal(applet, null, null);
 			return CloseApplet(applet, values);
 		}
 
