@@ -15,7 +15,8 @@ namespace Welririx.UI.Web
 {
 	public enum PageValidationMode { None, Full }
 
-	// What an applet holds of another applet (its parent or a contained child).
+	// What an applet holds of another applet (its parent or a contained child); with no applet, the
+	// server's own window that hosts a contained applet opened alone.
 	public class VisualDelegate
 	{
 		public VisualDelegate(VisualApplet applet)
@@ -27,12 +28,12 @@ namespace Welririx.UI.Web
 
 		public string AppletID
 		{
-			get { return Applet.VContext.InstanceId; }
+			get { return Applet == null ? "" : Applet.VContext.InstanceId; }
 		}
 
 		public string Moniker
 		{
-			get { return Applet.Moniker; }
+			get { return Applet == null ? "" : Applet.Moniker; }
 		}
 	}
 
@@ -508,7 +509,7 @@ namespace Welririx.UI.Web
 
 		public object GetDelegateProperty(VisualDelegate applet, string property)
 		{
-			if (applet == null)
+			if (applet == null || applet.Applet == null)
 				return null;
 			PropertyInfo prop = applet.Applet.GetType().GetProperty(property, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
 			return prop == null ? null : prop.GetValue(applet.Applet, null);
@@ -530,6 +531,17 @@ namespace Welririx.UI.Web
 	public abstract class ContainedVisualApplet : VisualApplet
 	{
 		public UserControlContainer Container { get; set; }
+
+		// Opened alone: the server hosts the applet in a container of a window of its own (the parent
+		// delegate stands for that window) and calls InitViewEx with the key.
+		public override Result InitView(object key)
+		{
+			if (Container != null)
+				return base.InitView(key);
+			if (ParentDelegate == null)
+				ParentDelegate = new VisualDelegate(null);
+			return Host.OpenAlone(this, key);
+		}
 
 		// Loads the applet's view (PageUrl) into the container; the key is the hosting applet's.
 		public virtual Result InitViewEx(object key, UserControlContainer ucc)

@@ -105,6 +105,7 @@ namespace Welririx.UI.Web
 			applet.ParentDelegate = parentDelegate;
 			applet.VContext = new Context("a" + m_NextInstance++, m_Session) { CurrentUser = CurrentUser };
 			applet.RunSetDefaultValues();
+			applet.AfterRequest(false);
 			return applet;
 		}
 
@@ -328,7 +329,7 @@ namespace Welririx.UI.Web
 		public Result OpenView(VisualApplet applet, string url, string title, bool modal)
 		{
 			UserControlContainer container;
-			if (m_Contained.TryGetValue(applet, out container))
+			if (!modal && m_Contained.TryGetValue(applet, out container))
 			{
 				container.Controls.Clear();
 				container.Controls.Add(LoadView(url));
@@ -366,6 +367,7 @@ namespace Welririx.UI.Web
 				if (child == null)
 					continue;
 				m_Contained[child] = ucc;
+				child.VContext.Page = parent.VContext.Page;
 				var contained = child as ContainedVisualApplet;
 				if (contained != null)
 					contained.Container = ucc;
@@ -374,6 +376,25 @@ namespace Welririx.UI.Web
 				result += child.RunInitialLoad(null);
 				Refresh(child);
 			}
+			return result;
+		}
+
+		// A contained applet opened alone: a window of its own holds the container of its view.
+		public Result OpenAlone(ContainedVisualApplet applet, object key)
+		{
+			var page = new Page();
+			var ucc = new UserControlContainer { ID = "ucc" + applet.GetType().Name };
+			page.Controls.Add(ucc);
+			var window = new Window { Applet = applet, Root = page };
+			page.CommandSink = command => Apply(window, command);
+			applet.VContext.Page = page;
+			m_Windows.Add(window);
+			m_Contained[applet] = ucc;
+			Result result = applet.InitViewEx(key, ucc);
+			window.ViewFile = ucc.Controls.Count > 0 ? ucc.Controls[0].ID + ".ascx" : null;
+			Fill(applet);
+			result += applet.RunInitialLoad(null);
+			Refresh(applet);
 			return result;
 		}
 
@@ -402,13 +423,13 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
-		// The controls of the applet's windows (or of its container), less those of applets contained in them.
+		// The controls of the applet's windows and of its container, less those of applets contained in them.
 		public IEnumerable<Control> Controls(VisualApplet applet)
 		{
 			UserControlContainer container;
-			IEnumerable<Control> roots = m_Contained.TryGetValue(applet, out container)
-				? new Control[] { container }
-				: m_Windows.Where(w => w.Applet == applet && w.Root != null).Reverse().Select(w => w.Root);
+			IEnumerable<Control> roots = m_Windows.Where(w => w.Applet == applet && w.Root != null).Reverse().Select(w => w.Root);
+			if (m_Contained.TryGetValue(applet, out container))
+				roots = roots.Concat(new Control[] { container });
 			return roots.SelectMany(r => Own(r));
 		}
 
@@ -443,7 +464,8 @@ namespace Welririx.UI.Web
 			if (id == null)
 				return null;
 			string plain = id.StartsWith(applet.VContext.InstanceId + "_") ? id.Substring(applet.VContext.InstanceId.Length + 1) : id;
-			return Controls(applet).FirstOrDefault(c => c.ID == plain);
+			return Controls(applet).FirstOrDefault(c => c.ID == plain)
+				?? Controls(applet).FirstOrDefault(c => c.ID != null && id.EndsWith("_" + c.ID) && c.ClientID == id);
 		}
 
 		public object GetControlValue(VisualApplet applet, string id)
@@ -705,7 +727,7 @@ namespace Welririx.UI.Web
 		public Result AddRow(string gridId, IDictionary<string, string> cells)
 		{
 			Grid grid = TopGrid(gridId);
-			GridState.GridRow row = grid.State.NewRow(column => CellValue(column, cells, null));
+			GridState.GridRow row = grid.State.NewRow(column => CellValue(column, cells, ""));
 			grid.State.Rows.Add(row);
 			grid.State.AddedRows.Add(row);
 			return FireGrid(grid, grid.OnAdd, null);
@@ -719,7 +741,7 @@ namespace Welririx.UI.Web
 			foreach (GridState.GridCell cell in row.Cells)
 				cell.Value = CellValue(cell.Column, cells, cell.Value);
 			grid.State.UpdatedRows.Add(row);
-			return FireGrid(grid, grid.OnChange, null);
+			return FireGrid(grid, grid.OnChange, null, row.Key);
 		}
 
 		private static object CellValue(GridColumn column, IDictionary<string, string> cells, object old)
@@ -730,13 +752,14 @@ namespace Welririx.UI.Web
 			return old;
 		}
 
-		private Result FireGrid(Grid grid, string handler, string fallback)
+		// A handler that takes it gets the row's key.
+		private Result FireGrid(Grid grid, string handler, string fallback, object key = null)
 		{
 			VisualApplet owner = OwnerOf(grid);
 			UpdateControlValues(owner);
 			Result result;
 			if (!string.IsNullOrEmpty(handler))
-				result = Fire(owner, handler, new object[0]);
+				result = Fire(owner, handler, key != null && FindMethod(owner.GetType(), handler, new[] { key }) != null ? new[] { key } : new object[0]);
 			else if (fallback != null)
 				result = Fire(owner, fallback, new object[] { grid.State });
 			else
@@ -870,12 +893,19 @@ namespace Welririx.UI.Web
 			return result;
 		}
 
+		// A control of the window's applet or of an applet contained in it, by its decorated ID.
+		private Control FindInWindow(Window window, string id)
+		{
+			VisualApplet owner = m_Contained.Keys.FirstOrDefault(a => id != null && id.StartsWith(a.VContext.InstanceId + "_"));
+			return FindControl(owner ?? window.Applet, id);
+		}
+
 		private void Apply(Window window, PageCommand command)
 		{
 			var attribute = command as CmdSetControlAttribute;
 			if (attribute != null)
 			{
-				Control control = FindControl(window.Applet, attribute.ControlID);
+				Control control = FindInWindow(window, attribute.ControlID);
 				PropertyInfo prop = control == null ? null : control.GetType().GetProperty(attribute.Attribute);
 				if (prop != null)
 					prop.SetValue(control, ConvertArgument(attribute.Value, prop.PropertyType), null);
@@ -890,7 +920,7 @@ namespace Welririx.UI.Web
 			var tab = command as CmdShowTab;
 			if (tab != null)
 			{
-				Control page = FindControl(window.Applet, tab.TabPageID);
+				Control page = FindInWindow(window, tab.TabPageID);
 				if (page != null)
 					page.Visible = tab.Show;
 				return;
@@ -898,7 +928,7 @@ namespace Welririx.UI.Web
 			var disabled = command as CmdSetInternalButtonDisabled;
 			if (disabled != null)
 			{
-				var button = FindControl(window.Applet, disabled.ButtonID ?? disabled.ControlID) as System.Web.UI.WebControls.WebControl;
+				var button = FindInWindow(window, disabled.ButtonID ?? disabled.ControlID) as System.Web.UI.WebControls.WebControl;
 				if (button != null)
 					button.Enabled = !disabled.Disabled;
 				return;

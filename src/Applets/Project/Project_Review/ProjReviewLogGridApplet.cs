@@ -53,7 +53,7 @@ namespace Welririx.CDR.Project {
 			if (result.IsSuccess && key != null && key is int && (int)key > 1) {
 				IReview rev = (IReview)CompList.GetByID(m_ProjReview);
 				rev.Clear();
-				rev.Log.ProjectApplication = (int)key;
+				rev.ReviewKey = (int)key;
 				result = rev.LoadByKey();
 			}
 			return result;
