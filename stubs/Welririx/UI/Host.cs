@@ -666,11 +666,14 @@ namespace Welririx.UI.Web
 		private static object ParseValue(string text)
 		{
 			int n;
+			double x;
 			DateTime d;
 			if (text.Length == 0)
 				return null;
 			if (int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out n))
 				return n;
+			if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out x))
+				return x;
 			if (DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out d))
 				return d;
 			return text;
