@@ -4,9 +4,6 @@ using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Xunit;
 
-// Every test class reloads the one in-memory database: they must not run side by side.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Welririx.CDR.Project.Tests
 {
 	// J17 and J18: the review log grid and the inline problem and log grids, opened alone with
@@ -76,7 +73,7 @@ namespace Welririx.CDR.Project.Tests
 
 			m_Host.Delete("gEventLog", new[] { "61" });
 			Assert.Equal(new[] { "62" }, Grid("gEventLog").State.Rows.Select(r => r.Key.ToString()).ToArray());
-			Assert.False(new Log { LogKey = 61 }.LoadByKey().IsSuccess);
+			Assert.True(new Log { LogKey = 61 }.LoadByKey().IsNoDataFound);
 		}
 
 		// Only a hosting applet's BaseAccessPath and AccessType narrow the actions: opened alone,

@@ -93,7 +93,8 @@ namespace Welririx.Core.Business
 				if (HasKey(value))
 				{
 					comp.Key = value;
-					if (!comp.LoadByKey().IsSuccess)
+					Result result = comp.LoadByKey();
+					if (!result.IsSuccess || result.IsNoDataFound)
 						comp.Key = null;
 				}
 				m_Loaded[name] = comp;
@@ -267,7 +268,7 @@ namespace Welririx.Core.Business
 		Result Add(T item);
 		Result Load();
 		Result Load(DBOperativeCollection wheres);
-		Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts);
+		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres);
 		Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts);
 	}
 
@@ -354,9 +355,10 @@ namespace Welririx.Core.Business
 			return Load(null, wheres, null);
 		}
 
-		public virtual Result Load(DBOperativeCollection wheres, DBOperativeCollection sorts)
+		// The columns (tables) to read, then the wheres.
+		public virtual Result Load(DBOperativeCollection columns, DBOperativeCollection wheres)
 		{
-			return Load(null, wheres, sorts);
+			return Load(columns, wheres, null);
 		}
 
 		// The first collection (the columns to read) does not narrow what a component holds.

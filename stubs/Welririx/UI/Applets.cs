@@ -178,10 +178,10 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
-		// A grid's delete: the host calls it with the grid state whose DeletedKeys the user marked.
+		// A grid's delete: the rows of DeletedKeys go from the collection the grid is bound to.
 		protected virtual Result DeleteGridRows(GridState gridState)
 		{
-			return Result.Success;
+			return Host.DeleteBoundRows(this, gridState);
 		}
 
 		public virtual Result InitView()
@@ -200,9 +200,10 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
+		// Runs after a part of the view (a tab's content) is loaded.
 		protected virtual Result InitialLoad(string id)
 		{
-			return InitialLoad();
+			return Result.Success;
 		}
 
 		internal Result RunInitialLoad(string id)
@@ -330,10 +331,12 @@ namespace Welririx.UI.Web
 		}
 
 		// Closes this applet's modal window; with a method name, then calls that method of the applet.
+		// Without one, where that was the applet's last window, the applet closes and hands the values to its caller.
 		public Result CloseModalView(params object[] values)
 		{
 			string method = values.Length > 0 ? values[0] as string : null;
-			return Host.CloseModal(this, method);
+			Result result = Host.CloseModal(this, method);
+			return method == null && Host.FindApplet(VContext.InstanceId) == null ? result + Host.CloseApplet(this, values) : result;
 		}
 
 		public Result CallChildApplet(string moniker, EventDelegate callback, params object[] args)
@@ -390,10 +393,10 @@ namespace Welririx.UI.Web
 
 		#region Controls
 
-		// The decorated (page-unique) ID of a control of this applet's views.
+		// The decorated (page-unique) ID of a control of this applet's views; null where it has none.
 		public string GetDecoratedName(string id)
 		{
-			return Host.DecoratedName(this, id);
+			return FindControl(id) == null ? null : Host.DecoratedName(this, id);
 		}
 
 		public System.Web.UI.Control FindControl(string id)
@@ -413,6 +416,8 @@ namespace Welririx.UI.Web
 
 		public object GetControlValueContaining(string part)
 		{
+			if (part == null)
+				return null;
 			string key = VContext.ControlValues.Keys.Cast<string>().FirstOrDefault(k => k.Contains(part));
 			return key == null ? null : VContext.ControlValues[key];
 		}
@@ -450,6 +455,8 @@ namespace Welririx.UI.Web
 
 		public Result SetControlValueContaining(string part, object value)
 		{
+			if (part == null)
+				return Result.NoDataFound;
 			string key = VContext.ControlValues.Keys.Cast<string>().FirstOrDefault(k => k.Contains(part));
 			return key == null ? Result.NoDataFound : SetControlValue(key, value);
 		}
