@@ -116,17 +116,18 @@ namespace Welririx.CDR.Project
 
 		#region Methods
 
+		// A review is assigned while it has an employee or a department.
 		public Result AssignReview(IEmployee employee)
 		{
 			AssignedTo = employee;
-			IsAssigned = employee != null && employee.EmployeeID.Trim().Length > 0;
+			IsAssigned = HasKey(AssignedTo.EmployeeID) || Department.Trim().Length > 0;
 			return Update();
 		}
 
 		public Result AssignDepartment(string department)
 		{
 			Department = department;
-			IsAssigned = department != null && department.Trim().Length > 0;
+			IsAssigned = HasKey(AssignedTo.EmployeeID) || Department.Trim().Length > 0;
 			return Update();
 		}
 
@@ -164,7 +165,8 @@ namespace Welririx.CDR.Project
 			return RecordReviewResult();
 		}
 
-		// Records the result; a re-review is added to the same application, and a resolution closes the open problems.
+		// Records the result; for a re-review action the re-review is added as a review of the same type and
+		// application, and a resolution closes the open problems.
 		public Result RecordReviewResult(IReview reReview, IReviewProblem resolution)
 		{
 			Result result = Result.Success;
@@ -181,9 +183,10 @@ namespace Welririx.CDR.Project
 					result += problem.UpdateReviewProblem();
 				}
 			}
-			if (result.IsSuccess && reReview != null)
+			if (result.IsSuccess && reReview != null && ReviewResult.ResultAction == ProjectReviewResultAction.ReReview)
 			{
 				reReview.ProjectApplication = ProjectApplication;
+				reReview.ReviewType = ReviewType;
 				result += reReview.Add();
 			}
 			if (result.IsSuccess)

@@ -327,15 +327,16 @@ namespace Welririx.UI.Web
 
 		public Result CloseView(params object[] values)
 		{
-			return Host.CloseApplet(this, values);
+			return Host.CloseView(this, values);
 		}
 
-		// Closes this applet's modal window; with a method name, then calls that method of the applet.
-		// Without one, where that was the applet's last window, the applet closes and hands the values to its caller.
+		// Closes this applet's modal window; with a method name, then calls that method of the applet
+		// (with the values after the name) as the next request. Without one, where that was the
+		// applet's last window, the applet closes and hands the values to its caller.
 		public Result CloseModalView(params object[] values)
 		{
 			string method = values.Length > 0 ? values[0] as string : null;
-			Result result = Host.CloseModal(this, method);
+			Result result = Host.CloseModal(this, method, values.Skip(1).ToArray());
 			return method == null && Host.FindApplet(VContext.InstanceId) == null ? result + Host.CloseApplet(this, values) : result;
 		}
 
