@@ -67,6 +67,8 @@ namespace Welririx.CDR.Project
 	{
 		string Code { get; set; }
 		string Description { get; set; }
+		DateTime? EffectiveDate { get; set; }
+		DateTime? ExpireDate { get; set; }
 	}
 
 	#endregion
@@ -82,6 +84,33 @@ namespace Welririx.CDR.Project
 
 		public string Code { get { return Get<string>(); } set { Set(value); } }
 		public string Description { get { return Get<string>(); } set { Set(value); } }
+		public DateTime? EffectiveDate { get { return Get<DateTime?>(); } set { Set(value); } }
+		public DateTime? ExpireDate { get { return Get<DateTime?>(); } set { Set(value); } }
+	}
+
+	#endregion
+
+	#region IReviewTypeCodeViolationGroup
+
+	// Links a code-violation group to a review type, for a time.
+	public interface IReviewTypeCodeViolationGroup : IComponent
+	{
+		IReviewType ReviewType { get; set; }
+		ICodeViolationGroup CodeViolationGroup { get; set; }
+		DateTime? EffectiveDate { get; set; }
+		DateTime? ExpireDate { get; set; }
+	}
+
+	#endregion
+
+	#region ReviewTypeCodeViolationGroup
+
+	public class ReviewTypeCodeViolationGroup : BusinessComponent, IReviewTypeCodeViolationGroup
+	{
+		public IReviewType ReviewType { get { return Get<IReviewType>(); } set { Set(value); } }
+		public ICodeViolationGroup CodeViolationGroup { get { return Get<ICodeViolationGroup>(); } set { Set(value); } }
+		public DateTime? EffectiveDate { get { return Get<DateTime?>(); } set { Set(value); } }
+		public DateTime? ExpireDate { get { return Get<DateTime?>(); } set { Set(value); } }
 	}
 
 	#endregion

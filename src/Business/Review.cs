@@ -97,9 +97,15 @@ namespace Welririx.CDR.Project
 			get { return Children<ILogCollection>("Review"); }
 		}
 
+		// Its Review narrows a Load() again to this review's problems.
 		public IReviewProblemCollection ReviewProblems
 		{
-			get { return Children<IReviewProblemCollection>("Review"); }
+			get
+			{
+				IReviewProblemCollection problems = Children<IReviewProblemCollection>("Review");
+				problems.Review = ReviewKey;
+				return problems;
+			}
 		}
 
 		public IReviewDetailCollection ReviewDetails

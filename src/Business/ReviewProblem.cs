@@ -79,19 +79,28 @@ namespace Welririx.CDR.Project
 			return Delete();
 		}
 
-		// Everything but the key and the review.
+		// Everything but the key and the review; the referenced rows are read anew, so that a copy's
+		// code violation can be changed without changing the original's.
 		public Result CopyFrom(IReviewProblem other)
 		{
-			CodeViolation = other.CodeViolation;
+			CodeViolation = Reread(other.CodeViolation);
 			Comments = other.Comments;
-			RecordedBy = other.RecordedBy;
+			RecordedBy = Reread(other.RecordedBy);
 			RecordedDate = other.RecordedDate;
 			RecordedVersion = other.RecordedVersion;
-			Resolution = other.Resolution;
+			Resolution = Reread(other.Resolution);
 			ResolutionDate = other.ResolutionDate;
 			ResolutionVersion = other.ResolutionVersion;
-			ResolvedBy = other.ResolvedBy;
+			ResolvedBy = Reread(other.ResolvedBy);
 			return Result.Success;
+		}
+
+		private T Reread<T>(T other) where T : class, IComponent
+		{
+			var comp = (T)ServerApplication.NewComponent(other.GetType(), CurrentUser);
+			comp.Key = other.Key;
+			comp.LoadByKey();
+			return comp;
 		}
 
 		public Result BeginTransaction()
@@ -147,8 +156,13 @@ namespace Welririx.CDR.Project
 		public Result ManageBulkAddReviewProblems()
 		{
 			Result result = Result.Success;
+			// Each added problem is read back, with the code violation it names.
 			foreach (IReviewProblem problem in this)
+			{
 				result += problem.AddReviewProblem();
+				if (result.IsSuccess)
+					result += problem.LoadByKey();
+			}
 			return result;
 		}
 

@@ -332,7 +332,7 @@ namespace Welririx.UI.Web
 		public Result CloseModalView(params object[] values)
 		{
 			string method = values.Length > 0 ? values[0] as string : null;
-			return Host.CloseModal(this, method);
+			return Host.CloseModal(this, method, values);
 		}
 
 		public Result CallChildApplet(string moniker, EventDelegate callback, params object[] args)
@@ -536,6 +536,15 @@ namespace Welririx.UI.Web
 		{
 			Container = ucc;
 			PrimaryKey = key;
+			return Host.OpenView(this, PageUrl, null, false);
+		}
+
+		// Opened alone (InitView, no container): its view in a window of its own; the caller, or
+		// the applet itself, stands as the applet hosting it.
+		internal Result OpenAlone(VisualApplet caller)
+		{
+			if (ParentDelegate == null)
+				ParentDelegate = new VisualDelegate(caller ?? this);
 			return Host.OpenView(this, PageUrl, null, false);
 		}
 	}

@@ -105,6 +105,8 @@ namespace Welririx.UI.Web
 			applet.ParentDelegate = parentDelegate;
 			applet.VContext = new Context("a" + m_NextInstance++, m_Session) { CurrentUser = CurrentUser };
 			applet.RunSetDefaultValues();
+			// SetDefaultValues and InitView share the first request: what it set is kept.
+			applet.AfterRequest(false);
 			return applet;
 		}
 
@@ -118,7 +120,12 @@ namespace Welririx.UI.Web
 				return Result.Success;
 			}
 			m_Callers[applet] = Tuple.Create(caller, callback);
-			return Invoke(applet, "InitView", args);
+			Result result = Invoke(applet, "InitView", args);
+			// A contained applet opened alone shows its view in a window of its own.
+			var contained = applet as ContainedVisualApplet;
+			if (contained != null && !IsOpen(applet))
+				result += contained.OpenAlone(caller);
+			return result;
 		}
 
 		// Calls a method of an applet by name with the arguments, as the server does for a request.
@@ -269,12 +276,15 @@ namespace Welririx.UI.Web
 			return result;
 		}
 
-		// Closes the applet's top modal window; then calls 'method' of the applet when given.
-		public Result CloseModal(VisualApplet applet, string method)
+		// Closes the applet's top modal window; then calls 'method' of the applet when given, else
+		// an applet left with no window is closed and its values go to its caller.
+		public Result CloseModal(VisualApplet applet, string method, object[] values)
 		{
 			Window modal = m_Windows.LastOrDefault(w => w.Applet == applet && w.Modal);
 			if (modal != null)
 				m_Windows.Remove(modal);
+			if (method == null && !IsOpen(applet))
+				return CloseApplet(applet, values);
 			if (method == null)
 				return Result.Success;
 			MethodInfo target = FindMethod(applet.GetType(), method, new object[0]);
@@ -337,8 +347,8 @@ namespace Welririx.UI.Web
 			string file = System.IO.Path.GetFileName(url);
 			var window = new Window { Applet = applet, ViewFile = file, Title = title, Modal = modal };
 			window.Root = LoadView(url);
-			var page = window.Root as Page;
-			if (page != null)
+			// A user control shown alone gets a page of its own for the commands.
+			var page = window.Root as Page ?? new Page();
 			{
 				page.CommandSink = command => Apply(window, command);
 				applet.VContext.Page = page;
@@ -366,6 +376,7 @@ namespace Welririx.UI.Web
 				if (child == null)
 					continue;
 				m_Contained[child] = ucc;
+				child.VContext.Page = parent.VContext.Page;
 				var contained = child as ContainedVisualApplet;
 				if (contained != null)
 					contained.Container = ucc;
@@ -443,7 +454,7 @@ namespace Welririx.UI.Web
 			if (id == null)
 				return null;
 			string plain = id.StartsWith(applet.VContext.InstanceId + "_") ? id.Substring(applet.VContext.InstanceId.Length + 1) : id;
-			return Controls(applet).FirstOrDefault(c => c.ID == plain);
+			return Controls(applet).FirstOrDefault(c => c.ID == plain) ?? Controls(applet).FirstOrDefault(c => c.ClientID == id);
 		}
 
 		public object GetControlValue(VisualApplet applet, string id)
@@ -872,12 +883,18 @@ namespace Welririx.UI.Web
 			return result;
 		}
 
+		// A command naming a control of an applet contained in the window goes to that applet.
+		private VisualApplet Target(Window window, string id)
+		{
+			return m_Contained.Keys.FirstOrDefault(a => id != null && id.StartsWith(a.VContext.InstanceId + "_")) ?? window.Applet;
+		}
+
 		private void Apply(Window window, PageCommand command)
 		{
 			var attribute = command as CmdSetControlAttribute;
 			if (attribute != null)
 			{
-				Control control = FindControl(window.Applet, attribute.ControlID);
+				Control control = FindControl(Target(window, attribute.ControlID), attribute.ControlID);
 				PropertyInfo prop = control == null ? null : control.GetType().GetProperty(attribute.Attribute);
 				if (prop != null)
 					prop.SetValue(control, ConvertArgument(attribute.Value, prop.PropertyType), null);
@@ -886,7 +903,7 @@ namespace Welririx.UI.Web
 			var validation = command as CmdSetValidationMsg;
 			if (validation != null)
 			{
-				SetValidationMessage(window.Applet, validation.ControlID, validation.Message);
+				SetValidationMessage(Target(window, validation.ControlID), validation.ControlID, validation.Message);
 				return;
 			}
 			var tab = command as CmdShowTab;

@@ -529,22 +529,22 @@ namespace Welririx.CDR.Project
 						DBOperativeCollection effDateCol = new DBOperativeCollection();
 						effDateCol.Add(new IDOperativeByCommonID(strCDR, strCodeViol+".EffectiveDate", ComparisonOperator.IsNull, "null"));
 						effDateCol.Add(new IDOperativeByCommonID(strCDR, strCodeViol+".EffectiveDate", ComparisonOperator.LessThanOrEqualTo, ServerApplication.GetDateToday()));
-						dbOpCol.Add(new IDOpNestCollection(effDateCol, Concatinator.Or, Concatinator.And));
+						dbOpCol.Add(new IDOpNestCollection(effDateCol, Concatinator.And, Concatinator.Or));
 				
 						DBOperativeCollection expDateCol = new DBOperativeCollection();
 						expDateCol.Add(new IDOperativeByCommonID(strCDR, strCodeViol+".ExpireDate", ComparisonOperator.IsNull, "null"));
 						expDateCol.Add(new IDOperativeByCommonID(strCDR, strCodeViol+".ExpireDate", ComparisonOperator.GreaterThanOrEqualTo, ServerApplication.GetDateToday()));
-						dbOpCol.Add(new IDOpNestCollection(expDateCol, Concatinator.Or, Concatinator.And));
+						dbOpCol.Add(new IDOpNestCollection(expDateCol, Concatinator.And, Concatinator.Or));
 
 						DBOperativeCollection cvgEffDateCol = new DBOperativeCollection();
 						cvgEffDateCol.Add(new IDOperativeByCommonID(strCDR, strCodeViol+".CodeViolationGroup.EffectiveDate", ComparisonOperator.IsNull, "null"));
 						cvgEffDateCol.Add(new IDOperativeByCommonID(strCDR, strCodeViol+".CodeViolationGroup.EffectiveDate", ComparisonOperator.LessThanOrEqualTo, ServerApplication.GetDateToday()));
-						dbOpCol.Add(new IDOpNestCollection(cvgEffDateCol, Concatinator.Or, Concatinator.And));
+						dbOpCol.Add(new IDOpNestCollection(cvgEffDateCol, Concatinator.And, Concatinator.Or));
 				
 						DBOperativeCollection cbgExpDateCol = new DBOperativeCollection();
 						cbgExpDateCol.Add(new IDOperativeByCommonID(strCDR, strCodeViol+".CodeViolationGroup.ExpireDate", ComparisonOperator.IsNull, "null"));
 						cbgExpDateCol.Add(new IDOperativeByCommonID(strCDR, strCodeViol+".CodeViolationGroup.ExpireDate", ComparisonOperator.GreaterThanOrEqualTo, ServerApplication.GetDateToday()));
-						dbOpCol.Add(new IDOpNestCollection(cbgExpDateCol, Concatinator.Or, Concatinator.And));
+						dbOpCol.Add(new IDOpNestCollection(cbgExpDateCol, Concatinator.And, Concatinator.Or));
 					}
 					#endregion Check effective or/and expire dates
 
@@ -566,12 +566,12 @@ namespace Welririx.CDR.Project
 							DBOperativeCollection effDateCol = new DBOperativeCollection();
 							effDateCol.Add(new IDOperativeByCommonID(strCDR, sProjReview+"TypeCodeViolationGroup.EffectiveDate", ComparisonOperator.IsNull, "null"));
 							effDateCol.Add(new IDOperativeByCommonID(strCDR, sProjReview+"TypeCodeViolationGroup.EffectiveDate", ComparisonOperator.LessThanOrEqualTo, ServerApplication.GetDateToday()));
-							cvgCol.Add(new IDOpNestCollection(effDateCol, Concatinator.Or, Concatinator.And));
+							cvgCol.Add(new IDOpNestCollection(effDateCol, Concatinator.And, Concatinator.Or));
 
 							DBOperativeCollection expDateCol = new DBOperativeCollection();
 							expDateCol.Add(new IDOperativeByCommonID(strCDR, sProjReview+"TypeCodeViolationGroup.ExpireDate", ComparisonOperator.IsNull, "null"));
 							expDateCol.Add(new IDOperativeByCommonID(strCDR, sProjReview+"TypeCodeViolationGroup.ExpireDate", ComparisonOperator.GreaterThanOrEqualTo, ServerApplication.GetDateToday()));
-							cvgCol.Add(new IDOpNestCollection(expDateCol, Concatinator.Or, Concatinator.And));
+							cvgCol.Add(new IDOpNestCollection(expDateCol, Concatinator.And, Concatinator.Or));
 						}
 					
 						DataSource tempDS = new DataSource();
@@ -603,7 +603,7 @@ namespace Welririx.CDR.Project
 										string sCVGroupCode = (string)row[0];
 										cvgCol.Add(new IDOperativeByCommonID(strCDR, strCodeViol+".CodeViolationGroup.Code", ComparisonOperator.EqualTo, sCVGroupCode));
 									}
-									dbOpCol.Add(new IDOpNestCollection(cvgCol, Concatinator.Or, Concatinator.And));
+									dbOpCol.Add(new IDOpNestCollection(cvgCol, Concatinator.And, Concatinator.Or));
 								}
 								else
 								{
