@@ -18,7 +18,11 @@ namespace Welririx.CDR.Project.Tests
 		{
 			typeof(CreateProjReviewApplet).ToString();
 			m_Host = new AppletHost(null);
+			m_New = Welririx.Core.Data.Database.NextKey("Review");
 		}
+
+		// The key the next stored review gets.
+		private readonly int m_New;
 
 		private void Open(string user, string applicationNumber)
 		{
@@ -62,8 +66,8 @@ namespace Welririx.CDR.Project.Tests
 			Assert.True(m_Host.Call("SaveProjReview", new object[0]).IsSuccess);
 
 			Assert.Equal("Welririx.CDR.Project.ProjectApplicationStatusApplet", m_Host.Top.OutsideMoniker);
-			Assert.Equal(new object[] { true, true, 2, "Successfully created Review #", "7", "", "Welririx.CDR.Project.ProjReviewViewerApplet", 7 }, m_Host.Top.OutsideArgs);
-			IReview review = Review(7);
+			Assert.Equal(new object[] { true, true, 2, "Successfully created Review #", m_New.ToString(), "", "Welririx.CDR.Project.ProjReviewViewerApplet", m_New }, m_Host.Top.OutsideArgs);
+			IReview review = Review(m_New);
 			Assert.Equal(2, review.ProjectApplication.ProjectApplicationKey);
 			Assert.Equal("STRUCT", review.ReviewType.Code);
 			Assert.Equal("MBROWN", review.AssignedTo.EmployeeID);
@@ -81,8 +85,8 @@ namespace Welririx.CDR.Project.Tests
 			Set("ebReviewType", "FIRE", "ebReviewResult", "APPR");
 			Assert.True(m_Host.Call("SaveProjReview", new object[0]).IsSuccess);
 
-			Assert.Equal("APPR", Review(7).ReviewResult.Code);
-			Assert.Equal("JSMITH", Review(7).ResultBy.EmployeeID);
+			Assert.Equal("APPR", Review(m_New).ReviewResult.Code);
+			Assert.Equal("JSMITH", Review(m_New).ResultBy.EmployeeID);
 			IProjectApplication application = Application(2);
 			Assert.Equal(3, application.ProcessState.ProcessStateKey);
 			Assert.Equal("INREV", application.ProjectApplicationStatus.Code);
@@ -105,7 +109,7 @@ namespace Welririx.CDR.Project.Tests
 			Assert.Equal("CreateProjReview.aspx", m_Host.Top.ViewFile);
 			string expected = messageKey == null ? "A value is required." : LocalStrings.Find(typeof(CreateProjReviewApplet).Assembly, messageKey);
 			Assert.Equal(expected, m_Host.Top.ValidationMessages[field]);
-			Assert.Null(Review(7));
+			Assert.Null(Review(m_New));
 		}
 
 		[Fact]
@@ -120,7 +124,7 @@ namespace Welririx.CDR.Project.Tests
 			m_Host.Select("gReviewTypes", new[] { "3" });
 			Assert.Equal("STRM", ((EditBox)Find("ebReviewType")).Value);
 			Assert.True(m_Host.Call("SaveProjReview", new object[0]).IsSuccess);
-			Assert.Equal(3, Review(7).ReviewType.ReviewTypeKey);
+			Assert.Equal(3, Review(m_New).ReviewType.ReviewTypeKey);
 		}
 
 		[Fact]
@@ -159,16 +163,16 @@ namespace Welririx.CDR.Project.Tests
 			Set("ebReviewType", "STRUCT", "ebAssignedTo", "JSMITH", "ebDueDate", "2026-12-10", "ebReviewResult", "CORR");
 			m_Host.Call("SaveProjReview", new object[0]);
 			Assert.Equal("ProjReReview.aspx", m_Host.Top.ViewFile);
-			Assert.Null(Review(7));
+			Assert.Null(Review(m_New));
 
 			Set("ebIssuedDate", "2026-12-11", "ebDueDate", "2027-01-15", "ebDepartment", "PLAN", "ebAssign", "AKHAN");
 			Assert.True(m_Host.Call("OnReReviewOkay", new object[0]).IsSuccess);
 
 			Assert.Equal("Welririx.CDR.Project.ProjectApplicationStatusApplet", m_Host.Top.OutsideMoniker);
-			IReview review = Review(7);
+			IReview review = Review(m_New);
 			Assert.Equal("CORR", review.ReviewResult.Code);
 			Assert.NotNull(review.CompletedDateTime);
-			IReview reReview = Review(8);
+			IReview reReview = Review(m_New + 1);
 			Assert.Equal(2, reReview.ProjectApplication.ProjectApplicationKey);
 			Assert.Equal(2, reReview.ReviewType.ReviewTypeKey);
 			Assert.Equal("AKHAN", reReview.AssignedTo.EmployeeID);
@@ -187,7 +191,7 @@ namespace Welririx.CDR.Project.Tests
 			m_Host.Call("OnCancelClick", new object[0]);
 
 			Assert.Equal("CreateProjReview.aspx", m_Host.Top.ViewFile);
-			Assert.Null(Review(7));
+			Assert.Null(Review(m_New));
 		}
 	}
 }

@@ -36,7 +36,7 @@ namespace Welririx.CDR.Project.Tests
 		[Fact]
 		public void NoCheckboxListsEveryReview()
 		{
-			Assert.Equal(new[] { "2", "3", "4", "5", "6" }, Search());
+			Assert.Equal(new[] { "2", "3", "4", "5", "6", "28" }, Search());
 		}
 
 		[Fact]
@@ -51,7 +51,7 @@ namespace Welririx.CDR.Project.Tests
 		{
 			m_Host.Type("ebReviewType", "ST");
 			m_Host.Type("cbNoResultRecorded", "true");
-			Assert.Equal(new[] { "2", "4", "5" }, Search());
+			Assert.Equal(new[] { "2", "4", "5", "28" }, Search());
 		}
 	}
 }

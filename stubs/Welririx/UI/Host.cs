@@ -426,8 +426,8 @@ namespace Welririx.UI.Web
 			string file = System.IO.Path.GetFileName(url);
 			var window = new Window { Applet = applet, ViewFile = file, Title = title, Modal = modal };
 			window.Root = LoadView(url);
-			var page = window.Root as Page;
-			if (page != null)
+			// A user control shown alone gets a page of its own for the commands.
+			var page = window.Root as Page ?? new Page();
 			{
 				page.CommandSink = command => Apply(window, command);
 				applet.VContext.Page = page;
@@ -1063,7 +1063,8 @@ namespace Welririx.UI.Web
 			var validation = command as CmdSetValidationMsg;
 			if (validation != null)
 			{
-				SetValidationMessage(window.Applet, validation.ControlID, validation.Message);
+				Control target = FindInWindow(window, validation.ControlID);
+				SetValidationMessage(m_Contained.Keys.FirstOrDefault(a => Controls(a).Contains(target)) ?? window.Applet, validation.ControlID, validation.Message);
 				return;
 			}
 			var tab = command as CmdShowTab;
