@@ -36,7 +36,7 @@ namespace Welririx.CDR.Project.Tests
 		[Fact]
 		public void NoCheckboxListsEveryReview()
 		{
-			Assert.Equal(new[] { "2", "3", "4", "5", "6" }, Search());
+			Assert.Equal(new[] { "2", "3", "4", "5", "6", "20" }, Search());
 		}
 
 		[Fact]

@@ -17,6 +17,8 @@ namespace Welririx.CDR.Project
 	{
 		int ConstraintKey { get; set; }
 		CDRConstraintsEnum Setting { get; set; }
+		CDRConstraintControlEnum ConstraintControlType { get; set; }
+		IProcessState Milestone { get; set; }
 
 		Result Clear();
 		Result Load(DBOperativeCollection wheres);
@@ -30,6 +32,8 @@ namespace Welririx.CDR.Project
 	{
 		public int ConstraintKey { get { return Get<int>(); } set { Set(value); } }
 		public CDRConstraintsEnum Setting { get { return Get<CDRConstraintsEnum>(); } set { Set(value); } }
+		public CDRConstraintControlEnum ConstraintControlType { get { return Get<CDRConstraintControlEnum>(); } set { Set(value); } }
+		public IProcessState Milestone { get { return Get<IProcessState>(); } set { Set(value); } }
 
 		// Loads the first constraint the operatives select.
 		public Result Load(DBOperativeCollection wheres)

@@ -17,6 +17,7 @@ namespace Welririx.CDR.Project
 	{
 		int ReviewAttachmentKey { get; set; }
 		IReview Review { get; set; }
+		string FileName { get; set; }
 	}
 
 	#endregion
@@ -27,6 +28,7 @@ namespace Welririx.CDR.Project
 	{
 		public int ReviewAttachmentKey { get { return Get<int>(); } set { Set(value); } }
 		public IReview Review { get { return Get<IReview>(); } set { Set(value); } }
+		public string FileName { get { return Get<string>(); } set { Set(value); } }
 	}
 
 	#endregion

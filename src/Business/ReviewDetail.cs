@@ -18,6 +18,7 @@ namespace Welririx.CDR.Project
 		int ReviewDetailKey { get; set; }
 		IReview Review { get; set; }
 		IReviewDetailType ReviewDetailType { get; set; }
+		string Comments { get; set; }
 
 		Result AddReviewDetail();
 		Result UpdateReviewDetail();
@@ -33,6 +34,7 @@ namespace Welririx.CDR.Project
 		public int ReviewDetailKey { get { return Get<int>(); } set { Set(value); } }
 		public IReview Review { get { return Get<IReview>(); } set { Set(value); } }
 		public IReviewDetailType ReviewDetailType { get { return Get<IReviewDetailType>(); } set { Set(value); } }
+		public string Comments { get { return Get<string>(); } set { Set(value); } }
 
 		public Result AddReviewDetail()
 		{
@@ -44,10 +46,12 @@ namespace Welririx.CDR.Project
 			return Update();
 		}
 
-		// Which agency-specific children a detail has is not clear from the callers.
+		// Drops the children read for this detail (the agency tabs' components), so that the
+		// detail the viewer steps to reads its own.
 		public Result RemoveAgencyChildren()
 		{
-			throw new NotImplementedException();
+			ForgetChildren();
+			return Result.Success;
 		}
 	}
 
@@ -78,6 +82,9 @@ namespace Welririx.CDR.Project
 		string Description { get; set; }
 		IReviewType ReviewType { get; set; }
 		string ClassName { get; set; }
+		int DisplayOrder { get; set; }
+		string PagePath { get; set; }
+		IAddOnConditionFormula AddOnConditionFormula { get; set; }
 		AccessItem AccessItem { get; set; }
 		User UserInfo { get; }
 	}
@@ -92,6 +99,9 @@ namespace Welririx.CDR.Project
 		public string Description { get { return Get<string>(); } set { Set(value); } }
 		public IReviewType ReviewType { get { return Get<IReviewType>(); } set { Set(value); } }
 		public string ClassName { get { return Get<string>(); } set { Set(value); } }
+		public int DisplayOrder { get { return Get<int>(); } set { Set(value); } }
+		public string PagePath { get { return Get<string>(); } set { Set(value); } }
+		public IAddOnConditionFormula AddOnConditionFormula { get { return Get<IAddOnConditionFormula>(); } set { Set(value); } }
 
 		// The access item of the stored id.
 		public AccessItem AccessItem
@@ -108,12 +118,35 @@ namespace Welririx.CDR.Project
 
 	#endregion
 
+	#region IAddOnConditionFormula
+
+	public interface IAddOnConditionFormula : IComponent
+	{
+		int AddOnConditionFormulaKey { get; set; }
+		string HandlerDisplayName { get; set; }
+	}
+
+	#endregion
+
+	#region AddOnConditionFormula
+
+	public class AddOnConditionFormula : BusinessComponent, IAddOnConditionFormula
+	{
+		public int AddOnConditionFormulaKey { get { return Get<int>(); } set { Set(value); } }
+		public string HandlerDisplayName { get { return Get<string>(); } set { Set(value); } }
+	}
+
+	#endregion
+
 	#region IReviewDetailLog
 
 	public interface IReviewDetailLog : IComponent
 	{
 		int ReviewDetailLogKey { get; set; }
 		IReviewDetail ReviewDetail { get; set; }
+		DateTime? LogDateTime { get; set; }
+		string Description { get; set; }
+		string EnteredBy { get; set; }
 	}
 
 	#endregion
@@ -124,6 +157,9 @@ namespace Welririx.CDR.Project
 	{
 		public int ReviewDetailLogKey { get { return Get<int>(); } set { Set(value); } }
 		public IReviewDetail ReviewDetail { get { return Get<IReviewDetail>(); } set { Set(value); } }
+		public DateTime? LogDateTime { get { return Get<DateTime?>(); } set { Set(value); } }
+		public string Description { get { return Get<string>(); } set { Set(value); } }
+		public string EnteredBy { get { return Get<string>(); } set { Set(value); } }
 	}
 
 	#endregion

@@ -84,6 +84,12 @@ namespace Welririx.Core.Business
 		protected T Get<T>([CallerMemberName] string name = null)
 		{
 			object value = Raw(name);
+			// A component given no more than its key reads its row when another value is first read.
+			if (value == null && name != KeyName && m_Values.Count == 1 && HasKey(Key) && !IsNew)
+			{
+				LoadByKey();
+				value = Raw(name);
+			}
 			if (typeof(IComponent).IsAssignableFrom(typeof(T)))
 			{
 				object loaded;

@@ -143,7 +143,7 @@ namespace Welririx.Core.Security
 
 		public int GetInt(object value)
 		{
-			return value == null || value is DBNull || Convert.ToString(value).Trim().Length == 0 ? 0 : Convert.ToInt32(value);
+			return value == null || value is DBNull || Convert.ToString(value).Trim().Length == 0 ? 0 : Convert.ToInt32(Convert.ToString(value).Trim());
 		}
 	}
 }

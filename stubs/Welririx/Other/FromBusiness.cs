@@ -15,6 +15,12 @@ namespace Welririx.Core.AccessControl
 		}
 
 		public int AccessId { get; private set; }
+
+		// A table column of an access item holds its id.
+		public override string ToString()
+		{
+			return AccessId.ToString(System.Globalization.CultureInfo.InvariantCulture);
+		}
 	}
 }
 

@@ -333,7 +333,7 @@ namespace Welririx.UI.Web
 		public Result CloseModalView(params object[] values)
 		{
 			string method = values.Length > 0 ? values[0] as string : null;
-			return Host.CloseModal(this, method);
+			return Host.CloseModal(this, method, values);
 		}
 
 		public Result CallChildApplet(string moniker, EventDelegate callback, params object[] args)

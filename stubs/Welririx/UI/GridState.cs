@@ -104,9 +104,9 @@ namespace Welririx.UI.Web.Controls
 			return Result.Success;
 		}
 
+		// The selection stays on the rows that are still there.
 		public Result Refresh(bool reload)
 		{
-			SelectedRows.Clear();
 			AddedRows.Clear();
 			UpdatedRows.Clear();
 			DeletedKeys.Clear();

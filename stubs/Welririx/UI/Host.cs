@@ -120,7 +120,20 @@ namespace Welririx.UI.Web
 				return Result.Success;
 			}
 			m_Callers[applet] = Tuple.Create(caller, callback);
-			return Invoke(applet, "InitView", args);
+			try
+			{
+				return Invoke(applet, "InitView", args);
+			}
+			catch (Exception e)
+			{
+				// An applet that cannot open shows as called, with its failure; 'return' answers for it.
+				m_Callers.Remove(applet);
+				m_Windows.RemoveAll(w => w.Applet == applet);
+				var window = new Window { Title = "Called " + moniker, OutsideMoniker = moniker, OutsideArgs = args, OutsideCallback = callback, OutsideCaller = caller };
+				window.Messages.Add(applet.GetType().Name + " failed: " + (e.InnerException ?? e).Message);
+				m_Windows.Add(window);
+				return Result.Success;
+			}
 		}
 
 		// Calls a method of an applet by name with the arguments, as the server does for a request.
@@ -278,9 +291,12 @@ namespace Welririx.UI.Web
 		}
 
 		// Closes the applet's top modal window; then calls 'method' of the applet when given.
-		public Result CloseModal(VisualApplet applet, string method)
+		public Result CloseModal(VisualApplet applet, string method, object[] values)
 		{
 			Window modal = m_Windows.LastOrDefault(w => w.Applet == applet && w.Modal);
+			// A child applet whose one window is the modal closes, handing the values to its caller.
+			if (modal != null && m_Windows.Count(w => w.Applet == applet) == 1 && (method == null || FindMethod(applet.GetType(), method, new object[0]) == null))
+				return CloseApplet(applet, values);
 			if (modal != null)
 				m_Windows.Remove(modal);
 			if (method == null)
@@ -368,19 +384,34 @@ namespace Welririx.UI.Web
 			Result result = Result.Success;
 			foreach (UserControlContainer ucc in ViewLoader.All(root).OfType<UserControlContainer>().Where(u => !string.IsNullOrEmpty(u.AppletMoniker)).ToList())
 			{
-				if (m_Contained.ContainsValue(ucc))
+				if (m_Contained.ContainsValue(ucc) || ucc.Controls.Count > 0)
 					continue;
+				object key = ucc.Key ?? parent.PrimaryKey;
 				VisualApplet child = Create(ucc.AppletMoniker, new VisualDelegate(parent));
 				if (child == null)
+				{
+					// An applet outside this module shows in its container as called.
+					ucc.Controls.Add(new Controls.Label { ID = ucc.ID + "_Called", Text = "Called " + ucc.AppletMoniker + "(" + Format(key) + ")" });
 					continue;
+				}
 				m_Contained[child] = ucc;
 				var contained = child as ContainedVisualApplet;
 				if (contained != null)
 					contained.Container = ucc;
-				result += Invoke(child, "InitViewEx", new object[] { ucc.Key ?? parent.PrimaryKey, ucc });
-				Fill(child);
-				result += child.RunInitialLoad(null);
-				Refresh(child);
+				try
+				{
+					result += Invoke(child, "InitViewEx", new object[] { key, ucc });
+					Fill(child);
+					result += child.RunInitialLoad(null);
+					Refresh(child);
+				}
+				catch (Exception e)
+				{
+					// A contained applet that fails shows its failure in its container; the view goes on.
+					m_Contained.Remove(child);
+					ucc.Controls.Clear();
+					ucc.Controls.Add(new Controls.Label { ID = ucc.ID + "_Failed", Text = child.GetType().Name + " failed: " + (e.InnerException ?? e).Message });
+				}
 			}
 			return result;
 		}
@@ -417,7 +448,12 @@ namespace Welririx.UI.Web
 			{
 				var item = items == null ? null : items.OfType<IComponent>().FirstOrDefault(c => Convert.ToString(c.Key, CultureInfo.InvariantCulture) == Convert.ToString(key, CultureInfo.InvariantCulture));
 				if (item != null)
+				{
 					result += item.Delete();
+					MethodInfo remove = items.GetType().GetMethod("Remove");
+					if (remove != null)
+						remove.Invoke(items, new object[] { item });
+				}
 			}
 			return result;
 		}
@@ -795,7 +831,16 @@ namespace Welririx.UI.Web
 		// 'call': fires a handler of the top window's applet (or of an applet contained in its view).
 		public Result Call(string method, object[] args)
 		{
-			VisualApplet applet = TopApplets().FirstOrDefault(a => FindMethod(a.GetType(), method, args) != null) ?? ActiveWindow().Applet;
+			VisualApplet applet = TopApplets().FirstOrDefault(a => FindMethod(a.GetType(), method, args) != null);
+			// A tab whose content is loaded already and whose handler no applet has: the click shows it.
+			TabPage loaded = applet != null ? null : ViewLoader.All(ActiveWindow().Root).OfType<TabPage>()
+				.FirstOrDefault(t => (t.OnClick == method || t.Method == method) && t.Controls.Count > 0 && t.Parent is TabPane);
+			if (loaded != null)
+			{
+				((TabPane)loaded.Parent).SelectedTab = loaded.ID;
+				return Result.Success;
+			}
+			applet = applet ?? ActiveWindow().Applet;
 			applet.VContext.SourceID = SourceOf(applet, method);
 			return Fire(applet, method, WithExtras(applet, method, args));
 		}
@@ -948,6 +993,14 @@ namespace Welririx.UI.Web
 				var button = FindControl(window.Applet, disabled.ButtonID ?? disabled.ControlID) as System.Web.UI.WebControls.WebControl;
 				if (button != null)
 					button.Enabled = !disabled.Disabled;
+				return;
+			}
+			var action = command as CmdSetActionButtonCommandsVisibility;
+			if (action != null)
+			{
+				Control item = FindControl(window.Applet, action.CommandID);
+				if (item != null)
+					item.Visible = action.Show;
 				return;
 			}
 			if (command is CmdUpdateRecordSuccess)
