@@ -1095,7 +1095,7 @@ namespace Welririx.UI.Web
 				text.AppendLine("  " + control.ID + mark + " = " + Format(ValueOf(control)));
 			else if (control is System.Web.UI.WebControls.Label && control.ID != null)
 				text.AppendLine("  " + control.ID + " : " + ((System.Web.UI.WebControls.Label)control).Text);
-			else if ((control is Button || control is TabPage) && control.ID != null)
+			else if ((control is Button || control is TabPage || control is DropDownItem) && control.ID != null)
 				text.AppendLine("  [" + control.ID + "]" + mark);
 		}
 
