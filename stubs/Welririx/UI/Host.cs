@@ -140,6 +140,12 @@ namespace Welririx.UI.Web
 		public Result Invoke(VisualApplet applet, string method, object[] args)
 		{
 			MethodInfo target = FindMethod(applet.GetType(), method, args);
+			// Values that fit no overload one by one go as one array (a child called with several keys).
+			if (target == null && args.Length > 1 && FindMethod(applet.GetType(), method, new object[] { args }) != null)
+			{
+				args = new object[] { args };
+				target = FindMethod(applet.GetType(), method, args);
+			}
 			if (target == null)
 				return new Result(1, ResultSeverity.Error, "No method " + method + " taking " + args.Length + " values on " + applet.GetType().Name);
 			object[] values = Arguments(target, args);
