@@ -330,12 +330,14 @@ namespace Welririx.UI.Web
 			return Host.CloseView(this, values);
 		}
 
-		// Closes this applet's modal window; with a method name, then calls that method of the applet
+		// Closes this applet's modal window; with the name of a method of the applet, then calls it
 		// (with the values after the name) as the next request. Without one, where that was the
 		// applet's last window, the applet closes and hands the values to its caller.
 		public Result CloseModalView(params object[] values)
 		{
 			string method = values.Length > 0 ? values[0] as string : null;
+			if (method != null && !Host.HasMethod(this, method))
+				method = null;
 			Result result = Host.CloseModal(this, method, values.Skip(1).ToArray());
 			return method == null && Host.FindApplet(VContext.InstanceId) == null ? result + Host.CloseApplet(this, values) : result;
 		}

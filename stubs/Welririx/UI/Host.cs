@@ -162,6 +162,12 @@ namespace Welririx.UI.Web
 		public Result Invoke(VisualApplet applet, string method, object[] args)
 		{
 			MethodInfo target = FindMethod(applet.GetType(), method, args);
+			// Values that fit no overload one by one go as one array (a child called with several keys).
+			if (target == null && args.Length > 1 && FindMethod(applet.GetType(), method, new object[] { args }) != null)
+			{
+				args = new object[] { args };
+				target = FindMethod(applet.GetType(), method, args);
+			}
 			if (target == null)
 				return new Result(1, ResultSeverity.Error, "No method " + method + " taking " + args.Length + " values on " + applet.GetType().Name);
 			object[] values = Arguments(target, args);
@@ -346,6 +352,11 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
+		public bool HasMethod(VisualApplet applet, string method)
+		{
+			return applet.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Any(m => m.Name == method);
+		}
+
 		// An applet's CloseView: from a modal window over another window of the same applet only that
 		// window closes; else the applet closes.
 		public Result CloseView(VisualApplet applet, object[] values)
@@ -452,20 +463,35 @@ namespace Welririx.UI.Web
 			Result result = Result.Success;
 			foreach (UserControlContainer ucc in ViewLoader.All(root).OfType<UserControlContainer>().Where(u => !string.IsNullOrEmpty(u.AppletMoniker)).ToList())
 			{
-				if (m_Contained.ContainsValue(ucc))
+				if (m_Contained.ContainsValue(ucc) || ucc.Controls.Count > 0)
 					continue;
+				object key = ucc.Key ?? parent.PrimaryKey;
 				VisualApplet child = Create(ucc.AppletMoniker, new VisualDelegate(parent));
 				if (child == null)
+				{
+					// An applet outside this module shows in its container as called.
+					ucc.Controls.Add(new Controls.Label { ID = ucc.ID + "_Called", Text = "Called " + ucc.AppletMoniker + "(" + Format(key) + ")" });
 					continue;
+				}
 				m_Contained[child] = ucc;
 				child.VContext.Page = parent.VContext.Page;
 				var contained = child as ContainedVisualApplet;
 				if (contained != null)
 					contained.Container = ucc;
-				result += Invoke(child, "InitViewEx", new object[] { ucc.Key ?? parent.PrimaryKey, ucc });
-				Fill(child);
-				result += child.RunInitialLoad(null);
-				Refresh(child);
+				try
+				{
+					result += Invoke(child, "InitViewEx", new object[] { key, ucc });
+					Fill(child);
+					result += child.RunInitialLoad(null);
+					Refresh(child);
+				}
+				catch (Exception e)
+				{
+					// A contained applet that fails shows its failure in its container; the view goes on.
+					m_Contained.Remove(child);
+					ucc.Controls.Clear();
+					ucc.Controls.Add(new Controls.Label { ID = ucc.ID + "_Failed", Text = child.GetType().Name + " failed: " + (e.InnerException ?? e).Message });
+				}
 			}
 			return result;
 		}
@@ -521,7 +547,12 @@ namespace Welririx.UI.Web
 			{
 				var item = items == null ? null : items.OfType<IComponent>().FirstOrDefault(c => Convert.ToString(c.Key, CultureInfo.InvariantCulture) == Convert.ToString(key, CultureInfo.InvariantCulture));
 				if (item != null)
+				{
 					result += item.Delete();
+					MethodInfo remove = items.GetType().GetMethod("Remove");
+					if (remove != null)
+						remove.Invoke(items, new object[] { item });
+				}
 			}
 			return result;
 		}
@@ -920,7 +951,16 @@ namespace Welririx.UI.Web
 		// 'call': fires a handler of the top window's applet (or of an applet contained in its view).
 		public Result Call(string method, object[] args)
 		{
-			VisualApplet applet = TopApplets().FirstOrDefault(a => FindMethod(a.GetType(), method, args) != null) ?? ActiveWindow().Applet;
+			VisualApplet applet = TopApplets().FirstOrDefault(a => FindMethod(a.GetType(), method, args) != null);
+			// A tab whose content is loaded already and whose handler no applet has: the click shows it.
+			TabPage loaded = applet != null ? null : ViewLoader.All(ActiveWindow().Root).OfType<TabPage>()
+				.FirstOrDefault(t => (t.OnClick == method || t.Method == method) && t.Controls.Count > 0 && t.Parent is TabPane);
+			if (loaded != null)
+			{
+				((TabPane)loaded.Parent).SelectedTab = loaded.ID;
+				return Result.Success;
+			}
+			applet = applet ?? ActiveWindow().Applet;
 			applet.VContext.SourceID = SourceOf(applet, method);
 			return Fire(applet, method, WithExtras(applet, method, args));
 		}
@@ -1083,6 +1123,14 @@ namespace Welririx.UI.Web
 					button.Enabled = !disabled.Disabled;
 				return;
 			}
+			var action = command as CmdSetActionButtonCommandsVisibility;
+			if (action != null)
+			{
+				Control item = FindControl(window.Applet, action.CommandID);
+				if (item != null)
+					item.Visible = action.Show;
+				return;
+			}
 			if (command is CmdUpdateRecordSuccess)
 			{
 				foreach (var control in window.Editing)
@@ -1175,7 +1223,7 @@ namespace Welririx.UI.Web
 				text.AppendLine("  " + control.ID + mark + " = " + Format(ValueOf(control)));
 			else if (control is System.Web.UI.WebControls.Label && control.ID != null)
 				text.AppendLine("  " + control.ID + " : " + ((System.Web.UI.WebControls.Label)control).Text);
-			else if ((control is Button || control is TabPage) && control.ID != null)
+			else if ((control is Button || control is TabPage || control is DropDownItem) && control.ID != null)
 				text.AppendLine("  [" + control.ID + "]" + mark);
 		}
 
