@@ -38,6 +38,7 @@ namespace Welririx.CDR.Project
 		DateTime? LastModifiedDateTime { get; set; }
 		double ActualTime { get; set; }
 		string Comments { get; set; }
+		int ReviewTypeNumber { get; }
 		bool IsLoaded { get; }
 		bool ProcessCollectionsRecursively { get; set; }
 		ILogCollection Log { get; }
@@ -81,6 +82,17 @@ namespace Welririx.CDR.Project
 		public DateTime? LastModifiedDateTime { get { return Get<DateTime?>(); } set { Set(value); } }
 		public double ActualTime { get { return Get<double>(); } set { Set(value); } }
 		public string Comments { get { return Get<string>(); } set { Set(value); } }
+
+		// Not stored: the review's number among its application's reviews of its type, in key order.
+		public int ReviewTypeNumber
+		{
+			get
+			{
+				string type = ReviewType.Code;
+				int key = ReviewKey;
+				return ProjectApplication.Reviews.Count(review => review.ReviewType.Code == type && review.ReviewKey <= key);
+			}
+		}
 
 		// Not stored: whether saving this review also saves its child collections.
 		public bool ProcessCollectionsRecursively { get; set; }
@@ -164,13 +176,15 @@ namespace Welririx.CDR.Project
 			return RecordReviewResult();
 		}
 
-		// Records the result; a re-review is added to the same application, and a resolution closes the open problems.
+		// Records the result; as the result's action says, a re-review of the same type is added to the
+		// same application, or a resolution closes the open problems.
 		public Result RecordReviewResult(IReview reReview, IReviewProblem resolution)
 		{
 			Result result = Result.Success;
+			ProjectReviewResultAction action = ReviewResult.ResultAction;
 			Database.BeginTransaction();
 			result += RecordReviewResult();
-			if (result.IsSuccess && resolution != null)
+			if (result.IsSuccess && resolution != null && action == ProjectReviewResultAction.Close)
 			{
 				foreach (IReviewProblem problem in ReviewProblems.Where(p => p.ResolutionDate == DateTime.MinValue).ToList())
 				{
@@ -181,9 +195,11 @@ namespace Welririx.CDR.Project
 					result += problem.UpdateReviewProblem();
 				}
 			}
-			if (result.IsSuccess && reReview != null)
+			if (result.IsSuccess && reReview != null && action == ProjectReviewResultAction.ReReview)
 			{
 				reReview.ProjectApplication = ProjectApplication;
+				if (!HasKey(reReview.ReviewType.ReviewTypeKey))
+					reReview.ReviewType = ReviewType;
 				result += reReview.Add();
 			}
 			if (result.IsSuccess)

@@ -329,11 +329,11 @@ namespace Welririx.UI.Web
 			return Host.CloseApplet(this, values);
 		}
 
-		// Closes this applet's modal window; with a method name, then calls that method of the applet.
+		// Closes this applet's modal window; with a method name, then calls that method of the applet with the values after it.
 		public Result CloseModalView(params object[] values)
 		{
 			string method = values.Length > 0 ? values[0] as string : null;
-			return Host.CloseModal(this, method);
+			return Host.CloseModal(this, method, values.Skip(1).ToArray());
 		}
 
 		public Result CallChildApplet(string moniker, EventDelegate callback, params object[] args)

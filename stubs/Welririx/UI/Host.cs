@@ -52,6 +52,12 @@ namespace Welririx.UI.Web
 		// A contained applet and the container of its view.
 		private readonly Dictionary<VisualApplet, UserControlContainer> m_Contained = new Dictionary<VisualApplet, UserControlContainer>();
 		private int m_NextInstance = 1;
+		// Windows a request opened: as the server does when their page has loaded, their applet's
+		// InitialLoad runs after the request (m_Requests counts the requests running).
+		private readonly List<Window> m_Loading = new List<Window>();
+		private int m_Requests;
+		// Containers whose applet failed to start: shown as an error once, not started again.
+		private readonly HashSet<UserControlContainer> m_Failed = new HashSet<UserControlContainer>();
 
 		public AppletHost(string dataFile)
 		{
@@ -132,6 +138,7 @@ namespace Welririx.UI.Web
 			object[] values = Arguments(target, args);
 			Result result = applet.BeforeRequest();
 			object returned;
+			m_Requests++;
 			try
 			{
 				returned = target.Invoke(applet, values);
@@ -140,6 +147,11 @@ namespace Welririx.UI.Web
 			{
 				throw new InvalidOperationException(method + " failed: " + e.InnerException.Message, e.InnerException);
 			}
+			finally
+			{
+				m_Requests--;
+			}
+			result += LoadOpened();
 			if (IsOpen(applet))
 			{
 				applet.AfterRequest(false);
@@ -268,7 +280,17 @@ namespace Welririx.UI.Web
 		{
 			if (applet != null)
 				applet.BeforeRequest();
-			Result result = callback(values ?? new object[0]);
+			Result result;
+			m_Requests++;
+			try
+			{
+				result = callback(values ?? new object[0]);
+			}
+			finally
+			{
+				m_Requests--;
+			}
+			result += LoadOpened();
 			if (applet != null && IsOpen(applet))
 			{
 				applet.AfterRequest(false);
@@ -277,16 +299,17 @@ namespace Welririx.UI.Web
 			return result;
 		}
 
-		// Closes the applet's top modal window; then calls 'method' of the applet when given.
-		public Result CloseModal(VisualApplet applet, string method)
+		// Closes the applet's top modal window; then calls 'method' of the applet, with the values after it, when given.
+		public Result CloseModal(VisualApplet applet, string method, params object[] args)
 		{
 			Window modal = m_Windows.LastOrDefault(w => w.Applet == applet && w.Modal);
 			if (modal != null)
 				m_Windows.Remove(modal);
+			ResetPage(applet);
 			if (method == null)
 				return Result.Success;
-			MethodInfo target = FindMethod(applet.GetType(), method, new object[0]);
-			return target == null ? Result.Success : (Result)target.Invoke(applet, Arguments(target, new object[0])) ?? Result.Success;
+			MethodInfo target = FindMethod(applet.GetType(), method, args);
+			return target == null ? Result.Success : (Result)target.Invoke(applet, Arguments(target, args)) ?? Result.Success;
 		}
 
 		// 'return': closes the top window of an applet outside this module, passing the values to its caller.
@@ -355,10 +378,48 @@ namespace Welririx.UI.Web
 			}
 			m_Windows.Add(window);
 			Fill(applet);
-			Result result = applet.RunInitialLoad(null);
-			result += StartContained(applet, window.Root);
-			Refresh(applet);
+			m_Loading.Add(window);
+			return m_Requests > 0 ? Result.Success : LoadOpened();
+		}
+
+		// After the outermost request: InitialLoad of each window it opened that is still open (with
+		// that window's page as the applet's page), and the applets of its containers.
+		private Result LoadOpened()
+		{
+			Result result = Result.Success;
+			if (m_Requests > 0)
+				return result;
+			while (m_Loading.Count > 0)
+			{
+				Window window = m_Loading[0];
+				m_Loading.RemoveAt(0);
+				if (!m_Windows.Contains(window))
+					continue;
+				VisualApplet applet = window.Applet;
+				if (window.Root is Page)
+					applet.VContext.Page = (Page)window.Root;
+				m_Requests++;
+				try
+				{
+					result += applet.RunInitialLoad(null);
+					result += StartContained(applet, window.Root);
+				}
+				finally
+				{
+					m_Requests--;
+				}
+				ResetPage(applet);
+				Refresh(applet);
+			}
 			return result;
+		}
+
+		// The applet's page is that of its top window.
+		private void ResetPage(VisualApplet applet)
+		{
+			Window top = m_Windows.LastOrDefault(w => w.Applet == applet);
+			if (top != null && top.Root is Page)
+				applet.VContext.Page = (Page)top.Root;
 		}
 
 		// Creates the applet of each UserControlContainer that names one, with the hosting applet
@@ -368,7 +429,7 @@ namespace Welririx.UI.Web
 			Result result = Result.Success;
 			foreach (UserControlContainer ucc in ViewLoader.All(root).OfType<UserControlContainer>().Where(u => !string.IsNullOrEmpty(u.AppletMoniker)).ToList())
 			{
-				if (m_Contained.ContainsValue(ucc))
+				if (m_Contained.ContainsValue(ucc) || m_Failed.Contains(ucc))
 					continue;
 				VisualApplet child = Create(ucc.AppletMoniker, new VisualDelegate(parent));
 				if (child == null)
@@ -377,9 +438,22 @@ namespace Welririx.UI.Web
 				var contained = child as ContainedVisualApplet;
 				if (contained != null)
 					contained.Container = ucc;
-				result += Invoke(child, "InitViewEx", new object[] { ucc.Key ?? parent.PrimaryKey, ucc });
-				Fill(child);
-				result += child.RunInitialLoad(null);
+				// The key: the container's, else the hosting applet's (an info viewer keeps its start key in state).
+				object key = ucc.Key ?? parent.PrimaryKey ?? parent.GetStateValue("InfoViewerInitVal");
+				try
+				{
+					result += Invoke(child, "InitViewEx", new object[] { key, ucc });
+					Fill(child);
+					result += child.RunInitialLoad(null);
+				}
+				catch (Exception e)
+				{
+					// As the server shows a failing part of a page as an error and renders the rest.
+					m_Contained.Remove(child);
+					m_Failed.Add(ucc);
+					ShowMessage(parent, "Error: " + ucc.AppletMoniker + ": " + (e.InnerException ?? e).Message);
+					continue;
+				}
 				Refresh(child);
 			}
 			return result;

@@ -419,7 +419,7 @@ public class ProjReviewCheckToDoListApplet : VisualApplet, IToDoList
 			DBOperativeCollection sColl3				= new DBOperativeCollection();
 			sColl3.Add<IReview>						   (x => x.ProjectApplication.ExpireDateTime > ServerApplication.GetDateToday());
 			sColl3.Add<IReview>						   (x => x.ProjectApplication.ExpireDateTime == null);
-			sColl2.Add								  (new IDOpNestCollection(sColl3,Concatinator.And,Concatinator.None));
+			sColl2.Add								  (new IDOpNestCollection(sColl3,Concatinator.And,Concatinator.Or));
 			
 			DataSource dataSource						= new DataSource();
 			if (dataSource != null)

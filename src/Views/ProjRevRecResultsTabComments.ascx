@@ -1,0 +1,2 @@
+<%@ Control Language="c#" %>
+<wx:HTMLComments id="hcReviewComments" runat="server" Bind="Review.Comments" />
