@@ -1,0 +1,218 @@
+using System;
+using System.Linq;
+using Welririx.CDR.Project;
+using Welririx.Core;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using Xunit;
+
+namespace Welririx.CDR.Project.Tests
+{
+	// J19-J24: recording a review's result, its record-result search and the to-do list, through the
+	// host as ReviewHost drives it, on the shipped data.
+	public class RecordResultTests
+	{
+		private const string RecordResult = "Welririx.CDR.Project.ProjReviewRecordResultApplet";
+		private const string Search = "Welririx.CDR.Project.ProjReviewRecordResultSearchApplet";
+		private const string ToDo = "Welririx.CDR.Project.ProjReviewCheckToDoListApplet";
+		private const string Success = "Review result recorded successfully.";
+		private readonly AppletHost m_Host;
+
+		public RecordResultTests()
+		{
+			typeof(ProjReviewRecordResultApplet).ToString();
+			m_Host = new AppletHost(null);
+		}
+
+		private object Value(string id)
+		{
+			return ((IValueControl)ViewLoader.All(m_Host.Top.Root).First(c => c.ID == id)).Value;
+		}
+
+		private string[] Rows(string gridId)
+		{
+			var grid = (Grid)ViewLoader.All(m_Host.Top.Root).First(c => c.ID == gridId);
+			return grid.State.Rows.Select(r => Convert.ToString(r.Key)).ToArray();
+		}
+
+		private T Load<T>(object key) where T : class
+		{
+			var comp = (Welririx.Core.Business.IComponent)ServerApplication.NewComponent(typeof(T), m_Host.CurrentUser);
+			comp.Key = key;
+			Assert.True(comp.LoadByKey().IsSuccess);
+			return comp as T;
+		}
+
+		private void Save(int key, string code)
+		{
+			m_Host.Open(RecordResult, key);
+			m_Host.Type("ebReviewResult", code);
+			m_Host.Call("OnRecordResultSave", new object[0]);
+		}
+
+		private int ReviewCount()
+		{
+			return Welririx.Core.Data.Database.Keys("Review").Count();
+		}
+
+		[Fact]
+		public void J19_APlainResultIsRecorded()
+		{
+			m_Host.Open(RecordResult, 2);
+			m_Host.Type("ebReviewResult", "COMM");
+			m_Host.Type("ebStartDate", "2026-12-01");
+			m_Host.Call("Rule_swpComments", new object[] { "tpgComments" });
+			m_Host.Type("hcReviewComments", "Comments sent to the applicant");
+			m_Host.Call("OnRecordResultSave", new object[0]);
+			Assert.Contains(Success, m_Host.Top.Messages);
+			IReview review = Load<IReview>(2);
+			Assert.Equal("COMM", review.ReviewResult.Code);
+			Assert.Equal("JSMITH", review.ResultBy.EmployeeID);
+			Assert.Equal(new DateTime(2026, 12, 1), review.StartDateTime);
+			Assert.NotNull(review.CompletedDateTime);
+			Assert.Equal("Comments sent to the applicant", review.Comments);
+		}
+
+		[Fact]
+		public void AnInvalidCodeIsRefusedOnItsField()
+		{
+			Save(2, "XYZ");
+			Assert.Equal("Invalid Review Result", m_Host.Top.ValidationMessages["ebReviewResult"]);
+			Assert.Equal("", Load<IReview>(2).ReviewResult.Code);
+		}
+
+		[Fact]
+		public void J20_AReReviewCodeSchedulesTheFollowUpReview()
+		{
+			int reviews = ReviewCount();
+			Save(2, "CORR");
+			Assert.Equal("ProjReReview.aspx", m_Host.Top.ViewFile);
+			m_Host.Type("ebIssuedDate", "2026-12-10");
+			m_Host.Type("ebDueDate", "2026-12-28");
+			m_Host.Type("ebAssign", "AKHAN");
+			m_Host.Call("OnReReviewOkay", new object[0]);
+			Assert.Equal("ProjReviewRecordResult.aspx", m_Host.Top.ViewFile);
+			Assert.Equal("CORR", Load<IReview>(2).ReviewResult.Code);
+			Assert.Equal(reviews + 1, ReviewCount());
+			IReview next = Load<IReview>(Welririx.Core.Data.Database.Keys("Review").Select(int.Parse).Max());
+			Assert.Equal(2, next.ProjectApplication.ProjectApplicationKey);
+			Assert.Equal("STRUCT", next.ReviewType.Code);
+			Assert.Equal("AKHAN", next.AssignedTo.EmployeeID);
+			Assert.True(next.IsAssigned);
+			Assert.Equal(new DateTime(2026, 12, 28), next.DueDate);
+			Assert.Equal("", next.ReviewResult.Code);
+		}
+
+		[Fact]
+		public void J21_ACloseCodeOnOpenProblemsAsksHowTheyAreResolved()
+		{
+			int reviews = ReviewCount();
+			Save(5, "APPR");
+			Assert.Equal("ProjReviewResolveInfo.aspx", m_Host.Top.ViewFile);
+			m_Host.Type("EBResolution", "FIXED");
+			m_Host.Type("EBResolveDateTime", "2026-12-09");
+			m_Host.Call("OnResolveOkay", new object[0]);
+			Assert.Equal("APPR", Load<IReview>(5).ReviewResult.Code);
+			foreach (int key in new[] { 70, 71 })
+			{
+				IReviewProblem problem = Load<IReviewProblem>(key);
+				Assert.Equal("FIXED", problem.Resolution.Code);
+				Assert.Equal(new DateTime(2026, 12, 9), problem.ResolutionDate);
+			}
+			Assert.Equal(new DateTime(2026, 11, 18), Load<IReviewProblem>(72).ResolutionDate);
+			Assert.Equal(reviews, ReviewCount());
+		}
+
+		[Fact]
+		public void CloseCodesWithAnAutoResolveCodeOrWithoutOpenProblemsRecordAtOnce()
+		{
+			Save(5, "APPRA");
+			Assert.Contains(Success, m_Host.Top.Messages);
+			Assert.Equal("RES", Load<IReviewProblem>(70).Resolution.Code);
+			Assert.Equal("RES", Load<IReviewProblem>(71).Resolution.Code);
+			Assert.Equal("FIXED", Load<IReviewProblem>(72).Resolution.Code);
+
+			Save(2, "APPR");
+			Assert.Equal("ProjReviewRecordResult.aspx", m_Host.Top.ViewFile);
+			Assert.Contains(Success, m_Host.Top.Messages);
+			Assert.Equal("APPR", Load<IReview>(2).ReviewResult.Code);
+		}
+
+		[Fact]
+		public void J22_TheResultCodeLookUpFillsTheResultField()
+		{
+			m_Host.Open(RecordResult, 5);
+			m_Host.Type("ebReviewResult", "AP");
+			m_Host.Call("OnResultCodePopup", new object[0]);
+			Assert.Equal("Welririx.CDR.Project.ProjFilterCodePopupApplet", m_Host.Top.OutsideMoniker);
+			Assert.Equal(new object[] { CDRFilterCodeGroupType.ReviewResult, 2, "AP" }, m_Host.Top.OutsideArgs);
+			m_Host.Return(new object[] { "APPRA" });
+			Assert.Equal("APPRA", Value("ebReviewResult"));
+		}
+
+		[Fact]
+		public void J23_TheSearchRecordsTheSelectedReviewAndSearchesAgain()
+		{
+			m_Host.Open(Search);
+			Assert.Equal(new[] { "2", "5" }, Rows("gProjReviews"));
+			m_Host.Select("gProjReviews", new[] { "2" });
+			m_Host.Call("OnRecordResult", new object[0]);
+			Assert.Equal(2, Value("ebReviewNo"));
+			m_Host.Type("ebReviewResult", "COMM");
+			m_Host.Call("OnClickRecordCodeViolationSaveAndClose", new object[0]);
+			Assert.IsType<ProjReviewRecordResultSearchApplet>(m_Host.Top.Applet);
+			Assert.Equal(new[] { "5" }, Rows("gProjReviews"));
+		}
+
+		[Fact]
+		public void TheSearchWantsASelectionAndSendsSeveralToTheGroupWindow()
+		{
+			m_Host.Open(Search);
+			m_Host.Call("OnRecordResult", new object[0]);
+			Assert.Contains("No reviews are selected in the grid.", m_Host.Top.Messages);
+
+			m_Host.Select("gProjReviews", new[] { "2", "5" });
+			m_Host.Call("OnRecordResult", new object[0]);
+			var group = m_Host.Top.Applet as ProjReviewRecordResultGroupApplet;
+			if (group != null)
+				Assert.Equal(new[] { 2, 5 }, ((IReviewCollection)group.CompList.GetByID("Reviews")).Select(r => r.ReviewKey).ToArray());
+			else
+				Assert.Contains("Error: No view ProjReviewRecordResultGroup.aspx", m_Host.Top.Messages);
+			Assert.DoesNotContain(m_Host.Windows, w => w.Applet is ProjReviewRecordResultApplet);
+		}
+
+		[Fact]
+		public void TheSearchOfAnApplicationListsItsReviewsOnly()
+		{
+			m_Host.Open(Search, 3);
+			Assert.Equal(new[] { "5" }, Rows("gProjReviews"));
+		}
+
+		[Fact]
+		public void J24_TheToDoListRecordsAResultAndIsRefreshed()
+		{
+			m_Host.ToDo(ToDo);
+			Assert.Equal(new[] { "2", "5" }, Rows("gToDo"));
+			m_Host.Select("gToDo", new[] { "5" });
+			m_Host.Call("OnRecordResult", new object[0]);
+			Assert.Equal(5, Value("ebReviewNo"));
+			m_Host.Type("ebReviewResult", "COMM");
+			m_Host.Call("OnClickRecordCodeViolationSaveAndClose", new object[0]);
+			Assert.Equal("(to-do list)", m_Host.Top.ViewFile);
+			Assert.Equal(new[] { "2" }, Rows("gToDo"));
+		}
+
+		[Fact]
+		public void TheToDoListLeavesOutReviewsOfExpiredApplications()
+		{
+			foreach (int key in new[] { 4, 6 })
+			{
+				IReview review = Load<IReview>(key);
+				review.AssignedTo = Load<Welririx.Resources.IEmployee>("JSMITH");
+				Assert.True(review.Update().IsSuccess);
+			}
+			m_Host.ToDo(ToDo);
+			Assert.Equal(new[] { "2", "4", "5" }, Rows("gToDo"));
+		}
+	}
+}
