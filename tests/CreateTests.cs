@@ -98,7 +98,7 @@ namespace Welririx.CDR.Project.Tests
 		[InlineData("viewer", "P-2026-0001", "FIRE", "", "", "ebReviewType", "InvalidUserAccessReviewType")]
 		[InlineData("admin", "S-2026-0001", "GRADE", "", "", "ebReviewType", "InvalidReviewTypeAccess")]
 		[InlineData("creator", "P-2026-0001", "FIRE", "APPR", "", "ebReviewResult", "InvalidResultsAccess")]
-		[InlineData("admin", "P-2026-0001", "STRUCT", "COMM", "", "ebReviewResult", "InvalidResult")]
+		[InlineData("admin", "P-2026-0001", "STRUCT", "HOLD", "", "ebReviewResult", "InvalidResult")]
 		[InlineData("admin", "P-2026-0001", "", "", "", "ebReviewType", null)]
 		public void AnErrorShowsOnItsFieldAndStoresNothing(string user, string application, string type, string resultCode, string actualTime, string field, string messageKey)
 		{

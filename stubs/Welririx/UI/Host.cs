@@ -27,6 +27,8 @@ namespace Welririx.UI.Web
 		public string Title { get; set; }
 		public bool Modal { get; set; }
 		public Control Root { get; set; }
+		// The page that takes the applet's commands: the root, or one of its own for a user control.
+		public Page Page { get; set; }
 		public EventDelegate SearchCallback { get; set; }
 		// An applet outside this module: only its moniker and arguments are shown.
 		public string OutsideMoniker { get; set; }
@@ -52,11 +54,14 @@ namespace Welririx.UI.Web
 		// A contained applet and the container of its view.
 		private readonly Dictionary<VisualApplet, UserControlContainer> m_Contained = new Dictionary<VisualApplet, UserControlContainer>();
 		private int m_NextInstance = 1;
-		// Applets whose InitView runs, with the steps their views take once it has returned.
-		private readonly Dictionary<VisualApplet, List<Func<Result>>> m_Starting = new Dictionary<VisualApplet, List<Func<Result>>>();
 		// Methods CloseModalView names: the next requests, run after the current one.
 		private readonly List<Tuple<VisualApplet, string, object[]>> m_Next = new List<Tuple<VisualApplet, string, object[]>>();
-		private int m_Depth;
+		// Windows a request opened: as the server does when their page has loaded, their applet's
+		// InitialLoad runs after the request (m_Requests counts the requests running), then the
+		// steps that wait for it.
+		private readonly List<Window> m_Loading = new List<Window>();
+		private readonly List<Func<Result>> m_AfterLoad = new List<Func<Result>>();
+		private int m_Requests;
 
 		public AppletHost(string dataFile)
 		{
@@ -126,36 +131,16 @@ namespace Welririx.UI.Web
 				return Result.Success;
 			}
 			m_Callers[applet] = Tuple.Create(caller, callback);
-			// As the server renders the page after the request, a view opened in InitView loads
-			// (InitialLoad, contained applets, the first search) once InitView has returned.
-			m_Starting[applet] = new List<Func<Result>>();
-			Result result = Invoke(applet, "InitView", args);
-			List<Func<Result>> steps = m_Starting[applet];
-			m_Starting.Remove(applet);
-			if (steps.Count > 0 && IsOpen(applet))
-			{
-				result += applet.BeforeRequest();
-				foreach (Func<Result> step in steps)
-					result += step();
-				if (IsOpen(applet))
-				{
-					applet.AfterRequest(false);
-					Refresh(applet);
-				}
-			}
-			return result;
+			return Invoke(applet, "InitView", args);
 		}
 
-		// Runs the step now, or once the applet's InitView has returned.
+		// Runs the step now, or, during a request, after the windows it opened have loaded.
 		public Result WhenLoaded(VisualApplet applet, Func<Result> step)
 		{
-			List<Func<Result>> steps;
-			if (m_Starting.TryGetValue(applet, out steps))
-			{
-				steps.Add(step);
-				return Result.Success;
-			}
-			return step();
+			if (m_Requests == 0)
+				return step();
+			m_AfterLoad.Add(step);
+			return Result.Success;
 		}
 
 		// Calls a method of an applet by name with the arguments, as the server does for a request.
@@ -173,7 +158,7 @@ namespace Welririx.UI.Web
 			object[] values = Arguments(target, args);
 			Result result = applet.BeforeRequest();
 			object returned;
-			m_Depth++;
+			m_Requests++;
 			try
 			{
 				returned = target.Invoke(applet, values);
@@ -184,8 +169,9 @@ namespace Welririx.UI.Web
 			}
 			finally
 			{
-				m_Depth--;
+				m_Requests--;
 			}
+			result += LoadOpened();
 			if (IsOpen(applet))
 			{
 				applet.AfterRequest(false);
@@ -198,7 +184,7 @@ namespace Welririx.UI.Web
 		private Result RunNext()
 		{
 			Result result = Result.Success;
-			while (m_Depth == 0 && m_Next.Count > 0)
+			while (m_Requests == 0 && m_Next.Count > 0)
 			{
 				Tuple<VisualApplet, string, object[]> next = m_Next[0];
 				m_Next.RemoveAt(0);
@@ -331,7 +317,17 @@ namespace Welririx.UI.Web
 		{
 			if (applet != null)
 				applet.BeforeRequest();
-			Result result = callback(values ?? new object[0]);
+			Result result;
+			m_Requests++;
+			try
+			{
+				result = callback(values ?? new object[0]);
+			}
+			finally
+			{
+				m_Requests--;
+			}
+			result += LoadOpened();
 			if (applet != null && IsOpen(applet))
 			{
 				applet.AfterRequest(false);
@@ -347,6 +343,7 @@ namespace Welririx.UI.Web
 			Window modal = m_Windows.LastOrDefault(w => w.Applet == applet && w.Modal);
 			if (modal != null)
 				m_Windows.Remove(modal);
+			ResetPage(applet);
 			if (method != null)
 				m_Next.Add(Tuple.Create(applet, method, values ?? new object[0]));
 			return Result.Success;
@@ -439,6 +436,7 @@ namespace Welririx.UI.Web
 			window.Root = LoadView(url);
 			// A user control shown alone gets a page of its own for the commands.
 			var page = window.Root as Page ?? new Page();
+			window.Page = page;
 			{
 				page.CommandSink = command => Apply(window, command);
 				applet.VContext.Page = page;
@@ -446,14 +444,56 @@ namespace Welririx.UI.Web
 					window.Title = page.HeaderTitle;
 			}
 			m_Windows.Add(window);
-			return WhenLoaded(applet, () =>
-			{
-				Fill(applet);
-				Result result = applet.RunInitialLoad(null);
-				result += StartContained(applet, window.Root);
-				Refresh(applet);
+			Fill(applet);
+			m_Loading.Add(window);
+			return m_Requests > 0 ? Result.Success : LoadOpened();
+		}
+
+		// After the outermost request: InitialLoad of each window it opened that is still open (with
+		// that window's page as the applet's page), and the applets of its containers.
+		private Result LoadOpened()
+		{
+			Result result = Result.Success;
+			if (m_Requests > 0)
 				return result;
-			});
+			m_Requests++;
+			try
+			{
+				while (m_Loading.Count > 0 || m_AfterLoad.Count > 0)
+				{
+					if (m_Loading.Count == 0)
+					{
+						Func<Result> step = m_AfterLoad[0];
+						m_AfterLoad.RemoveAt(0);
+						result += step();
+						continue;
+					}
+					Window window = m_Loading[0];
+					m_Loading.RemoveAt(0);
+					if (!m_Windows.Contains(window))
+						continue;
+					VisualApplet applet = window.Applet;
+					if (window.Page != null)
+						applet.VContext.Page = window.Page;
+					result += applet.RunInitialLoad(null);
+					result += StartContained(applet, window.Root);
+					ResetPage(applet);
+					Refresh(applet);
+				}
+			}
+			finally
+			{
+				m_Requests--;
+			}
+			return result;
+		}
+
+		// The applet's page is that of its top window.
+		private void ResetPage(VisualApplet applet)
+		{
+			Window top = m_Windows.LastOrDefault(w => w.Applet == applet);
+			if (top != null && top.Page != null)
+				applet.VContext.Page = top.Page;
 		}
 
 		// Creates the applet of each UserControlContainer that names one, with the hosting applet
@@ -465,7 +505,8 @@ namespace Welririx.UI.Web
 			{
 				if (m_Contained.ContainsValue(ucc) || ucc.Controls.Count > 0)
 					continue;
-				object key = ucc.Key ?? parent.PrimaryKey;
+				// The key: the container's, else the hosting applet's (an info viewer keeps its start key in state).
+				object key = ucc.Key ?? parent.PrimaryKey ?? parent.GetStateValue("InfoViewerInitVal");
 				VisualApplet child = Create(ucc.AppletMoniker, new VisualDelegate(parent));
 				if (child == null)
 				{
