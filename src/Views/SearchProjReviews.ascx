@@ -6,16 +6,16 @@
   <wx:EditBox id="ebApplName" runat="server" Caption="Application Name" Bind="Review.ProjectApplication.Description" />
   <wx:EditBox id="ebGroupName" runat="server" Caption="Group" OnPopup="OnGroupNamePopup" />
   <wx:EditBox id="ebReviewType" runat="server" Caption="Review Type" Bind="Review.ReviewType.Code" OnPopup="ShowReviewAppTypePopup" />
-  <wx:SearchRange id="srReviewNo" runat="server" Caption="Review #" Bind="Review.ReviewKey" />
+  <wx:SearchRange id="srReviewNo" runat="server" DataType="Integer" Caption="Review #" Bind="Review.ReviewKey" />
   <wx:EditBox id="ebAssignedTo" runat="server" Caption="Assigned To" Bind="Review.AssignedTo.EmployeeID" />
   <wx:EditBox id="ebDepartment" runat="server" Caption="Department" Bind="Review.Department" />
   <wx:EditBox id="ebResult" runat="server" Caption="Result" Bind="Review.ReviewResult.Code" />
   <wx:EditBox id="ebCompBy" runat="server" Caption="Completed By" Bind="Review.ResultBy.EmployeeID" />
   <wx:EditBox id="ebPriority" runat="server" Caption="Priority" />
-  <wx:SearchRange id="srIssuedDate" runat="server" Caption="Issued" Bind="Review.IssuedDateTime" />
-  <wx:SearchRange id="srStartedDate" runat="server" Caption="Started" Bind="Review.StartDateTime" />
-  <wx:SearchRange id="srCompletedDate" runat="server" Caption="Completed" Bind="Review.CompletedDateTime" />
-  <wx:SearchRange id="srDueDate" runat="server" Caption="Due" Bind="Review.DueDate" />
+  <wx:SearchRange id="srIssuedDate" runat="server" DataType="Date" Caption="Issued" Bind="Review.IssuedDateTime" />
+  <wx:SearchRange id="srStartedDate" runat="server" DataType="Date" Caption="Started" Bind="Review.StartDateTime" />
+  <wx:SearchRange id="srCompletedDate" runat="server" DataType="Date" Caption="Completed" Bind="Review.CompletedDateTime" />
+  <wx:SearchRange id="srDueDate" runat="server" DataType="Date" Caption="Due" Bind="Review.DueDate" />
   <wx:CheckBox id="cbUnassignedOnly" runat="server" Caption="Unassigned only" />
   <wx:CheckBox id="cbNoResultRecorded" runat="server" Caption="No result recorded" />
   <wx:Label id="lblAddress" runat="server" Text="Address" />

@@ -864,18 +864,60 @@ namespace Welririx.UI.Web
 			if (control == null)
 				throw new ArgumentException(id + " takes no typed value");
 			top.ValidationMessages.Remove(id);
+			// A typed value must read as the control's data type (or its bound property's type).
+			Type expected = ExpectedType(OwnerOf(found), control);
+			string[] parts = control is SearchRange ? text.Split(new[] { ".." }, StringSplitOptions.None) : new[] { text };
+			string wrong = expected == null ? null : parts.FirstOrDefault(p => p.Length > 0 && !Parses(p, expected));
+			if (wrong != null)
+			{
+				top.ValidationMessages[id] = "\"" + wrong + "\" is not a valid " + (expected == typeof(DateTime) ? "date" : "number") + ".";
+				return new Result(1, ResultSeverity.Error, id + ": " + top.ValidationMessages[id]);
+			}
 			if (control is Controls.CheckBox)
 				control.Value = bool.Parse(text);
 			else if (control is SearchRange)
-			{
-				string[] parts = text.Split(new[] { ".." }, StringSplitOptions.None);
 				control.Value = new SearchRangeValue(ParseValue(parts[0]), parts.Length > 1 ? ParseValue(parts[1]) : null);
-			}
 			else
 				control.Value = text;
 			m_Typed.Add(control);
 			UpdateControlValues(OwnerOf(found));
 			return Result.Success;
+		}
+
+		private static Type ExpectedType(VisualApplet applet, IValueControl control)
+		{
+			string dataType = control is EditBox ? ((EditBox)control).DataType : control is SearchRange ? ((SearchRange)control).DataType : null;
+			switch ((dataType ?? "").ToLowerInvariant())
+			{
+				case "date":
+				case "datetime":
+					return typeof(DateTime);
+				case "integer":
+					return typeof(int);
+				case "decimal":
+					return typeof(decimal);
+			}
+			if (string.IsNullOrEmpty(control.Bind) || Resolve(applet, control.Bind) == null || control.Bind.IndexOf('.') < 0)
+				return null;
+			object target = Eval(applet, control.Bind.Substring(0, control.Bind.LastIndexOf('.')));
+			PropertyInfo prop = target == null ? null : PropertyPaths.FindProperty(target.GetType(), control.Bind.Substring(control.Bind.LastIndexOf('.') + 1));
+			Type type = prop == null ? null : Nullable.GetUnderlyingType(prop.PropertyType) ?? prop.PropertyType;
+			return type == null || !type.IsValueType || type == typeof(bool) || type.IsEnum ? null : type;
+		}
+
+		private static bool Parses(string text, Type type)
+		{
+			try
+			{
+				BusinessComponent.ConvertTo(text, type);
+				return true;
+			}
+			catch (Exception e)
+			{
+				if (e is FormatException || e is InvalidCastException || e is OverflowException)
+					return false;
+				throw;
+			}
 		}
 
 		private static object ParseValue(string text)
@@ -1027,6 +1069,7 @@ namespace Welririx.UI.Web
 		private Result Fire(VisualApplet applet, string method, object[] args)
 		{
 			ActiveWindow().Messages.Clear();
+			ActiveWindow().ValidationMessages.Clear();
 			foreach (IValueControl typed in m_Typed.ToList())
 				Push(OwnerOf((Control)typed), typed);
 			m_Typed.Clear();
