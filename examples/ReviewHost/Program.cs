@@ -33,7 +33,7 @@ namespace ReviewHost
 				}
 				catch (Exception e)
 				{
-					Console.WriteLine("error: " + (e.InnerException ?? e).Message);
+					Console.WriteLine("error: " + (e.InnerException ?? e));
 				}
 			}
 			return 0;

@@ -14,7 +14,7 @@
 <wx:GroupBox id="GroupBox1" runat="server" Caption="Review">
   <wx:EditBox id="ebReviewNo" runat="server" Caption="Review #" Bind="Review.ReviewKey" Enabled="false" />
   <wx:EditBox id="ebReviewType" runat="server" Caption="Review Type" Bind="Review.ReviewType.Code" Enabled="false" />
-  <wx:EditBox id="ebReviewTypeNo" runat="server" Caption="Review Type #" Bind="Review.ReviewType.ReviewTypeKey" Enabled="false" />
+  <wx:EditBox id="ebReviewTypeNo" runat="server" Caption="Review Type #" Bind="Review.ReviewTypeNumber" Enabled="false" />
   <asp:TextBox id="TextBox1" runat="server" Visible="false" />
   <asp:Label id="Label1" runat="server" Text="" />
   <wx:Label id="PlanCopyMsg" runat="server" Text="" />

@@ -184,6 +184,22 @@ namespace Welririx.Core.Business
 				m_Loaded.Remove(name);
 		}
 
+		// Child collections are read again from the database when next used, here and in the
+		// components this one has read.
+		public void ForgetLoadedChildren()
+		{
+			ForgetLoadedChildren(new HashSet<BusinessComponent>());
+		}
+
+		private void ForgetLoadedChildren(HashSet<BusinessComponent> seen)
+		{
+			if (!seen.Add(this))
+				return;
+			ForgetChildren();
+			foreach (BusinessComponent loaded in m_Loaded.Values.OfType<BusinessComponent>().ToList())
+				loaded.ForgetLoadedChildren(seen);
+		}
+
 		internal object RawValue(string name)
 		{
 			return Raw(name);

@@ -713,9 +713,11 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
-		// Fills the bound controls of the applet from its components.
+		// Fills the bound controls of the applet from its components, their child collections read anew.
 		private void Fill(VisualApplet applet)
 		{
+			foreach (BusinessComponent component in applet.CompList.OfType<BusinessComponent>())
+				component.ForgetLoadedChildren();
 			foreach (Control control in Controls(applet))
 			{
 				var grid = control as Grid;
@@ -1034,7 +1036,9 @@ namespace Welririx.UI.Web
 		// 'call': fires a handler of the top window's applet (or of an applet contained in its view).
 		public Result Call(string method, object[] args)
 		{
-			VisualApplet applet = TopApplets().FirstOrDefault(a => FindMethod(a.GetType(), method, args) != null);
+			// The window's applet, else an applet contained in it, one the user sees (its tab shown) first.
+			List<VisualApplet> able = TopApplets().Where(a => FindMethod(a.GetType(), method, args) != null).ToList();
+			VisualApplet applet = able.FirstOrDefault(a => !m_Contained.ContainsKey(a) || Shown(m_Contained[a])) ?? able.FirstOrDefault();
 			// A tab whose content is loaded already and whose handler no applet has: the click shows it.
 			TabPage loaded = applet != null ? null : ViewLoader.All(ActiveWindow().Root).OfType<TabPage>()
 				.FirstOrDefault(t => (t.OnClick == method || t.Method == method) && t.Controls.Count > 0 && t.Parent is TabPane);
