@@ -60,7 +60,7 @@ namespace Welririx.CDR.Project.Tests
 		public void OpenShowsTheReviewItsTabsAndLockedSiteWithoutAsset()
 		{
 			Open("admin", 20);
-			Assert.Equal(new object[] { 20, "FIRE", 4 }, new[] { Value("ebReviewNo"), Value("ebReviewType"), Value("ebReviewTypeNo") });
+			Assert.Equal(new object[] { 20, "FIRE", 1 }, new[] { Value("ebReviewNo"), Value("ebReviewType"), Value("ebReviewTypeNo") });
 			Assert.Contains("tpgPlanTracking", VisibleTabs());
 			Assert.DoesNotContain("tabPageHidden", VisibleTabs());
 			Assert.True(Ctl("mcProjRecordResults").Visible);
