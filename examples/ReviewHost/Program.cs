@@ -33,7 +33,7 @@ namespace ReviewHost
 				}
 				catch (Exception e)
 				{
-					Console.WriteLine("error: " + (e.InnerException ?? e));
+					Console.WriteLine("error: " + (e.InnerException ?? e).Message);
 				}
 			}
 			return 0;
