@@ -2,7 +2,6 @@
 // A namespace exists only where a type is declared in it, so each gets an empty internal marker.
 namespace Welririx.AppConfig { internal static class NamespaceMarker { } }
 namespace Welririx.AppletCommon { internal static class NamespaceMarker { } }
-namespace Welririx.AssetManagement { internal static class NamespaceMarker { } }
 namespace Welririx.CDR.BusinessObjects { internal static class NamespaceMarker { } }
 namespace Welririx.CDR.Common { internal static class NamespaceMarker { } }
 namespace Welririx.CDR.Controllers { internal static class NamespaceMarker { } }
@@ -27,25 +26,18 @@ namespace Welririx.Core.UILookup { internal static class NamespaceMarker { } }
 namespace Welririx.Core.Validation { internal static class NamespaceMarker { } }
 namespace Welririx.Core.Web.Controls { internal static class NamespaceMarker { } }
 namespace Welririx.Extensibility { internal static class NamespaceMarker { } }
-namespace Welririx.Foundation { internal static class NamespaceMarker { } }
-namespace Welririx.Foundation.UI.Web { internal static class NamespaceMarker { } }
 namespace Welririx.Foundation.UI.Web.Controls { internal static class NamespaceMarker { } }
 namespace Welririx.Foundation.MacroLanguage { internal static class NamespaceMarker { } }
-namespace Welririx.Foundation.Builders { internal static class NamespaceMarker { } }
 namespace Welririx.Foundation.Builders.Configuration { internal static class NamespaceMarker { } }
 namespace Welririx.LU { internal static class NamespaceMarker { } }
 namespace Welririx.Policy { internal static class NamespaceMarker { } }
-namespace Welririx.Property { internal static class NamespaceMarker { } }
-namespace Welririx.Security { internal static class NamespaceMarker { } }
 namespace Welririx.Security.Policy { internal static class NamespaceMarker { } }
 namespace Welririx.Staff { internal static class NamespaceMarker { } }
 namespace Welririx.Standard.Messaging { internal static class NamespaceMarker { } }
-namespace Welririx.Threading.Messages { internal static class NamespaceMarker { } }
 namespace Welririx.Threading.Messages.Common { internal static class NamespaceMarker { } }
 namespace Welririx.UI.Utility { internal static class NamespaceMarker { } }
 namespace Welririx.UI.Web.ExtendedSecurity { internal static class NamespaceMarker { } }
 namespace Welririx.Util { internal static class NamespaceMarker { } }
 namespace Welririx.Utility { internal static class NamespaceMarker { } }
 namespace Welririx.Web.NetControls { internal static class NamespaceMarker { } }
-namespace Welririx.Core.UserManagement { internal static class NamespaceMarker { } }
 namespace Welririx.Core.UserManagement.UserComponents { internal static class NamespaceMarker { } }
