@@ -38,8 +38,8 @@ namespace Welririx.CDR.Project
 		RE_REVIEW = ReReview,
 		Close,
 		CLOSE = Close,
-		Resolve,
-		Reschedule,
+		Resolve = Close,
+		Reschedule = ReReview,
 	}
 
 	public enum CopyStatus

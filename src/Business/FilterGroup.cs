@@ -19,6 +19,7 @@ namespace Welririx.CDR.Project
 		string Name { get; set; }
 		bool ShowAllCode { get; set; }
 		CDRFilterCodeGroupType GroupType { get; set; }
+		IFilterGroupReviewTypeLinkCollection ReviewTypeLinks { get; }
 	}
 
 	#endregion
@@ -31,6 +32,12 @@ namespace Welririx.CDR.Project
 		public string Name { get { return Get<string>(); } set { Set(value); } }
 		public bool ShowAllCode { get { return Get<bool>(); } set { Set(value); } }
 		public CDRFilterCodeGroupType GroupType { get { return Get<CDRFilterCodeGroupType>(); } set { Set(value); } }
+
+		// The review types the group's codes are for.
+		public IFilterGroupReviewTypeLinkCollection ReviewTypeLinks
+		{
+			get { return Children<IFilterGroupReviewTypeLinkCollection>("FilterGroup"); }
+		}
 	}
 
 	#endregion
@@ -56,6 +63,44 @@ namespace Welririx.CDR.Project
 			existing = this.FirstOrDefault(item => Convert.ToString(item.Key, CultureInfo.InvariantCulture) == text);
 			return existing == null ? Result.NoDataFound : Result.Success;
 		}
+	}
+
+	#endregion
+
+	#region IFilterGroupReviewTypeLink
+
+	public interface IFilterGroupReviewTypeLink : IComponent
+	{
+		int FilterGroupReviewTypeLinkKey { get; set; }
+		IFilterGroup FilterGroup { get; set; }
+		IReviewType ReviewType { get; set; }
+	}
+
+	#endregion
+
+	#region FilterGroupReviewTypeLink
+
+	public class FilterGroupReviewTypeLink : BusinessComponent, IFilterGroupReviewTypeLink
+	{
+		public int FilterGroupReviewTypeLinkKey { get { return Get<int>(); } set { Set(value); } }
+		public IFilterGroup FilterGroup { get { return Get<IFilterGroup>(); } set { Set(value); } }
+		public IReviewType ReviewType { get { return Get<IReviewType>(); } set { Set(value); } }
+	}
+
+	#endregion
+
+	#region IFilterGroupReviewTypeLinkCollection
+
+	public interface IFilterGroupReviewTypeLinkCollection : IComponentCollection<IFilterGroupReviewTypeLink>
+	{
+	}
+
+	#endregion
+
+	#region FilterGroupReviewTypeLinkCollection
+
+	public class FilterGroupReviewTypeLinkCollection : ComponentCollection<IFilterGroupReviewTypeLink>, IFilterGroupReviewTypeLinkCollection
+	{
 	}
 
 	#endregion

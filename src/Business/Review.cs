@@ -168,19 +168,18 @@ namespace Welririx.CDR.Project
 			return Update();
 		}
 
-		// The result, its date, recorder and comments copied from another review, then recorded.
+		// The result of a group of reviews (the group window's review) recorded on this one: its code,
+		// dates, recorder, actual time and comments, and the problems recorded with it. A closing result
+		// that resolves problems by itself resolves the open ones with its code.
 		public Result RecordReviewResult(IReview resultFrom)
 		{
-			if (resultFrom != null)
+			IReviewProblem resolution = null;
+			if (resultFrom != null && resultFrom.ReviewResult.ResultAction == ProjectReviewResultAction.Close && HasKey(resultFrom.ReviewResult.AutoResolveProblem.Code))
 			{
-				ReviewResult = resultFrom.ReviewResult;
-				ResultDateTime = resultFrom.ResultDateTime;
-				if (HasKey(resultFrom.ResultBy.EmployeeID))
-					ResultBy = resultFrom.ResultBy;
-				if (resultFrom.Comments.Trim().Length > 0)
-					Comments = resultFrom.Comments;
+				resolution = (IReviewProblem)ServerApplication.NewComponent(typeof(ReviewProblem), CurrentUser);
+				resolution.Resolution = resultFrom.ReviewResult.AutoResolveProblem;
 			}
-			return RecordReviewResult();
+			return RecordReviewResult(resultFrom, resolution, null, resolution != null, false);
 		}
 
 		// Records the result; as the result's action says, a re-review of the same type is added to the
@@ -192,16 +191,7 @@ namespace Welririx.CDR.Project
 			Database.BeginTransaction();
 			result += RecordReviewResult();
 			if (result.IsSuccess && resolution != null && action == ProjectReviewResultAction.Close)
-			{
-				foreach (IReviewProblem problem in ReviewProblems.Where(p => p.ResolutionDate == DateTime.MinValue).ToList())
-				{
-					problem.Resolution = resolution.Resolution;
-					problem.ResolutionDate = resolution.ResolutionDate != DateTime.MinValue ? resolution.ResolutionDate : ServerApplication.GetDateNow();
-					problem.ResolvedBy = HasKey(resolution.ResolvedBy.EmployeeID) ? resolution.ResolvedBy : ResultBy;
-					problem.ResolutionVersion = resolution.ResolutionVersion;
-					result += problem.UpdateReviewProblem();
-				}
-			}
+				result += ResolveOpenProblems(resolution);
 			if (result.IsSuccess && reReview != null && action == ProjectReviewResultAction.ReReview)
 			{
 				reReview.ProjectApplication = ProjectApplication;
@@ -216,15 +206,86 @@ namespace Welririx.CDR.Project
 			return result;
 		}
 
-		// What the two flags of the group recording mean is not clear from the callers.
-		public Result RecordReviewResult(IReview resultFrom, IReviewProblem resolution, IReview reReview, bool flag1)
+		// The group's result with the resolution of the open problems (resolveProblems).
+		public Result RecordReviewResult(IReview resultFrom, IReviewProblem resolution, IReview reReview, bool resolveProblems)
 		{
-			throw new NotImplementedException();
+			return RecordReviewResult(resultFrom, resolution, reReview, resolveProblems, false);
 		}
 
-		public Result RecordReviewResult(IReview resultFrom, IReviewProblem resolution, IReview reReview, bool flag1, bool flag2)
+		// The group's result (see above); resolveProblems: the open problems take the resolution;
+		// scheduleReReview: a review like reReview (which stays as it is, for the group's other
+		// reviews) is added to this review's application, of this review's type unless it names one.
+		public Result RecordReviewResult(IReview resultFrom, IReviewProblem resolution, IReview reReview, bool resolveProblems, bool scheduleReReview)
 		{
-			throw new NotImplementedException();
+			Result result = Result.Success;
+			Database.BeginTransaction();
+			if (resultFrom != null)
+			{
+				ReviewResult = resultFrom.ReviewResult;
+				if (resultFrom.ResultDateTime != null)
+					ResultDateTime = resultFrom.ResultDateTime;
+				if (resultFrom.StartDateTime != null)
+					StartDateTime = resultFrom.StartDateTime;
+				if (resultFrom.CompletedDateTime != null)
+					CompletedDateTime = resultFrom.CompletedDateTime;
+				if (resultFrom.ActualTime != 0)
+					ActualTime = resultFrom.ActualTime;
+				if (HasKey(resultFrom.ResultBy.EmployeeID))
+					ResultBy = resultFrom.ResultBy;
+				if (resultFrom.Comments.Trim().Length > 0)
+					Comments = resultFrom.Comments;
+			}
+			result += RecordReviewResult();
+			if (result.IsSuccess && resolveProblems && resolution != null)
+				result += ResolveOpenProblems(resolution);
+			if (result.IsSuccess && scheduleReReview && reReview != null)
+			{
+				var next = (IReview)ServerApplication.NewComponent(typeof(Review), CurrentUser);
+				next.ProjectApplication = ProjectApplication;
+				next.ReviewType = HasKey(reReview.ReviewType.ReviewTypeKey) ? reReview.ReviewType : ReviewType;
+				next.IssuedDateTime = reReview.IssuedDateTime;
+				next.DueDate = reReview.DueDate;
+				next.Department = reReview.Department;
+				next.AssignedTo = reReview.AssignedTo;
+				next.IsAssigned = reReview.IsAssigned;
+				next.Comments = reReview.Comments;
+				result += next.Add();
+			}
+			// The problems recorded in the group window (not stored yet) are added to this review.
+			if (result.IsSuccess && resultFrom != null && !resultFrom.IsLoaded)
+			{
+				foreach (IReviewProblem problem in resultFrom.ReviewProblems)
+				{
+					var copy = (IReviewProblem)ServerApplication.NewComponent(typeof(ReviewProblem), CurrentUser);
+					result += copy.CopyFrom(problem);
+					copy.Review = this;
+					result += copy.AddReviewProblem();
+					if (!result.IsSuccess)
+						break;
+				}
+				ForgetChildren();
+			}
+			if (result.IsSuccess)
+				Database.CommitTransaction();
+			else
+				Database.RollBackTransaction();
+			return result;
+		}
+
+		// Each open problem takes the resolution's code, date (else now), resolver (else the result's)
+		// and version.
+		private Result ResolveOpenProblems(IReviewProblem resolution)
+		{
+			Result result = Result.Success;
+			foreach (IReviewProblem problem in ReviewProblems.Where(p => p.ResolutionDate == DateTime.MinValue).ToList())
+			{
+				problem.Resolution = resolution.Resolution;
+				problem.ResolutionDate = resolution.ResolutionDate != DateTime.MinValue ? resolution.ResolutionDate : ServerApplication.GetDateNow();
+				problem.ResolvedBy = HasKey(resolution.ResolvedBy.EmployeeID) ? resolution.ResolvedBy : ResultBy;
+				problem.ResolutionVersion = resolution.ResolutionVersion;
+				result += problem.UpdateReviewProblem();
+			}
+			return result;
 		}
 
 		public Result RollBackTransaction()

@@ -28,6 +28,8 @@ namespace Welririx.CDR.Project
 		string Description { get; set; }
 		ProjectReviewResultAction ResultAction { get; set; }
 		IProblemResolution AutoResolveProblem { get; set; }
+		DateTime? EffectiveDate { get; set; }
+		DateTime? ExpireDate { get; set; }
 
 		Result Clear();
 	}
@@ -47,6 +49,8 @@ namespace Welririx.CDR.Project
 		public string Description { get { return Get<string>(); } set { Set(value); } }
 		public ProjectReviewResultAction ResultAction { get { return Get<ProjectReviewResultAction>(); } set { Set(value); } }
 		public IProblemResolution AutoResolveProblem { get { return Get<IProblemResolution>(); } set { Set(value); } }
+		public DateTime? EffectiveDate { get { return Get<DateTime?>(); } set { Set(value); } }
+		public DateTime? ExpireDate { get { return Get<DateTime?>(); } set { Set(value); } }
 
 	}
 

@@ -940,7 +940,7 @@ namespace Welririx.CDR.Project
                             result += Review.LoadByKey(); // we only need to call this once, but it is inside of the for loop because our call to ReviewProblems does not make an actual call to the db, but results in consolidated auto-generated sql 
                             if (violation != null)
                             {
-                                if (violation.Resolution == null || violation.Resolution.Code.CompareTo(" ") == 0)
+                                if (violation.Resolution == null || violation.Resolution.Code.Length == 0 || violation.Resolution.Code.CompareTo(" ") == 0)
                                 {
                                     result += reviewProblemCollection.Add(violation);
                                     if (result.HasFailed)

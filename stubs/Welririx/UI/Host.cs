@@ -761,10 +761,13 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
-		// The component of the bind's first segment in the applet's CompList.
+		// The component of the bind's first segment in the applet's CompList: by its ID, else the one
+		// component of that class (a view shared by applets that name the component differently).
 		private static IComponent Resolve(VisualApplet applet, string bind)
 		{
-			return applet.CompList.GetByID(bind.Split('.')[0]);
+			string name = bind.Split('.')[0];
+			List<IComponent> ofClass = applet.CompList.Where(c => c.ComponentName == name).ToList();
+			return applet.CompList.GetByID(name) ?? (ofClass.Count == 1 ? ofClass[0] : null);
 		}
 
 		private static object Eval(VisualApplet applet, string bind)
