@@ -123,7 +123,7 @@ namespace Welririx.Core.Data
 				case ComparisonOperator.IsNotNull:
 					return !isNull;
 				case ComparisonOperator.EqualOrIsNull:
-					return isNull || CompareValues(actual, value) == 0;
+					return isNull || (!IsBlank(value) && CompareValues(actual, value) == 0);
 				case ComparisonOperator.Equal:
 					return IsBlank(value) ? isNull : !isNull && CompareValues(actual, value) == 0;
 				case ComparisonOperator.NotEqual:

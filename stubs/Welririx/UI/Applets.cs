@@ -332,14 +332,16 @@ namespace Welririx.UI.Web
 
 		// Closes this applet's modal window; with the name of a method of the applet, then calls it
 		// (with the values after the name) as the next request. Without one, where that was the
-		// applet's last window, the applet closes and hands the values to its caller.
+		// applet's last window, or where the applet has no modal window (a child applet's own window),
+		// the applet closes and hands the values to its caller.
 		public Result CloseModalView(params object[] values)
 		{
 			string method = values.Length > 0 ? values[0] as string : null;
 			if (method != null && !Host.HasMethod(this, method))
 				method = null;
+			bool modal = Host.Windows.Any(w => w.Applet == this && w.Modal);
 			Result result = Host.CloseModal(this, method, values.Skip(1).ToArray());
-			return method == null && Host.FindApplet(VContext.InstanceId) == null ? result + Host.CloseApplet(this, values) : result;
+			return method == null && (!modal || Host.FindApplet(VContext.InstanceId) == null) ? result + Host.CloseApplet(this, values) : result;
 		}
 
 		public Result CallChildApplet(string moniker, EventDelegate callback, params object[] args)

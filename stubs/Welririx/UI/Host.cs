@@ -917,6 +917,7 @@ namespace Welririx.UI.Web
 		public Result Select(string gridId, IEnumerable<string> keys)
 		{
 			Grid grid = TopGrid(gridId);
+			Top.ValidationMessages.Remove(gridId);
 			grid.State.SelectedRows.Clear();
 			foreach (string key in keys)
 				grid.State.SelectedRows.Add(Row(grid, key));
