@@ -83,9 +83,15 @@ namespace Welririx.CDR.Project
 			get { return Children<IApplicationDetailCollection>("ProjectApplication"); }
 		}
 
+		// Its ProjectApplication narrows a Load() again to this application's reviews.
 		public IReviewCollection Reviews
 		{
-			get { return Children<IReviewCollection>("ProjectApplication"); }
+			get
+			{
+				IReviewCollection reviews = Children<IReviewCollection>("ProjectApplication");
+				reviews.ProjectApplication = ProjectApplicationKey;
+				return reviews;
+			}
 		}
 
 		public IPlanCopyCollection PlanCopies
