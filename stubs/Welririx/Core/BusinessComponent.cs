@@ -195,7 +195,9 @@ namespace Welririx.Core.Business
 		{
 			if (!seen.Add(this))
 				return;
-			ForgetChildren();
+			// A component with no row yet keeps what was added to its collections in memory.
+			if (HasKey(Key))
+				ForgetChildren();
 			foreach (BusinessComponent loaded in m_Loaded.Values.OfType<BusinessComponent>().ToList())
 				loaded.ForgetLoadedChildren(seen);
 		}
