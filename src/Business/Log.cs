@@ -75,8 +75,6 @@ namespace Welririx.CDR.Project
 
 	public interface ILogCollection : IComponentCollection<ILog>
 	{
-		int ProjectApplication { get; set; }
-		int Review { get; set; }
 	}
 
 	#endregion
@@ -85,20 +83,6 @@ namespace Welririx.CDR.Project
 
 	public class LogCollection : ComponentCollection<ILog>, ILogCollection
 	{
-		public int ProjectApplication { get; set; }
-		public int Review { get; set; }
-
-		public override Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts)
-		{
-			var all = new DBOperativeCollection();
-			if (wheres != null)
-				all.AddRange(wheres);
-			if (BusinessComponent.HasKey(ProjectApplication))
-				all.Add<ILog>(r => r.ProjectApplication.ProjectApplicationKey == ProjectApplication);
-			if (BusinessComponent.HasKey(Review))
-				all.Add<ILog>(r => r.Review.ReviewKey == Review);
-			return base.Load(columns, all, sorts);
-		}
 	}
 
 	#endregion

@@ -83,15 +83,9 @@ namespace Welririx.CDR.Project
 			get { return Children<IApplicationDetailCollection>("ProjectApplication"); }
 		}
 
-		// Its ProjectApplication narrows a Load() again to this application's reviews.
 		public IReviewCollection Reviews
 		{
-			get
-			{
-				IReviewCollection reviews = Children<IReviewCollection>("ProjectApplication");
-				reviews.ProjectApplication = ProjectApplicationKey;
-				return reviews;
-			}
+			get { return Children<IReviewCollection>("ProjectApplication"); }
 		}
 
 		public IPlanCopyCollection PlanCopies

@@ -112,12 +112,7 @@ namespace Welririx.CDR.Project
 		// Its Review narrows a Load() again to this review's problems.
 		public IReviewProblemCollection ReviewProblems
 		{
-			get
-			{
-				IReviewProblemCollection problems = Children<IReviewProblemCollection>("Review");
-				problems.Review = ReviewKey;
-				return problems;
-			}
+			get { return Children<IReviewProblemCollection>("Review"); }
 		}
 
 		public IReviewDetailCollection ReviewDetails

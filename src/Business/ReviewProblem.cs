@@ -130,7 +130,6 @@ namespace Welririx.CDR.Project
 
 	public interface IReviewProblemCollection : IComponentCollection<IReviewProblem>
 	{
-		int Review { get; set; }
 		Result ManageBulkAddReviewProblems();
 		Result ManageBulkUpdateReviewProblems();
 	}
@@ -141,18 +140,6 @@ namespace Welririx.CDR.Project
 
 	public class ReviewProblemCollection : ComponentCollection<IReviewProblem>, IReviewProblemCollection
 	{
-		public int Review { get; set; }
-
-		public override Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts)
-		{
-			var all = new DBOperativeCollection();
-			if (wheres != null)
-				all.AddRange(wheres);
-			if (BusinessComponent.HasKey(Review))
-				all.Add<IReviewProblem>(r => r.Review.ReviewKey == Review);
-			return base.Load(columns, all, sorts);
-		}
-
 		public Result ManageBulkAddReviewProblems()
 		{
 			Result result = Result.Success;

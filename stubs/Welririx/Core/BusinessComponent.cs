@@ -173,7 +173,7 @@ namespace Welririx.Core.Business
 				return (TColl)cached;
 			var coll = (IComponentCollection)ServerApplication.NewComponent(typeof(TColl), CurrentUser);
 			string key = KeyText;
-			coll.LoadWhere(row => HasKey(key) && key == Convert.ToString(row.Raw(parentProperty), CultureInfo.InvariantCulture));
+			coll.ScopeTo(row => HasKey(key) && key == Convert.ToString(row.Raw(parentProperty), CultureInfo.InvariantCulture));
 			m_Loaded[cacheName] = coll;
 			return (TColl)coll;
 		}
@@ -283,7 +283,8 @@ namespace Welririx.Core.Business
 	public interface IComponentCollection : IComponent, IEnumerable
 	{
 		int Count { get; }
-		void LoadWhere(Func<BusinessComponent, bool> filter);
+		// Loads the rows the scope admits; every later Load stays within it (a parent's child rows).
+		void ScopeTo(Func<BusinessComponent, bool> scope);
 	}
 
 	public interface IComponentCollection<T> : IComponentCollection, IEnumerable<T>
@@ -364,9 +365,12 @@ namespace Welririx.Core.Business
 			}
 		}
 
-		public void LoadWhere(Func<BusinessComponent, bool> filter)
+		private Func<BusinessComponent, bool> m_Scope = row => true;
+
+		public void ScopeTo(Func<BusinessComponent, bool> scope)
 		{
-			m_Items = AllRows().Where(filter).Cast<T>().ToList();
+			m_Scope = scope;
+			m_Items = AllRows().Where(scope).Cast<T>().ToList();
 		}
 
 		public virtual Result Load()
@@ -388,7 +392,7 @@ namespace Welririx.Core.Business
 		// The first collection (the columns to read) does not narrow what a component holds.
 		public virtual Result Load(DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts)
 		{
-			IEnumerable<BusinessComponent> rows = AllRows().Where(r => wheres == null || wheres.Matches(r));
+			IEnumerable<BusinessComponent> rows = AllRows().Where(r => m_Scope(r) && (wheres == null || wheres.Matches(r)));
 			if (sorts != null)
 			{
 				foreach (IDOperativeByCommonID sort in sorts.OfType<IDOperativeByCommonID>().Reverse())
