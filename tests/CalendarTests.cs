@@ -8,15 +8,12 @@ using Xunit;
 namespace Welririx.CDR.Project.Tests
 {
 	// J32: the review calendar, filled through ICalendarPopulator as ReviewHost's calendar command does.
-	public class CalendarTests
+	public class CalendarTests : HostTest
 	{
 		private const string Calendar = "Welririx.CDR.Project.ProjReviewCalendarApplet";
-		private readonly AppletHost m_Host;
 
 		public CalendarTests()
 		{
-			typeof(ProjReviewCalendarApplet).ToString();
-			m_Host = new AppletHost(null);
 		}
 
 		private string[] Items(DateTime from, DateTime to, bool completed, bool unassigned, params string[] employees)

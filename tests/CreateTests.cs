@@ -9,15 +9,12 @@ using Xunit;
 namespace Welririx.CDR.Project.Tests
 {
 	// J5-J7: creating a review, through the host as ReviewHost drives it, on the shipped data.
-	public class CreateTests
+	public class CreateTests : HostTest
 	{
 		private const string c_Create = "Welririx.CDR.Project.CreateProjReviewApplet";
-		private readonly AppletHost m_Host;
 
 		public CreateTests()
 		{
-			typeof(CreateProjReviewApplet).ToString();
-			m_Host = new AppletHost(null);
 			m_New = Welririx.Core.Data.Database.NextKey("Review");
 		}
 
@@ -36,27 +33,6 @@ namespace Welririx.CDR.Project.Tests
 				m_Host.Type(idValues[i], idValues[i + 1]);
 		}
 
-		private System.Web.UI.Control Find(string id)
-		{
-			return ViewLoader.All(m_Host.Top.Root).First(c => c.ID == id);
-		}
-
-		private static IReview Review(int key)
-		{
-			var review = ServerApplication.NewComponent<IReview>(null);
-			review.Key = key;
-			Result loaded = review.LoadByKey();
-			return loaded.IsSuccess && !loaded.IsNoDataFound ? review : null;
-		}
-
-		private static IProjectApplication Application(int key)
-		{
-			var application = ServerApplication.NewComponent<IProjectApplication>(null);
-			application.Key = key;
-			application.LoadByKey();
-			return application;
-		}
-
 		[Fact]
 		public void J5_SaveAddsTheReviewUnderTheNextKeyAndHandsOn()
 		{
@@ -67,7 +43,7 @@ namespace Welririx.CDR.Project.Tests
 
 			Assert.Equal("Welririx.CDR.Project.ProjectApplicationStatusApplet", m_Host.Top.OutsideMoniker);
 			Assert.Equal(new object[] { true, true, 2, "Successfully created Review #", m_New.ToString(), "", "Welririx.CDR.Project.ProjReviewViewerApplet", m_New }, m_Host.Top.OutsideArgs);
-			IReview review = Review(m_New);
+			IReview review = Load<IReview>(m_New);
 			Assert.Equal(2, review.ProjectApplication.ProjectApplicationKey);
 			Assert.Equal("STRUCT", review.ReviewType.Code);
 			Assert.Equal("MBROWN", review.AssignedTo.EmployeeID);
@@ -75,7 +51,7 @@ namespace Welririx.CDR.Project.Tests
 			Assert.Equal(new DateTime(2026, 12, 20), review.DueDate);
 			Assert.Equal("Second pass", review.Comments);
 			Assert.Equal("JSMITH", review.ScheduledBy.EmployeeID);
-			Assert.Equal(2, Application(2).ProcessState.ProcessStateKey);
+			Assert.Equal(2, Load<IProjectApplication>(2).ProcessState.ProcessStateKey);
 		}
 
 		[Fact]
@@ -85,9 +61,9 @@ namespace Welririx.CDR.Project.Tests
 			Set("ebReviewType", "FIRE", "ebReviewResult", "APPR");
 			Assert.True(m_Host.Call("SaveProjReview", new object[0]).IsSuccess);
 
-			Assert.Equal("APPR", Review(m_New).ReviewResult.Code);
-			Assert.Equal("JSMITH", Review(m_New).ResultBy.EmployeeID);
-			IProjectApplication application = Application(2);
+			Assert.Equal("APPR", Load<IReview>(m_New).ReviewResult.Code);
+			Assert.Equal("JSMITH", Load<IReview>(m_New).ResultBy.EmployeeID);
+			IProjectApplication application = Load<IProjectApplication>(2);
 			Assert.Equal(3, application.ProcessState.ProcessStateKey);
 			Assert.Equal("INREV", application.ProjectApplicationStatus.Code);
 		}
@@ -109,7 +85,7 @@ namespace Welririx.CDR.Project.Tests
 			Assert.Equal("CreateProjReview.aspx", m_Host.Top.ViewFile);
 			string expected = messageKey == null ? "A value is required." : LocalStrings.Find(typeof(CreateProjReviewApplet).Assembly, messageKey);
 			Assert.Equal(expected, m_Host.Top.ValidationMessages[field]);
-			Assert.Null(Review(m_New));
+			Assert.Null(Load<IReview>(m_New));
 		}
 
 		[Fact]
@@ -118,13 +94,13 @@ namespace Welririx.CDR.Project.Tests
 			Open("admin", "P-2026-0001");
 			Set("ebReviewType", "ST%");
 			m_Host.Call("SaveProjReview", new object[0]);
-			var grid = (Grid)Find("gReviewTypes");
+			var grid = (Grid)TopControl("gReviewTypes");
 			Assert.Equal(new object[] { 2, 3 }, grid.State.Rows.Select(r => r.Key).ToArray());
 
 			m_Host.Select("gReviewTypes", new[] { "3" });
-			Assert.Equal("STRM", ((EditBox)Find("ebReviewType")).Value);
+			Assert.Equal("STRM", ((EditBox)TopControl("ebReviewType")).Value);
 			Assert.True(m_Host.Call("SaveProjReview", new object[0]).IsSuccess);
-			Assert.Equal(3, Review(m_New).ReviewType.ReviewTypeKey);
+			Assert.Equal(3, Load<IReview>(m_New).ReviewType.ReviewTypeKey);
 		}
 
 		[Fact]
@@ -133,8 +109,8 @@ namespace Welririx.CDR.Project.Tests
 			Open("admin", "P-2026-0001");
 			Set("ebReviewType", "ST%");
 			m_Host.Call("SaveProjReview", new object[0]);
-			var grid = (Grid)Find("gReviewTypes");
-			Assert.False(((GridColumn)Find("gcApplicationType")).Visible);
+			var grid = (Grid)TopControl("gReviewTypes");
+			Assert.False(((GridColumn)TopControl("gcApplicationType")).Visible);
 			m_Host.Type("ckEffectiveOnly", "false");
 			m_Host.Call("PerformSearch", new object[0]);
 			Assert.Equal(new object[] { 2, 3, 5 }, grid.State.Rows.Select(r => r.Key).ToArray());
@@ -144,7 +120,7 @@ namespace Welririx.CDR.Project.Tests
 			Open("viewer", "P-2026-0001");
 			Set("ebReviewType", "ST%");
 			m_Host.Call("SaveProjReview", new object[0]);
-			Assert.Empty(((Grid)Find("gReviewTypes")).State.Rows);
+			Assert.Empty(((Grid)TopControl("gReviewTypes")).State.Rows);
 		}
 
 		[Fact]
@@ -153,7 +129,7 @@ namespace Welririx.CDR.Project.Tests
 			Open("viewer", "P-2026-0001");
 			Set("ebReviewType", "FIRE");
 			m_Host.Call("SaveProjReview", new object[0]);
-			Assert.Equal("Fire review", ((EditBox)Find("ebReviewDescription")).Value);
+			Assert.Equal("Fire review", ((EditBox)TopControl("ebReviewDescription")).Value);
 		}
 
 		[Fact]
@@ -163,16 +139,16 @@ namespace Welririx.CDR.Project.Tests
 			Set("ebReviewType", "STRUCT", "ebAssignedTo", "JSMITH", "ebDueDate", "2026-12-10", "ebReviewResult", "CORR");
 			m_Host.Call("SaveProjReview", new object[0]);
 			Assert.Equal("ProjReReview.aspx", m_Host.Top.ViewFile);
-			Assert.Null(Review(m_New));
+			Assert.Null(Load<IReview>(m_New));
 
 			Set("ebIssuedDate", "2026-12-11", "ebDueDate", "2027-01-15", "ebDepartment", "PLAN", "ebAssign", "AKHAN");
 			Assert.True(m_Host.Call("OnReReviewOkay", new object[0]).IsSuccess);
 
 			Assert.Equal("Welririx.CDR.Project.ProjectApplicationStatusApplet", m_Host.Top.OutsideMoniker);
-			IReview review = Review(m_New);
+			IReview review = Load<IReview>(m_New);
 			Assert.Equal("CORR", review.ReviewResult.Code);
 			Assert.NotNull(review.CompletedDateTime);
-			IReview reReview = Review(m_New + 1);
+			IReview reReview = Load<IReview>(m_New + 1);
 			Assert.Equal(2, reReview.ProjectApplication.ProjectApplicationKey);
 			Assert.Equal(2, reReview.ReviewType.ReviewTypeKey);
 			Assert.Equal("AKHAN", reReview.AssignedTo.EmployeeID);
@@ -191,7 +167,7 @@ namespace Welririx.CDR.Project.Tests
 			m_Host.Call("OnCancelClick", new object[0]);
 
 			Assert.Equal("CreateProjReview.aspx", m_Host.Top.ViewFile);
-			Assert.Null(Review(m_New));
+			Assert.Null(Load<IReview>(m_New));
 		}
 	}
 }

@@ -8,19 +8,10 @@ namespace Welririx.CDR.Project.Tests
 {
 	// J17 and J18: the review log grid and the inline problem and log grids, opened alone with
 	// review 2 (log entries 61 and 62, problem 61), through the host as ReviewHost drives it.
-	public class LogTests
+	public class LogTests : HostTest
 	{
-		private readonly AppletHost m_Host;
-
 		public LogTests()
 		{
-			typeof(ProjReviewLogGridApplet).ToString();
-			m_Host = new AppletHost(null);
-		}
-
-		private Grid Grid(string id)
-		{
-			return (Grid)ViewLoader.All(m_Host.Top.Root).First(c => c.ID == id);
 		}
 
 		private string[] Rows(string id, string bind)

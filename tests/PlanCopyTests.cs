@@ -8,35 +8,10 @@ using Xunit;
 namespace Welririx.CDR.Project.Tests
 {
 	// J29-J31: plan copies assigned, checked out, checked in and reassigned, through the host as ReviewHost drives it.
-	public class PlanCopyTests
+	public class PlanCopyTests : HostTest
 	{
-		private readonly AppletHost m_Host;
-
 		public PlanCopyTests()
 		{
-			typeof(ProjPlanCopyAssignApplet).ToString();
-			m_Host = new AppletHost(null);
-		}
-
-		private static object Arg(string moniker, int key)
-		{
-			var comp = (Welririx.Core.Business.IComponent)Welririx.Core.ServerApplication.NewComponent("Welririx.CDR.Project." + moniker, null, null);
-			comp.Key = key;
-			comp.LoadByKey();
-			return comp;
-		}
-
-		private string[] Rows(string gridId)
-		{
-			var grid = (Grid)ViewLoader.All(m_Host.Top.Root).First(c => c.ID == gridId);
-			return grid.State.Rows.Select(r => r.Key.ToString()).ToArray();
-		}
-
-		private static PlanCopy Copy(int key)
-		{
-			var copy = new PlanCopy { PlanCopyKey = key };
-			copy.LoadByKey();
-			return copy;
 		}
 
 		private static int[] CopiesOf(int reviewKey)
@@ -48,7 +23,7 @@ namespace Welririx.CDR.Project.Tests
 
 		private void Save(int reviewKey, bool checkOut, string planCopyKey)
 		{
-			m_Host.Open("Welririx.CDR.Project.ProjPlanCopyReviewerAssignCheckOutApplet", Arg("Review", reviewKey), checkOut);
+			m_Host.Open("Welririx.CDR.Project.ProjPlanCopyReviewerAssignCheckOutApplet", Load<Review>(reviewKey), checkOut);
 			m_Host.Select("gPlanCopy", new[] { planCopyKey });
 			if (checkOut)
 			{
@@ -62,9 +37,9 @@ namespace Welririx.CDR.Project.Tests
 		[Fact]
 		public void J29_PopupListsUnheldActiveCopiesOnceAndTheChosenCopyIsAssigned()
 		{
-			m_Host.Open("Welririx.CDR.Project.ProjPlanCopyAssignApplet", Arg("Review", 4));
+			m_Host.Open("Welririx.CDR.Project.ProjPlanCopyAssignApplet", Load<Review>(4));
 			m_Host.Call("OnPlanCopyNoPopupRule", new object[0]);
-			Assert.Equal(new[] { "3", "4" }, Rows("PlanCopyGrid"));
+			Assert.Equal(new[] { "3", "4" }, Keys("PlanCopyGrid"));
 			m_Host.Select("PlanCopyGrid", new[] { "3" });
 			m_Host.Call("OnGridSelected", new object[0]);
 			m_Host.Call("OnSaveAssign", new object[0]);
@@ -75,7 +50,7 @@ namespace Welririx.CDR.Project.Tests
 		[Fact]
 		public void UnknownCopyNumberIsRefused()
 		{
-			m_Host.Open("Welririx.CDR.Project.ProjPlanCopyAssignApplet", Arg("Review", 4));
+			m_Host.Open("Welririx.CDR.Project.ProjPlanCopyAssignApplet", Load<Review>(4));
 			m_Host.Type("ebCopyNo", "9");
 			m_Host.Call("OnSaveAssign", new object[0]);
 			Assert.Equal(new[] { "Invalid Copy Number" }, m_Host.Top.Messages);
@@ -85,19 +60,19 @@ namespace Welririx.CDR.Project.Tests
 		[Fact]
 		public void J30_CopyIsCheckedOutToTheAssigneeAndCheckedBackIn()
 		{
-			m_Host.Open("Welririx.CDR.Project.ProjPlanCopyReviewerCheckOutApplet", Arg("Review", 5), 7);
+			m_Host.Open("Welririx.CDR.Project.ProjPlanCopyReviewerCheckOutApplet", Load<Review>(5), 7);
 			m_Host.Type("ebLocation", "REVDESK");
 			m_Host.Type("ebStatusDate", "2026-12-02");
 			m_Host.Call("OnSavePlanCopy", new object[0]);
-			PlanCopy copy = Copy(7);
+			PlanCopy copy = Load<PlanCopy>(7);
 			Assert.Equal(new object[] { CopyStatus.CheckedOut, new DateTime(2026, 12, 2), "REVDESK", "JSMITH" },
 				new object[] { copy.CopyStatus, copy.CopyStatusDateTime, copy.CurrentLocation.Code, copy.Reviewer.EmployeeID });
 
-			m_Host.Open("Welririx.CDR.Project.ProjPlanCopyReviewerCheckInApplet", Arg("Review", 5), 7);
+			m_Host.Open("Welririx.CDR.Project.ProjPlanCopyReviewerCheckInApplet", Load<Review>(5), 7);
 			m_Host.Type("ebLocation", "VAULT");
 			m_Host.Type("ebStatusDate", "2026-12-09");
 			m_Host.Call("OnSavePlanCopy", new object[0]);
-			copy = Copy(7);
+			copy = Load<PlanCopy>(7);
 			Assert.Equal(new object[] { CopyStatus.CheckedIn, new DateTime(2026, 12, 9), "VAULT" },
 				new object[] { copy.CopyStatus, copy.CopyStatusDateTime, copy.CurrentLocation.Code });
 		}
@@ -108,7 +83,7 @@ namespace Welririx.CDR.Project.Tests
 			Save(5, true, "8");
 			Assert.Empty(m_Host.Windows);
 			Assert.Equal(new[] { 8 }, CopiesOf(5));
-			PlanCopy copy = Copy(8);
+			PlanCopy copy = Load<PlanCopy>(8);
 			Assert.Equal(new object[] { CopyStatus.CheckedOut, "REVDESK", "JSMITH" },
 				new object[] { copy.CopyStatus, copy.CurrentLocation.Code, copy.Reviewer.EmployeeID });
 		}
@@ -117,8 +92,8 @@ namespace Welririx.CDR.Project.Tests
 		public void CopyAlreadyOutIsCheckedInBeforeTheNewOneGoesOut()
 		{
 			Save(2, true, "4");
-			PlanCopy old = Copy(3);
-			PlanCopy now = Copy(4);
+			PlanCopy old = Load<PlanCopy>(3);
+			PlanCopy now = Load<PlanCopy>(4);
 			Assert.Equal(new[] { 4 }, CopiesOf(2));
 			Assert.Equal(new object[] { CopyStatus.CheckedIn, "VAULT", CopyStatus.CheckedOut, "REVDESK", "JSMITH" },
 				new object[] { old.CopyStatus, old.CurrentLocation.Code, now.CopyStatus, now.CurrentLocation.Code, now.Reviewer.EmployeeID });
@@ -127,21 +102,21 @@ namespace Welririx.CDR.Project.Tests
 		[Fact]
 		public void ReassignMovesTheReviewToAnotherCopyOfItsApplication()
 		{
-			m_Host.Open("Welririx.CDR.Project.ProjPlanCopyReviewerAssignCheckOutApplet", Arg("Review", 3), false);
-			Assert.Equal(new[] { "3", "4", "5", "6" }, Rows("gPlanCopy"));
+			m_Host.Open("Welririx.CDR.Project.ProjPlanCopyReviewerAssignCheckOutApplet", Load<Review>(3), false);
+			Assert.Equal(new[] { "3", "4", "5", "6" }, Keys("gPlanCopy"));
 			m_Host.Select("gPlanCopy", new[] { "5" });
 			m_Host.Call("OnSavePlanCopy", new object[0]);
 			Assert.Equal(new[] { 5 }, CopiesOf(3));
-			Assert.Equal(CopyStatus.Active, Copy(5).CopyStatus);
+			Assert.Equal(CopyStatus.Active, Load<PlanCopy>(5).CopyStatus);
 		}
 
 		[Fact]
 		public void SaveWithoutARowAsksForOne()
 		{
-			m_Host.Open("Welririx.CDR.Project.ProjPlanCopyReviewerAssignCheckOutApplet", Arg("Review", 2), true);
+			m_Host.Open("Welririx.CDR.Project.ProjPlanCopyReviewerAssignCheckOutApplet", Load<Review>(2), true);
 			m_Host.Call("OnSavePlanCopy", new object[0]);
 			Assert.Equal(new[] { "Select a row from the grid." }, m_Host.Top.Messages);
-			Assert.Equal(CopyStatus.CheckedOut, Copy(3).CopyStatus);
+			Assert.Equal(CopyStatus.CheckedOut, Load<PlanCopy>(3).CopyStatus);
 		}
 	}
 }

@@ -9,25 +9,11 @@ namespace Welririx.CDR.Project.Tests
 {
 	// J28: the review problem grid of review 28 and its record-problems window, through the host as
 	// ReviewHost drives it, on the shipped data.
-	public class ProblemTests
+	public class ProblemTests : HostTest
 	{
-		private readonly AppletHost m_Host;
-
 		public ProblemTests()
 		{
-			typeof(ProjReviewProblemGridApplet).ToString();
-			m_Host = new AppletHost(null);
 			Assert.True(m_Host.Open("Welririx.CDR.Project.ProjReviewProblemGridApplet", 28).IsSuccess);
-		}
-
-		private Grid Grid(string id)
-		{
-			return (Grid)ViewLoader.All(m_Host.Top.Root).First(c => c.ID == id);
-		}
-
-		private string[] Keys(string id)
-		{
-			return Grid(id).State.Rows.Select(r => Convert.ToString(r.Key)).ToArray();
 		}
 
 		private string[] Search(string code, bool effectiveOnly)

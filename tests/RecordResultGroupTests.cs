@@ -11,41 +11,14 @@ namespace Welririx.CDR.Project.Tests
 {
 	// J25-J27: one result for several reviews, the result-code popup and the group's problems, through
 	// the host as ReviewHost drives it, on the shipped data.
-	public class RecordResultGroupTests
+	public class RecordResultGroupTests : HostTest
 	{
 		private const string Search = "Welririx.CDR.Project.ProjReviewRecordResultSearchApplet";
 		private const string Viewer = "Welririx.CDR.Project.ProjReviewViewerApplet";
 		private const string Popup = "Welririx.CDR.Project.ProjReviewResultCodePopupApplet";
-		private readonly AppletHost m_Host;
 
 		public RecordResultGroupTests()
 		{
-			typeof(ProjReviewRecordResultGroupApplet).ToString();
-			m_Host = new AppletHost(null);
-		}
-
-		private object Value(string id)
-		{
-			return ((IValueControl)ViewLoader.All(m_Host.Top.Root).First(c => c.ID == id)).Value;
-		}
-
-		private string[] Rows(string gridId)
-		{
-			var grid = (Grid)ViewLoader.All(m_Host.Top.Root).First(c => c.ID == gridId);
-			return grid.State.Rows.Select(r => Convert.ToString(r.Key)).ToArray();
-		}
-
-		private T Load<T>(object key) where T : class
-		{
-			var comp = (Welririx.Core.Business.IComponent)ServerApplication.NewComponent(typeof(T), m_Host.CurrentUser);
-			comp.Key = key;
-			Assert.True(comp.LoadByKey().IsSuccess);
-			return comp as T;
-		}
-
-		private void Call(string method, params object[] args)
-		{
-			m_Host.Call(method, args);
 		}
 
 		// The group window from the record-result search (J23), over the search.
@@ -71,7 +44,7 @@ namespace Welririx.CDR.Project.Tests
 		public void J25_OneResultIsRecordedForEveryReview()
 		{
 			OpenGroup("2", "5");
-			Assert.Equal(new[] { "61", "53", "54" }, Rows("gReviewProblems"));
+			Assert.Equal(new[] { "61", "53", "54" }, Keys("gReviewProblems"));
 			m_Host.Type("ebRevResult", "COMM");
 			m_Host.Type("ebInspComplDate", "2026-12-01");
 			m_Host.Type("ebActualTime", "1.5");
@@ -163,14 +136,14 @@ namespace Welririx.CDR.Project.Tests
 		{
 			OpenGroup("2", "5");
 			Call("OnResultCodePopup");
-			Assert.Equal(new[] { "APPR", "CORR", "APPRA", "COMM" }, Rows("gReviewResult"));
+			Assert.Equal(new[] { "APPR", "CORR", "APPRA", "COMM" }, Keys("gReviewResult"));
 			m_Host.Type("ebResultCode", "AP%");
 			Call("OnReviewResultSearch");
-			Assert.Equal(new[] { "APPR", "APPRA" }, Rows("gReviewResult"));
+			Assert.Equal(new[] { "APPR", "APPRA" }, Keys("gReviewResult"));
 			m_Host.Type("ebResultCode", "");
 			m_Host.Type("ebCodeDesc", "Comments%");
 			Call("OnReviewResultSearch");
-			Assert.Equal(new[] { "COMM" }, Rows("gReviewResult"));
+			Assert.Equal(new[] { "COMM" }, Keys("gReviewResult"));
 			m_Host.Select("gReviewResult", new[] { "COMM" });
 			Call("OnReviewResultSelect");
 			Assert.IsType<ProjReviewRecordResultGroupApplet>(m_Host.Top.Applet);
@@ -182,10 +155,10 @@ namespace Welririx.CDR.Project.Tests
 		{
 			OpenGroupFromHistory("2", "4");
 			Call("OnResultCodePopup");
-			Assert.Equal(new[] { "APPR", "APPRA", "COMM", "CORR", "HOLD" }, Rows("gReviewResult"));
+			Assert.Equal(new[] { "APPR", "APPRA", "COMM", "CORR", "HOLD" }, Keys("gReviewResult"));
 			m_Host.Type("ckEffectiveOnly", "false");
 			Call("OnReviewResultSearch");
-			Assert.Contains("REJ", Rows("gReviewResult"));
+			Assert.Contains("REJ", Keys("gReviewResult"));
 		}
 
 		[Fact]
@@ -193,10 +166,10 @@ namespace Welririx.CDR.Project.Tests
 		{
 			m_Host.Open(Popup, ServerApplication.NewComponent(typeof(ReviewResult), m_Host.CurrentUser));
 			m_Host.Delete("gReviewResult", new[] { "APPR" });
-			Assert.Contains("APPR", Rows("gReviewResult"));
+			Assert.Contains("APPR", Keys("gReviewResult"));
 			Assert.Contains("The result code cannot be deleted because it is currently in use.", m_Host.Top.Messages);
 			m_Host.Delete("gReviewResult", new[] { "HOLD" });
-			Assert.DoesNotContain("HOLD", Rows("gReviewResult"));
+			Assert.DoesNotContain("HOLD", Keys("gReviewResult"));
 			Assert.Null(Welririx.Core.Data.Database.Row("ReviewResult", "HOLD"));
 		}
 
@@ -211,7 +184,7 @@ namespace Welririx.CDR.Project.Tests
 			m_Host.Type("ebRecordedDateTime", "2026-12-02");
 			m_Host.Type("HTMLComments2", "Shear wall on grid C");
 			Call("OnProblemSave");
-			Assert.Equal(new[] { "2" }, Rows("gRevCodeViols"));
+			Assert.Equal(new[] { "2" }, Keys("gRevCodeViols"));
 			Call("OnProblemChange", 2);
 			m_Host.Type("HTMLComments2", "Shear walls on grids C and D");
 			Call("OnProblemSave");
@@ -236,7 +209,7 @@ namespace Welririx.CDR.Project.Tests
 			m_Host.Type("ebResolveCode", "FIXED");
 			m_Host.Type("ebResolutionDateTime", "2026-12-02");
 			Call("OnClickSave");
-			Assert.Equal(new[] { "54" }, Rows("gReviewProblems"));
+			Assert.Equal(new[] { "54" }, Keys("gReviewProblems"));
 			foreach (int key in new[] { 61, 53 })
 			{
 				IReviewProblem problem = Load<ReviewProblem>(key);

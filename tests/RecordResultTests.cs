@@ -10,37 +10,15 @@ namespace Welririx.CDR.Project.Tests
 {
 	// J19-J24: recording a review's result, its record-result search and the to-do list, through the
 	// host as ReviewHost drives it, on the shipped data.
-	public class RecordResultTests
+	public class RecordResultTests : HostTest
 	{
 		private const string RecordResult = "Welririx.CDR.Project.ProjReviewRecordResultApplet";
 		private const string Search = "Welririx.CDR.Project.ProjReviewRecordResultSearchApplet";
 		private const string ToDo = "Welririx.CDR.Project.ProjReviewCheckToDoListApplet";
 		private const string Success = "Review result recorded successfully.";
-		private readonly AppletHost m_Host;
 
 		public RecordResultTests()
 		{
-			typeof(ProjReviewRecordResultApplet).ToString();
-			m_Host = new AppletHost(null);
-		}
-
-		private object Value(string id)
-		{
-			return ((IValueControl)ViewLoader.All(m_Host.Top.Root).First(c => c.ID == id)).Value;
-		}
-
-		private string[] Rows(string gridId)
-		{
-			var grid = (Grid)ViewLoader.All(m_Host.Top.Root).First(c => c.ID == gridId);
-			return grid.State.Rows.Select(r => Convert.ToString(r.Key)).ToArray();
-		}
-
-		private T Load<T>(object key) where T : class
-		{
-			var comp = (Welririx.Core.Business.IComponent)ServerApplication.NewComponent(typeof(T), m_Host.CurrentUser);
-			comp.Key = key;
-			Assert.True(comp.LoadByKey().IsSuccess);
-			return comp as T;
 		}
 
 		private void Save(int key, string code)
@@ -154,14 +132,14 @@ namespace Welririx.CDR.Project.Tests
 		public void J23_TheSearchRecordsTheSelectedReviewAndSearchesAgain()
 		{
 			m_Host.Open(Search);
-			Assert.Equal(new[] { "2", "5" }, Rows("gProjReviews"));
+			Assert.Equal(new[] { "2", "5" }, Keys("gProjReviews"));
 			m_Host.Select("gProjReviews", new[] { "2" });
 			m_Host.Call("OnRecordResult", new object[0]);
 			Assert.Equal(2, Value("ebReviewNo"));
 			m_Host.Type("ebReviewResult", "COMM");
 			m_Host.Call("OnClickRecordCodeViolationSaveAndClose", new object[0]);
 			Assert.IsType<ProjReviewRecordResultSearchApplet>(m_Host.Top.Applet);
-			Assert.Equal(new[] { "5" }, Rows("gProjReviews"));
+			Assert.Equal(new[] { "5" }, Keys("gProjReviews"));
 		}
 
 		[Fact]
@@ -185,21 +163,21 @@ namespace Welririx.CDR.Project.Tests
 		public void TheSearchOfAnApplicationListsItsReviewsOnly()
 		{
 			m_Host.Open(Search, 3);
-			Assert.Equal(new[] { "5" }, Rows("gProjReviews"));
+			Assert.Equal(new[] { "5" }, Keys("gProjReviews"));
 		}
 
 		[Fact]
 		public void J24_TheToDoListRecordsAResultAndIsRefreshed()
 		{
 			m_Host.ToDo(ToDo);
-			Assert.Equal(new[] { "2", "5" }, Rows("gToDo"));
+			Assert.Equal(new[] { "2", "5" }, Keys("gToDo"));
 			m_Host.Select("gToDo", new[] { "5" });
 			m_Host.Call("OnRecordResult", new object[0]);
 			Assert.Equal(5, Value("ebReviewNo"));
 			m_Host.Type("ebReviewResult", "COMM");
 			m_Host.Call("OnClickRecordCodeViolationSaveAndClose", new object[0]);
 			Assert.Equal("(to-do list)", m_Host.Top.ViewFile);
-			Assert.Equal(new[] { "2" }, Rows("gToDo"));
+			Assert.Equal(new[] { "2" }, Keys("gToDo"));
 		}
 
 		[Fact]
@@ -212,7 +190,7 @@ namespace Welririx.CDR.Project.Tests
 				Assert.True(review.Update().IsSuccess);
 			}
 			m_Host.ToDo(ToDo);
-			Assert.Equal(new[] { "2", "4", "5" }, Rows("gToDo"));
+			Assert.Equal(new[] { "2", "4", "5" }, Keys("gToDo"));
 		}
 	}
 }

@@ -10,39 +10,17 @@ using Xunit;
 namespace Welririx.CDR.Project.Tests
 {
 	// J2, J3, J4: assign, delete and look-ups in the review search, through the host as ReviewHost drives it.
-	public class SearchActionsTests
+	public class SearchActionsTests : HostTest
 	{
-		private readonly AppletHost m_Host;
-
 		public SearchActionsTests()
 		{
-			typeof(SearchProjReviewsApplet).ToString();
-			m_Host = new AppletHost(null);
 			Assert.True(m_Host.Open("Welririx.CDR.Project.SearchProjReviewsApplet").IsSuccess);
-		}
-
-		private Control TopControl(string id)
-		{
-			return ViewLoader.All(m_Host.Top.Root).First(c => c.ID == id);
 		}
 
 		private string[] Search()
 		{
 			m_Host.Call("PerformSearch", new object[0]);
 			return ((Grid)TopControl("gProjReviews")).State.Rows.Select(r => r.Key.ToString()).ToArray();
-		}
-
-		private object Value(string id)
-		{
-			return ((IValueControl)TopControl(id)).Value;
-		}
-
-		private static IReview LoadReview(int key)
-		{
-			var review = (IReview)Welririx.Core.ServerApplication.NewComponent("Welririx.CDR.Project.Review", null, null);
-			review.ReviewKey = key;
-			review.LoadByKey();
-			return review;
 		}
 
 		[Fact]
@@ -90,7 +68,7 @@ namespace Welririx.CDR.Project.Tests
 			string[] listed = ((Grid)TopControl("gProjReviews")).State.Rows.Select(r => r.Key.ToString()).ToArray();
 			Assert.DoesNotContain("4", listed);
 			Assert.Contains("2", listed);
-			Assert.DoesNotContain(LoadReview(2).ProjectApplication.Reviews, r => r.ReviewKey == 4);
+			Assert.DoesNotContain(Load<IReview>(2).ProjectApplication.Reviews, r => r.ReviewKey == 4);
 		}
 
 		[Fact]

@@ -7,14 +7,10 @@ using Xunit;
 namespace Welririx.CDR.Project.Tests
 {
 	// J1: the review search, through the host as ReviewHost drives it, on the shipped data.
-	public class SearchTests
+	public class SearchTests : HostTest
 	{
-		private readonly AppletHost m_Host;
-
 		public SearchTests()
 		{
-			typeof(SearchProjReviewsApplet).ToString();
-			m_Host = new AppletHost(null);
 			Assert.True(m_Host.Open("Welririx.CDR.Project.SearchProjReviewsApplet").IsSuccess);
 		}
 

@@ -9,51 +9,28 @@ using Xunit;
 namespace Welririx.CDR.Project.Tests
 {
 	// J8 to J16: the review viewer, its tabs and details, through the host as ReviewHost drives it.
-	public class ViewerTests
+	public class ViewerTests : HostTest
 	{
 		private const string Viewer = "Welririx.CDR.Project.ProjReviewViewerApplet";
-		private readonly AppletHost m_Host;
 
 		public ViewerTests()
 		{
-			typeof(ProjReviewViewerApplet).ToString();
-			m_Host = new AppletHost(null);
-		}
-
-		private Control Ctl(string id)
-		{
-			return ViewLoader.All(m_Host.Top.Root).First(c => c.ID == id);
-		}
-
-		private object Value(string id)
-		{
-			return ((IValueControl)Ctl(id)).Value;
 		}
 
 		private string[] Rows(string grid)
 		{
-			return ((Grid)Ctl(grid)).State.Rows.Select(r => r.Cells[1].Value + "").ToArray();
-		}
-
-		private string[] Keys(string grid)
-		{
-			return ((Grid)Ctl(grid)).State.Rows.Select(r => r.Key + "").ToArray();
+			return ((Grid)TopControl(grid)).State.Rows.Select(r => r.Cells[1].Value + "").ToArray();
 		}
 
 		private string[] VisibleTabs()
 		{
-			return ((TabPane)Ctl("tpApplInfo")).Pages.Where(p => p.Visible).Select(p => p.ID).ToArray();
+			return ((TabPane)TopControl("tpApplInfo")).Pages.Where(p => p.Visible).Select(p => p.ID).ToArray();
 		}
 
 		private void Open(string user, int key)
 		{
 			m_Host.SignIn(user);
 			Assert.True(m_Host.Open(Viewer, key).IsSuccess);
-		}
-
-		private void Call(string method, params object[] args)
-		{
-			m_Host.Call(method, args);
 		}
 
 		[Fact]
@@ -63,9 +40,9 @@ namespace Welririx.CDR.Project.Tests
 			Assert.Equal(new object[] { 20, "FIRE", 1 }, new[] { Value("ebReviewNo"), Value("ebReviewType"), Value("ebReviewTypeNo") });
 			Assert.Contains("tpgPlanTracking", VisibleTabs());
 			Assert.DoesNotContain("tabPageHidden", VisibleTabs());
-			Assert.True(Ctl("mcProjRecordResults").Visible);
-			Assert.False(Ctl("ebAsset").Visible);
-			Assert.False(((WebControl)Ctl("ebParcel")).Enabled);
+			Assert.True(TopControl("mcProjRecordResults").Visible);
+			Assert.False(TopControl("ebAsset").Visible);
+			Assert.False(((WebControl)TopControl("ebParcel")).Enabled);
 		}
 
 		[Fact]
@@ -74,7 +51,7 @@ namespace Welririx.CDR.Project.Tests
 			Open("viewer", 20);
 			Assert.DoesNotContain("tpgPlanTracking", VisibleTabs());
 			Assert.DoesNotContain("tabPage6", VisibleTabs());
-			Assert.False(Ctl("mcProjRecordResults").Visible);
+			Assert.False(TopControl("mcProjRecordResults").Visible);
 			m_Host.CloseTop();
 			Open("viewer", 6);
 			Assert.Equal(new[] { "tabPageHidden" }, VisibleTabs());
@@ -86,8 +63,8 @@ namespace Welririx.CDR.Project.Tests
 			Open("admin", 20);
 			Call("Rule_swpInfo", "tabPage2");
 			Assert.Equal("P-2026-0020", Value("ebAPNo"));
-			Assert.False(Ctl("ebCalculatedValuation").Visible);
-			Assert.False(((WebControl)Ctl("ebDeclaredValuation")).Enabled);
+			Assert.False(TopControl("ebCalculatedValuation").Visible);
+			Assert.False(((WebControl)TopControl("ebDeclaredValuation")).Enabled);
 		}
 
 		[Fact]
@@ -105,9 +82,9 @@ namespace Welririx.CDR.Project.Tests
 			Call("Rule_swpAttachments", "tabPage6");
 			Assert.Equal(new[] { "sprinkler-layout.pdf" }, Rows("gridAttachments"));
 			Call("Rule_swpPlanTracking", "tpgPlanTracking");
-			Assert.Equal("Called Welririx.CDR.AssignedPlanCopyApplet(20)", ((System.Web.UI.WebControls.Label)Ctl("uccConditionGrid_Called")).Text);
+			Assert.Equal("Called Welririx.CDR.AssignedPlanCopyApplet(20)", ((System.Web.UI.WebControls.Label)TopControl("uccConditionGrid_Called")).Text);
 			Call("Rule_swpProblems", "tabPage5");
-			Assert.Equal("tabPage5", ((TabPane)Ctl("tpApplInfo")).SelectedTab);
+			Assert.Equal("tabPage5", ((TabPane)TopControl("tpApplInfo")).SelectedTab);
 		}
 
 		[Fact]
@@ -116,10 +93,10 @@ namespace Welririx.CDR.Project.Tests
 			Open("admin", 20);
 			Call("Rule_swpReview", "tabPage1");
 			Call("InfoEditButtonClicked", "gaReview");
-			Assert.True(((WebControl)Ctl("ebDepartment")).Enabled);
+			Assert.True(((WebControl)TopControl("ebDepartment")).Enabled);
 			m_Host.Type("ebDepartment", "PLAN");
 			Call("UpdateRule");
-			Assert.False(((WebControl)Ctl("ebDepartment")).Enabled);
+			Assert.False(((WebControl)TopControl("ebDepartment")).Enabled);
 			m_Host.CloseTop();
 			Open("admin", 20);
 			Call("Rule_swpReview", "tabPage1");
@@ -133,7 +110,7 @@ namespace Welririx.CDR.Project.Tests
 			Call("Rule_swpReview", "tabPage1");
 			Call("InfoEditButtonClicked", "gaReview");
 			Assert.Equal(new[] { "You do not have access to edit this review." }, m_Host.Top.Messages);
-			Assert.False(((WebControl)Ctl("ebDepartment")).Enabled);
+			Assert.False(((WebControl)TopControl("ebDepartment")).Enabled);
 		}
 
 		[Fact]
@@ -143,10 +120,10 @@ namespace Welririx.CDR.Project.Tests
 			Call("Rule_swpInfo", "tabPage2");
 			Call("InfoNextButtonClicked", 2, false);
 			Assert.Equal(new object[] { 2, "STRUCT", "P-2026-0001" }, new[] { Value("ebReviewNo"), Value("ebReviewType"), Value("ebAPNo") });
-			Assert.True(Ctl("ebCalculatedValuation").Visible);
+			Assert.True(TopControl("ebCalculatedValuation").Visible);
 			Call("InfoPreviousButtonClicked", 20, false);
 			Assert.Equal(20, Value("ebReviewNo"));
-			Assert.False(Ctl("ebCalculatedValuation").Visible);
+			Assert.False(TopControl("ebCalculatedValuation").Visible);
 		}
 
 		[Fact]
@@ -250,7 +227,7 @@ namespace Welririx.CDR.Project.Tests
 			m_Host.CloseTop();
 			m_Host.SignIn("viewer");
 			m_Host.Open("Welririx.CDR.Project.ProjReviewViewerDetailApplet", 20);
-			Assert.False(((WebControl)Ctl("btnSave")).Enabled);
+			Assert.False(((WebControl)TopControl("btnSave")).Enabled);
 			Call("Rule_swpComments");
 			Assert.Equal("Hydrant flow 1450 gpm", Value("hcComments"));
 		}
