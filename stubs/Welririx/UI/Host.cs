@@ -1326,6 +1326,8 @@ namespace Welririx.UI.Web
 			if (value is DateTime)
 			{
 				var d = (DateTime)value;
+				if (d == DateTime.MinValue)
+					return "";
 				return d.TimeOfDay == TimeSpan.Zero ? d.ToString("yyyy-MM-dd") : d.ToString("yyyy-MM-dd HH:mm");
 			}
 			if (value is bool)
