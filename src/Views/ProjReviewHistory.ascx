@@ -3,7 +3,7 @@
 <wx:Grid id="historyGrid" runat="server" Bind="Review.ProjectApplication.Reviews" MultiSelect="true">
   <wx:GridColumn id="gcReviewNo" runat="server" HeaderText="Review #" Bind="ReviewKey" IsKey="true" />
   <wx:GridColumn id="gcReviewType" runat="server" HeaderText="Type" Bind="ReviewType.Code" />
-  <wx:GridColumn id="gcReviewTypeNo" runat="server" HeaderText="Type #" Bind="ReviewType.ReviewTypeKey" />
+  <wx:GridColumn id="gcReviewTypeNo" runat="server" HeaderText="Type #" Bind="ReviewTypeNumber" />
   <wx:GridColumn id="gcReviewResult" runat="server" HeaderText="Result" Bind="ReviewResult.Code" />
   <wx:GridColumn id="gcResultDate" runat="server" HeaderText="Result Date" Bind="ResultDateTime" />
   <wx:GridColumn id="gcResultBy" runat="server" HeaderText="Result By" Bind="ResultBy.EmployeeID" />
