@@ -431,22 +431,24 @@ namespace Welririx.UI.Web
 				container.Controls.Add(LoadView(url));
 				return Result.Success;
 			}
-			string file = System.IO.Path.GetFileName(url);
-			var window = new Window { Applet = applet, ViewFile = file, Title = title, Modal = modal };
-			window.Root = LoadView(url);
+			Control root = LoadView(url);
 			// A user control shown alone gets a page of its own for the commands.
-			var page = window.Root as Page ?? new Page();
-			window.Page = page;
-			{
-				page.CommandSink = command => Apply(window, command);
-				applet.VContext.Page = page;
-				if (title == null)
-					window.Title = page.HeaderTitle;
-			}
-			m_Windows.Add(window);
+			Page page = root as Page ?? new Page();
+			Window window = AddWindow(applet, root, page, title ?? page.HeaderTitle, System.IO.Path.GetFileName(url));
+			window.Modal = modal;
 			Fill(applet);
 			m_Loading.Add(window);
 			return m_Requests > 0 ? Result.Success : LoadOpened();
+		}
+
+		// A window of the applet, its page taking the applet's commands.
+		private Window AddWindow(VisualApplet applet, Control root, Page page, string title, string viewFile)
+		{
+			var window = new Window { Applet = applet, Root = root, Page = page, Title = title, ViewFile = viewFile };
+			page.CommandSink = command => Apply(window, command);
+			applet.VContext.Page = page;
+			m_Windows.Add(window);
+			return window;
 		}
 
 		// After the outermost request: InitialLoad of each window it opened that is still open (with
@@ -543,10 +545,7 @@ namespace Welririx.UI.Web
 			var page = new Page();
 			var ucc = new UserControlContainer { ID = "ucc" + applet.GetType().Name };
 			page.Controls.Add(ucc);
-			var window = new Window { Applet = applet, Root = page };
-			page.CommandSink = command => Apply(window, command);
-			applet.VContext.Page = page;
-			m_Windows.Add(window);
+			Window window = AddWindow(applet, page, page, null, null);
 			m_Contained[applet] = ucc;
 			Result result = applet.InitViewEx(key, ucc);
 			window.ViewFile = ucc.Controls.Count > 0 ? ucc.Controls[0].ID + ".ascx" : null;
@@ -1100,10 +1099,7 @@ namespace Welririx.UI.Web
 			var page = new Page();
 			var grid = new Grid { ID = "gToDo" };
 			page.Controls.Add(grid);
-			var window = new Window { Applet = applet, Title = "To Do List", Root = page, ViewFile = "(to-do list)" };
-			page.CommandSink = command => Apply(window, command);
-			applet.VContext.Page = page;
-			m_Windows.Add(window);
+			Window window = AddWindow(applet, page, page, "To Do List", "(to-do list)");
 			string gridId = DecoratedName(applet, grid.ID);
 			var parameters = new System.Collections.Specialized.StringDictionary();
 			var commands = new MenuCommandCollection();
@@ -1129,10 +1125,7 @@ namespace Welririx.UI.Web
 			var summary = new CalendarItems(from.Date, end);
 			var detail = new CalendarItems(from.Date, end);
 			var page = new Page();
-			var window = new Window { Applet = applet, Title = "Calendar " + Format(from) + " to " + Format(to), Root = page, ViewFile = "(calendar)" };
-			page.CommandSink = command => Apply(window, command);
-			applet.VContext.Page = page;
-			m_Windows.Add(window);
+			Window window = AddWindow(applet, page, page, "Calendar " + Format(from) + " to " + Format(to), "(calendar)");
 			Result result = populator.GetSummaryCalendarItems(summary, employees, showCompleted, showUnassigned);
 			result += populator.GetDetailCalendarItems(detail, employees, showCompleted, showUnassigned);
 			window.Extras.Add(detail);
