@@ -1,13 +1,6 @@
-using System;
-using System.Collections.Generic;
-using System.Globalization;
-using System.Linq;
 using Welririx.Core;
-using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
-using Welririx.Core.Security;
-using Welririx.Resources;
 
 namespace Welririx.CDR.Project
 {
@@ -41,7 +34,9 @@ namespace Welririx.CDR.Project
 			var all = (IConstraintCollection)ServerApplication.NewComponent(typeof(IConstraintCollection), CurrentUser);
 			Result result = all.Load(wheres);
 			if (!result.IsSuccess || result.IsNoDataFound)
+			{
 				return result;
+			}
 			Key = all[0].Key;
 			return LoadByKey();
 		}

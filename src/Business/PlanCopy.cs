@@ -1,12 +1,6 @@
 using System;
-using System.Collections.Generic;
-using System.Globalization;
-using System.Linq;
 using Welririx.Core;
-using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
-using Welririx.Core.Data;
-using Welririx.Core.Security;
 using Welririx.Resources;
 
 namespace Welririx.CDR.Project

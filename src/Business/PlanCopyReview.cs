@@ -1,13 +1,7 @@
 using System;
-using System.Collections.Generic;
-using System.Globalization;
-using System.Linq;
 using Welririx.Core;
-using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
-using Welririx.Core.Security;
-using Welririx.Resources;
 
 namespace Welririx.CDR.Project
 {
@@ -80,11 +74,17 @@ namespace Welririx.CDR.Project
 		{
 			var all = new DBOperativeCollection();
 			if (wheres != null)
+			{
 				all.AddRange(wheres);
+			}
 			if (BusinessComponent.HasKey(Review))
+			{
 				all.Add<IPlanCopyReview>(r => r.Review.ReviewKey == Review);
+			}
 			if (BusinessComponent.HasKey(PlanCopy))
+			{
 				all.Add<IPlanCopyReview>(r => r.PlanCopy.PlanCopyKey == PlanCopy);
+			}
 			return base.Load(columns, all, sorts);
 		}
 	}

@@ -1,13 +1,7 @@
 using System;
-using System.Collections.Generic;
-using System.Globalization;
-using System.Linq;
 using Welririx.Core;
-using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
-using Welririx.Core.Security;
-using Welririx.Resources;
 using Welririx.AssetManagement;
 using Welririx.Property;
 
@@ -106,7 +100,9 @@ namespace Welririx.CDR.Project
 			ops.Add<IProjectApplication>(a => string.Equals(a.ApplicationNumber.Trim(), (applicationNumber ?? "").Trim(), StringComparison.OrdinalIgnoreCase));
 			Result result = all.Load(ops);
 			if (!result.IsSuccess || result.IsNoDataFound)
+			{
 				return result;
+			}
 			Key = all[0].Key;
 			return LoadByKey();
 		}
@@ -116,9 +112,13 @@ namespace Welririx.CDR.Project
 		{
 			Result result = Result.Success;
 			if (!IsLoaded)
+			{
 				result += LoadByID();
+			}
 			if (!result.IsSuccess)
+			{
 				return result;
+			}
 			int reviewType = review.ReviewType.ReviewTypeKey;
 			int applicationType = ApplicationType.ApplicationTypeKey;
 			var types = (IReviewTypeCollection)ServerApplication.NewComponent(typeof(IReviewTypeCollection), CurrentUser);
@@ -126,7 +126,9 @@ namespace Welririx.CDR.Project
 			ops.Add<IReviewType>(t => HasKey(reviewType) && t.ReviewTypeKey == reviewType && t.ApplicationType.ApplicationTypeKey == applicationType);
 			Result found = types.Load(ops);
 			if (!found.IsSuccess || found.IsNoDataFound)
+			{
 				return new Result(3622004, ResultSeverity.Error, "The application type has no review type " + review.ReviewType.Code + ".");
+			}
 			review.ProjectApplication = this;
 			result += review.Add();
 			ForgetChildren();
@@ -146,9 +148,13 @@ namespace Welririx.CDR.Project
 		{
 			Result result = Result.Success;
 			if (!IsLoaded)
+			{
 				result += LoadByID();
+			}
 			if (!result.IsSuccess)
+			{
 				return result;
+			}
 			int applicationType = ApplicationType.ApplicationTypeKey;
 			int current = ProcessState.ProcessStateKey;
 			var states = (IProcessStateCollection)ServerApplication.NewComponent(typeof(IProcessStateCollection), CurrentUser);
@@ -158,7 +164,9 @@ namespace Welririx.CDR.Project
 			sorts.Add(new IDOperativeByCommonID("CDR.Project", "ProcessState.ProcessStateKey"));
 			Result found = states.Load(null, ops, sorts);
 			if (!found.IsSuccess || found.IsNoDataFound)
+			{
 				return Result.Success;
+			}
 			ProcessState = states[0];
 			ProjectApplicationStatus = states[0].ProjectApplicationStatus;
 			return Update();

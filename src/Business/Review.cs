@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Welririx.Core;
 using Welririx.Core.Business;
@@ -154,11 +153,17 @@ namespace Welririx.CDR.Project
 		{
 			DateTime now = ServerApplication.GetDateNow();
 			if (ResultDateTime == null)
+			{
 				ResultDateTime = now;
+			}
 			if (CompletedDateTime == null)
+			{
 				CompletedDateTime = now;
+			}
 			if (!HasKey(ResultBy.EmployeeID) && CurrentUser != null && CurrentUser.Employee != null)
+			{
 				ResultBy = CurrentUser.Employee;
+			}
 			LastModifiedDateTime = now;
 			return Update();
 		}
@@ -186,18 +191,26 @@ namespace Welririx.CDR.Project
 			Database.BeginTransaction();
 			result += RecordReviewResult();
 			if (result.IsSuccess && resolution != null && action == ProjectReviewResultAction.Close)
+			{
 				result += ResolveOpenProblems(resolution);
+			}
 			if (result.IsSuccess && reReview != null && action == ProjectReviewResultAction.ReReview)
 			{
 				reReview.ProjectApplication = ProjectApplication;
 				if (!HasKey(reReview.ReviewType.ReviewTypeKey))
+				{
 					reReview.ReviewType = ReviewType;
+				}
 				result += reReview.Add();
 			}
 			if (result.IsSuccess)
+			{
 				Database.CommitTransaction();
+			}
 			else
+			{
 				Database.RollBackTransaction();
+			}
 			return result;
 		}
 
@@ -218,21 +231,35 @@ namespace Welririx.CDR.Project
 			{
 				ReviewResult = resultFrom.ReviewResult;
 				if (resultFrom.ResultDateTime != null)
+				{
 					ResultDateTime = resultFrom.ResultDateTime;
+				}
 				if (resultFrom.StartDateTime != null)
+				{
 					StartDateTime = resultFrom.StartDateTime;
+				}
 				if (resultFrom.CompletedDateTime != null)
+				{
 					CompletedDateTime = resultFrom.CompletedDateTime;
+				}
 				if (resultFrom.ActualTime != 0)
+				{
 					ActualTime = resultFrom.ActualTime;
+				}
 				if (HasKey(resultFrom.ResultBy.EmployeeID))
+				{
 					ResultBy = resultFrom.ResultBy;
+				}
 				if (resultFrom.Comments.Trim().Length > 0)
+				{
 					Comments = resultFrom.Comments;
+				}
 			}
 			result += RecordReviewResult();
 			if (result.IsSuccess && resolveProblems && resolution != null)
+			{
 				result += ResolveOpenProblems(resolution);
+			}
 			if (result.IsSuccess && scheduleReReview && reReview != null)
 			{
 				var next = (IReview)ServerApplication.NewComponent(typeof(Review), CurrentUser);
@@ -256,14 +283,20 @@ namespace Welririx.CDR.Project
 					copy.Review = this;
 					result += copy.AddReviewProblem();
 					if (!result.IsSuccess)
+					{
 						break;
+					}
 				}
 				ForgetChildren();
 			}
 			if (result.IsSuccess)
+			{
 				Database.CommitTransaction();
+			}
 			else
+			{
 				Database.RollBackTransaction();
+			}
 			return result;
 		}
 
@@ -315,9 +348,13 @@ namespace Welririx.CDR.Project
 		{
 			var all = new DBOperativeCollection();
 			if (wheres != null)
+			{
 				all.AddRange(wheres);
+			}
 			if (BusinessComponent.HasKey(ProjectApplication))
+			{
 				all.Add<IReview>(r => r.ProjectApplication.ProjectApplicationKey == ProjectApplication);
+			}
 			return base.Load(columns, all, sorts);
 		}
 	}

@@ -1,13 +1,9 @@
 using System;
-using System.Collections.Generic;
-using System.Globalization;
-using System.Linq;
 using Welririx.Core;
 using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
 using Welririx.Core.Security;
-using Welririx.Resources;
 
 namespace Welririx.CDR.Project
 {
@@ -183,9 +179,13 @@ namespace Welririx.CDR.Project
 		{
 			var all = new DBOperativeCollection();
 			if (wheres != null)
+			{
 				all.AddRange(wheres);
+			}
 			if (BusinessComponent.HasKey(ReviewDetail))
+			{
 				all.Add<IReviewDetailLog>(r => r.ReviewDetail.ReviewDetailKey == ReviewDetail);
+			}
 			return base.Load(columns, all, sorts);
 		}
 	}

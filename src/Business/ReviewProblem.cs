@@ -1,12 +1,7 @@
 using System;
-using System.Collections.Generic;
-using System.Globalization;
-using System.Linq;
 using Welririx.Core;
-using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
-using Welririx.Core.Security;
 using Welririx.Resources;
 
 namespace Welririx.CDR.Project
@@ -148,7 +143,9 @@ namespace Welririx.CDR.Project
 			{
 				result += problem.AddReviewProblem();
 				if (result.IsSuccess)
+				{
 					result += problem.LoadByKey();
+				}
 			}
 			return result;
 		}
@@ -157,7 +154,9 @@ namespace Welririx.CDR.Project
 		{
 			Result result = Result.Success;
 			foreach (IReviewProblem problem in this)
+			{
 				result += problem.UpdateReviewProblem();
+			}
 			return result;
 		}
 	}

@@ -1,13 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Welririx.Core;
-using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
-using Welririx.Core.Security;
-using Welririx.Resources;
 
 namespace Welririx.CDR.Project
 {
@@ -56,7 +52,9 @@ namespace Welririx.CDR.Project
 				&& (!HasKey(applicationType) || t.ApplicationType.ApplicationTypeKey == applicationType));
 			Result result = all.Load(ops);
 			if (!result.IsSuccess || result.IsNoDataFound)
+			{
 				return result;
+			}
 			Key = all[0].Key;
 			return LoadByKey();
 		}

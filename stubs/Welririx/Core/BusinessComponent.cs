@@ -94,20 +94,26 @@ namespace Welririx.Core.Business
 			{
 				object loaded;
 				if (m_Loaded.TryGetValue(name, out loaded))
+				{
 					return (T)loaded;
+				}
 				var comp = (IComponent)ServerApplication.NewComponent(typeof(T), CurrentUser);
 				if (HasKey(value))
 				{
 					comp.Key = value;
 					Result result = comp.LoadByKey();
 					if (!result.IsSuccess || result.IsNoDataFound)
+					{
 						comp.Key = null;
+					}
 				}
 				m_Loaded[name] = comp;
 				return (T)comp;
 			}
 			if (typeof(T) == typeof(string) && value == null)
+			{
 				return (T)(object)"";
+			}
 			return (T)ConvertTo(value, typeof(T));
 		}
 
@@ -118,7 +124,9 @@ namespace Welririx.Core.Business
 			{
 				var comp = loaded.Value as IComponent;
 				if (comp != null && !(comp is IComponentCollection))
+				{
 					m_Values[loaded.Key] = comp.Key;
+				}
 			}
 		}
 
@@ -132,14 +140,18 @@ namespace Welririx.Core.Business
 				m_Loaded[name] = comp;
 			}
 			else
+			{
 				m_Values[name] = value;
+			}
 		}
 
 		// Keys <= 1 (or blank) mean "none".
 		public static bool HasKey(object key)
 		{
 			if (key == null || key is DBNull)
+			{
 				return false;
+			}
 			string s = Convert.ToString(key, CultureInfo.InvariantCulture).Trim();
 			int n;
 			return s.Length > 0 && (!int.TryParse(s, out n) || n > 1);
@@ -149,18 +161,26 @@ namespace Welririx.Core.Business
 		{
 			Type plain = Nullable.GetUnderlyingType(type) ?? type;
 			if (value == null || value is DBNull || (value is string && ((string)value).Length == 0 && plain != typeof(string)))
+			{
 				return type.IsValueType && Nullable.GetUnderlyingType(type) == null ? Activator.CreateInstance(type) : null;
+			}
 			if (plain.IsInstanceOfType(value))
+			{
 				return value;
+			}
 			if (plain == typeof(bool))
 			{
 				string s = Convert.ToString(value).Trim().ToUpperInvariant();
 				return s == "Y" || s == "TRUE" || s == "1";
 			}
 			if (plain.IsEnum)
+			{
 				return Enum.Parse(plain, Convert.ToString(value), true);
+			}
 			if (plain == typeof(DateTime))
+			{
 				return DateTime.Parse(Convert.ToString(value, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
+			}
 			return Convert.ChangeType(value, plain, CultureInfo.InvariantCulture);
 		}
 
@@ -170,7 +190,9 @@ namespace Welririx.Core.Business
 			object cached;
 			string cacheName = "children:" + typeof(TColl).Name;
 			if (m_Loaded.TryGetValue(cacheName, out cached))
+			{
 				return (TColl)cached;
+			}
 			var coll = (IComponentCollection)ServerApplication.NewComponent(typeof(TColl), CurrentUser);
 			string key = KeyText;
 			coll.ScopeTo(row => HasKey(key) && key == Convert.ToString(row.Raw(parentProperty), CultureInfo.InvariantCulture));
@@ -181,7 +203,9 @@ namespace Welririx.Core.Business
 		protected void ForgetChildren()
 		{
 			foreach (string name in m_Loaded.Keys.Where(k => k.StartsWith("children:")).ToList())
+			{
 				m_Loaded.Remove(name);
+			}
 		}
 
 		// Child collections are read again from the database when next used, here and in the
@@ -194,12 +218,18 @@ namespace Welririx.Core.Business
 		private void ForgetLoadedChildren(HashSet<BusinessComponent> seen)
 		{
 			if (!seen.Add(this))
+			{
 				return;
+			}
 			// A component with no row yet keeps what was added to its collections in memory.
 			if (HasKey(Key))
+			{
 				ForgetChildren();
+			}
 			foreach (BusinessComponent loaded in m_Loaded.Values.OfType<BusinessComponent>().ToList())
+			{
 				loaded.ForgetLoadedChildren(seen);
+			}
 		}
 
 		internal object RawValue(string name)
@@ -211,7 +241,9 @@ namespace Welririx.Core.Business
 		{
 			Dictionary<string, object> row = HasKey(Key) ? Database.Row(ComponentName, KeyText) : null;
 			if (row == null)
+			{
 				return Result.NoDataFound;
+			}
 			m_Values = row;
 			m_Loaded.Clear();
 			return Result.Success;
@@ -226,9 +258,13 @@ namespace Welririx.Core.Business
 		public virtual Result Add()
 		{
 			if (!HasKey(Key))
+			{
 				Key = Database.NextKey(ComponentName);
+			}
 			else if (!IsNew)
+			{
 				return new Result(2001, ResultSeverity.Error, ComponentName + " " + KeyText + " already exists.");
+			}
 			StoreReferences();
 			Database.Save(ComponentName, KeyText, m_Values);
 			return Result.Success;
@@ -237,7 +273,9 @@ namespace Welririx.Core.Business
 		public virtual Result Update()
 		{
 			if (!HasKey(Key) || IsNew)
+			{
 				return Result.NoDataFound;
+			}
 			StoreReferences();
 			Database.Save(ComponentName, KeyText, m_Values);
 			return Result.Success;
@@ -396,7 +434,9 @@ namespace Welririx.Core.Business
 			if (sorts != null)
 			{
 				foreach (IDOperativeByCommonID sort in sorts.OfType<IDOperativeByCommonID>().Reverse())
+				{
 					rows = rows.OrderBy(r => PropertyPaths.Plain(PropertyPaths.Eval(r, sort.PropertyPath)), SortOrder.Instance);
+				}
 			}
 			m_Items = rows.Cast<T>().ToList();
 			return m_Items.Count > 0 ? Result.Success : Result.NoDataFound;
@@ -411,7 +451,9 @@ namespace Welririx.Core.Business
 		{
 			Result result = Result.Success;
 			foreach (IComponent item in m_Items)
+			{
 				result += item.Add();
+			}
 			return result;
 		}
 
@@ -419,7 +461,9 @@ namespace Welririx.Core.Business
 		{
 			Result result = Result.Success;
 			foreach (IComponent item in m_Items)
+			{
 				result += item.Update();
+			}
 			return result;
 		}
 
@@ -427,7 +471,9 @@ namespace Welririx.Core.Business
 		{
 			Result result = Result.Success;
 			foreach (IComponent item in m_Items)
+			{
 				result += item.Delete();
+			}
 			return result;
 		}
 	}
@@ -439,7 +485,9 @@ namespace Welririx.Core.Business
 		public int Compare(object a, object b)
 		{
 			if (a == null || b == null)
+			{
 				return a == null ? (b == null ? 0 : -1) : 1;
+			}
 			return IDOperativeByCommonID.CompareValues(a, b);
 		}
 	}

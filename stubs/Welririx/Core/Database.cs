@@ -31,7 +31,9 @@ namespace Welririx.Core.Data
 			s_Snapshots.Clear();
 			XElement tables = Document.Element("Tables");
 			if (tables == null)
+			{
 				return;
+			}
 			foreach (XElement row in tables.Elements())
 			{
 				string table = row.Name.LocalName;
@@ -49,7 +51,9 @@ namespace Welririx.Core.Data
 		{
 			string known;
 			if (s_KeyNames.TryGetValue(table, out known))
+			{
 				return known;
+			}
 			return s_KeyNames[table] = FindKeyName(table);
 		}
 
@@ -67,7 +71,9 @@ namespace Welririx.Core.Data
 					continue;
 				}
 				if (type != null)
+				{
 					return ((Welririx.Core.Business.BusinessComponent)Activator.CreateInstance(type)).KeyName;
+				}
 			}
 			return table + "Key";
 		}
@@ -100,8 +106,12 @@ namespace Welririx.Core.Data
 			var rows = Table(table);
 			int max = 1, n;
 			foreach (string key in rows.Keys)
+			{
 				if (int.TryParse(key, out n) && n > max)
+				{
 					max = n;
+				}
+			}
 			return max + 1;
 		}
 
@@ -123,13 +133,17 @@ namespace Welririx.Core.Data
 		public static void CommitTransaction()
 		{
 			if (s_Snapshots.Count > 0)
+			{
 				s_Snapshots.Pop();
+			}
 		}
 
 		public static void RollBackTransaction()
 		{
 			if (s_Snapshots.Count > 0)
+			{
 				s_Tables = s_Snapshots.Pop();
+			}
 		}
 
 		private static Dictionary<string, SortedDictionary<string, Dictionary<string, object>>> Copy(
@@ -140,7 +154,9 @@ namespace Welririx.Core.Data
 			{
 				var rows = new SortedDictionary<string, Dictionary<string, object>>(KeyOrder.Instance);
 				foreach (var row in table.Value)
+				{
 					rows[row.Key] = new Dictionary<string, object>(row.Value);
+				}
 				copy[table.Key] = rows;
 			}
 			return copy;
@@ -156,8 +172,14 @@ namespace Welririx.Core.Data
 		{
 			int x, y;
 			bool nx = int.TryParse(a, out x), ny = int.TryParse(b, out y);
-			if (nx && ny) return x.CompareTo(y);
-			if (nx != ny) return nx ? -1 : 1;
+			if (nx && ny)
+			{
+				return x.CompareTo(y);
+			}
+			if (nx != ny)
+			{
+				return nx ? -1 : 1;
+			}
 			return string.CompareOrdinal(a, b);
 		}
 	}

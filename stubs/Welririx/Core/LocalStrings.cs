@@ -15,7 +15,9 @@ namespace Welririx.Core
 		{
 			string resource = assembly.GetManifestResourceNames().FirstOrDefault(n => n.EndsWith(".Strings.resources"));
 			if (resource == null || key == null)
+			{
 				return null;
+			}
 			var manager = new ResourceManager(resource.Substring(0, resource.Length - ".resources".Length), assembly);
 			return manager.GetString(key, CultureInfo.InvariantCulture);
 		}
@@ -24,7 +26,9 @@ namespace Welririx.Core
 		{
 			string found = Find(sender.GetType().Assembly, key);
 			if (found == null)
+			{
 				return Result.NoDataFound;
+			}
 			text = args != null && args.Length > 0 ? string.Format(found, args) : found;
 			return Result.Success;
 		}

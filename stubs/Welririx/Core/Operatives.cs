@@ -139,7 +139,9 @@ namespace Welririx.Core.Data
 					return !isNull && Regex.IsMatch(Convert.ToString(actual, CultureInfo.InvariantCulture), LikePattern(Convert.ToString(value) + "%"), RegexOptions.IgnoreCase);
 			}
 			if (isNull || IsBlank(value))
+			{
 				return false;
+			}
 			int c = CompareValues(actual, value);
 			switch (op)
 			{
@@ -161,7 +163,9 @@ namespace Welririx.Core.Data
 		private static IEnumerable<object> Items(object value)
 		{
 			if (value is string || !(value is IEnumerable))
+			{
 				return new[] { value };
+			}
 			return ((IEnumerable)value).Cast<object>();
 		}
 
@@ -174,12 +178,16 @@ namespace Welririx.Core.Data
 		public static int CompareValues(object actual, object value)
 		{
 			if (actual is DateTime)
+			{
 				return ((DateTime)actual).CompareTo(Convert.ToDateTime(value, CultureInfo.InvariantCulture));
+			}
 			if (actual is int || actual is long || actual is decimal || actual is double || actual is short)
 			{
 				decimal d;
 				if (decimal.TryParse(Convert.ToString(value, CultureInfo.InvariantCulture), NumberStyles.Any, CultureInfo.InvariantCulture, out d))
+				{
 					return Convert.ToDecimal(actual).CompareTo(d);
+				}
 			}
 			if (actual is bool)
 			{
@@ -229,7 +237,9 @@ namespace Welririx.Core.Data
 		{
 			Match m = s_Clause.Match(Clause);
 			if (!m.Success)
+			{
 				throw new NotImplementedException("Free-form clause: " + Clause);
+			}
 			string column = m.Groups[1].Value;
 			PropertyInfo prop = row.GetType().GetProperties().FirstOrDefault(p => p.Name.Equals(column, StringComparison.OrdinalIgnoreCase))
 				?? row.GetType().GetProperties().FirstOrDefault(p => p.Name.EndsWith(column, StringComparison.OrdinalIgnoreCase));
@@ -274,7 +284,9 @@ namespace Welririx.Core.Data
 			{
 				var ioc = op as IDOperativeByCommonID;
 				if (ioc != null && ioc.Operator == ComparisonOperator.None)
+				{
 					continue;
+				}
 				bool m = op.Matches(row);
 				Concatinator join = inner == Concatinator.Or || op.Concat == Concatinator.Or ? Concatinator.Or : Concatinator.And;
 				result = result == null ? m : join == Concatinator.Or ? result.Value || m : result.Value && m;
@@ -289,14 +301,20 @@ namespace Welririx.Core.Data
 		public static object Eval(object target, string path)
 		{
 			if (string.IsNullOrEmpty(path))
+			{
 				return target;
+			}
 			foreach (string part in path.Split('.'))
 			{
 				if (target == null)
+				{
 					return null;
+				}
 				PropertyInfo prop = FindProperty(target.GetType(), part);
 				if (prop == null)
+				{
 					throw new ArgumentException("No property " + part + " on " + target.GetType().Name + " (path " + path + ")");
+				}
 				target = prop.GetValue(target, null);
 			}
 			return target;
@@ -306,12 +324,16 @@ namespace Welririx.Core.Data
 		public static IEnumerable<object> EvalAll(object target, string path)
 		{
 			if (string.IsNullOrEmpty(path))
+			{
 				return new[] { target };
+			}
 			int dot = path.IndexOf('.');
 			string part = dot < 0 ? path : path.Substring(0, dot);
 			string rest = dot < 0 ? "" : path.Substring(dot + 1);
 			if (target == null)
+			{
 				return new object[] { null };
+			}
 			var items = target as IEnumerable;
 			if (items != null && !(target is string))
 			{
@@ -327,7 +349,9 @@ namespace Welririx.Core.Data
 			foreach (PropertyInfo p in type.GetProperties(BindingFlags.Public | BindingFlags.Instance))
 			{
 				if (p.Name == name && p.GetIndexParameters().Length == 0 && (found == null || p.DeclaringType.IsSubclassOf(found.DeclaringType)))
+				{
 					found = p;
+				}
 			}
 			if (found == null)
 			{
@@ -335,7 +359,9 @@ namespace Welririx.Core.Data
 				{
 					found = i.GetProperty(name);
 					if (found != null)
+					{
 						break;
+					}
 				}
 			}
 			return found;
@@ -345,9 +371,13 @@ namespace Welririx.Core.Data
 		public static object Plain(object value)
 		{
 			if (value != null && value.GetType().GetInterface("Welririx.Core.Business.IComponent") != null)
+			{
 				return value.ToString();
+			}
 			if (value is Enum)
+			{
 				return value.ToString();
+			}
 			return value;
 		}
 	}

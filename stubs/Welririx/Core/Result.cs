@@ -36,8 +36,14 @@ namespace Welririx.Core
 		// Accumulates: the first result that is not a success stays.
 		public static Result operator +(Result a, Result b)
 		{
-			if (a == null) return b;
-			if (b == null) return a;
+			if (a == null)
+			{
+				return b;
+			}
+			if (b == null)
+			{
+				return a;
+			}
 			return a.IsSuccess ? b : a;
 		}
 

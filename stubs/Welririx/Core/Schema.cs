@@ -67,10 +67,14 @@ namespace Welririx.Core.Data
 		{
 			Type type = ServerApplication.FindType("Welririx." + module + "." + component);
 			if (type == null)
+			{
 				throw new ArgumentException("No component " + component + " in " + module);
+			}
 			var table = new DataTablePager();
 			foreach (string path in paths.Distinct())
+			{
 				table.Columns.Add(path, typeof(object));
+			}
 			var rows = Database.Keys(component).Select(key =>
 			{
 				var comp = (BusinessComponent)ServerApplication.NewComponent(type, null);
@@ -81,7 +85,9 @@ namespace Welririx.Core.Data
 			if (sorts != null)
 			{
 				foreach (IDOperativeByCommonID sort in sorts.OfType<IDOperativeByCommonID>().Reverse())
+				{
 					rows = rows.OrderBy(r => PropertyPaths.Plain(PropertyPaths.Eval(r, sort.PropertyPath)), SortOrder.Instance);
+				}
 			}
 			foreach (BusinessComponent comp in rows)
 			{

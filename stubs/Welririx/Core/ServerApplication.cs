@@ -42,7 +42,9 @@ namespace Welririx.Core
 			{
 				Type type = assembly.GetType(moniker, false);
 				if (type != null)
+				{
 					return type;
+				}
 			}
 			return null;
 		}
@@ -51,14 +53,20 @@ namespace Welririx.Core
 		public static Type ImplementationOf(Type type)
 		{
 			if (!type.IsInterface && !type.IsAbstract)
+			{
 				return type;
+			}
 			string name = type.Name.StartsWith("I") ? type.Name.Substring(1) : type.Name;
 			Type impl = FindType(type.Namespace + "." + name);
 			if (impl == null || !type.IsAssignableFrom(impl))
+			{
 				impl = AppDomain.CurrentDomain.GetAssemblies().SelectMany(SafeTypes)
 					.FirstOrDefault(t => !t.IsAbstract && !t.IsInterface && type.IsAssignableFrom(t) && t.Name == name);
+			}
 			if (impl == null)
+			{
 				throw new TypeLoadException("No component implements " + type.FullName);
+			}
 			return impl;
 		}
 
@@ -79,7 +87,9 @@ namespace Welririx.Core
 			object comp = Activator.CreateInstance(ImplementationOf(type));
 			var ic = comp as IComponent;
 			if (ic != null)
+			{
 				ic.CurrentUser = user;
+			}
 			return comp;
 		}
 
@@ -97,7 +107,9 @@ namespace Welririx.Core
 				foreach (var extension in root.Elements("PageExtension"))
 				{
 					if (classNames.Contains((string)extension.Attribute("Class")))
+					{
 						extensions.Add((string)extension.Attribute("View"));
+					}
 				}
 			}
 			return extensions.Count > 0 ? Result.Success : Result.NoDataFound;

@@ -56,7 +56,9 @@ namespace Welririx.Core.Security
 		{
 			XElement users = Database.Document == null ? null : Database.Document.Element("Users");
 			if (users == null)
+			{
 				return new List<User>();
+			}
 			return users.Elements("User").Select(u => new User(
 				(string)u.Attribute("Name"), (string)u.Attribute("Employee"),
 				u.Elements("Right").Select(r => (string)r.Attribute("Path")))).ToList();
@@ -70,20 +72,28 @@ namespace Welririx.Core.Security
 		public bool HasAccess(params string[] path)
 		{
 			if (path == null || path.Length == 0)
+			{
 				return false;
+			}
 			if (path.Length == 1 && path[0] != null && path[0].Contains("/"))
+			{
 				path = path[0].Split('/');
+			}
 			return m_Rights.Any(right => Grants(right, path));
 		}
 
 		private static bool Grants(string[] right, string[] path)
 		{
 			if (right.Length > path.Length)
+			{
 				return false;
+			}
 			for (int i = 0; i < right.Length; i++)
 			{
 				if (right[i] != "*" && !string.Equals(right[i], (path[i] ?? "").Trim(), StringComparison.OrdinalIgnoreCase))
+				{
 					return false;
+				}
 			}
 			return true;
 		}
@@ -110,7 +120,9 @@ namespace Welririx.Core.Security
 		{
 			XElement item = AccessItems().FirstOrDefault(i => (int)i.Attribute("Id") == accessId);
 			if (item == null)
+			{
 				return new Result(1, ResultSeverity.Error, "No access item " + accessId + ".");
+			}
 			path = (string)item.Attribute("Path");
 			return Result.Success;
 		}

@@ -65,7 +65,9 @@ namespace Welririx.CDR
 				.Where(group => group != null && (int)BusinessComponent.ConvertTo(Text(group, "GroupType"), typeof(CDRFilterCodeGroupType)) == (int)type)
 				.ToList();
 			if (groups.Count == 0 || groups.Any(group => (bool)BusinessComponent.ConvertTo(Text(group, "ShowAllCode"), typeof(bool))))
+			{
 				return true;
+			}
 			var groupKeys = new HashSet<string>(groups.Select(group => Text(group, "FilterGroupKey")));
 			return Rows("ReviewResultGroupLink").Any(link => groupKeys.Contains(Text(link, "FilterGroup"))
 				&& string.Equals(Text(link, "ReviewResult").Trim(), (code ?? "").Trim(), StringComparison.OrdinalIgnoreCase));

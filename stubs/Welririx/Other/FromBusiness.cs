@@ -49,7 +49,9 @@ namespace Welririx.Property
 		public Result GetSearchParams(string module, string commonID, DBOperativeCollection columns, DBOperativeCollection wheres, DBOperativeCollection sorts, bool compact, bool required)
 		{
 			if (columns != null)
+			{
 				columns.Add(new IDOperativeByCommonID(module, commonID));
+			}
 			return Result.Success;
 		}
 

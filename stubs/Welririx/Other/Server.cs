@@ -126,7 +126,9 @@ namespace Welririx.UI.Web
 		public static Result AddPageExtensionCollection(AgencyPageExtensionColl views, string page, System.Web.UI.Control container)
 		{
 			foreach (string view in views)
+			{
 				container.Controls.Add(ViewLoader.Load(System.IO.Path.Combine(AppletHost.Current.ViewFolder, view)));
+			}
 			return Result.Success;
 		}
 	}

@@ -101,7 +101,9 @@ namespace Welririx.UI.Web
 		public Result SystemPopupClosed(params object[] values)
 		{
 			if (values == null || values.Length == 0 || VContext.SourceID == null)
+			{
 				return Result.Success;
+			}
 			var state = values[0] as GridState;
 			object value = state != null ? state.SelectedKey : values[0];
 			return value == null ? Result.Success : SetControlValue(VContext.SourceID, Converter.CastToString(value));
@@ -238,7 +240,9 @@ namespace Welririx.UI.Web
 		{
 			SaveStateSettings(final);
 			if (final)
+			{
 				CleanUpStateSettings();
+			}
 		}
 
 		public bool IsClean { get; set; }
@@ -338,7 +342,9 @@ namespace Welririx.UI.Web
 		{
 			string method = values.Length > 0 ? values[0] as string : null;
 			if (method != null && !Host.HasMethod(this, method))
+			{
 				method = null;
+			}
 			bool modal = Host.Windows.Any(w => w.Applet == this && w.Modal);
 			Result result = Host.CloseModal(this, method, values.Skip(1).ToArray());
 			return method == null && (!modal || Host.FindApplet(VContext.InstanceId) == null) ? result + Host.CloseApplet(this, values) : result;
@@ -366,7 +372,9 @@ namespace Welririx.UI.Web
 		{
 			var pane = FindControl(tabPaneID) as TabPane;
 			if (pane == null)
+			{
 				return Result.NoDataFound;
+			}
 			pane.SelectedTab = tabPageID;
 			return Result.Success;
 		}
@@ -422,7 +430,9 @@ namespace Welririx.UI.Web
 		public object GetControlValueContaining(string part)
 		{
 			if (part == null)
+			{
 				return null;
+			}
 			string key = VContext.ControlValues.Keys.Cast<string>().FirstOrDefault(k => k.Contains(part));
 			return key == null ? null : VContext.ControlValues[key];
 		}
@@ -461,7 +471,9 @@ namespace Welririx.UI.Web
 		public Result SetControlValueContaining(string part, object value)
 		{
 			if (part == null)
+			{
 				return Result.NoDataFound;
+			}
 			string key = VContext.ControlValues.Keys.Cast<string>().FirstOrDefault(k => k.Contains(part));
 			return key == null ? Result.NoDataFound : SetControlValue(key, value);
 		}
@@ -522,7 +534,9 @@ namespace Welririx.UI.Web
 		public object GetDelegateProperty(VisualDelegate applet, string property)
 		{
 			if (applet == null || applet.Applet == null)
+			{
 				return null;
+			}
 			PropertyInfo prop = applet.Applet.GetType().GetProperty(property, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
 			return prop == null ? null : prop.GetValue(applet.Applet, null);
 		}
@@ -549,9 +563,13 @@ namespace Welririx.UI.Web
 		public override Result InitView(object key)
 		{
 			if (Container != null)
+			{
 				return base.InitView(key);
+			}
 			if (ParentDelegate == null)
+			{
 				ParentDelegate = new VisualDelegate(null);
+			}
 			return Host.OpenAlone(this, key);
 		}
 

@@ -209,7 +209,9 @@ namespace Welririx.UI.Web.Controls
 			get
 			{
 				if (m_State == null)
+				{
 					m_State = new GridState(this);
+				}
 				return m_State;
 			}
 			set { m_State = value; }

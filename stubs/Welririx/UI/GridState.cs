@@ -68,7 +68,9 @@ namespace Welririx.UI.Web.Controls
 		{
 			var row = new GridRow();
 			foreach (GridColumn column in Columns)
+			{
 				row.Cells.Add(new GridCell(column, valueOf(column)));
+			}
 			GridCell keyCell = row.Cells.FirstOrDefault(c => c.Column == KeyColumn);
 			row.Key = keyCell == null ? null : keyCell.Value;
 			return row;
@@ -83,9 +85,13 @@ namespace Welririx.UI.Web.Controls
 		public Result AddData(DataTable table, bool append)
 		{
 			if (!append)
+			{
 				Rows.Clear();
+			}
 			if (table == null)
+			{
 				return Result.NoDataFound;
+			}
 			foreach (DataRow data in table.Rows)
 			{
 				Rows.Add(NewRow(column =>

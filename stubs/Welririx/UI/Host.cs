@@ -93,7 +93,9 @@ namespace Welririx.UI.Web
 		{
 			User user = Users.FirstOrDefault(u => string.Equals(u.Name, name, StringComparison.OrdinalIgnoreCase));
 			if (user == null)
+			{
 				return new Result(1, ResultSeverity.Error, "No user " + name);
+			}
 			CurrentUser = user;
 			m_Session.Clear();
 			return Result.Success;
@@ -111,7 +113,9 @@ namespace Welririx.UI.Web
 		{
 			Type type = ServerApplication.FindType(moniker);
 			if (type == null || !typeof(VisualApplet).IsAssignableFrom(type))
+			{
 				return null;
+			}
 			var applet = (VisualApplet)Activator.CreateInstance(type);
 			applet.Host = this;
 			applet.ParentDelegate = parentDelegate;
@@ -138,7 +142,9 @@ namespace Welririx.UI.Web
 		public Result WhenLoaded(VisualApplet applet, Func<Result> step)
 		{
 			if (m_Requests == 0)
+			{
 				return step();
+			}
 			m_AfterLoad.Add(step);
 			return Result.Success;
 		}
@@ -154,7 +160,9 @@ namespace Welririx.UI.Web
 				target = FindMethod(applet.GetType(), method, args);
 			}
 			if (target == null)
+			{
 				return new Result(1, ResultSeverity.Error, "No method " + method + " taking " + args.Length + " values on " + applet.GetType().Name);
+			}
 			object[] values = Arguments(target, args);
 			Result result = applet.BeforeRequest();
 			object returned;
@@ -189,7 +197,9 @@ namespace Welririx.UI.Web
 				Tuple<VisualApplet, string, object[]> next = m_Next[0];
 				m_Next.RemoveAt(0);
 				if (IsOpen(next.Item1))
+				{
 					result += Invoke(next.Item1, next.Item2, next.Item3);
+				}
 			}
 			return result;
 		}
@@ -217,12 +227,16 @@ namespace Welririx.UI.Web
 		{
 			Window window = m_Windows.LastOrDefault(w => w.Applet == applet);
 			if (window == null || window.Extras.Count == 0 || FindMethod(applet.GetType(), method, args) != null)
+			{
 				return args;
+			}
 			for (int n = 1; n <= window.Extras.Count; n++)
 			{
 				object[] longer = args.Concat(window.Extras.Take(n)).ToArray();
 				if (FindMethod(applet.GetType(), method, longer) != null)
+				{
 					return longer;
+				}
 			}
 			return args;
 		}
@@ -231,17 +245,27 @@ namespace Welririx.UI.Web
 		{
 			ParameterInfo[] ps = m.GetParameters();
 			if (ps.Length == 1 && IsParams(ps[0]))
+			{
 				return true;
+			}
 			if (ps.Length != args.Length)
+			{
 				return false;
+			}
 			for (int i = 0; i < ps.Length; i++)
 			{
 				if (args[i] == null)
+				{
 					continue;
+				}
 				if (ps[i].ParameterType.IsInstanceOfType(args[i]))
+				{
 					continue;
+				}
 				if (exact || !CanConvert(args[i], ps[i].ParameterType))
+				{
 					return false;
+				}
 			}
 			return true;
 		}
@@ -262,9 +286,13 @@ namespace Welririx.UI.Web
 		private static object ConvertArgument(object value, Type type)
 		{
 			if (value == null || type.IsInstanceOfType(value))
+			{
 				return value;
+			}
 			if (type.IsEnum)
+			{
 				return Enum.Parse(type, Convert.ToString(value, CultureInfo.InvariantCulture), true);
+			}
 			return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
 		}
 
@@ -272,7 +300,9 @@ namespace Welririx.UI.Web
 		{
 			ParameterInfo[] ps = m.GetParameters();
 			if (ps.Length == 1 && IsParams(ps[0]) && !(args.Length == 1 && args[0] is object[]))
+			{
 				return new object[] { args };
+			}
 			return ps.Select((p, i) => ConvertArgument(args[i], p.ParameterType)).ToArray();
 		}
 
@@ -296,11 +326,15 @@ namespace Welririx.UI.Web
 		public Result CloseApplet(VisualApplet applet, object[] values)
 		{
 			foreach (VisualApplet child in ContainedApplets(applet))
+			{
 				CloseApplet(child, null);
+			}
 			List<string> messages = m_Windows.Where(w => w.Applet == applet).SelectMany(w => w.Messages).ToList();
 			m_Windows.RemoveAll(w => w.Applet == applet);
 			if (Top != null)
+			{
 				Top.Messages.AddRange(messages);
+			}
 			m_Contained.Remove(applet);
 			applet.AfterRequest(true);
 			Tuple<VisualApplet, EventDelegate> caller;
@@ -308,7 +342,9 @@ namespace Welririx.UI.Web
 			{
 				m_Callers.Remove(applet);
 				if (caller.Item2 != null)
+				{
 					return RunCallback(caller.Item1, caller.Item2, values);
+				}
 			}
 			return Result.Success;
 		}
@@ -316,7 +352,9 @@ namespace Welririx.UI.Web
 		private Result RunCallback(VisualApplet applet, EventDelegate callback, object[] values)
 		{
 			if (applet != null)
+			{
 				applet.BeforeRequest();
+			}
 			Result result;
 			m_Requests++;
 			try
@@ -342,10 +380,14 @@ namespace Welririx.UI.Web
 		{
 			Window modal = m_Windows.LastOrDefault(w => w.Applet == applet && w.Modal);
 			if (modal != null)
+			{
 				m_Windows.Remove(modal);
+			}
 			ResetPage(applet);
 			if (method != null)
+			{
 				m_Next.Add(Tuple.Create(applet, method, values ?? new object[0]));
+			}
 			return Result.Success;
 		}
 
@@ -360,7 +402,9 @@ namespace Welririx.UI.Web
 		{
 			Window top = m_Windows.LastOrDefault(w => w.Applet == applet);
 			if (top != null && top.Modal && m_Windows.Count(w => w.Applet == applet) > 1)
+			{
 				return CloseModal(applet, null, null);
+			}
 			return CloseApplet(applet, values);
 		}
 
@@ -370,7 +414,9 @@ namespace Welririx.UI.Web
 		{
 			var grid = new Grid { ID = "gOutside" };
 			foreach (string bind in cells.Keys)
+			{
 				grid.Columns.Add(new GridColumn(bind, bind, bind));
+			}
 			GridState.GridRow row = grid.State.NewRow(column => ParseValue(cells[column.Bind]));
 			grid.State.Rows.Add(row);
 			grid.State.SelectedRows.Add(row);
@@ -382,7 +428,9 @@ namespace Welririx.UI.Web
 		{
 			Window top = Top;
 			if (top == null || top.OutsideMoniker == null)
+			{
 				return new Result(1, ResultSeverity.Error, "The top window is not an outside applet.");
+			}
 			m_Windows.Remove(top);
 			return top.OutsideCallback == null ? Result.Success : RunCallback(top.OutsideCaller, top.OutsideCallback, values);
 		}
@@ -392,7 +440,9 @@ namespace Welririx.UI.Web
 		{
 			Window top = Top;
 			if (top == null)
+			{
 				return Result.NoDataFound;
+			}
 			if (top.Applet == null || top.Modal || m_Windows.Count(w => w.Applet == top.Applet) > 1)
 			{
 				m_Windows.Remove(top);
@@ -408,7 +458,9 @@ namespace Welririx.UI.Web
 			UpdateControlValues(applet);
 			var searcher = applet as SearchApplet;
 			if (result.IsSuccess && search && searcher != null)
+			{
 				result = searcher.PerformSearch();
+			}
 			return result;
 		}
 
@@ -457,7 +509,9 @@ namespace Welririx.UI.Web
 		{
 			Result result = Result.Success;
 			if (m_Requests > 0)
+			{
 				return result;
+			}
 			m_Requests++;
 			try
 			{
@@ -473,10 +527,14 @@ namespace Welririx.UI.Web
 					Window window = m_Loading[0];
 					m_Loading.RemoveAt(0);
 					if (!m_Windows.Contains(window))
+					{
 						continue;
+					}
 					VisualApplet applet = window.Applet;
 					if (window.Page != null)
+					{
 						applet.VContext.Page = window.Page;
+					}
 					result += applet.RunInitialLoad(null);
 					result += StartContained(applet, window.Root);
 					ResetPage(applet);
@@ -495,7 +553,9 @@ namespace Welririx.UI.Web
 		{
 			Window top = m_Windows.LastOrDefault(w => w.Applet == applet);
 			if (top != null && top.Page != null)
+			{
 				applet.VContext.Page = top.Page;
+			}
 		}
 
 		// Creates the applet of each UserControlContainer that names one, with the hosting applet
@@ -506,7 +566,9 @@ namespace Welririx.UI.Web
 			foreach (UserControlContainer ucc in ViewLoader.All(root).OfType<UserControlContainer>().Where(u => !string.IsNullOrEmpty(u.AppletMoniker)).ToList())
 			{
 				if (m_Contained.ContainsValue(ucc) || ucc.Controls.Count > 0)
+				{
 					continue;
+				}
 				// The key: the container's, else the hosting applet's (an info viewer keeps its start key in state).
 				object key = ucc.Key ?? parent.PrimaryKey ?? parent.GetStateValue("InfoViewerInitVal");
 				VisualApplet child = Create(ucc.AppletMoniker, new VisualDelegate(parent));
@@ -520,7 +582,9 @@ namespace Welririx.UI.Web
 				child.VContext.Page = parent.VContext.Page;
 				var contained = child as ContainedVisualApplet;
 				if (contained != null)
+				{
 					contained.Container = ucc;
+				}
 				try
 				{
 					result += Invoke(child, "InitViewEx", new object[] { key, ucc });
@@ -566,7 +630,9 @@ namespace Welririx.UI.Web
 		{
 			Window window = m_Windows.LastOrDefault(w => w.Applet == applet);
 			if (window == null)
+			{
 				return Result.NoDataFound;
+			}
 			IEnumerable<Control> controls = area == null ? Controls(applet) : new[] { area }.Concat(Own(area));
 			foreach (var control in controls.OfType<IValueControl>().OfType<System.Web.UI.WebControls.WebControl>().Where(c => !c.Enabled))
 			{
@@ -580,7 +646,9 @@ namespace Welririx.UI.Web
 		public Result DeleteBoundRows(VisualApplet applet, GridState state)
 		{
 			if (string.IsNullOrEmpty(state.Grid.Bind) || Resolve(applet, state.Grid.Bind) == null)
+			{
 				return Result.NoDataFound;
+			}
 			var items = Eval(applet, state.Grid.Bind) as IEnumerable;
 			Result result = Result.Success;
 			foreach (object key in state.DeletedKeys)
@@ -591,7 +659,9 @@ namespace Welririx.UI.Web
 					result += item.Delete();
 					MethodInfo remove = items.GetType().GetMethod("Remove");
 					if (remove != null)
+					{
 						remove.Invoke(items, new object[] { item });
+					}
 				}
 			}
 			return result;
@@ -601,7 +671,9 @@ namespace Welririx.UI.Web
 		{
 			var container = FindControl(applet, containerID);
 			if (container == null)
+			{
 				return Result.NoDataFound;
+			}
 			container.Controls.Clear();
 			container.Controls.Add(LoadView(url));
 			Fill(applet);
@@ -628,7 +700,9 @@ namespace Welririx.UI.Web
 			UserControlContainer container;
 			IEnumerable<Control> roots = m_Windows.Where(w => w.Applet == applet && w.Root != null).Reverse().Select(w => w.Root);
 			if (m_Contained.TryGetValue(applet, out container))
+			{
 				roots = roots.Concat(new Control[] { container });
+			}
 			return roots.SelectMany(r => Own(r));
 		}
 
@@ -639,9 +713,13 @@ namespace Welririx.UI.Web
 				yield return child;
 				var ucc = child as UserControlContainer;
 				if (ucc != null && m_Contained.ContainsValue(ucc))
+				{
 					continue;
+				}
 				foreach (Control below in Own(child))
+				{
 					yield return below;
+				}
 			}
 		}
 
@@ -660,7 +738,9 @@ namespace Welririx.UI.Web
 		public string DecoratedName(VisualApplet applet, string id)
 		{
 			if (id == null)
+			{
 				return null;
+			}
 			string prefix = applet.VContext.InstanceId + "_";
 			return id.StartsWith(prefix) ? id : prefix + id;
 		}
@@ -668,7 +748,9 @@ namespace Welririx.UI.Web
 		public Control FindControl(VisualApplet applet, string id)
 		{
 			if (id == null)
+			{
 				return null;
+			}
 			string plain = id.StartsWith(applet.VContext.InstanceId + "_") ? id.Substring(applet.VContext.InstanceId.Length + 1) : id;
 			return Controls(applet).FirstOrDefault(c => c.ID == plain)
 				?? Controls(applet).FirstOrDefault(c => c.ID != null && id.EndsWith("_" + c.ID) && c.ClientID == id);
@@ -682,16 +764,26 @@ namespace Welririx.UI.Web
 		private static object ValueOf(Control control)
 		{
 			if (control is Grid)
+			{
 				return ((Grid)control).State;
+			}
 			if (control is Controls.CheckBox)
+			{
 				return ((Controls.CheckBox)control).Checked;
+			}
 			// An empty edit box posts an empty text.
 			if (control is EditBox)
+			{
 				return ((EditBox)control).Value ?? "";
+			}
 			if (control is IValueControl)
+			{
 				return ((IValueControl)control).Value;
+			}
 			if (control is System.Web.UI.WebControls.Label)
+			{
 				return ((System.Web.UI.WebControls.Label)control).Text;
+			}
 			return null;
 		}
 
@@ -699,7 +791,9 @@ namespace Welririx.UI.Web
 		{
 			Control control = FindControl(applet, id);
 			if (control == null)
+			{
 				return Result.NoDataFound;
+			}
 			var vc = control as IValueControl;
 			if (vc != null)
 			{
@@ -707,7 +801,9 @@ namespace Welririx.UI.Web
 				Push(applet, vc);
 			}
 			else if (control is System.Web.UI.WebControls.Label)
+			{
 				((System.Web.UI.WebControls.Label)control).Text = Convert.ToString(value);
+			}
 			UpdateControlValues(applet);
 			return Result.Success;
 		}
@@ -716,7 +812,9 @@ namespace Welririx.UI.Web
 		private void Fill(VisualApplet applet)
 		{
 			foreach (BusinessComponent component in applet.CompList.OfType<BusinessComponent>())
+			{
 				component.ForgetLoadedChildren();
+			}
 			foreach (Control control in Controls(applet))
 			{
 				var grid = control as Grid;
@@ -744,7 +842,9 @@ namespace Welririx.UI.Web
 			state.Rows.Clear();
 			state.SelectedRows.Clear();
 			if (rows == null)
+			{
 				return Result.NoDataFound;
+			}
 			foreach (object item in rows)
 			{
 				string name = item is IComponent ? ((IComponent)item).ComponentName + "." : "";
@@ -752,12 +852,16 @@ namespace Welririx.UI.Web
 				{
 					string path = column.Bind ?? "";
 					if (name.Length > 0 && path.StartsWith(name))
+					{
 						path = path.Substring(name.Length);
+					}
 					return PropertyPaths.Plain(PropertyPaths.Eval(item, path));
 				});
 				state.Rows.Add(row);
 				if (selected.Any(k => Convert.ToString(k) == Convert.ToString(row.Key)))
+				{
 					state.SelectedRows.Add(row);
+				}
 			}
 			return Result.Success;
 		}
@@ -782,22 +886,32 @@ namespace Welririx.UI.Web
 		private static void Push(VisualApplet applet, IValueControl control)
 		{
 			if (string.IsNullOrEmpty(control.Bind) || Resolve(applet, control.Bind) == null)
+			{
 				return;
+			}
 			int last = control.Bind.LastIndexOf('.');
 			if (last < 0)
+			{
 				return;
+			}
 			object target = Eval(applet, control.Bind.Substring(0, last));
 			if (target == null)
+			{
 				return;
+			}
 			PropertyInfo prop = PropertyPaths.FindProperty(target.GetType(), control.Bind.Substring(last + 1));
 			if (prop == null || !prop.CanWrite || typeof(IComponent).IsAssignableFrom(prop.PropertyType))
+			{
 				return;
+			}
 			prop.SetValue(target, BusinessComponent.ConvertTo(control.Value, prop.PropertyType), null);
 			// A key typed into a referenced component (a code, an employee ID) picks that row, as the
 			// server's look-up fields do.
 			var picked = target as BusinessComponent;
 			if (picked != null && control.Bind.IndexOf('.') < last && prop.Name == picked.KeyName && BusinessComponent.HasKey(picked.Key))
+			{
 				picked.LoadByKey();
+			}
 		}
 
 		// After a request: the controls show the components again, and ControlValues holds every value.
@@ -812,13 +926,17 @@ namespace Welririx.UI.Web
 			foreach (Control control in Posted(applet))
 			{
 				if (control.ID == null || !(control is IValueControl || control is Grid))
+				{
 					continue;
+				}
 				applet.VContext.ControlValues[DecoratedName(applet, control.ID)] = ValueOf(control);
 			}
 			var search = applet as SearchApplet;
 			Grid grid = search == null ? null : Posted(applet).OfType<Grid>().FirstOrDefault();
 			if (grid != null)
+			{
 				applet.VContext.ControlValues[search.EditBoxGridName] = DecoratedName(applet, grid.ID);
+			}
 		}
 
 		#endregion
@@ -829,7 +947,9 @@ namespace Welririx.UI.Web
 		{
 			Window top = Top;
 			if (top == null || top.Applet == null)
+			{
 				throw new InvalidOperationException("No applet window is open.");
+			}
 			return top;
 		}
 
@@ -838,7 +958,9 @@ namespace Welririx.UI.Web
 			Window top = ActiveWindow();
 			Control control = ViewLoader.All(top.Root).FirstOrDefault(c => c.ID == id);
 			if (control == null)
+			{
 				throw new ArgumentException("No control " + id + " in " + top.ViewFile);
+			}
 			return control;
 		}
 
@@ -855,7 +977,9 @@ namespace Welririx.UI.Web
 			Window top = ActiveWindow();
 			var applets = new List<VisualApplet> { top.Applet };
 			for (int i = 0; i < applets.Count; i++)
+			{
 				applets.AddRange(ContainedApplets(applets[i]).Where(a => ViewLoader.All(top.Root).Contains(m_Contained[a])));
+			}
 			return applets;
 		}
 
@@ -866,7 +990,9 @@ namespace Welririx.UI.Web
 			Control found = TopControl(id);
 			var control = found as IValueControl;
 			if (control == null)
+			{
 				throw new ArgumentException(id + " takes no typed value");
+			}
 			top.ValidationMessages.Remove(id);
 			// A typed value must read as the control's data type (or its bound property's type).
 			Type expected = ExpectedType(OwnerOf(found), control);
@@ -878,11 +1004,17 @@ namespace Welririx.UI.Web
 				return new Result(1, ResultSeverity.Error, id + ": " + top.ValidationMessages[id]);
 			}
 			if (control is Controls.CheckBox)
+			{
 				control.Value = bool.Parse(text);
+			}
 			else if (control is SearchRange)
+			{
 				control.Value = new SearchRangeValue(ParseValue(parts[0]), parts.Length > 1 ? ParseValue(parts[1]) : null);
+			}
 			else
+			{
 				control.Value = text;
+			}
 			m_Typed.Add(control);
 			UpdateControlValues(OwnerOf(found));
 			return Result.Success;
@@ -902,7 +1034,9 @@ namespace Welririx.UI.Web
 					return typeof(decimal);
 			}
 			if (string.IsNullOrEmpty(control.Bind) || Resolve(applet, control.Bind) == null || control.Bind.IndexOf('.') < 0)
+			{
 				return null;
+			}
 			object target = Eval(applet, control.Bind.Substring(0, control.Bind.LastIndexOf('.')));
 			PropertyInfo prop = target == null ? null : PropertyPaths.FindProperty(target.GetType(), control.Bind.Substring(control.Bind.LastIndexOf('.') + 1));
 			Type type = prop == null ? null : Nullable.GetUnderlyingType(prop.PropertyType) ?? prop.PropertyType;
@@ -919,7 +1053,9 @@ namespace Welririx.UI.Web
 			catch (Exception e)
 			{
 				if (e is FormatException || e is InvalidCastException || e is OverflowException)
+				{
 					return false;
+				}
 				throw;
 			}
 		}
@@ -930,13 +1066,21 @@ namespace Welririx.UI.Web
 			double x;
 			DateTime d;
 			if (text.Length == 0)
+			{
 				return null;
+			}
 			if (int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out n))
+			{
 				return n;
+			}
 			if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out x))
+			{
 				return x;
+			}
 			if (DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out d))
+			{
 				return d;
+			}
 			return text;
 		}
 
@@ -944,7 +1088,9 @@ namespace Welririx.UI.Web
 		{
 			var grid = TopControl(gridId) as Grid;
 			if (grid == null)
+			{
 				throw new ArgumentException(gridId + " is not a grid");
+			}
 			return grid;
 		}
 
@@ -952,7 +1098,9 @@ namespace Welririx.UI.Web
 		{
 			GridState.GridRow row = grid.State.FindRow(key);
 			if (row == null)
+			{
 				throw new ArgumentException("No row " + key + " in " + grid.ID);
+			}
 			return row;
 		}
 
@@ -963,7 +1111,9 @@ namespace Welririx.UI.Web
 			Top.ValidationMessages.Remove(gridId);
 			grid.State.SelectedRows.Clear();
 			foreach (string key in keys)
+			{
 				grid.State.SelectedRows.Add(Row(grid, key));
+			}
 			Window top = Top;
 			if (top.SearchCallback != null)
 			{
@@ -1005,7 +1155,9 @@ namespace Welririx.UI.Web
 			Grid grid = TopGrid(gridId);
 			GridState.GridRow row = Row(grid, key);
 			foreach (GridState.GridCell cell in row.Cells)
+			{
 				cell.Value = CellValue(cell.Column, cells, cell.Value);
+			}
 			grid.State.UpdatedRows.Add(row);
 			return FireGrid(grid, grid.OnChange, null, row.Key);
 		}
@@ -1014,7 +1166,9 @@ namespace Welririx.UI.Web
 		{
 			string text;
 			if ((column.Bind != null && cells.TryGetValue(column.Bind, out text)) || (column.ID != null && cells.TryGetValue(column.ID, out text)))
+			{
 				return ParseValue(text);
+			}
 			return old;
 		}
 
@@ -1025,11 +1179,17 @@ namespace Welririx.UI.Web
 			UpdateControlValues(owner);
 			Result result;
 			if (!string.IsNullOrEmpty(handler))
+			{
 				result = Fire(owner, handler, key != null && FindMethod(owner.GetType(), handler, new[] { key }) != null ? new[] { key } : new object[0]);
+			}
 			else if (fallback != null)
+			{
 				result = Fire(owner, fallback, new object[] { grid.State });
+			}
 			else
+			{
 				throw new InvalidOperationException(grid.ID + " has no handler for that");
+			}
 			grid.State.AddedRows.Clear();
 			grid.State.UpdatedRows.Clear();
 			grid.State.DeletedKeys.Clear();
@@ -1066,9 +1226,13 @@ namespace Welririx.UI.Web
 				var item = control as DropDownItem;
 				var tab = control as TabPage;
 				if ((box != null && box.OnPopup == method) || (button != null && button.OnClick == method) || (item != null && item.OnClick == method))
+				{
 					return DecoratedName(applet, control.ID);
+				}
 				if (tab != null && (tab.OnClick == method || tab.Method == method) && tab.Parent != null)
+				{
 					return DecoratedName(applet, tab.Parent.ID);
+				}
 			}
 			return null;
 		}
@@ -1078,10 +1242,14 @@ namespace Welririx.UI.Web
 			ActiveWindow().Messages.Clear();
 			ActiveWindow().ValidationMessages.Clear();
 			foreach (IValueControl typed in m_Typed.ToList())
+			{
 				Push(OwnerOf((Control)typed), typed);
+			}
 			m_Typed.Clear();
 			foreach (VisualApplet a in TopApplets())
+			{
 				UpdateControlValues(a);
+			}
 			return Invoke(applet, method, args);
 		}
 
@@ -1095,7 +1263,9 @@ namespace Welririx.UI.Web
 			VisualApplet applet = Create(moniker, null);
 			var todo = applet as IToDoList;
 			if (todo == null)
+			{
 				throw new ArgumentException(moniker + " is no to-do list");
+			}
 			var page = new Page();
 			var grid = new Grid { ID = "gToDo" };
 			page.Controls.Add(grid);
@@ -1119,7 +1289,9 @@ namespace Welririx.UI.Web
 			VisualApplet applet = Create(moniker, null);
 			var populator = applet as Welririx.Core.Calendar.ICalendarPopulator;
 			if (populator == null)
+			{
 				throw new ArgumentException(moniker + " is no calendar populator");
+			}
 			// The range takes in the whole of its last day.
 			DateTime end = to.Date.AddDays(1).AddSeconds(-1);
 			var summary = new CalendarItems(from.Date, end);
@@ -1141,7 +1313,9 @@ namespace Welririx.UI.Web
 		{
 			Window window = m_Windows.LastOrDefault(w => w.Applet == applet) ?? Top;
 			if (window != null)
+			{
 				window.Messages.Add(message);
+			}
 		}
 
 		public void SetValidationMessage(VisualApplet applet, string id, string message)
@@ -1182,7 +1356,9 @@ namespace Welririx.UI.Web
 				Control control = FindInWindow(window, attribute.ControlID);
 				PropertyInfo prop = control == null ? null : control.GetType().GetProperty(attribute.Attribute);
 				if (prop != null)
+				{
 					prop.SetValue(control, ConvertArgument(attribute.Value, prop.PropertyType), null);
+				}
 				return;
 			}
 			var validation = command as CmdSetValidationMsg;
@@ -1197,7 +1373,9 @@ namespace Welririx.UI.Web
 			{
 				Control page = FindInWindow(window, tab.TabPageID);
 				if (page != null)
+				{
 					page.Visible = tab.Show;
+				}
 				return;
 			}
 			var disabled = command as CmdSetInternalButtonDisabled;
@@ -1205,7 +1383,9 @@ namespace Welririx.UI.Web
 			{
 				var button = FindInWindow(window, disabled.ButtonID ?? disabled.ControlID) as System.Web.UI.WebControls.WebControl;
 				if (button != null)
+				{
 					button.Enabled = !disabled.Disabled;
+				}
 				return;
 			}
 			var action = command as CmdSetActionButtonCommandsVisibility;
@@ -1213,19 +1393,25 @@ namespace Welririx.UI.Web
 			{
 				Control item = FindControl(window.Applet, action.CommandID);
 				if (item != null)
+				{
 					item.Visible = action.Show;
+				}
 				return;
 			}
 			if (command is CmdUpdateRecordSuccess)
 			{
 				foreach (var control in window.Editing)
+				{
 					control.Enabled = false;
+				}
 				window.Editing.Clear();
 				return;
 			}
 			var box = command as CmdShowMessageBox;
 			if (box != null)
+			{
 				window.Messages.Add(box.Message);
+			}
 		}
 
 		#endregion
@@ -1252,18 +1438,30 @@ namespace Welririx.UI.Web
 				else
 				{
 					foreach (Control control in ViewLoader.All(window.Root).Where(Shown))
+					{
 						ShowControl(text, control);
+					}
 				}
 				if (window.ServerLines != null)
+				{
 					foreach (string line in window.ServerLines())
+					{
 						text.AppendLine("  " + line);
+					}
+				}
 				foreach (var message in window.ValidationMessages)
+				{
 					text.AppendLine("  validation " + message.Key + ": " + message.Value);
+				}
 				foreach (string message in window.Messages)
+				{
 					text.AppendLine("  message: " + message);
+				}
 			}
 			if (m_Windows.Count == 0)
+			{
 				text.AppendLine("no window is open");
+			}
 			return text.ToString();
 		}
 
@@ -1279,11 +1477,15 @@ namespace Welririx.UI.Web
 			for (Control c = control; c != null; c = c.Parent)
 			{
 				if (!c.Visible)
+				{
 					return false;
+				}
 				var page = c.Parent as TabPage;
 				var pane = page == null ? null : page.Parent as TabPane;
 				if (pane != null && page.ID != (pane.SelectedTab ?? pane.Pages.Where(p => p.Visible && p.Controls.Count > 0).Select(p => p.ID).FirstOrDefault()))
+				{
 					return false;
+				}
 			}
 			return true;
 		}
@@ -1305,32 +1507,50 @@ namespace Welririx.UI.Web
 				return;
 			}
 			if (control is IValueControl && control.ID != null)
+			{
 				text.AppendLine("  " + control.ID + mark + " = " + Format(ValueOf(control)));
+			}
 			else if (control is System.Web.UI.WebControls.Label && control.ID != null)
+			{
 				text.AppendLine("  " + control.ID + " : " + ((System.Web.UI.WebControls.Label)control).Text);
+			}
 			else if ((control is Button || control is TabPage || control is DropDownItem) && control.ID != null)
+			{
 				text.AppendLine("  [" + control.ID + "]" + mark);
+			}
 		}
 
 		public static string Format(object value)
 		{
 			if (value == null || value is DBNull)
+			{
 				return "";
+			}
 			if (value is DateTime)
 			{
 				var d = (DateTime)value;
 				if (d == DateTime.MinValue)
+				{
 					return "";
+				}
 				return d.TimeOfDay == TimeSpan.Zero ? d.ToString("yyyy-MM-dd") : d.ToString("yyyy-MM-dd HH:mm");
 			}
 			if (value is bool)
+			{
 				return (bool)value ? "true" : "false";
+			}
 			if (value is GridState)
+			{
 				return "(" + ((GridState)value).Rows.Count + " rows)";
+			}
 			if (value is IComponent)
+			{
 				return ((IComponent)value).ComponentName + "#" + value;
+			}
 			if (value is Array)
+			{
 				return "[" + string.Join(", ", ((Array)value).Cast<object>().Select(Format)) + "]";
+			}
 			return Convert.ToString(value, CultureInfo.InvariantCulture);
 		}
 
@@ -1382,7 +1602,9 @@ namespace Welririx.UI.Web
 		public IEnumerable<string> Lines()
 		{
 			foreach (var item in m_Summary.OrderBy(i => i.Date))
+			{
 				yield return "day " + AppletHost.Format(item.Date) + ": " + item.Caption;
+			}
 			foreach (var item in m_Detail.OrderBy(i => i.Start).ThenBy(i => i.Key))
 			{
 				bool canReschedule;

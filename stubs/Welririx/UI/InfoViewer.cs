@@ -25,7 +25,9 @@ namespace Welririx.UI.Web
 			var pane = FindControl(tabPaneID) as TabPane;
 			var page = FindControl(tabPageID) as TabPage;
 			if (page == null)
+			{
 				return Result.NoDataFound;
+			}
 			Result result = page.LoadContent(url);
 			(pane ?? page.Parent as TabPane).SelectedTab = page.ID;
 			result += Host.RunInitialLoad(this, page.ID);
@@ -46,7 +48,9 @@ namespace Welririx.UI.Web
 		private Result ShowRecord(object val)
 		{
 			if (val == null || val is string)
+			{
 				return Result.Success;
+			}
 			PrimaryKey = val;
 			Result result = Result.Success;
 			foreach (VisualDelegate child in ChildDelegates)

@@ -31,7 +31,9 @@ namespace Welririx.UI.Web.Controls
 		{
 			m_Commands.Add(command);
 			if (CommandSink != null)
+			{
 				CommandSink(command);
+			}
 			return Result.Success;
 		}
 	}

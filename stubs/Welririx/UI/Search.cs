@@ -48,9 +48,13 @@ namespace Welririx.Search
 			Result result = modal ? OpenModalWindow(path, 0, 0, DefaultTitle) : OpenWindow(path, 0, 0);
 			// A modal search is a look-up: choosing a row closes it with the grid state.
 			if (result.IsSuccess && modal)
+			{
 				Host.Top.SearchCallback = values => CloseView(values);
+			}
 			if (result.IsSuccess && search)
+			{
 				result = Host.WhenLoaded(this, () => PerformSearch());
+			}
 			return result;
 		}
 
@@ -79,26 +83,36 @@ namespace Welririx.Search
 			foreach (IValueControl control in Host.ValueControls(this))
 			{
 				if (string.IsNullOrEmpty(control.Bind) || control.Value == null)
+				{
 					continue;
+				}
 				var range = control.Value as SearchRangeValue;
 				if (range != null)
 				{
 					if (range.From != null)
+					{
 						wheres.Add(new IDOperativeByCommonID("CDR.Project", control.Bind, ComparisonOperator.GreaterThanEqual, range.From));
+					}
 					if (range.To != null)
+					{
 						wheres.Add(new IDOperativeByCommonID("CDR.Project", control.Bind, ComparisonOperator.LessThanEqual, range.To));
+					}
 					continue;
 				}
 				var text = control.Value as string;
 				if (text != null)
 				{
 					if (text.Trim().Length == 0)
+					{
 						continue;
+					}
 					bool wild = text.Contains("%") || text.Contains("_");
 					wheres.Add(new IDOperativeByCommonID("CDR.Project", control.Bind, wild ? ComparisonOperator.Like : ComparisonOperator.BeginsWithMC, text));
 				}
 				else
+				{
 					wheres.Add(new IDOperativeByCommonID("CDR.Project", control.Bind, ComparisonOperator.Equal, control.Value));
+				}
 			}
 			return wheres;
 		}
@@ -108,13 +122,19 @@ namespace Welririx.Search
 		{
 			Grid grid = Host.Controls(this).OfType<Grid>().FirstOrDefault();
 			if (grid == null)
+			{
 				return new Result(32004L, ResultSeverity.Failure, "No grid to search into.");
+			}
 			var all = new DBOperativeCollection();
 			var filter = GetStateValue(c_Filter) as DBOperativeCollection;
 			if (filter != null && !substitute)
+			{
 				all.AddRange(filter);
+			}
 			if (wheres != null)
+			{
 				all.AddRange(wheres);
+			}
 			List<string> binds = grid.GridColumns.Select(c => c.Bind).Where(b => !string.IsNullOrEmpty(b)).ToList();
 			string component = binds.Count > 0 ? binds[0].Split('.')[0] : grid.Bind;
 			DataTablePager table = DataSource.Query("CDR.Project", component, binds, all, null);
@@ -123,7 +143,9 @@ namespace Welririx.Search
 			{
 				table.Columns.Add(column.ID, typeof(object));
 				foreach (DataRow row in table.Rows)
+				{
 					row[column.ID] = row[column.Bind];
+				}
 			}
 			Result result = LoadGridData(table, grid.State);
 			return result.IsSuccess && table.Rows.Count == 0 ? Result.NoDataFound : result;

@@ -239,7 +239,8 @@ namespace Welririx.CDR.Project
 				"Welririx.CDR.Project.ReviewCollection", null, CurrentUser );
 			IPlanCopyReviewCollection planCopyReviews = (IPlanCopyReviewCollection) ServerApplication.NewComponent(
 				"Welririx.CDR.Project.PlanCopyReviewCollection", null, CurrentUser );
-			IPlanCopyReviewCollection heldPlanCopyReviews = (IPlanCopyReviewCollection) NewComponent( "Welririx.CDR.Project.PlanCopyReviewCollection" );
+			IPlanCopyReviewCollection heldPlanCopyReviews = (IPlanCopyReviewCollection) ServerApplication.NewComponent(
+				"Welririx.CDR.Project.PlanCopyReviewCollection", null, CurrentUser );
 			if( reviews != null && planCopyReviews != null )
 			{
 				reviews.ProjectApplication = app.Application.ApplicationKey;
@@ -259,12 +260,16 @@ namespace Welririx.CDR.Project
                         if (subResult.IsSuccess && !subResult.IsNoDataFound)
                         {
                             foreach (IPlanCopyReview planCopyReview in planCopyReviews)
+                            {
                                 heldPlanCopyReviews.Add(planCopyReview);
+                            }
                             bPlanCopyFound = true;
                         }
                     }
                     if (bPlanCopyFound)
+                    {
                         result += FilterPlanCopies(heldPlanCopyReviews, planCopies, planCopyCollection);
+                    }
                 }
 			}
 
