@@ -67,15 +67,18 @@ namespace Welririx.CDR.Project.Tests
 			Assert.True(new Log { LogKey = 61 }.LoadByKey().IsNoDataFound);
 		}
 
-		// Only a hosting applet's BaseAccessPath and AccessType narrow the actions: opened alone,
-		// even the view-only user keeps every action of the grid.
+		// The hosting viewer's rights narrow the grid: the view-only user is refused its actions.
 		[Fact]
-		public void OpenedAloneNoHostNarrowsTheGrid()
+		public void TheViewOnlyUserIsRefusedTheViewersLogActions()
 		{
 			m_Host.SignIn("viewer");
-			OpenLogGrid();
-			Grid grid = Grid("gEventLog");
-			Assert.Equal(new[] { true, true, true, true }, new[] { grid.Visible, grid.CanAdd, grid.CanEdit, grid.CanDelete });
+			Assert.True(m_Host.Open("Welririx.CDR.Project.ProjReviewViewerApplet", 2).IsSuccess);
+			m_Host.Call("Rule_swpLog", new object[] { "tabPage7" });
+			Assert.Equal("refused: gEventLog refuses delete", m_Host.Delete("gEventLog", new[] { "62" }).Description);
+			Assert.Equal("refused: gEventLog refuses change", m_Host.EditRow("gEventLog", "62", new System.Collections.Generic.Dictionary<string, string> { { "TotalTime", "3" } }).Description);
+			Assert.False(m_Host.Call("OnLogAdd", new object[0]).IsSuccess);
+			Assert.Equal("ProjReviewViewer.aspx", m_Host.Top.ViewFile);
+			Assert.Equal(0.5, Load<Log>(62).TotalTime);
 		}
 
 		[Fact]

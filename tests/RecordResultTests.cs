@@ -82,6 +82,27 @@ namespace Welririx.CDR.Project.Tests
 		}
 
 		[Fact]
+		public void TheReReviewWindowWantsADueDate()
+		{
+			int reviews = ReviewCount();
+			Save(2, "CORR");
+			m_Host.Call("OnReReviewOkay", new object[0]);
+			Assert.Equal("ProjReReview.aspx", m_Host.Top.ViewFile);
+			Assert.Equal("A value is required.", m_Host.Top.ValidationMessages["ebDueDate"]);
+			Assert.Equal(reviews, ReviewCount());
+		}
+
+		[Fact]
+		public void WithoutTheRecordRightSaveIsDisabledAndRecordsNothing()
+		{
+			m_Host.SignIn("viewer");
+			m_Host.Open(RecordResult, 20);
+			m_Host.Type("ebReviewResult", "COMM");
+			Assert.Equal("refused: OnRecordResultSave: btnAssignReview is disabled", m_Host.Call("OnRecordResultSave", new object[0]).Description);
+			Assert.Equal("", Load<IReview>(20).ReviewResult.Code);
+		}
+
+		[Fact]
 		public void J21_ACloseCodeOnOpenProblemsAsksHowTheyAreResolved()
 		{
 			int reviews = ReviewCount();

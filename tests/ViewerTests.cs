@@ -43,6 +43,8 @@ namespace Welririx.CDR.Project.Tests
 			Assert.True(TopControl("mcProjRecordResults").Visible);
 			Assert.False(TopControl("ebAsset").Visible);
 			Assert.False(((WebControl)TopControl("ebParcel")).Enabled);
+			Call("Rule_swpSite", "tabPage3");
+			Assert.Equal("refused: OnAssetInfoViewer: ebAsset is hidden", Call("OnAssetInfoViewer").Description);
 		}
 
 		[Fact]
@@ -110,7 +112,7 @@ namespace Welririx.CDR.Project.Tests
 			Call("Rule_swpReview", "tabPage1");
 			Call("InfoEditButtonClicked", "gaReview");
 			Assert.Equal(new[] { "You do not have access to edit this review." }, m_Host.Top.Messages);
-			Assert.False(((WebControl)TopControl("ebDepartment")).Enabled);
+			Assert.Equal("refused: ebDepartment is disabled", m_Host.Type("ebDepartment", "HACK").Description);
 		}
 
 		[Fact]
@@ -164,8 +166,7 @@ namespace Welririx.CDR.Project.Tests
 			m_Host.CloseTop();
 			Open("viewer", 20);
 			Call("Rule_swpApplicationDetails", "tpgApplDetailsPage");
-			m_Host.Delete("gridApplicationDetails", new[] { "20" });
-			Assert.Equal("User does not have access to delete Fire sprinklers application details.", m_Host.Top.ValidationMessages["gridApplicationDetails"]);
+			Assert.Equal("refused: gridApplicationDetails refuses delete", m_Host.Delete("gridApplicationDetails", new[] { "20" }).Description);
 			Assert.Equal(new[] { "20" }, Keys("gridApplicationDetails"));
 		}
 
@@ -206,10 +207,10 @@ namespace Welririx.CDR.Project.Tests
 		[InlineData("OnParcelInfoViewer", "Welririx.Property.ParcelViewerApplet", 41)]
 		[InlineData("OnPropertyInfoViewer", "Welririx.Property.PropertyViewerApplet", 51)]
 		[InlineData("OnAddressInfoViewer", "Welririx.Property.AddressViewerApplet", 31)]
-		[InlineData("OnAssetInfoViewer", "Welririx.AssetManagement.AssetInfoViewerApplet", 61)]
 		public void DrillDownsCallTheOutsideViewerWithItsKey(string method, string moniker, int key)
 		{
 			Open("admin", 20);
+			Call("Rule_swpSite", "tabPage3");
 			Call(method);
 			Assert.Equal(moniker, m_Host.Top.OutsideMoniker);
 			Assert.Equal(key, m_Host.Top.OutsideArgs[0]);

@@ -1,5 +1,5 @@
 <%@ Control Language="c#" Inherits="ProjectApplicationReviewApplet.ProjReviewHistory" %>
-<wx:Label id="recordResultsLink" runat="server" Text="Record Results" />
+<wx:Label id="recordResultsLink" runat="server" Text="Record Results" OnClick="OnRecordResult" />
 <wx:Grid id="historyGrid" runat="server" Bind="Review.ProjectApplication.Reviews" MultiSelect="true">
   <wx:GridColumn id="gcReviewNo" runat="server" HeaderText="Review #" Bind="ReviewKey" IsKey="true" />
   <wx:GridColumn id="gcReviewType" runat="server" HeaderText="Type" Bind="ReviewType.Code" />

@@ -153,10 +153,10 @@ namespace Welririx.Core.Data
 			return false;
 		}
 
-		// SQL LIKE: % any run, _ or ? one character.
+		// SQL LIKE: % any run, _ one character.
 		private static string LikePattern(string like)
 		{
-			string pattern = Regex.Escape(like ?? "").Replace("%", ".*").Replace("_", ".").Replace("\\?", ".");
+			string pattern = Regex.Escape(like ?? "").Replace("%", ".*").Replace("_", ".");
 			return "^" + pattern + "$";
 		}
 

@@ -67,6 +67,8 @@ namespace Welririx.UI.Web.Controls
 	public class Label : System.Web.UI.WebControls.Label
 	{
 		public string Bind { get; set; }
+		// A link: the handler its click fires.
+		public string OnClick { get; set; }
 
 		public bool IsVisible
 		{

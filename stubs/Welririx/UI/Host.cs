@@ -993,6 +993,10 @@ namespace Welririx.UI.Web
 			{
 				throw new ArgumentException(id + " takes no typed value");
 			}
+			if (Refusal(found, null) != null)
+			{
+				return Refused(Refusal(found, null));
+			}
 			top.ValidationMessages.Remove(id);
 			// A typed value must read as the control's data type (or its bound property's type).
 			Type expected = ExpectedType(OwnerOf(found), control);
@@ -1129,6 +1133,10 @@ namespace Welririx.UI.Web
 		public Result Delete(string gridId, IEnumerable<string> keys)
 		{
 			Grid grid = TopGrid(gridId);
+			if (Refusal(grid, "delete") != null)
+			{
+				return Refused(Refusal(grid, "delete"));
+			}
 			foreach (string key in keys)
 			{
 				GridState.GridRow row = Row(grid, key);
@@ -1143,6 +1151,10 @@ namespace Welririx.UI.Web
 		public Result AddRow(string gridId, IDictionary<string, string> cells)
 		{
 			Grid grid = TopGrid(gridId);
+			if (Refusal(grid, "add") != null)
+			{
+				return Refused(Refusal(grid, "add"));
+			}
 			GridState.GridRow row = grid.State.NewRow(column => CellValue(column, cells, ""));
 			grid.State.Rows.Add(row);
 			grid.State.AddedRows.Add(row);
@@ -1153,6 +1165,10 @@ namespace Welririx.UI.Web
 		public Result EditRow(string gridId, string key, IDictionary<string, string> cells)
 		{
 			Grid grid = TopGrid(gridId);
+			if (Refusal(grid, "change") != null)
+			{
+				return Refused(Refusal(grid, "change"));
+			}
 			GridState.GridRow row = Row(grid, key);
 			foreach (GridState.GridCell cell in row.Cells)
 			{
@@ -1199,6 +1215,12 @@ namespace Welririx.UI.Web
 		// 'call': fires a handler of the top window's applet (or of an applet contained in its view).
 		public Result Call(string method, object[] args)
 		{
+			// The controls of the window that fire the handler: where there are some, one must be usable.
+			List<Control> firing = ViewLoader.All(ActiveWindow().Root).Where(c => Fires(c, method) != null).ToList();
+			if (firing.Count > 0 && firing.All(c => Refusal(c, Fires(c, method)) != null))
+			{
+				return Refused(method + ": " + string.Join(", ", firing.Select(c => Refusal(c, Fires(c, method)))));
+			}
 			// The window's applet, else an applet contained in it, one the user sees (its tab shown) first.
 			List<VisualApplet> able = TopApplets().Where(a => FindMethod(a.GetType(), method, args) != null).ToList();
 			VisualApplet applet = able.FirstOrDefault(a => !m_Contained.ContainsKey(a) || Shown(m_Contained[a])) ?? able.FirstOrDefault();
@@ -1251,6 +1273,75 @@ namespace Welririx.UI.Web
 				UpdateControlValues(a);
 			}
 			return Invoke(applet, method, args);
+		}
+
+		#endregion
+
+		#region Refusals
+
+		// What the window refuses, as a served page does: a control disabled (or inside a disabled
+		// one) or hidden, and a grid action (add, change, delete) the grid does not allow. The look-up
+		// beside a read-only box (a drill-down) works while the box shows.
+		private static string Refusal(Control control, string action)
+		{
+			for (Control c = action == "look-up" ? null : control; c != null; c = c.Parent)
+			{
+				var web = c as System.Web.UI.WebControls.WebControl;
+				if (web != null && !web.Enabled)
+				{
+					return control.ID + " is disabled";
+				}
+			}
+			if (!Shown(control))
+			{
+				return control.ID + " is hidden";
+			}
+			return GridRefuses(control as Grid).Contains(action) ? control.ID + " refuses " + action : null;
+		}
+
+		private static List<string> GridRefuses(Grid grid)
+		{
+			var refused = new List<string>();
+			if (grid != null)
+			{
+				if (!grid.CanAdd)
+				{
+					refused.Add("add");
+				}
+				if (!grid.CanEdit)
+				{
+					refused.Add("change");
+				}
+				if (!grid.CanDelete)
+				{
+					refused.Add("delete");
+				}
+			}
+			return refused;
+		}
+
+		private static Result Refused(string why)
+		{
+			return new Result(1, ResultSeverity.Error, "refused: " + why);
+		}
+
+		// How the control fires the handler: "" for a click (button, menu item, link, tab), "look-up"
+		// for an edit box's, the action for a grid's add, change, delete or select; null where it does not.
+		private static string Fires(Control control, string method)
+		{
+			var grid = control as Grid;
+			if (grid != null)
+			{
+				return method == grid.OnAdd ? "add" : method == grid.OnChange ? "change" : method == grid.OnDelete ? "delete" : method == grid.OnSelect ? "select" : null;
+			}
+			if (control is EditBox)
+			{
+				return method == ((EditBox)control).OnPopup ? "look-up" : null;
+			}
+			var tab = control as TabPage;
+			string click = control is Button ? ((Button)control).OnClick : control is DropDownItem ? ((DropDownItem)control).OnClick
+				: control is Controls.Label ? ((Controls.Label)control).OnClick : null;
+			return method == click || (tab != null && (method == tab.OnClick || method == tab.Method)) ? "" : null;
 		}
 
 		#endregion
@@ -1325,14 +1416,14 @@ namespace Welririx.UI.Web
 			window.ValidationMessages[control != null ? control.ID : id] = message;
 		}
 
-		// Required controls must hold a value.
+		// Required controls must hold a value (an unset date holds none).
 		public Result ValidatePageControls(VisualApplet applet)
 		{
 			Result result = Result.Success;
 			foreach (IValueControl control in ValueControls(applet))
 			{
 				var web = (Control)control;
-				if (control.Required && web.Visible && (control.Value == null || Convert.ToString(control.Value).Trim().Length == 0))
+				if (control.Required && web.Visible && Format(control.Value).Trim().Length == 0)
 				{
 					SetValidationMessage(applet, web.ID, "A value is required.");
 					result += new Result(1, ResultSeverity.Error, web.ID + " requires a value.");
@@ -1498,7 +1589,8 @@ namespace Welririx.UI.Web
 			if (grid != null)
 			{
 				List<GridColumn> columns = grid.State.Columns.Where(c => c.Visible).ToList();
-				text.AppendLine("  grid " + grid.ID + mark + ": " + string.Join(" | ", columns.Select(c => c.HeaderText ?? c.ID)));
+				string refuses = GridRefuses(grid).Count > 0 ? " (refuses " + string.Join(", ", GridRefuses(grid)) + ")" : "";
+				text.AppendLine("  grid " + grid.ID + mark + refuses + ": " + string.Join(" | ", columns.Select(c => c.HeaderText ?? c.ID)));
 				foreach (GridState.GridRow row in grid.State.Rows)
 				{
 					string selected = grid.State.SelectedRows.Contains(row) ? "* " : "  ";
