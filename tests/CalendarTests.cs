@@ -56,6 +56,7 @@ namespace Welririx.CDR.Project.Tests
 			Items(new DateTime(2026, 12, 1), new DateTime(2026, 12, 31), false, false, "JSMITH");
 			Assert.True(m_Host.Call("OnRescheduleItem", new object[] { "5", "AKHAN", new DateTime(2026, 12, 22) }).IsSuccess);
 			Assert.Contains("item 5 2026-12-22 AKHAN Review: STRUCT review due (can reschedule)", m_Host.Top.ServerLines());
+			Assert.DoesNotContain("day 2026-12-18: 1 review(s) due", m_Host.Top.ServerLines());
 			var review = (IReview)Welririx.Core.ServerApplication.NewComponent("Welririx.CDR.Project.Review", null, m_Host.CurrentUser);
 			review.ReviewKey = 5;
 			review.LoadByKey();

@@ -129,6 +129,29 @@ namespace Welririx.CDR.Project.Tests
 		}
 
 		[Fact]
+		public void NextAndPreviousShowThatReviewsProblemsInTheProblemsTab()
+		{
+			Open("admin", 2);
+			Call("Rule_swpProblems", "tabPage5");
+			Call("InfoNextButtonClicked", 5, false);
+			Assert.Equal(new[] { "53", "54", "55" }, Keys("gReviewProblems"));
+			Call("InfoPreviousButtonClicked", 2, false);
+			Assert.Equal(new[] { "61" }, Keys("gReviewProblems"));
+		}
+
+		[Fact]
+		public void AfterRecordingFromTheViewerItsProblemsTabShowsTheProblemResolved()
+		{
+			Open("admin", 2);
+			Call("Rule_swpProblems", "tabPage5");
+			Call("OnProjRecordResults");
+			m_Host.Type("ebReviewResult", "APPRA");
+			Call("OnClickRecordCodeViolationSaveAndClose");
+			Assert.IsType<ProjReviewViewerApplet>(m_Host.Top.Applet);
+			Assert.Equal(new object[] { "RES" }, Grid("gReviewProblems").State.Rows.Select(r => r["Resolution.Code"]).ToArray());
+		}
+
+		[Fact]
 		public void ReviewDetailPopupListsTheTypesTheUserMayAddAndAddsTheChosenOne()
 		{
 			Open("admin", 20);
@@ -220,7 +243,6 @@ namespace Welririx.CDR.Project.Tests
 		public void DetailViewerSavesWithTheUpdateRightAndDisablesSaveWithout()
 		{
 			Assert.True(m_Host.Open("Welririx.CDR.Project.ProjReviewViewerDetailApplet", 20).IsSuccess);
-			Call("Rule_swpDetails");
 			Assert.Equal("Fire flow", Value("ebDetailType"));
 			Call("Rule_swpComments");
 			m_Host.Type("hcComments", "Hydrant flow 1450 gpm");

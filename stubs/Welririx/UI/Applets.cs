@@ -175,9 +175,17 @@ namespace Welririx.UI.Web
 			return SetDefaultValues();
 		}
 
+		// Loads the applet's primary component (the first of its CompList) for PrimaryKey.
 		protected virtual Result LoadPrimaryComponent()
 		{
-			return Result.Success;
+			IComponent primary = CompList.FirstOrDefault();
+			if (primary == null || PrimaryKey == null)
+			{
+				return Result.Success;
+			}
+			primary.Clear();
+			primary.Key = PrimaryKey;
+			return primary.LoadByKey();
 		}
 
 		// A grid's delete: the rows of DeletedKeys go from the collection the grid is bound to.

@@ -337,16 +337,25 @@ namespace Welririx.UI.Web
 			}
 			m_Contained.Remove(applet);
 			applet.AfterRequest(true);
+			Result result = Result.Success;
 			Tuple<VisualApplet, EventDelegate> caller;
 			if (m_Callers.TryGetValue(applet, out caller))
 			{
 				m_Callers.Remove(applet);
 				if (caller.Item2 != null)
 				{
-					return RunCallback(caller.Item1, caller.Item2, values);
+					result = RunCallback(caller.Item1, caller.Item2, values);
 				}
 			}
-			return Result.Success;
+			// The window under it, and the applets contained in it, show what is stored now.
+			if (Top != null && Top.Applet != null)
+			{
+				foreach (VisualApplet shown in TopApplets())
+				{
+					Refresh(shown);
+				}
+			}
+			return result;
 		}
 
 		private Result RunCallback(VisualApplet applet, EventDelegate callback, object[] values)
@@ -537,6 +546,7 @@ namespace Welririx.UI.Web
 					}
 					result += applet.RunInitialLoad(null);
 					result += StartContained(applet, window.Root);
+					result += OpenFirstTabs(window);
 					ResetPage(applet);
 					Refresh(applet);
 				}
@@ -544,6 +554,23 @@ namespace Welririx.UI.Web
 			finally
 			{
 				m_Requests--;
+			}
+			return result;
+		}
+
+		// A tab pane that opens with no tab shown shows its first tab: that tab's click runs.
+		private Result OpenFirstTabs(Window window)
+		{
+			Result result = Result.Success;
+			foreach (TabPane pane in ViewLoader.All(window.Root).OfType<TabPane>().Where(p => p.SelectedTab == null && p.Pages.All(t => t.Controls.Count == 0)).ToList())
+			{
+				TabPage first = pane.Pages.FirstOrDefault(t => t.Visible);
+				string method = first == null ? null : first.Method ?? first.OnClick;
+				if (method != null)
+				{
+					object[] args = FindMethod(window.Applet.GetType(), method, new object[] { first.ID }) != null ? new object[] { first.ID } : new object[0];
+					result += Invoke(window.Applet, method, args);
+				}
 			}
 			return result;
 		}
@@ -1385,14 +1412,18 @@ namespace Welririx.UI.Web
 			}
 			// The range takes in the whole of its last day.
 			DateTime end = to.Date.AddDays(1).AddSeconds(-1);
-			var summary = new CalendarItems(from.Date, end);
 			var detail = new CalendarItems(from.Date, end);
 			var page = new Page();
 			Window window = AddWindow(applet, page, page, "Calendar " + Format(from) + " to " + Format(to), "(calendar)");
-			Result result = populator.GetSummaryCalendarItems(summary, employees, showCompleted, showUnassigned);
-			result += populator.GetDetailCalendarItems(detail, employees, showCompleted, showUnassigned);
+			Result result = populator.GetDetailCalendarItems(detail, employees, showCompleted, showUnassigned);
 			window.Extras.Add(detail);
-			window.ServerLines = () => summary.Lines().Concat(detail.Lines());
+			// The day counts are asked for each time the window shows, so that they follow a handler's changes.
+			window.ServerLines = () =>
+			{
+				var summary = new CalendarItems(from.Date, end);
+				populator.GetSummaryCalendarItems(summary, employees, showCompleted, showUnassigned);
+				return summary.Lines().Concat(detail.Lines());
+			};
 			return result;
 		}
 
