@@ -30,6 +30,13 @@ namespace Welririx.CDR.Project.Tests
 		}
 
 		[Fact]
+		public void ApplicationNameNarrowsToThatApplicationsReviews()
+		{
+			m_Host.Type("ebApplName", "Mill Lane");
+			Assert.Equal(new[] { "5", "28" }, Search());
+		}
+
+		[Fact]
 		public void NoCheckboxListsEveryReview()
 		{
 			Assert.Equal(new[] { "2", "3", "4", "5", "6", "20", "28" }, Search());

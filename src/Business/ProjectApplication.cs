@@ -13,6 +13,7 @@ namespace Welririx.CDR.Project
 	{
 		int ProjectApplicationKey { get; set; }
 		string ApplicationNumber { get; set; }
+		string Description { get; set; }
 		IApplicationType ApplicationType { get; set; }
 		IProjectApplicationStatus ProjectApplicationStatus { get; set; }
 		IProcessState ProcessState { get; set; }
@@ -43,6 +44,8 @@ namespace Welririx.CDR.Project
 	{
 		public int ProjectApplicationKey { get { return Get<int>(); } set { Set(value); } }
 		public string ApplicationNumber { get { return Get<string>(); } set { Set(value); } }
+		public string Description { get { return Get<string>(); } set { Set(value); } }
+		public string Description { get { return Get<string>(); } set { Set(value); } }
 		public IApplicationType ApplicationType { get { return Get<IApplicationType>(); } set { Set(value); } }
 		public IProjectApplicationStatus ProjectApplicationStatus { get { return Get<IProjectApplicationStatus>(); } set { Set(value); } }
 		public IProcessState ProcessState { get { return Get<IProcessState>(); } set { Set(value); } }
@@ -131,6 +134,11 @@ namespace Welririx.CDR.Project
 			}
 			review.ProjectApplication = this;
 			result += review.Add();
+			// Marked assigned while it has an employee or a department, as AssignDepartment marks it.
+			if (result.IsSuccess)
+			{
+				result += review.AssignDepartment(review.Department);
+			}
 			ForgetChildren();
 			return result;
 		}

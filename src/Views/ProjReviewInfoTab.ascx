@@ -2,7 +2,7 @@
 <wx:GroupBox id="gbApplication" runat="server" Caption="Application">
   <wx:EditBox id="ebAPNo" runat="server" Caption="A/P #" Bind="Review.ProjectApplication.ApplicationNumber" Enabled="false" />
   <wx:EditBox id="ebApplicationType" runat="server" Caption="Application Type" Bind="Review.ProjectApplication.ApplicationType.ApplicationType" Enabled="false" />
-  <wx:EditBox id="ebProjectArea" runat="server" Caption="Description" />
+  <wx:EditBox id="ebProjectArea" runat="server" Caption="Description" Bind="Review.ProjectApplication.Description" Enabled="false" />
   <wx:EditBox id="ebWorkType" runat="server" Caption="Work Type" />
   <wx:EditBox id="ebWorkTypeDesc" runat="server" Caption="Work Type Description" />
   <wx:EditBox id="ebOccupancyType" runat="server" Caption="Occupancy Type" />
