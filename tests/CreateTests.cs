@@ -68,6 +68,18 @@ namespace Welririx.CDR.Project.Tests
 			Assert.Equal("INREV", application.ProjectApplicationStatus.Code);
 		}
 
+		[Fact]
+		public void ACreatedReviewWithAnAssigneeIsNotListedAsUnassigned()
+		{
+			Open("admin", "P-2026-0001");
+			Set("ebReviewType", "FIRE", "ebAssignedTo", "AKHAN");
+			Assert.True(m_Host.Call("SaveProjReview", new object[0]).IsSuccess);
+			m_Host.Open("Welririx.CDR.Project.SearchProjReviewsApplet");
+			m_Host.Type("cbUnassignedOnly", "true");
+			m_Host.Call("PerformSearch", new object[0]);
+			Assert.Equal(new[] { "4" }, Keys("gProjReviews"));
+		}
+
 		[Theory]
 		[InlineData("admin", "P-2026-0001", "STRUCT", "", "-2", "ebReviewActualTime", "NegativeActualTime")]
 		[InlineData("admin", "P-2026-0001", "XYZ", "", "", "ebReviewType", "InvalidReviewType")]

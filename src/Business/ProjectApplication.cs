@@ -45,7 +45,6 @@ namespace Welririx.CDR.Project
 		public int ProjectApplicationKey { get { return Get<int>(); } set { Set(value); } }
 		public string ApplicationNumber { get { return Get<string>(); } set { Set(value); } }
 		public string Description { get { return Get<string>(); } set { Set(value); } }
-		public string Description { get { return Get<string>(); } set { Set(value); } }
 		public IApplicationType ApplicationType { get { return Get<IApplicationType>(); } set { Set(value); } }
 		public IProjectApplicationStatus ProjectApplicationStatus { get { return Get<IProjectApplicationStatus>(); } set { Set(value); } }
 		public IProcessState ProcessState { get { return Get<IProcessState>(); } set { Set(value); } }
