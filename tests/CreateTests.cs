@@ -80,6 +80,18 @@ namespace Welririx.CDR.Project.Tests
 			Assert.Equal(new[] { "4" }, Keys("gProjReviews"));
 		}
 
+		[Fact]
+		public void TheTypeTypedAfterARefusedSaveIsTheOneSaved()
+		{
+			Open("admin", "P-2026-0001");
+			Set("ebReviewType", "STRUCT", "ebReviewResult", "HOLD");
+			m_Host.Call("SaveProjReview", new object[0]);
+			Assert.Null(Load<IReview>(m_New));
+			Set("ebReviewType", "FIRE", "ebReviewResult", "");
+			Assert.True(m_Host.Call("SaveProjReview", new object[0]).IsSuccess);
+			Assert.Equal("FIRE", Load<IReview>(m_New).ReviewType.Code);
+		}
+
 		[Theory]
 		[InlineData("admin", "P-2026-0001", "STRUCT", "", "-2", "ebReviewActualTime", "NegativeActualTime")]
 		[InlineData("admin", "P-2026-0001", "XYZ", "", "", "ebReviewType", "InvalidReviewType")]

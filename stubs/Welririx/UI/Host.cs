@@ -904,11 +904,18 @@ namespace Welririx.UI.Web
 			{
 				return;
 			}
-			prop.SetValue(target, BusinessComponent.ConvertTo(control.Value, prop.PropertyType), null);
+			object value = BusinessComponent.ConvertTo(control.Value, prop.PropertyType);
+			var picked = control.Bind.IndexOf('.') < last ? target as BusinessComponent : null;
+			// Another value typed into a referenced component that stands for a row (its code, its
+			// employee ID) replaces that row: the component starts empty again.
+			if (picked != null && BusinessComponent.HasKey(picked.Key) && !Equals(prop.GetValue(target, null), value))
+			{
+				picked.Clear();
+			}
+			prop.SetValue(target, value, null);
 			// A key typed into a referenced component (a code, an employee ID) picks that row, as the
 			// server's look-up fields do.
-			var picked = target as BusinessComponent;
-			if (picked != null && control.Bind.IndexOf('.') < last && prop.Name == picked.KeyName && BusinessComponent.HasKey(picked.Key))
+			if (picked != null && prop.Name == picked.KeyName && BusinessComponent.HasKey(picked.Key))
 			{
 				picked.LoadByKey();
 			}
