@@ -1,4 +1,3 @@
-using System;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
@@ -43,9 +42,12 @@ namespace Welririx.CDR.Project
 			return Update();
 		}
 
+		// Ties this copy assignment to the copy chosen (savedPlanCopy) through the generic assign. Only
+		// assigned, the copy stays where it is: the window's copy and location are for a check-out.
 		public Result ReassignReviewPlanCopy(IPlanCopy planCopy, IPlanCopy savedPlanCopy, IPlanCopyLocation location)
 		{
-			throw new NotImplementedException();
+			PlanCopy = savedPlanCopy;
+			return AssignReview();
 		}
 
 		#endregion
