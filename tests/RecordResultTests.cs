@@ -151,11 +151,8 @@ namespace Welririx.CDR.Project.Tests
 
 			m_Host.Select("gProjReviews", new[] { "2", "5" });
 			m_Host.Call("OnRecordResult", new object[0]);
-			var group = m_Host.Top.Applet as ProjReviewRecordResultGroupApplet;
-			if (group != null)
-				Assert.Equal(new[] { 2, 5 }, ((IReviewCollection)group.CompList.GetByID("Reviews")).Select(r => r.ReviewKey).ToArray());
-			else
-				Assert.Contains("Error: No view ProjReviewRecordResultGroup.aspx", m_Host.Top.Messages);
+			var group = Assert.IsType<ProjReviewRecordResultGroupApplet>(m_Host.Top.Applet);
+			Assert.Equal(new[] { 2, 5 }, ((IReviewCollection)group.CompList.GetByID("Reviews")).Select(r => r.ReviewKey).ToArray());
 			Assert.DoesNotContain(m_Host.Windows, w => w.Applet is ProjReviewRecordResultApplet);
 		}
 

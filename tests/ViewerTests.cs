@@ -169,18 +169,12 @@ namespace Welririx.CDR.Project.Tests
 			Assert.Equal(new[] { "20" }, Keys("gridApplicationDetails"));
 		}
 
-		// Record result (issue 7) is called: its window, or where its view is missing, its failure to open it.
-		private bool RecordResultCalled(string view)
-		{
-			return m_Host.Top.ViewFile == view || m_Host.Top.Messages.Contains("Error: No view " + view);
-		}
-
 		[Fact]
 		public void RecordResultsFromTheActionMenuAndTheHistoryTab()
 		{
 			Open("admin", 2);
 			Call("OnProjRecordResults");
-			Assert.True(RecordResultCalled("ProjReviewRecordResult.aspx"));
+			Assert.Equal("ProjReviewRecordResult.aspx", m_Host.Top.ViewFile);
 			m_Host.CloseTop();
 			Open("admin", 2);
 			Call("Rule_swHistory", "tabHistory");
@@ -188,7 +182,7 @@ namespace Welririx.CDR.Project.Tests
 			Assert.Equal(new[] { "No reviews are selected in the grid." }, m_Host.Top.Messages);
 			m_Host.Select("historyGrid", new[] { "3" });
 			Call("OnRecordResult");
-			Assert.True(RecordResultCalled("ProjReviewRecordResult.aspx"));
+			Assert.Equal("ProjReviewRecordResult.aspx", m_Host.Top.ViewFile);
 		}
 
 		[Fact]
@@ -198,7 +192,7 @@ namespace Welririx.CDR.Project.Tests
 			Call("Rule_swHistory", "tabHistory");
 			m_Host.Select("historyGrid", new[] { "2", "4" });
 			Call("OnRecordResult");
-			Assert.True(RecordResultCalled("ProjReviewRecordResultGroup.aspx"));
+			Assert.Equal("ProjReviewRecordResultGroup.aspx", m_Host.Top.ViewFile);
 		}
 
 		[Theory]
