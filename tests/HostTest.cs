@@ -9,13 +9,15 @@ using Welririx.UI.Web.Controls;
 namespace Welririx.CDR.Project.Tests
 {
 	// What the tests share: a host on the shipped data, driven as ReviewHost drives it, and what the
-	// top window shows.
+	// top window shows. Every test takes one today, so the expiry and due-date rules give the same
+	// result on any day (ReviewHost keeps the machine's date).
 	public abstract class HostTest
 	{
 		protected readonly AppletHost m_Host;
 
 		protected HostTest()
 		{
+			ServerApplication.FixedToday = new DateTime(2026, 12, 11);
 			typeof(SearchProjReviewsApplet).ToString();
 			m_Host = new AppletHost(null);
 		}

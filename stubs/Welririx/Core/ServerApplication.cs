@@ -13,7 +13,7 @@ namespace Welririx.Core
 	{
 		private static DateTime? s_Today;
 
-		// The date the server takes as today: the machine's, unless a test or the data file fixes it.
+		// The date the server takes as today: the machine's, unless the tests fix it.
 		public static DateTime? FixedToday
 		{
 			get { return s_Today; }
