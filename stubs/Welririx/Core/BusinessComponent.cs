@@ -232,11 +232,6 @@ namespace Welririx.Core.Business
 			}
 		}
 
-		internal object RawValue(string name)
-		{
-			return Raw(name);
-		}
-
 		public virtual Result LoadByKey()
 		{
 			Dictionary<string, object> row = HasKey(Key) ? Database.Row(ComponentName, KeyText) : null;
@@ -538,11 +533,6 @@ namespace Welririx.Core.Business
 			m_ById.Clear();
 			base.Clear();
 			return Result.Success;
-		}
-
-		public IEnumerable<string> IDs
-		{
-			get { return m_ById.Keys; }
 		}
 	}
 

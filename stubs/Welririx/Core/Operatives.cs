@@ -70,7 +70,6 @@ namespace Welririx.Core.Data
 
 		public IDOperativeByCommonID(string module, string commonID, ComparisonOperator op, object value)
 		{
-			Module = module;
 			CommonID = commonID;
 			Operator = op;
 			m_Value = value;
@@ -79,7 +78,6 @@ namespace Welririx.Core.Data
 
 		private readonly object m_Value;
 
-		public string Module { get; private set; }
 		public string CommonID { get; private set; }
 		public ComparisonOperator Operator { get; private set; }
 

@@ -15,7 +15,6 @@ namespace Welririx.Core
 			Code = code;
 			Severity = severity;
 			Description = description;
-			Exception = exception;
 		}
 
 		public Result(object sender, long code, ResultSeverity severity, string description, Exception exception = null)
@@ -26,7 +25,6 @@ namespace Welririx.Core
 		public long Code { get; private set; }
 		public ResultSeverity Severity { get; private set; }
 		public string Description { get; private set; }
-		public Exception Exception { get; private set; }
 
 		// "No data found" is a success that found nothing.
 		public bool IsSuccess { get { return Severity <= ResultSeverity.Warning; } }
@@ -70,20 +68,5 @@ namespace Welririx.Core
 			string text = CastToString(value).Trim();
 			return text.Length == 0 ? 0 : int.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
 		}
-	}
-
-	public static class ResultCodesApplet
-	{
-		public const long FAILEDOperation = 1001;
-		public const long UNABLEToReadResource = 1002;
-		public const long NULLComplist = 1003;
-	}
-
-	public static class AppletResultCodes
-	{
-		public const long FAILEDOperation = ResultCodesApplet.FAILEDOperation;
-		public const long UNABLEToReadResource = ResultCodesApplet.UNABLEToReadResource;
-		public const long NULLComponent = ResultCodesApplet.NULLComplist;
-		public const long NOTFOUNDControl = 1005;
 	}
 }
