@@ -10,8 +10,6 @@ namespace Welririx.Resources
 
 	public interface IEmployee : IEmployeeBase, IComponent
 	{
-		string Name { get; set; }
-		string Department { get; set; }
 	}
 
 	public class Employee : BusinessComponent, IEmployee
@@ -22,7 +20,5 @@ namespace Welririx.Resources
 		}
 
 		public string EmployeeID { get { return Get<string>(); } set { Set(value); } }
-		public string Name { get { return Get<string>(); } set { Set(value); } }
-		public string Department { get { return Get<string>(); } set { Set(value); } }
 	}
 }

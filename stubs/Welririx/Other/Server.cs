@@ -32,14 +32,7 @@ namespace Welririx.UI.Web
 	{
 		public BusObjPageItem(string page, string module, string component)
 		{
-			Page = page;
-			Module = module;
-			Component = component;
 		}
-
-		public string Page { get; private set; }
-		public string Module { get; private set; }
-		public string Component { get; private set; }
 	}
 }
 
@@ -72,20 +65,16 @@ namespace Welririx.Core.Calendar
 		{
 			Key = key;
 			Start = start;
-			End = end;
 			Type = type;
 			EmployeeId = employeeId;
 			Description = description;
-			Component = component;
 		}
 
 		public string Key { get; private set; }
 		public DateTime Start { get; private set; }
-		public DateTime End { get; private set; }
 		public string Type { get; private set; }
 		public string EmployeeId { get; private set; }
 		public string Description { get; private set; }
-		public IComponent Component { get; private set; }
 		public bool CanReschedule { get; set; }
 	}
 
