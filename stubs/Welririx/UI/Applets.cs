@@ -37,17 +37,15 @@ namespace Welririx.UI.Web
 		}
 	}
 
-	// Names the applet a call goes to: its instance ID and moniker.
+	// Names the applet a call goes to: its instance ID.
 	public class VisualContext
 	{
 		public VisualContext(string callerInstanceId, Page page, object session, string appletId, string moniker, object args, object values)
 		{
 			AppletID = appletId;
-			Moniker = moniker;
 		}
 
 		public string AppletID { get; private set; }
-		public string Moniker { get; private set; }
 	}
 
 	public abstract class VisualApplet
@@ -280,11 +278,6 @@ namespace Welririx.UI.Web
 			return ServerApplication.NewComponent(moniker, null, user);
 		}
 
-		public object NewComponent(string moniker, object parent, User user)
-		{
-			return ServerApplication.NewComponent(moniker, parent, user);
-		}
-
 		public object NewComponent(Type type)
 		{
 			return ServerApplication.NewComponent(type, CurrentUser);
@@ -300,11 +293,6 @@ namespace Welririx.UI.Web
 			return ServerApplication.NewComponent<T>(CurrentUser);
 		}
 
-		public T NewComponent<T>(User user)
-		{
-			return ServerApplication.NewComponent<T>(user);
-		}
-
 		#endregion
 
 		#region Windows
@@ -312,11 +300,6 @@ namespace Welririx.UI.Web
 		public Result OpenWindow(string url, int width, int height)
 		{
 			return Host.OpenView(this, url, null, false);
-		}
-
-		public Result OpenWindow(string url, int width, int height, string title)
-		{
-			return Host.OpenView(this, url, title, false);
 		}
 
 		public Result OpenModalWindow(string url, int width, int height, string title)
@@ -393,12 +376,6 @@ namespace Welririx.UI.Web
 		public Result OpenErrorBox(Exception e)
 		{
 			Host.ShowMessage(this, "Error: " + e.Message);
-			return Result.Success;
-		}
-
-		public Result OpenErrorBox(Result result)
-		{
-			Host.ShowMessage(this, "Error: " + result.Description);
 			return Result.Success;
 		}
 

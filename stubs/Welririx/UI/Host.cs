@@ -1573,16 +1573,6 @@ namespace Welririx.UI.Web
 		public DateTime BeginRange { get; private set; }
 		public DateTime EndRange { get; private set; }
 
-		public IList<Welririx.Core.Calendar.SummaryCalendarItem> Summary
-		{
-			get { return m_Summary; }
-		}
-
-		public IList<Welririx.Core.Calendar.DetailCalendarItem> Detail
-		{
-			get { return m_Detail; }
-		}
-
 		public void Add(Welririx.Core.Calendar.SummaryCalendarItem item)
 		{
 			m_Summary.Add(item);

@@ -18,7 +18,6 @@ namespace Welririx.Search
 	public abstract class SearchApplet : VisualApplet
 	{
 		private const string c_Filter = "__SearchFilter";
-		private const string c_Callback = "__SearchCallback";
 
 		// The control value that holds the decorated name of the results grid.
 		public string EditBoxGridName
