@@ -1,7 +1,6 @@
 // Stand-in for the Welririx web UI framework's controls. They derive from System.Web controls;
 // a bound control names its value's place with Bind ("Review.ReviewType.Code"), and the host
 // fills and reads them (see Host.cs).
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
@@ -28,16 +27,8 @@ namespace Welririx.UI.Web.Controls
 		public string DataType { get; set; }
 		public string Caption { get; set; }
 		public bool ReadOnly { get; set; }
-		public bool HideAlways { get; set; }
-		public string ValidationMessage { get; set; }
 		// The handler of the look-up button beside the box.
 		public string OnPopup { get; set; }
-
-		public string Text
-		{
-			get { return Value == null ? "" : Convert.ToString(Value); }
-			set { Value = value; }
-		}
 	}
 
 	public class CheckBox : WebControl, IValueControl
@@ -66,7 +57,6 @@ namespace Welririx.UI.Web.Controls
 
 	public class Label : System.Web.UI.WebControls.Label
 	{
-		public string Bind { get; set; }
 
 		public bool IsVisible
 		{
@@ -130,7 +120,7 @@ namespace Welririx.UI.Web.Controls
 		public int DeleteAccessId { get; set; }
 	}
 
-	public enum DataType { String, Integer, Decimal, Date, DateTime, Boolean }
+	public enum DataType { Integer }
 
 	public class AssetControl : WebControl
 	{
@@ -217,19 +207,9 @@ namespace Welririx.UI.Web.Controls
 			set { m_State = value; }
 		}
 
-		public object SelectedKey
-		{
-			get { return State.SelectedKey; }
-		}
-
 		public Result AddData(DataTable table)
 		{
 			return State.AddData(table);
-		}
-
-		public Result Refresh(bool reload)
-		{
-			return State.Refresh(reload);
 		}
 	}
 
@@ -246,11 +226,7 @@ namespace Welririx.UI.Web.Controls
 	public class TabPage : WebControl
 	{
 		public string Title { get; set; }
-		public string Text { get { return Title; } set { Title = value; } }
-		// The view (.ascx) the tab shows, and the handler its click fires.
-		public string ContentPage { get; set; }
 		public string OnClick { get; set; }
-		public string AccessPath { get; set; }
 		// The applet whose handler (Method) a click on the tab fires.
 		public string Moniker { get; set; }
 		public string Method { get; set; }
@@ -267,26 +243,19 @@ namespace Welririx.UI.Web.Controls
 	{
 		public string AppletMoniker { get; set; }
 		public string AppletId { get; set; }
-		public string Source { get; set; }
 		public object Key { get; set; }
 	}
 
 	public class MenuCommand
 	{
-		public MenuCommand()
-		{
-		}
-
 		public MenuCommand(string text, string handler)
 		{
 			Text = text;
 			Handler = handler;
 		}
 
-		public string ID { get; set; }
 		public string Text { get; set; }
 		public string Handler { get; set; }
-		public bool Enabled { get; set; }
 	}
 
 	public class MenuCommandCollection : List<MenuCommand>

@@ -1,35 +1,21 @@
 // Stand-in for the Welririx web UI framework: the page base classes of the views and the page
 // commands an applet sends to change what the window shows.
 using System;
-using System.Collections.Generic;
 using Welririx.Core;
 
 namespace Welririx.UI.Web.Controls
 {
 	public class Page : System.Web.UI.Page
 	{
-		private readonly List<PageCommand> m_Commands = new List<PageCommand>();
-
 		public string HeaderTitle { get; set; }
 		// The moniker of the applet the page belongs to.
 		public string Applet { get; set; }
-
-		public virtual string PageUrl
-		{
-			get { return GetType().Name; }
-		}
-
-		public IList<PageCommand> Commands
-		{
-			get { return m_Commands; }
-		}
 
 		// The host carries out each command on the window when it is added.
 		public Action<PageCommand> CommandSink { get; set; }
 
 		public Result AddCommand(PageCommand command)
 		{
-			m_Commands.Add(command);
 			if (CommandSink != null)
 			{
 				CommandSink(command);
@@ -76,12 +62,10 @@ namespace Welririx.UI.Web.Controls
 	{
 		public CmdShowTab(string tabPaneID, string tabPageID, bool show)
 		{
-			TabPaneID = tabPaneID;
 			TabPageID = tabPageID;
 			Show = show;
 		}
 
-		public string TabPaneID { get; private set; }
 		public string TabPageID { get; private set; }
 		public bool Show { get; private set; }
 	}
@@ -123,38 +107,24 @@ namespace Welririx.UI.Web.Controls
 	{
 		public CmdInvokeMethod(string controlID, string method)
 		{
-			ControlID = controlID;
-			Method = method;
 		}
-
-		public string ControlID { get; private set; }
-		public string Method { get; private set; }
 	}
 
 	public class CmdSelectMultipleGridRows : PageCommand
 	{
 		public CmdSelectMultipleGridRows(string gridID, object keys, bool append)
 		{
-			GridID = gridID;
-			Keys = keys;
-			Append = append;
 		}
-
-		public string GridID { get; private set; }
-		public object Keys { get; private set; }
-		public bool Append { get; private set; }
 	}
 
 	public class CmdSetActionButtonCommandsVisibility : PageCommand
 	{
 		public CmdSetActionButtonCommandsVisibility(string buttonID, bool visible, string commandID, bool show)
 		{
-			ButtonID = buttonID;
 			CommandID = commandID;
 			Show = visible && show;
 		}
 
-		public string ButtonID { get; private set; }
 		public string CommandID { get; private set; }
 		public bool Show { get; private set; }
 	}
@@ -168,11 +138,6 @@ namespace Welririx.UI.Web.Controls
 	{
 		public CmdSwapView(string containerID, string url)
 		{
-			ContainerID = containerID;
-			Url = url;
 		}
-
-		public string ContainerID { get; private set; }
-		public string Url { get; private set; }
 	}
 }
