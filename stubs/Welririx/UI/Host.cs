@@ -1027,9 +1027,10 @@ namespace Welririx.UI.Web
 			{
 				throw new ArgumentException(id + " takes no typed value");
 			}
-			if (Refusal(found, null) != null)
+			Result refused = Refused(found, null);
+			if (refused != null)
 			{
-				return Refused(Refusal(found, null));
+				return refused;
 			}
 			top.ValidationMessages.Remove(id);
 			// A typed value must read as the control's data type (or its bound property's type).
@@ -1167,9 +1168,10 @@ namespace Welririx.UI.Web
 		public Result Delete(string gridId, IEnumerable<string> keys)
 		{
 			Grid grid = TopGrid(gridId);
-			if (Refusal(grid, "delete") != null)
+			Result refused = Refused(grid, "delete");
+			if (refused != null)
 			{
-				return Refused(Refusal(grid, "delete"));
+				return refused;
 			}
 			foreach (string key in keys)
 			{
@@ -1185,9 +1187,10 @@ namespace Welririx.UI.Web
 		public Result AddRow(string gridId, IDictionary<string, string> cells)
 		{
 			Grid grid = TopGrid(gridId);
-			if (Refusal(grid, "add") != null)
+			Result refused = Refused(grid, "add");
+			if (refused != null)
 			{
-				return Refused(Refusal(grid, "add"));
+				return refused;
 			}
 			GridState.GridRow row = grid.State.NewRow(column => CellValue(column, cells, ""));
 			grid.State.Rows.Add(row);
@@ -1199,9 +1202,10 @@ namespace Welririx.UI.Web
 		public Result EditRow(string gridId, string key, IDictionary<string, string> cells)
 		{
 			Grid grid = TopGrid(gridId);
-			if (Refusal(grid, "change") != null)
+			Result refused = Refused(grid, "change");
+			if (refused != null)
 			{
-				return Refused(Refusal(grid, "change"));
+				return refused;
 			}
 			GridState.GridRow row = Row(grid, key);
 			foreach (GridState.GridCell cell in row.Cells)
@@ -1250,10 +1254,10 @@ namespace Welririx.UI.Web
 		public Result Call(string method, object[] args)
 		{
 			// The controls of the window that fire the handler: where there are some, one must be usable.
-			List<Control> firing = ViewLoader.All(ActiveWindow().Root).Where(c => Fires(c, method) != null).ToList();
-			if (firing.Count > 0 && firing.All(c => Refusal(c, Fires(c, method)) != null))
+			List<string> refusals = ViewLoader.All(ActiveWindow().Root).Where(c => Fires(c, method) != null).Select(c => Refusal(c, Fires(c, method))).ToList();
+			if (refusals.Count > 0 && refusals.All(r => r != null))
 			{
-				return Refused(method + ": " + string.Join(", ", firing.Select(c => Refusal(c, Fires(c, method)))));
+				return Refused(method + ": " + string.Join(", ", refusals));
 			}
 			// The window's applet, else an applet contained in it, one the user sees (its tab shown) first.
 			List<VisualApplet> able = TopApplets().Where(a => FindMethod(a.GetType(), method, args) != null).ToList();
@@ -1357,6 +1361,13 @@ namespace Welririx.UI.Web
 		private static Result Refused(string why)
 		{
 			return new Result(1, ResultSeverity.Error, "refused: " + why);
+		}
+
+		// The refusal of the control's action, or null where the window allows it.
+		private static Result Refused(Control control, string action)
+		{
+			string why = Refusal(control, action);
+			return why == null ? null : Refused(why);
 		}
 
 		// How the control fires the handler: "" for a click (button, menu item, link, tab), "look-up"
@@ -1627,7 +1638,8 @@ namespace Welririx.UI.Web
 			if (grid != null)
 			{
 				List<GridColumn> columns = grid.State.Columns.Where(c => c.Visible).ToList();
-				string refuses = GridRefuses(grid).Count > 0 ? " (refuses " + string.Join(", ", GridRefuses(grid)) + ")" : "";
+				List<string> refused = GridRefuses(grid);
+				string refuses = refused.Count > 0 ? " (refuses " + string.Join(", ", refused) + ")" : "";
 				text.AppendLine("  grid " + grid.ID + mark + refuses + ": " + string.Join(" | ", columns.Select(c => c.HeaderText ?? c.ID)));
 				foreach (GridState.GridRow row in grid.State.Rows)
 				{
