@@ -88,6 +88,8 @@ namespace Welririx.CDR.Project.Tests
 			m_Host.AddRow("gEventLog", new System.Collections.Generic.Dictionary<string, string> {
 				{ "LogType.Code", "SITE" }, { "StartDateTime", "2026-12-02" }, { "StartedBy.EmployeeID", "MBROWN" }, { "TotalTime", "1.5" },
 				{ "StopDateTime", "2026-12-02" }, { "StoppedBy.EmployeeID", "MBROWN" }, { "Comments", "Roof trusses" } });
+			Assert.Equal(1004, m_Host.AddRow("gEventLog", new System.Collections.Generic.Dictionary<string, string> {
+				{ "LogType.Code", "PHONE" }, { "StartDateTime", "2026-12-02" }, { "TotalTime", "" }, { "Comments", "No time" } }).Code);
 			m_Host.EditRow("gEventLog", "62", new System.Collections.Generic.Dictionary<string, string> { { "TotalTime", "1" } });
 			m_Host.Delete("gEventLog", new[] { "61" });
 			Assert.Equal(new[] { "62:1", "63:1.5" }, Rows("gEventLog", "TotalTime"));

@@ -182,10 +182,14 @@ namespace Welririx.CDR.Project.Tests
 		{
 			Open("admin", 20);
 			Call("Rule_swpReviewDetails", "tpgReviewDetailsPage");
-			m_Host.Delete("gridReviewDetails", new[] { "21" });
+			m_Host.Delete("gridReviewDetails", new[] { "20", "21" });
 			Assert.Equal("User does not have access to delete Legacy notes review details.", m_Host.Top.ValidationMessages["gridReviewDetails"]);
-			m_Host.Delete("gridReviewDetails", new[] { "20" });
 			Assert.Equal(new[] { "21" }, Keys("gridReviewDetails"));
+			m_Host.CloseTop();
+			Open("admin", 2);
+			Call("Rule_swpApplicationDetails", "tpgApplDetailsPage");
+			m_Host.Delete("gridApplicationDetails", new[] { "21", "22" });
+			Assert.Equal(new[] { "22" }, Keys("gridApplicationDetails"));
 			m_Host.CloseTop();
 			Open("viewer", 20);
 			Call("Rule_swpApplicationDetails", "tpgApplDetailsPage");

@@ -116,6 +116,7 @@ namespace Welririx.CDR.Project
 			catch(Exception e)
 			{
 				OpenErrorBox(e);
+				result = new Result(1004, ResultSeverity.Error, e.Message, e);
 			}
 			return result;
 		}

@@ -276,10 +276,10 @@ namespace Welririx.CDR.Project {
 			foreach (Object item in m_GridNamesList) {
 				strRetGridID = (string)item;
 				if (strRetGridID.EndsWith(sGridID)) {
-					break;
+					return strRetGridID;
 				}
 			}
-			return strRetGridID;
+			return null;
 		}
 		#endregion
 

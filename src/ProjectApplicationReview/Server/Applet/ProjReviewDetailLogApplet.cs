@@ -68,7 +68,10 @@ public class ProjReviewDetailLogApplet : ChildVisualApplet
 				}
 				//
 				// Open the detail log page.
-				OpenWindow(PagePath + "/ProjReviewDetailLog.aspx",673,536);
+				if (result.IsSuccess)
+				{
+					OpenWindow(PagePath + "/ProjReviewDetailLog.aspx",673,536);
+				}
 			}
 		}//try             
 		catch (Exception e)         

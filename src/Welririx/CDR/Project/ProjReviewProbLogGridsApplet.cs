@@ -199,7 +199,14 @@ namespace Welririx.CDR.Project
 
 				oLog.StartedBy.EmployeeID = GetGridCellData("StartedBy.EmployeeID", strGridName, nAction);
 
-				oLog.TotalTime = Double.Parse(GetGridCellData("TotalTime", strGridName, nAction));
+				try
+				{
+					oLog.TotalTime = Double.Parse(GetGridCellData("TotalTime", strGridName, nAction));
+				}
+				catch (Exception ex)
+				{
+					result = new Result(1004, ResultSeverity.Error, ex.Message, ex);
+				}
 
 
 				if (result.IsSuccess)

@@ -536,7 +536,7 @@ namespace Welririx.CDR.Project
 
 								if (CurrentUser.HaveAccRight(path + "/Delete", "CDR/Project/Status Codes/Application Detail/Delete/Status/" + deltd.ProjectApplication.ProjectApplicationStatus.Code))
 								{
-									res += base.DeleteGridRows(gs);
+									res += deltd.Delete();
 								}
 								else
 								{
@@ -579,7 +579,7 @@ namespace Welririx.CDR.Project
 
 								if (CurrentUser.HaveAccRight(path + "/Delete", "CDR/Project/Status Codes/Review/Review Detail/Delete/Status/" + deltd.Review.ProjectApplication.ProjectApplicationStatus.Code))
 								{
-									res += base.DeleteGridRows(gs);
+									res += deltd.Delete();
 								}
 								else
 								{
