@@ -168,6 +168,8 @@ namespace Welririx.CDR.Project.Tests
 			m_Host.Delete("gReviewResult", new[] { "APPR" });
 			Assert.Contains("APPR", Keys("gReviewResult"));
 			Assert.Contains("The result code cannot be deleted because it is currently in use.", m_Host.Top.Messages);
+			m_Host.Delete("gReviewResult", new[] { "HOLD", "APPR" });
+			Assert.Contains("APPR", Keys("gReviewResult"));
 			m_Host.Delete("gReviewResult", new[] { "HOLD" });
 			Assert.DoesNotContain("HOLD", Keys("gReviewResult"));
 			Assert.Null(Welririx.Core.Data.Database.Row("ReviewResult", "HOLD"));

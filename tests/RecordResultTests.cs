@@ -137,6 +137,20 @@ namespace Welririx.CDR.Project.Tests
 			Assert.Equal("APPR", Load<IReview>(4).ReviewResult.Code);
 		}
 
+		// Of the marked detail rows, those of a type the user may not delete stay.
+		[Fact]
+		public void DetailDeleteRemovesOnlyTheRowsTheUserMayDelete()
+		{
+			m_Host.Open(RecordResult, 3);
+			m_Host.Call("Rule_swpApplicationDetails", new object[] { "tpgApplDetailsPage" });
+			m_Host.Delete("gridApplicationDetails", new[] { "22", "21" });
+			Assert.Equal(new[] { "22" }, Keys("gridApplicationDetails"));
+			m_Host.Open(RecordResult, 20);
+			m_Host.Call("Rule_swpReviewDetails", new object[] { "tpgReviewDetailsPage" });
+			m_Host.Delete("gridReviewDetails", new[] { "21", "20" });
+			Assert.Equal(new[] { "21" }, Keys("gridReviewDetails"));
+		}
+
 		[Fact]
 		public void J22_TheResultCodeLookUpFillsTheResultField()
 		{

@@ -141,11 +141,12 @@ namespace Welririx.CDR.Project
 			// Each added problem is read back, with the code violation it names.
 			foreach (IReviewProblem problem in this)
 			{
-				result += problem.AddReviewProblem();
-				if (result.IsSuccess)
+				Result added = problem.AddReviewProblem();
+				if (added.IsSuccess)
 				{
-					result += problem.LoadByKey();
+					added += problem.LoadByKey();
 				}
+				result += added;
 			}
 			return result;
 		}

@@ -215,7 +215,7 @@ namespace Welririx.CDR.Project
                     }
                 }
 
-                res = OpenModalWindow(PageUrl, 800, 536, "Result Code Popup");
+                res += OpenModalWindow(PageUrl, 800, 536, "Result Code Popup");
             }
             return res;
         }
@@ -324,22 +324,29 @@ namespace Welririx.CDR.Project
                     "Could not find grid or grids deleted keys in control list");
             }
 
-            string reviewResult = (string)deletedState.DeletedKeys[0];
-            if ((reviewResult != null) && (reviewResult.Length > 0) && (reviewResult.CompareTo(" ") != 0))
+            foreach (string reviewResult in deletedState.DeletedKeys)
             {
-                IReviewCollection objReviews = (IReviewCollection)NewComponent(typeof(ReviewCollection));
-                if (objReviews != null)
+                if ((reviewResult != null) && (reviewResult.Length > 0) && (reviewResult.CompareTo(" ") != 0))
                 {
-                    DBOperativeCollection ReviewOpeColl = new DBOperativeCollection();
-                    DBOperativeCollection OpeColl = new DBOperativeCollection();
-                    if (ReviewOpeColl != null && OpeColl != null)
+                    IReviewCollection objReviews = (IReviewCollection)NewComponent(typeof(ReviewCollection));
+                    if (objReviews != null)
                     {
-                        ReviewOpeColl.Add(new IDOperative("CDR.Project", "PROJREVIEW"));
-                        OpeColl.Add(new IDOpFreeForm(" PROJREVIEW.RESULT = '" + reviewResult.Replace("'", "''") + "'"));
-                        res = objReviews.Load(ReviewOpeColl, OpeColl);
+                        DBOperativeCollection ReviewOpeColl = new DBOperativeCollection();
+                        DBOperativeCollection OpeColl = new DBOperativeCollection();
+                        if (ReviewOpeColl != null && OpeColl != null)
+                        {
+                            ReviewOpeColl.Add(new IDOperative("CDR.Project", "PROJREVIEW"));
+                            OpeColl.Add(new IDOpFreeForm(" PROJREVIEW.RESULT = '" + reviewResult.Replace("'", "''") + "'"));
+                            res = objReviews.Load(ReviewOpeColl, OpeColl);
+                        }
                     }
-                }
 
+                }
+                // A code in use keeps every marked code.
+                if (!res.IsNoDataFound)
+                {
+                    break;
+                }
             }
             return res;
         }

@@ -175,7 +175,7 @@ namespace Welririx.CDR.Project
                         }
                     }
 
-                    if(result.IsSuccess)
+                    if(result.IsSuccess && !result.IsNoDataFound)
                     {
                         if (result.IsSuccess)
                         {

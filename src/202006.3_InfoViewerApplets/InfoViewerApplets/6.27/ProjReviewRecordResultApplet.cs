@@ -297,18 +297,18 @@ namespace Welririx.CDR.Project
                         switch (tp.Method)
                         {
                             case "Rule_swpResults":
-                                result = tp.LoadContent(PagePath + "/ProjRevRecResultsTabResults.ascx");
+                                result += tp.LoadContent(PagePath + "/ProjRevRecResultsTabResults.ascx");
                                 break;
                             case "Rule_swpProblems":
-                                result = tp.LoadContent(PagePath + "/ProjRevRecResultsTabProblems.ascx");
+                                result += tp.LoadContent(PagePath + "/ProjRevRecResultsTabProblems.ascx");
                                 break;
                             case "Rule_swpConditions":
-                                result = tp.LoadContent(PagePath + "/ProjRevRecResultsTabConditions.ascx");
+                                result += tp.LoadContent(PagePath + "/ProjRevRecResultsTabConditions.ascx");
                                 break;
                         }
                     }
                 }
-                result = base.InitialLoad();
+                result += base.InitialLoad();
                 result += this.SetAccessFromReviewType(false);
             }
             return result;
@@ -1154,7 +1154,7 @@ namespace Welririx.CDR.Project
                                 accessPath = accessPath.Remove(index, accessPath.Length - index);
                                 if (CurrentUser.HaveAccRight(accessPath + "/Delete", "CDR/Project/Status Codes/Application Detail/Delete/Status/" + detail.ProjectApplication.ProjectApplicationStatus.Code))
                                 {
-                                    result += base.DeleteGridRows(gs);
+                                    result += detail.Delete();
                                 }
                                 else
                                 {
@@ -1194,7 +1194,7 @@ namespace Welririx.CDR.Project
                                 accessPath = accessPath.Remove(index, accessPath.Length - index);
                                 if (CurrentUser.HaveAccRight(accessPath + "/Delete", "CDR/Project/Status Codes/Review/Review Detail/Delete/Status/" + detail.Review.ProjectApplication.ProjectApplicationStatus.Code))
                                 {
-                                    result += base.DeleteGridRows(gs);
+                                    result += detail.Delete();
                                 }
                                 else
                                 {

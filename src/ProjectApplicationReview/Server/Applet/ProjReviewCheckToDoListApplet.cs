@@ -108,16 +108,16 @@ public class ProjReviewCheckToDoListApplet : VisualApplet, IToDoList
 		DataTablePager resultTable				= null;
 
 		//Get the data table for the employee
-		ReturnDataTable( user.Employee.EmployeeID, out resultTable );	 
+		Result result = ReturnDataTable( user.Employee.EmployeeID, out resultTable );	 
 
 		// update assigned grid
-		if (gstate != null)
+		if (gstate != null && result.IsSuccess)
 		{
 			gstate.AddData(resultTable,false);
 		}
 
 
-		return Result.Success;
+		return result;
 	}//UpdateToDoListGrid 
 	///////////////////////////////////////////////////////////////////////////// 
 	public Result SetToDoListGridId(string gridId)
@@ -463,6 +463,7 @@ public class ProjReviewCheckToDoListApplet : VisualApplet, IToDoList
 		catch (Exception e)
 		{
 			OpenErrorBox(e); 
+			result = new Result(32004L, ResultSeverity.Failure, e.Message, e);
 		}
 
 		return result;

@@ -110,12 +110,12 @@ namespace Welririx.CDR.Project
 			try
 			{
 				SaveStateValue("CurrentMode", "Update");				
-				SaveStateValue(DUMMYKEY, oProblemCopy.ReviewProblemKey);
 			
 				CompList.Add(oReview, m_APPL);
 				
 				if (oProblemCopy != null)
 				{
+					SaveStateValue(DUMMYKEY, oProblemCopy.ReviewProblemKey);
 					CompList.Add(oProblemCopy, m_Problem);
 				}
 				// Popup the applet.

@@ -591,7 +591,7 @@ namespace Welririx.CDR.Project
 								OpenMessageBox("Unable to Generate Schema.");
 							}
 							tempResult = tempDS.Init(dbSchema, CurrentUser.GetProvider());
-							if(res.IsSuccess)
+							if(tempResult.IsSuccess)
 							{
 								DataSetPager retPager=null;
 								tempResult = tempDS.Select_AsSingleTable(dataAttribs, cvgCol, null, ref retPager);

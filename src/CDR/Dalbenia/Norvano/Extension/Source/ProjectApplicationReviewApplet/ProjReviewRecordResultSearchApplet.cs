@@ -151,12 +151,12 @@ namespace Welririx.CDR.Project
         if (keys.Length == 1)
         {
           // singular - launch record result applet
-          this.CallChildApplet("Welririx.CDR.Project.ProjReviewRecordResultApplet", new EventDelegate(OnUpdateGrid), keys[0]);
+          result = this.CallChildApplet("Welririx.CDR.Project.ProjReviewRecordResultApplet", new EventDelegate(OnUpdateGrid), keys[0]);
         }
         else
         {
           // plural - launch record multiple results applet
-          this.CallChildApplet("Welririx.CDR.Project.ProjReviewRecordResultGroupApplet", new EventDelegate(OnUpdateGrid), keys);
+          result = this.CallChildApplet("Welririx.CDR.Project.ProjReviewRecordResultGroupApplet", new EventDelegate(OnUpdateGrid), keys);
         }
       }
       else

@@ -643,11 +643,11 @@ namespace Welririx.CDR.Project
 
                 if (sClientID.EndsWith(sGridID))
                 {
-                    break;
+                    return sClientID;
                 }
             }
 
-            return sClientID;
+            return null;
         }
 
         #endregion
