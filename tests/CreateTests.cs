@@ -123,6 +123,7 @@ namespace Welririx.CDR.Project.Tests
 
 			m_Host.Select("gReviewTypes", new[] { "3" });
 			Assert.Equal("STRM", ((EditBox)TopControl("ebReviewType")).Value);
+			Assert.Equal("Storm water review", ((EditBox)TopControl("ebReviewDescription")).Value);
 			Assert.True(m_Host.Call("SaveProjReview", new object[0]).IsSuccess);
 			Assert.Equal(3, Load<IReview>(m_New).ReviewType.ReviewTypeKey);
 		}
@@ -145,6 +146,12 @@ namespace Welririx.CDR.Project.Tests
 			Set("ebReviewType", "ST%");
 			m_Host.Call("SaveProjReview", new object[0]);
 			Assert.Empty(((Grid)TopControl("gReviewTypes")).State.Rows);
+
+			// Opened without a review: unrestricted it lists every type, restricted it still keeps to the rights.
+			Assert.True(m_Host.Open("Welririx.CDR.Project.ProjReviewTypePopupApplet").IsSuccess);
+			Assert.Equal(new[] { "2", "3", "4", "6" }, Keys("gReviewTypes"));
+			m_Host.Open("Welririx.CDR.Project.ProjReviewTypePopupApplet", true, 2, true);
+			Assert.Empty(Keys("gReviewTypes"));
 		}
 
 		[Fact]

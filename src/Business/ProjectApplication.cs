@@ -172,7 +172,7 @@ namespace Welririx.CDR.Project
 			Result found = states.Load(null, ops, sorts);
 			if (!found.IsSuccess || found.IsNoDataFound)
 			{
-				return Result.Success;
+				return found.IsSuccess ? Result.Success : found;
 			}
 			ProcessState = states[0];
 			ProjectApplicationStatus = states[0].ProjectApplicationStatus;

@@ -517,7 +517,7 @@ namespace Welririx.CDR.Project
                 result = oProjReview.ProjectApplication.LoadByID();
             }
             this.VContext.Session[SessionPopupSource] = this.VContext.SourceID;
-            result = CallChildApplet("Welririx.CDR.Project.ProjReviewTypePopupApplet", new EventDelegate(ReviewTypePopupClosed), true, oProjReview, true, ebReviewType, ebReviewDescription);
+            result += CallChildApplet("Welririx.CDR.Project.ProjReviewTypePopupApplet", new EventDelegate(ReviewTypePopupClosed), true, oProjReview, true, ebReviewType, ebReviewDescription);
 
             return result;
         }
@@ -551,7 +551,7 @@ namespace Welririx.CDR.Project
                                 }
                                 else if (cell.Column.Bind.CompareTo("ReviewType.Description") == 0)
                                 {
-                                    SetControlValue(resultBoxId, cell.Value.ToString());
+                                    SetControlValueContaining("ebReviewDescription", cell.Value.ToString());
                                 }
                                 else if (cell.Column.Bind.CompareTo("ReviewType.ReviewTypeKey") == 0)
                                 {

@@ -98,7 +98,7 @@ namespace Welririx.CDR.Project
         protected override Result InitialLoad()
         {
             //Get Applicaton Type Key and force Type on Grid
-            int nApplTypeKey = (int)this.VContext.Session[SessionApplTypeKey];
+            int nApplTypeKey = Converter.CastToInt(this.VContext.Session[SessionApplTypeKey]);
             if (nApplTypeKey == 1)
             {
                 GridColumn gcApplicationType = (GridColumn)this.FindControl("gcApplicationType");
@@ -300,43 +300,42 @@ namespace Welririx.CDR.Project
             IApplicationType applicationType = (IApplicationType)this.NewComponent("Welririx.CDR.Project.ApplicationType");
             if ((applicationType != null) && (this.VContext.Session[SessionApplTypeKey] != null))
             {
+                // The status is the review's application's, else the one the caller gave.
                 IReview review = (IReview)this.CompList.GetByID(m_Review);
-                if (review != null)
+                string strStatusCode = review != null ? review.ProjectApplication.ProjectApplicationStatus.Code : (string)this.VContext.Session[SessionApplStatusCode];
+                int nApplTypeKey = (int)this.VContext.Session[SessionApplTypeKey];
+                applicationType.ApplicationTypeKey = nApplTypeKey;
+                applicationType.LoadByKey();
+                string strApplTypeCode = applicationType.ApplicationType;
+
+                string[] revAccessKeys;
+                string[] revStatusCode;
+                foreach (DataRow componentData in table.Rows)
                 {
-                    int nApplTypeKey = (int)this.VContext.Session[SessionApplTypeKey];
-                    applicationType.ApplicationTypeKey = nApplTypeKey;
-                    applicationType.LoadByKey();
-                    string strApplTypeCode = applicationType.ApplicationType;
+                    revAccessKeys = new string[]{"CDR"
+                        , "Project"
+                        , "Application Types"
+                        , strApplTypeCode 
+                        , ProjReviewTypePopupApplet.m_Review
+                        , (string)componentData["REVIEWTYPE"]
+                        , "Create Review"
+                        , "Create Review"};
+                    revStatusCode = new string[]{"CDR"
+                        , "Project"
+                        , "Status Codes"
+                        , ProjReviewTypePopupApplet.m_Review
+                        , "Create Review"
+                        , "Status"
+                        , strStatusCode};
 
-                    string[] revAccessKeys;
-                    string[] revStatusCode;
-                    foreach (DataRow componentData in table.Rows)
-                    {
-                        revAccessKeys = new string[]{"CDR"
-                            , "Project"
-                            , "Application Types"
-                            , strApplTypeCode 
-                            , ProjReviewTypePopupApplet.m_Review
-                            , (string)componentData["REVIEWTYPE"]
-                            , "Create Review"
-                            , "Create Review"};
-                        revStatusCode = new string[]{"CDR"
-                            , "Project"
-                            , "Status Codes"
-                            , ProjReviewTypePopupApplet.m_Review
-                            , "Create Review"
-                            , "Status"
-                            , review.ProjectApplication.ProjectApplicationStatus.Code};
+                    if (!this.CurrentUser.HasAccess(revAccessKeys) ||
+                        !this.CurrentUser.HasAccess(revStatusCode))
+                        rowsToRemove.Add(componentData);
+                }
 
-                        if (!this.CurrentUser.HasAccess(revAccessKeys) ||
-                            !this.CurrentUser.HasAccess(revStatusCode))
-                            rowsToRemove.Add(componentData);
-                    }
-
-                    foreach (DataRow componentData in rowsToRemove)
-                    {
-                        table.Rows.Remove(componentData);
-                    }
+                foreach (DataRow componentData in rowsToRemove)
+                {
+                    table.Rows.Remove(componentData);
                 }
             }
             return result;
