@@ -75,6 +75,11 @@ namespace Welririx.CDR.Project.Tests
 			copy = Load<PlanCopy>(7);
 			Assert.Equal(new object[] { CopyStatus.CheckedIn, new DateTime(2026, 12, 9), "VAULT" },
 				new object[] { copy.CopyStatus, copy.CopyStatusDateTime, copy.CurrentLocation.Code });
+
+			// No copy of the application is on a review yet: the popup still offers active copies only.
+			m_Host.Open("Welririx.CDR.Project.ProjPlanCopyAssignApplet", Load<Review>(5));
+			m_Host.Call("OnPlanCopyNoPopupRule", new object[0]);
+			Assert.Equal(new[] { "2" }, Keys("PlanCopyGrid"));
 		}
 
 		[Fact]

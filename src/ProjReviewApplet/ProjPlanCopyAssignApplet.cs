@@ -199,7 +199,10 @@ namespace Welririx.CDR.Project
 
 							//Assign the Review.						
 							result = oCopyReview.AssignReview();
-							this.CloseModalView(new object[] {oProjCopy.PlanCopyKey});
+							if (result.IsSuccess)
+							{
+								this.CloseModalView(new object[] {oProjCopy.PlanCopyKey});
+							}
 							break;
 						}
 					}

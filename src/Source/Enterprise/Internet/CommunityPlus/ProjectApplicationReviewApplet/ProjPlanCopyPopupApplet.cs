@@ -129,7 +129,7 @@ namespace Welririx.CDR.Project
 
 			rResult += base.InitialLoad();
 
-			rResult = LoadPlanCopies();
+			rResult += LoadPlanCopies();
 
 			return rResult;
 		}
@@ -273,12 +273,15 @@ namespace Welririx.CDR.Project
                 }
 			}
 
-            //if no plan copy reviews found, then add all the plan copies
+            //if no plan copy reviews found, then add all the active plan copies
 			if( bPlanCopyFound == false )
 			{
 				foreach( IPlanCopy planCopy in planCopies )
 				{
-					result += planCopyCollection.Add(planCopy);
+					if( planCopy.CopyStatus == CopyStatus.Active )
+					{
+						result += planCopyCollection.Add(planCopy);
+					}
 				}
 			}
 

@@ -316,7 +316,7 @@ namespace Welririx.CDR.Project
                         //CASE 1: this is plan copy reassignment and checking out, so the user is neither getting 
                         //a new plan copy or the plan copy is not of status 'Active'
 						if( bAssignAndCheckOut && savedPlanCopy.CopyStatus == CopyStatus.Active && 
-							( savedPlanCopy.Reviewer.EmployeeID.Length > 0 || savedPlanCopy.Reviewer.EmployeeID == " " ) &&
+							( savedPlanCopy.Reviewer.EmployeeID.Length > 0 && savedPlanCopy.Reviewer.EmployeeID != " " ) &&
 							( review.AssignedTo.EmployeeID.Length > 0 && review.AssignedTo.EmployeeID != " " ) )
 						{
 							savedPlanCopy.Reviewer = review.AssignedTo;
