@@ -35,7 +35,7 @@ namespace Welririx.CDR.Project
         {
             get 
             { 
-                return ((Context)VContext).InstanceId + "_SOURCE";
+                return VContext.InstanceId + "_SOURCE";
             }
         }
 		#endregion
