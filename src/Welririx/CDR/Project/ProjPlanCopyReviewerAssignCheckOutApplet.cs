@@ -178,7 +178,7 @@ namespace Welririx.CDR.Project
 					{
 						assignedPlanCopyKey = ( ( IPlanCopyReview )( planCopyReviews[0] ) ).PlanCopy.PlanCopyKey;
 					}
-					foreach( IPlanCopy planCopyItem in ( ( IProjectApplication ) ( ( IReview ) review ).ProjectApplication ).PlanCopies )
+					foreach( IPlanCopy planCopyItem in ( ( IReview ) review ).ProjectApplication.PlanCopies )
 					{
 						if( planCopyItem.PlanCopyKey != assignedPlanCopyKey )
 						{
@@ -268,7 +268,7 @@ namespace Welririx.CDR.Project
                 //open a modal window
                 result = CallChildApplet("Welririx.CDR.Project.ProjPlanCopyPopupApplet",
                     new EventDelegate(OnAssignPopupClosed),
-                    ( ( IProjectApplication ) review.ProjectApplication ).PlanCopies, review);
+                    review.ProjectApplication.PlanCopies, review);
             }
             return result;
 		}
@@ -327,7 +327,7 @@ namespace Welririx.CDR.Project
 						{
 							bool bPlanCopyFound = false;
                             //iterate over the the review's plan copies looking for the selected one from the grid
-							foreach( IPlanCopy planCopyFound in ( ( IProjectApplication ) review.ProjectApplication ).PlanCopies )
+							foreach( IPlanCopy planCopyFound in review.ProjectApplication.PlanCopies )
 							{
 								if( planCopyFound.PlanCopyKey == planCopyKey )
 								{
@@ -337,7 +337,7 @@ namespace Welririx.CDR.Project
 										"Welririx.CDR.Project.PlanCopyReviewCollection" );
 									if( planCopyReviews != null )
 									{
-										planCopyReviews.Review = ( ( IReview ) review ).ReviewKey;
+										planCopyReviews.Review = review.ReviewKey;
 										rResult = planCopyReviews.Load();
 										if( rResult.IsSuccess && !rResult.IsNoDataFound )
 										{
@@ -379,7 +379,7 @@ namespace Welririx.CDR.Project
 							"Welririx.CDR.Project.PlanCopyReviewCollection" );
 						if( planCopyReviewCollection != null )
 						{
-							planCopyReviewCollection.Review = ( ( IReview ) review ).ReviewKey;
+							planCopyReviewCollection.Review = review.ReviewKey;
                             //CASE 3: we are checking out, so now assinging should be false
 							if( bAssignAndCheckOut )
 							{
@@ -404,7 +404,7 @@ namespace Welririx.CDR.Project
 											"Welririx.CDR.Project.PlanCopyReviewCollection" );
 										if( planCopyReviewCollection != null )
 										{
-											planCopyReviewCollection.Review = ( ( IReview ) review).ReviewKey;
+											planCopyReviewCollection.Review = review.ReviewKey;
 											rResult = planCopyReviewCollection.Load();
 											if( rResult.IsSuccess && !rResult.IsNoDataFound )
 											{
