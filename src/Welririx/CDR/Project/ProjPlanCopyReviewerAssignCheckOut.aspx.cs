@@ -9,7 +9,7 @@ using System.Web.UI.HtmlControls;
 namespace Welririx.CDR.Project
 {
 	/// <summary>
-	/// Summary description for ProjPlanCopyReviewAssignCheckOut.
+	/// Summary description for ProjPlanCopyReviewerAssignCheckOut.
 	/// </summary>
 	public class ProjPlanCopyReviewerAssignCheckOut : Welririx.UI.Web.Controls.Page
 	{
