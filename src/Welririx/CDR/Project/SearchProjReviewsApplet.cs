@@ -92,14 +92,14 @@ namespace Welririx.CDR.Project
                     string currentPage = (string)GetStateValue("CurrentPage");
                     if (currentPage.CompareTo("ProjReviewDeleteConfirm.aspx") == 0)
                     {
-                        int nSDYR = (int)GetStateValue("DeletedKey");
+                        int nDeletedKey = (int)GetStateValue("DeletedKey");
                         var lblProjDelConfirm = (Label)FindControl("lblProjDeleteConfirm");
-                        if (lblProjDelConfirm != null && nSDYR > 1)
+                        if (lblProjDelConfirm != null && nDeletedKey > 1)
                         {
                             var reviewBeingDeleted = (IReview)ServerApplication.NewComponent("Welririx.CDR.Project.Review", null, CurrentUser);
                             if (reviewBeingDeleted != null)
                             {
-                                reviewBeingDeleted.ReviewKey = nSDYR;
+                                reviewBeingDeleted.ReviewKey = nDeletedKey;
                                 res = reviewBeingDeleted.LoadByKey();
                                 if (res.IsSuccess)
                                 {
@@ -248,8 +248,7 @@ namespace Welririx.CDR.Project
             keyVals = GetSelectedReviews();
             if (keyVals != null && keyVals.Count > 0)
             {
-                var param = keyVals;
-                res = CallChildApplet("Welririx.CDR.Project.ProjReviewAssignToApplet", null, param);
+                res = CallChildApplet("Welririx.CDR.Project.ProjReviewAssignToApplet", null, keyVals);
             }
             else
             {
@@ -292,10 +291,10 @@ namespace Welririx.CDR.Project
 
             try
             {
-                var nSDYR = (int)GetStateValue("DeletedKey");
-                if (nSDYR > 1)
+                var nDeletedKey = (int)GetStateValue("DeletedKey");
+                if (nDeletedKey > 1)
                 {
-                    res = DoProjDelete(nSDYR);
+                    res = DoProjDelete(nDeletedKey);
                 }
             }
             catch (Exception e)
@@ -420,13 +419,13 @@ namespace Welririx.CDR.Project
 
             if (gridProjName != null)
             {
-                var gridSort = GetControlValue(gridProjName) as GridState;
+                var gridState = GetControlValue(gridProjName) as GridState;
 
-                if (gridSort != null)
+                if (gridState != null)
                 {
-                    if (gridSort.SelectedRows.Count == 1)
+                    if (gridState.SelectedRows.Count == 1)
                     {
-                        foreach (GridState.GridRow gridStateRowVals in gridSort.SelectedRows)
+                        foreach (GridState.GridRow gridStateRowVals in gridState.SelectedRows)
                         {
                             foreach (GridState.GridCell cell in gridStateRowVals.Cells)
                             {
