@@ -100,7 +100,7 @@ namespace Welririx.CDR.Project
 		public override Result GetMainBusObjPageCollection(out Welririx.UI.Web.BusObjPageCollection BusObjColl)
 		{
 			BusObjColl = new Welririx.UI.Web.BusObjPageCollection();
-			((ArrayList) BusObjColl).Add(new Welririx.UI.Web.BusObjPageItem("ProjReviewAssignTo.aspx", "Welririx.CDR.Project.ProjectApplication", m_ProjReview));
+			BusObjColl.Add(new Welririx.UI.Web.BusObjPageItem("ProjReviewAssignTo.aspx", "Welririx.CDR.Project.ProjectApplication", m_ProjReview));
 
 			return Result.Success;
 		}
@@ -156,7 +156,7 @@ namespace Welririx.CDR.Project
 			Result result = Result.Success;
 			IReview projReview = (IReview) CompList.GetByID(m_ProjReview);
 			IReview projReviewNewInstance = (IReview)NewComponent("Welririx.CDR.Project.Review");
-			bool statement = false;
+			bool assigned = false;
 			if (ValidatePageControls() && projReview != null && projReviewNewInstance != null)
 			{
 				foreach (object reviewKey in m_ReviewArrayList)
@@ -172,7 +172,7 @@ namespace Welririx.CDR.Project
 							if ((bool) GetControlValue("cbAssignToEmp"))
 							{
 								result = projReviewNewInstance.AssignReview(projReview.AssignedTo);
-								statement = true;
+								assigned = true;
 							}
 	                      
 							if (result.IsSuccess)
@@ -180,7 +180,7 @@ namespace Welririx.CDR.Project
 								if ((bool) GetControlValue("cbAssignToDepartment"))
 								{
 									result = projReviewNewInstance.AssignDepartment(projReview.Department);
-									statement = true;
+									assigned = true;
 								}								
 							}
 
@@ -190,7 +190,7 @@ namespace Welririx.CDR.Project
 				if (result.IsSuccess)
 				{
 
-					if(statement)
+					if(assigned)
 					{
 					base.OpenMessageBox("Reviews assigned successfully");
 					base.CloseView();
