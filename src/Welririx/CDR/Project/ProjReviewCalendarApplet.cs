@@ -44,34 +44,34 @@ namespace Welririx.CDR.Project
                 IReviewCollection reviews = (IReviewCollection)this.NewComponent("Welririx.CDR.Project.ReviewCollection");
                 reviews.Clear();
 
-                DBOperativeCollection dbOps21 = new DBOperativeCollection();
-                dbOps21.Add(new IDOperativeByCommonID("CDR.Project", "Review.AssignedTo.EmployeeID", Welririx.Core.Data.ComparisonOperator.InCollection, employeeIds));
-                dbOps21.Add(new IDOperativeByCommonID("CDR.Project", "Review.DueDate", Welririx.Core.Data.ComparisonOperator.GreaterThanEqual, new DateTime(oItems.BeginRange.Year, oItems.BeginRange.Month, oItems.BeginRange.Day, 0, 0, 0)));
-                dbOps21.Add(new IDOperativeByCommonID("CDR.Project", "Review.DueDate", Welririx.Core.Data.ComparisonOperator.LessThanEqual, new DateTime(oItems.EndRange.Year, oItems.EndRange.Month, oItems.EndRange.Day, 23, 59, 59)));
+                DBOperativeCollection dbOps = new DBOperativeCollection();
+                dbOps.Add(new IDOperativeByCommonID("CDR.Project", "Review.AssignedTo.EmployeeID", Welririx.Core.Data.ComparisonOperator.InCollection, employeeIds));
+                dbOps.Add(new IDOperativeByCommonID("CDR.Project", "Review.DueDate", Welririx.Core.Data.ComparisonOperator.GreaterThanEqual, new DateTime(oItems.BeginRange.Year, oItems.BeginRange.Month, oItems.BeginRange.Day, 0, 0, 0)));
+                dbOps.Add(new IDOperativeByCommonID("CDR.Project", "Review.DueDate", Welririx.Core.Data.ComparisonOperator.LessThanEqual, new DateTime(oItems.EndRange.Year, oItems.EndRange.Month, oItems.EndRange.Day, 23, 59, 59)));
                 if (!showCompleted)
                 {
-                    dbOps21.Add(new IDOperativeByCommonID("CDR.Project", "Review.ReviewResult.Code", Welririx.Core.Data.ComparisonOperator.Equal, " "));
+                    dbOps.Add(new IDOperativeByCommonID("CDR.Project", "Review.ReviewResult.Code", Welririx.Core.Data.ComparisonOperator.Equal, " "));
                 }
-                vResult += reviews.Load(dbOps21);
-                int counter21;
+                vResult += reviews.Load(dbOps);
+                int counter;
                 if(vResult.IsSuccess && reviews.Count > 0)
                 {
-                    for (DateTime date21 = oItems.BeginRange; date21 < oItems.EndRange; date21 = date21.AddDays(1))
+                    for (DateTime date = oItems.BeginRange; date < oItems.EndRange; date = date.AddDays(1))
                     {
-                        counter21 = 0;
-                        foreach (IReview review22 in reviews)
+                        counter = 0;
+                        foreach (IReview review in reviews)
                         {
-                            if (review22.DueDate.Date == date21.Date)
+                            if (review.DueDate.Date == date.Date)
                             {
-                                counter21++;
+                                counter++;
                             }
                         }
 
-                        if (counter21 > 0)
+                        if (counter > 0)
                         {
                             caption = "ProjectReviewMonthAssignedDisplay";
-                            vResult += LoadLocalString(ref caption, caption, new string[] { counter21.ToString() });
-                            oItems.Add(new SummaryCalendarItem(date21, caption));
+                            vResult += LoadLocalString(ref caption, caption, new string[] { counter.ToString() });
+                            oItems.Add(new SummaryCalendarItem(date, caption));
                         }
                     }
                 }
@@ -103,15 +103,15 @@ namespace Welririx.CDR.Project
                 {
                     reviews.Clear();
 
-                    DBOperativeCollection dbOps31 = new DBOperativeCollection();
-                    dbOps31.Add(new IDOperativeByCommonID("CDR.Project", "Review.DueDate", Welririx.Core.Data.ComparisonOperator.GreaterThanEqual, new DateTime(oItems.BeginRange.Year, oItems.BeginRange.Month, oItems.BeginRange.Day, 0, 0, 0)));
-                    dbOps31.Add(new IDOperativeByCommonID("CDR.Project", "Review.DueDate", Welririx.Core.Data.ComparisonOperator.LessThanEqual, new DateTime(oItems.EndRange.Year, oItems.EndRange.Month, oItems.EndRange.Day, 23, 59, 59)));
-                    dbOps31.Add(new IDOperativeByCommonID("CDR.Project", "Review.AssignedTo.EmployeeID", Welririx.Core.Data.ComparisonOperator.InCollection, employeeIds));
+                    DBOperativeCollection dbOps = new DBOperativeCollection();
+                    dbOps.Add(new IDOperativeByCommonID("CDR.Project", "Review.DueDate", Welririx.Core.Data.ComparisonOperator.GreaterThanEqual, new DateTime(oItems.BeginRange.Year, oItems.BeginRange.Month, oItems.BeginRange.Day, 0, 0, 0)));
+                    dbOps.Add(new IDOperativeByCommonID("CDR.Project", "Review.DueDate", Welririx.Core.Data.ComparisonOperator.LessThanEqual, new DateTime(oItems.EndRange.Year, oItems.EndRange.Month, oItems.EndRange.Day, 23, 59, 59)));
+                    dbOps.Add(new IDOperativeByCommonID("CDR.Project", "Review.AssignedTo.EmployeeID", Welririx.Core.Data.ComparisonOperator.InCollection, employeeIds));
                     if (!showCompleted)
                     {
-                        dbOps31.Add(new IDOperativeByCommonID("CDR.Project", "Review.ReviewResult.Code", Welririx.Core.Data.ComparisonOperator.Equal, " "));
+                        dbOps.Add(new IDOperativeByCommonID("CDR.Project", "Review.ReviewResult.Code", Welririx.Core.Data.ComparisonOperator.Equal, " "));
                     }
-                    vResult += reviews.Load(dbOps31);
+                    vResult += reviews.Load(dbOps);
                     if (vResult.IsSuccess && reviews.Count > 0)
                     {
                         foreach (IReview review in reviews)
@@ -128,7 +128,7 @@ namespace Welririx.CDR.Project
                                 type,
                                 review.AssignedTo.EmployeeID,
                                 desc,
-                                (IComponent)review
+                                review
                                 );
                             oItems.Add(item);
                         }
@@ -183,7 +183,7 @@ namespace Welririx.CDR.Project
                         type,
                         review.AssignedTo.EmployeeID,
                         desc,
-                        (IComponent)review
+                        review
                     );
                     item.CanReschedule = true;
                     items.Add(item);
