@@ -126,10 +126,10 @@ namespace Welririx.CDR.Project
         public Result InitView(bool modal, DBOperativeCollection wheres)
         { return InitView(modal, true, this.PagePath + "/ProjReviewTypePopup.ascx", wheres); }
 
-        public Result InitView(bool modal, int nProjRevTypeKey, int nProcessStateKey)
+        public Result InitView(bool modal, int nProjApplTypeKey, int nProcessStateKey)
         {
             Result result = InitView(modal);
-            this.VContext.Session[SessionApplTypeKey] = nProjRevTypeKey;
+            this.VContext.Session[SessionApplTypeKey] = nProjApplTypeKey;
             this.SaveStateValue("ProcessStateKey", nProcessStateKey);
             return result;
         } // end="InitView(bool" 
