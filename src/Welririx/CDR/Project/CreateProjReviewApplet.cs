@@ -38,7 +38,7 @@ namespace Welririx.CDR.Project
         {
             get
             {
-                return ((Context)this.VContext).InstanceId + "_SOURCE";
+                return this.VContext.InstanceId + "_SOURCE";
             }
         }
         #endregion

@@ -52,13 +52,13 @@ namespace Welririx.CDR.Project
         protected string SessionApplTypeKey
         {
             get
-            { return ((Context)this.VContext).InstanceId + "_APPLTYPEKEY"; }
+            { return this.VContext.InstanceId + "_APPLTYPEKEY"; }
         }
 
         protected string SessionApplStatusCode
         {
             get
-            { return ((Context)this.VContext).InstanceId + "_APPLSTATUSCODE"; }
+            { return this.VContext.InstanceId + "_APPLSTATUSCODE"; }
         } // end="SessionApplStatusCode" 
 
         /// <summary>
