@@ -1,2 +1,2 @@
-<%@ Control Language="c#" Inherits="Welririx.CDR.Project.projReviewProblemsTab" %>
+<%@ Control Language="c#" Inherits="Welririx.CDR.Project.ProjReviewProblemsTab" %>
 <wx:UserControlContainer id="uccProbLogGrids" runat="server" AppletMoniker="Welririx.CDR.Project.ProjReviewProbLogGridsApplet" />

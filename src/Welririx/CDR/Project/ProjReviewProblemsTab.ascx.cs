@@ -19,7 +19,7 @@ namespace Welririx.CDR.Project
 	///	 ProjReviewProblemsTab handles user selection of an Review Problems and
 	///      the result of the Problem's Inspection.
 	/// </summary>
-	public abstract class projReviewProblemsTab : System.Web.UI.UserControl
+	public abstract class ProjReviewProblemsTab : System.Web.UI.UserControl
 	{
 		protected Welririx.UI.Web.Controls.UserControlContainer uccProbLogGrids;
 
