@@ -260,7 +260,7 @@ namespace Welririx.CDR.Project {
 						if (rows.Count == 1) {
 							foreach (Welririx.UI.Web.Controls.GridState.GridCell cell in rows[0].Cells) {
 								if (cell.Column.ID != null && (cell.Column.Bind.CompareTo(sBind) == 0)) {
-									rtnVal = ((Object)(cell.Value)).ToString();
+									rtnVal = cell.Value.ToString();
 									break;
 								}
 							}

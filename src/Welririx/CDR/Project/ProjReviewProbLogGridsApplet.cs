@@ -311,7 +311,7 @@ namespace Welririx.CDR.Project
 
 					if (list.Count == 1)
 					{
-						string logKey = (string) list[0].ToString();
+						string logKey = list[0].ToString();
 				
 						try
 						{
@@ -505,7 +505,7 @@ namespace Welririx.CDR.Project
 
 					if (list.Count == 1)
 					{
-						string reviewProblemKey = (string) list[0].ToString();
+						string reviewProblemKey = list[0].ToString();
 				
 						try
 						{
@@ -567,11 +567,11 @@ namespace Welririx.CDR.Project
 				
 						if (nActionFlag == m_nActionAdd)
 						{
-							rows = (GridState.GridRowCollection) gs.AddedRows;
+							rows = gs.AddedRows;
 						}
 						else
 						{
-							rows =(GridState.GridRowCollection) gs.UpdatedRows;
+							rows = gs.UpdatedRows;
 						}
 
 						if (rows.Count == 1)

@@ -48,7 +48,7 @@ namespace Welririx.CDR.Project
 		{
 			get
 			{
-				return ((Context) VContext).InstanceId + "_SOURCE";
+				return VContext.InstanceId + "_SOURCE";
 			}
 		}
 
@@ -2417,7 +2417,7 @@ namespace Welririx.CDR.Project
 				}
 				else
 				{
-					CallChildApplet("Welririx.CDR.Project.ProjReviewRecordResultGroupApplet", OnRecordResultCallback, (object[]) gs.SelectedKeys);
+					CallChildApplet("Welririx.CDR.Project.ProjReviewRecordResultGroupApplet", OnRecordResultCallback, gs.SelectedKeys);
 				}
 			}
 			else
