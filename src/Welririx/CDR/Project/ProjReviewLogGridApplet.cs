@@ -148,18 +148,18 @@ namespace Welririx.CDR.Project {
 			return result;
 		}
 
-		public Result AddEventLog(ILog eventlog, IReview app) {
+		public Result AddEventLog(ILog eventlog, IReview rev) {
 			Result result = Result.Success;
 
-			eventlog.Review.ReviewKey = app.ReviewKey;
-			eventlog.ProjectApplication.ProjectApplicationKey = app.ProjectApplication.ProjectApplicationKey;
+			eventlog.Review.ReviewKey = rev.ReviewKey;
+			eventlog.ProjectApplication.ProjectApplicationKey = rev.ProjectApplication.ProjectApplicationKey;
 
 			result += eventlog.AddLog();
 
 			return result;
 		}
 
-		public Result UpdateEventLog(ILog eventlog, IReview app) {
+		public Result UpdateEventLog(ILog eventlog, IReview rev) {
 			Result result = Result.Success;
 
 			result += eventlog.UpdateLog();

@@ -201,7 +201,7 @@ namespace Welririx.CDR.Project
 		#endregion
 		#region Event handler
 
-		public bool HasAccess(string UpdateView, IReviewDetail dtl)
+		public bool HasAccess(string accessRight, IReviewDetail dtl)
 		{
 			bool hasAccess = false;
 			IList<string> accessPath;
@@ -211,7 +211,7 @@ namespace Welririx.CDR.Project
 			customAccessPath.Add("Status Codes");
 			customAccessPath.Add("Review");
 			customAccessPath.Add("Review Detail");
-			customAccessPath.Add(UpdateView);
+			customAccessPath.Add(accessRight);
 			customAccessPath.Add("Status");
 			customAccessPath.Add(dtl.Review.ProjectApplication.ProjectApplicationStatus.Code);
 
@@ -220,7 +220,7 @@ namespace Welririx.CDR.Project
 			{
 				int i = accessPath.Count-1;
 				accessPath.RemoveAt(i);
-				accessPath.Add(UpdateView);
+				accessPath.Add(accessRight);
 
 				if (CurrentUser.HasAccess(accessPath) && CurrentUser.HasAccess(customAccessPath) )
 				{
