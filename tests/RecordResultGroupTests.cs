@@ -207,7 +207,7 @@ namespace Welririx.CDR.Project.Tests
 			Assert.Equal("Select a row from the grid.", m_Host.Top.ValidationMessages["gReviewProblems"]);
 			m_Host.Select("gReviewProblems", new[] { "61", "53" });
 			Call("OnClickResolveProblems");
-			Assert.Equal("ProjResolveReviewPorblems.aspx", m_Host.Top.ViewFile);
+			Assert.Equal("ProjResolveReviewProblems.aspx", m_Host.Top.ViewFile);
 			m_Host.Type("ebResolveCode", "FIXED");
 			m_Host.Type("ebResolutionDateTime", "2026-12-02");
 			Call("OnClickSave");

@@ -22,7 +22,7 @@ namespace Welririx.CDR.Project
 	public class ProjResolveReviewProblemApplet : Welririx.UI.Web.ChildVisualApplet
 	{
         #region Fields
-        private const string m_UPDATEStatusPage = "/ProjResolveReviewPorblems.aspx";
+        private const string m_UPDATEStatusPage = "/ProjResolveReviewProblems.aspx";
 		private const int m_PageWidth = 800;
 		private const int m_PageHeight = 600;
 		private const string m_RevProblem = "ReviewProblem";

@@ -10,9 +10,9 @@ using Welririx.Foundation;
 namespace Welririx.CDR.Project
 {
 	/// <summary>
-	/// Define the ProjResolveReviewPorblems States
+	/// Define the ProjResolveReviewProblems States
 	/// </summary>
-	public class ProjResolveReviewPorblems : Welririx.UI.Web.Controls.Page
+	public class ProjResolveReviewProblems : Welririx.UI.Web.Controls.Page
 	{
         #region Controls
         protected System.Web.UI.HtmlControls.HtmlForm form1; 

@@ -1,4 +1,4 @@
-<%@ Page Language="c#" Inherits="Welririx.CDR.Project.ProjResolveReviewPorblems" %>
+<%@ Page Language="c#" Inherits="Welririx.CDR.Project.ProjResolveReviewProblems" %>
 <form id="form1" runat="server">
 <wx:GroupArea id="gbViolatedCode" runat="server" Caption="Resolution of the selected problems">
   <wx:EditBox id="ebResolveCode" runat="server" Caption="Resolution" Bind="ReviewProblem.Resolution.Code" Required="true" />
