@@ -190,11 +190,11 @@ namespace Welririx.CDR.Project
 
             return Result.Success;
         }
-        private Result DisableSaveButton(bool Enable)
+        private Result DisableSaveButton(bool disable)
         {
             Result result = Result.Success;
-            result += Page.AddCommand(new CmdSetInternalButtonDisabled("nbProjReviewRecordResult", "btnAssignReview", Enable));
-            result += Page.AddCommand(new CmdSetInternalButtonDisabled("nbProjReviewRecordResult", "btnSaveClose", Enable));
+            result += Page.AddCommand(new CmdSetInternalButtonDisabled("nbProjReviewRecordResult", "btnAssignReview", disable));
+            result += Page.AddCommand(new CmdSetInternalButtonDisabled("nbProjReviewRecordResult", "btnSaveClose", disable));
 
             return result;
         }
@@ -787,11 +787,11 @@ namespace Welririx.CDR.Project
         public Result OnAddApplicationDetail()
         {
             Result result = Result.Success;
-            IProjectApplication review = (CompList.GetByID(m_Review) as IReview).ProjectApplication;
-            if (review != null)
+            IProjectApplication application = (CompList.GetByID(m_Review) as IReview).ProjectApplication;
+            if (application != null)
             {
                 VContext.Session[SessionPopupSource] = VContext.SourceID;
-                result = CallChildApplet(ApplicationDetailsPopupAppletMoniker, new EventDelegate(OnApplicationDetailPopupClosed), review.ApplicationType.ApplicationTypeKey);
+                result = CallChildApplet(ApplicationDetailsPopupAppletMoniker, new EventDelegate(OnApplicationDetailPopupClosed), application.ApplicationType.ApplicationTypeKey);
             }
             return result;
         }
@@ -875,10 +875,10 @@ namespace Welririx.CDR.Project
         public Result OnEditApplicationDetail()
         {
             Result result = Result.Success;
-            IProjectApplication review = (CompList.GetByID(m_Review) as IReview).ProjectApplication;
-            if (review != null)
+            IProjectApplication application = (CompList.GetByID(m_Review) as IReview).ProjectApplication;
+            if (application != null)
             {
-                CallChildApplet("Welririx.CDR.Project.ProjApplicationDetailApplet", new EventDelegate(UpdateDetailsGrid), review);
+                CallChildApplet("Welririx.CDR.Project.ProjApplicationDetailApplet", new EventDelegate(UpdateDetailsGrid), application);
             }
             return result;
         }
@@ -1042,15 +1042,15 @@ namespace Welririx.CDR.Project
 
                     result += this.SetAccessOnTabPanes(appType, revType, review.ProjectApplication.ProjectApplicationStatus.Code);
 
-                    bool updateAccess = !CurrentUser.HaveAccRight("CDR/Project/Application Types/" + appType + "/Review/" + revType + "/Record Review Results/Record Review Results",
+                    bool noUpdateAccess = !CurrentUser.HaveAccRight("CDR/Project/Application Types/" + appType + "/Review/" + revType + "/Record Review Results/Record Review Results",
                         "CDR/Project/Status Codes/Review/Record Review Results/View/Status/" + review.ProjectApplication.ProjectApplicationStatus.Code);
-                    DisableSaveButton(updateAccess);
+                    DisableSaveButton(noUpdateAccess);
                 }
                 else if (cameFromNextPrevious)
                 {
-                    bool updateAccess = !CurrentUser.HaveAccRight("CDR/Project/Application Types/" + appType + "/Review/" + revType + "/Record Review Results/Record Review Results",
+                    bool noUpdateAccess = !CurrentUser.HaveAccRight("CDR/Project/Application Types/" + appType + "/Review/" + revType + "/Record Review Results/Record Review Results",
                         "CDR/Project/Status Codes/Review/Record Review Results/View/Status/" + review.ProjectApplication.ProjectApplicationStatus.Code);
-                    DisableSaveButton(updateAccess);
+                    DisableSaveButton(noUpdateAccess);
                 }
             }
             return result;

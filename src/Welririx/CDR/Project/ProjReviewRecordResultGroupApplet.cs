@@ -209,18 +209,18 @@ namespace Welririx.CDR.Project
 
             if (null != Reviews)
             {
-                bool bAccess = true;
+                bool bNoAccess = true;
 
                 foreach (IReview review in Reviews)
                 {
                     string applicationType = review.ReviewType.ApplicationType.ApplicationType;
                     string reviewType = review.ReviewType.Code;
 
-                    bAccess = bAccess && !(CurrentUser.HasAccess("CDR", "Project", "Application Types", applicationType, "Review", reviewType, "Record Review Results", "Record Review Results")
+                    bNoAccess = bNoAccess && !(CurrentUser.HasAccess("CDR", "Project", "Application Types", applicationType, "Review", reviewType, "Record Review Results", "Record Review Results")
                                         && CurrentUser.HasAccess("CDR", "Project", "Status Codes", "Review", "Record Review Results", "View", "Status", review.ProjectApplication.ProjectApplicationStatus.Code));
                 }
 
-                DisableSaveButton(bAccess);
+                DisableSaveButton(bNoAccess);
             }
 
             return result;
