@@ -120,10 +120,10 @@ namespace Welririx.CDR.Project
             Result result = Result.Success;
             try
             {
-                IReview Review = (IReview)ServerApplication.NewComponent(REVIEWMONIKER, null, base.CurrentUser);
-                if (Review != null)
+                IReview reReview = (IReview)ServerApplication.NewComponent(REVIEWMONIKER, null, base.CurrentUser);
+                if (reReview != null)
                 {
-                    base.CompList.Add((IComponent)Review, m_ProjReReview);
+                    base.CompList.Add((IComponent)reReview, m_ProjReReview);
                 }
 
                 IReviewProblem ReviewCodeViolation = (IReviewProblem)ServerApplication.NewComponent("Welririx.CDR.Project.ReviewProblem", null, base.CurrentUser);
@@ -140,17 +140,17 @@ namespace Welririx.CDR.Project
                 }
 
                 IReviewCollection ReviewCollection = (IReviewCollection)(NewComponent(REVIEWCOLLECTIONMONIKER));
-                IReview Review2 = (IReview)(NewComponent(REVIEWMONIKER));
-                if ((ReviewCollection != null) && (Review2 != null))
+                IReview groupReview = (IReview)(NewComponent(REVIEWMONIKER));
+                if ((ReviewCollection != null) && (groupReview != null))
                 {
                     for (int i = 0; i < ReviewKeys.Length; i++)
                     {
-                        IReview Review1 = (IReview)(NewComponent(REVIEWMONIKER));
-                        if (Review1 != null)
+                        IReview review = (IReview)(NewComponent(REVIEWMONIKER));
+                        if (review != null)
                         {
-                            Review1.ReviewKey = ReviewKeys[i];
+                            review.ReviewKey = ReviewKeys[i];
 
-                            result = Review1.LoadByKey();
+                            result = review.LoadByKey();
 
                             if (!result.IsSuccess || result.IsNoDataFound)
                             {
@@ -161,16 +161,16 @@ namespace Welririx.CDR.Project
                             {
                                 if (i == 0)
                                 {
-                                    Review2.ReviewType = Review1.ReviewType;
-                                    Review2.ProjectApplication = Review1.ProjectApplication;
+                                    groupReview.ReviewType = review.ReviewType;
+                                    groupReview.ProjectApplication = review.ProjectApplication;
                                 }
                                 else
                                 {
-                                    int revTypekey1 = Review1.ReviewType.ReviewTypeKey;
-                                    int revTypekey2 = Review2.ReviewType.ReviewTypeKey;
+                                    int revTypekey1 = review.ReviewType.ReviewTypeKey;
+                                    int revTypekey2 = groupReview.ReviewType.ReviewTypeKey;
                                 }
 
-                                ReviewCollection.Add(Review1);
+                                ReviewCollection.Add(review);
                             }
                         }
                     }
@@ -179,7 +179,7 @@ namespace Welririx.CDR.Project
                     {
                         if (result.IsSuccess)
                         {
-                            base.CompList.Add(Review2, REVIEW);
+                            base.CompList.Add(groupReview, REVIEW);
                             base.CompList.Add(ReviewCollection, REVIEWS);
 
                             SaveStateValue("CurrentPage", "ProjReviewRecordResultGroup.aspx");
