@@ -13,13 +13,13 @@ namespace Welririx.CDR.Project
 
 	public class ProjReviewProblemApplet : ChildVisualApplet 
 	{
-		#region PRIVATE DATA MANDERS
+		#region PRIVATE DATA MEMBERS
 		private const string m_CODEVIOLATIONS = "CodeViolations";
 		private const string m_Problem = "ReviewProblem";
 		private const string m_ProjReview = "Review";
 		private string m_SVCURRENTPAGE = NullDefault.StringDefault;
 		private string m_SVLATESTSAVEDCODEVIOLATIONS = "CodeViolationDataTable";
-		#endregion PRIVATE DATA MANDERS
+		#endregion PRIVATE DATA MEMBERS
 
 		#region RESULTS 
 		public struct AppletResultCodes
@@ -293,33 +293,33 @@ namespace Welririx.CDR.Project
 			Result res = Result.Success;
 			if(objRevCodeViolations != null)
 			{
-				DataTable oPayData = null;
+				DataTable oSavedData = null;
 				if(GetStateValue(m_SVLATESTSAVEDCODEVIOLATIONS) !=null)
 				{
-					oPayData = (DataTable)GetStateValue(m_SVLATESTSAVEDCODEVIOLATIONS);
+					oSavedData = (DataTable)GetStateValue(m_SVLATESTSAVEDCODEVIOLATIONS);
 				}
 				else
 				{
-					oPayData = new DataTable();
-					oPayData.Columns.Add(new DataColumn("gcSavedCodeViol",typeof(string)));
-					oPayData.Columns.Add(new DataColumn("gcSavedCVGrp",typeof(string)));
-					oPayData.Columns.Add(new DataColumn("gcSavedDescription",typeof(string)));
-					oPayData.Columns.Add(new DataColumn("gcSavedCodeViolText",typeof(string)));
-					oPayData.Columns.Add(new DataColumn("gcSavedComments" , typeof(string)));
-					oPayData.Columns.Add(new DataColumn("gcSavedEffDate" , typeof(DateTime)));
-					oPayData.Columns.Add(new DataColumn("gcSavedExpDate" , typeof(DateTime)));
-					oPayData.Columns.Add(new DataColumn("gcSavedRecordCounter" , typeof(int)));
+					oSavedData = new DataTable();
+					oSavedData.Columns.Add(new DataColumn("gcSavedCodeViol",typeof(string)));
+					oSavedData.Columns.Add(new DataColumn("gcSavedCVGrp",typeof(string)));
+					oSavedData.Columns.Add(new DataColumn("gcSavedDescription",typeof(string)));
+					oSavedData.Columns.Add(new DataColumn("gcSavedCodeViolText",typeof(string)));
+					oSavedData.Columns.Add(new DataColumn("gcSavedComments" , typeof(string)));
+					oSavedData.Columns.Add(new DataColumn("gcSavedEffDate" , typeof(DateTime)));
+					oSavedData.Columns.Add(new DataColumn("gcSavedExpDate" , typeof(DateTime)));
+					oSavedData.Columns.Add(new DataColumn("gcSavedRecordCounter" , typeof(int)));
 
-					SaveStateValue(m_SVLATESTSAVEDCODEVIOLATIONS,oPayData);
+					SaveStateValue(m_SVLATESTSAVEDCODEVIOLATIONS,oSavedData);
 				}
 
 				try
 				{
-					int rcounter = oPayData.Rows.Count;
+					int rcounter = oSavedData.Rows.Count;
 					
 					foreach(IReviewProblem iReviewProbl in objRevCodeViolations)
 					{
-						oPayData.Rows.Add(new object[] { iReviewProbl.CodeViolation.Code,
+						oSavedData.Rows.Add(new object[] { iReviewProbl.CodeViolation.Code,
 														 iReviewProbl.CodeViolation.CodeViolationGroup.Code,
 														 iReviewProbl.CodeViolation.Description,
 														 iReviewProbl.CodeViolation.CodeText,
@@ -329,7 +329,7 @@ namespace Welririx.CDR.Project
 														 rcounter});
 						rcounter++;
 					}
-					res+=BindGridToDataTable("gdCodeViolation", ref oPayData);					
+					res+=BindGridToDataTable("gdCodeViolation", ref oSavedData);					
 				}
 				catch (Exception oEx)
 				{
@@ -541,10 +541,10 @@ namespace Welririx.CDR.Project
 						cvgEffDateCol.Add(new IDOperativeByCommonID(strCDR, strCodeViol+".CodeViolationGroup.EffectiveDate", ComparisonOperator.LessThanOrEqualTo, ServerApplication.GetDateToday()));
 						dbOpCol.Add(new IDOpNestCollection(cvgEffDateCol, Concatinator.And, Concatinator.Or));
 				
-						DBOperativeCollection cbgExpDateCol = new DBOperativeCollection();
-						cbgExpDateCol.Add(new IDOperativeByCommonID(strCDR, strCodeViol+".CodeViolationGroup.ExpireDate", ComparisonOperator.IsNull, "null"));
-						cbgExpDateCol.Add(new IDOperativeByCommonID(strCDR, strCodeViol+".CodeViolationGroup.ExpireDate", ComparisonOperator.GreaterThanOrEqualTo, ServerApplication.GetDateToday()));
-						dbOpCol.Add(new IDOpNestCollection(cbgExpDateCol, Concatinator.And, Concatinator.Or));
+						DBOperativeCollection cvgExpDateCol = new DBOperativeCollection();
+						cvgExpDateCol.Add(new IDOperativeByCommonID(strCDR, strCodeViol+".CodeViolationGroup.ExpireDate", ComparisonOperator.IsNull, "null"));
+						cvgExpDateCol.Add(new IDOperativeByCommonID(strCDR, strCodeViol+".CodeViolationGroup.ExpireDate", ComparisonOperator.GreaterThanOrEqualTo, ServerApplication.GetDateToday()));
+						dbOpCol.Add(new IDOpNestCollection(cvgExpDateCol, Concatinator.And, Concatinator.Or));
 					}
 					#endregion Check effective or/and expire dates
 

@@ -17,7 +17,7 @@ using System.Resources;
 namespace Welririx.CDR.Project
 {
     /// <summary>
-    /// ProjReviewProblemGridControl Applet
+    /// ProjReviewProblemGrid Applet
     /// </summary>
     public class ProjReviewProblemGridApplet : ContainedVisualApplet
     {

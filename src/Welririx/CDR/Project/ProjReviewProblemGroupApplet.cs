@@ -19,7 +19,7 @@ namespace Welririx.CDR.Project
 	public class ProjReviewProblemGroupApplet : Welririx.UI.Web.ChildVisualApplet
 	 {
 		private const string m_Problem			= "ReviewProblem";
-		private const string m_APPL				= "Review";
+		private const string m_Review				= "Review";
 		private const string DUMMYKEY			= "DummyKey";
 
 		public ProjReviewProblemGroupApplet()
@@ -80,7 +80,7 @@ namespace Welririx.CDR.Project
 				SaveStateValue(DUMMYKEY, dProblemKey);
 
 				
-				CompList.Add(oReview,m_APPL);
+				CompList.Add(oReview,m_Review);
 
 				IReviewProblem	oProblem = (IReviewProblem) ServerApplication.NewComponent("Welririx.CDR.Project.ReviewProblem", null, this.CurrentUser);
 
@@ -111,7 +111,7 @@ namespace Welririx.CDR.Project
 			{
 				SaveStateValue("CurrentMode", "Update");				
 			
-				CompList.Add(oReview, m_APPL);
+				CompList.Add(oReview, m_Review);
 				
 				if (oProblemCopy != null)
 				{
@@ -169,7 +169,7 @@ namespace Welririx.CDR.Project
 		public Result OnProblemSave()
 		{
 			Result				result = Result.Success;
-			IReview			 oReview		=(IReview)CompList.GetByID(m_APPL);
+			IReview			 oReview		=(IReview)CompList.GetByID(m_Review);
 			IReviewProblem	oProblem	=(IReviewProblem)CompList.GetByID(m_Problem);
 
 			if(oReview!=null&&ValidatePageControls())

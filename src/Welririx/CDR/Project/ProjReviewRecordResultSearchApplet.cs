@@ -145,7 +145,7 @@ namespace Welririx.CDR.Project
     {
       Result result = Result.Success;
 
-      int[] keys = GetMultipleInspectionKeys();
+      int[] keys = GetSelectedReviewKeys();
       if (keys != null)
       {
         if (keys.Length == 1)
@@ -188,7 +188,7 @@ namespace Welririx.CDR.Project
       return result;
     }
 
-    private int[] GetMultipleInspectionKeys()
+    private int[] GetSelectedReviewKeys()
     {
       int[] keys = null;
       int counter = 0;
