@@ -139,7 +139,7 @@ public class ProjReviewCheckToDoListApplet : VisualApplet, IToDoList
 		SaveStateValue("GridID", grid.ID);
 
 		//Save the reviewer to be used for future re-query
-		String sReviewer			= ((IEmployeeBase)user.Employee).EmployeeID;
+		String sReviewer			= user.Employee.EmployeeID;
 		SaveStateValue("ReviewerID", sReviewer);
 		DataTablePager resultTable	= null;
 

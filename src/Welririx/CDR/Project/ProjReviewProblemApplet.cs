@@ -216,7 +216,7 @@ namespace Welririx.CDR.Project
 				{
 					Welririx.UI.Web.Controls.GridState.GridRowCollection rows = oGridState.SelectedRows;
 					
-					((IReviewProblemBase)objBindedReviewProblem).Review = (IReview)objProjRev;
+					objBindedReviewProblem.Review = objProjRev;
 					IReviewProblemCollection iReviewProblemCollection = (IReviewProblemCollection)NewComponent("Welririx.CDR.Project.ReviewProblemCollection", CurrentUser);
 					
 					if(iReviewProblemCollection != null)
@@ -237,7 +237,7 @@ namespace Welririx.CDR.Project
 									if(sBind.Equals("Code"))
 									{
 										res +=iReviewProblem.CopyFrom(objBindedReviewProblem);
-										((IReviewProblemBase)iReviewProblem).Review = ((IReviewProblemBase)objBindedReviewProblem).Review;
+										iReviewProblem.Review = objBindedReviewProblem.Review;
 										iReviewProblem.CodeViolation.Code = Converter.CastToString(cell.Value);
 									
 										res += iReviewProblemCollection.Add(iReviewProblem);
@@ -408,7 +408,7 @@ namespace Welririx.CDR.Project
 				string sMode = (string)GetStateValue("CurrentMode");
 				int key = (int)GetStateValue("ApplicationKey");
 				
-				((IReviewBase)iReviewProblem.Review).ReviewKey = key;
+				iReviewProblem.Review.ReviewKey = key;
 				
 				if(sMode == "Add")
 				{

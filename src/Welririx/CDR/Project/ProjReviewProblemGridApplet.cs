@@ -49,7 +49,7 @@ namespace Welririx.CDR.Project
         /// </summary>
         protected string SessionPopupSource
         {
-            get { return ((Context)VContext).InstanceId + "_SOURCE"; }
+            get { return VContext.InstanceId + "_SOURCE"; }
         }
         /// <summary>
         /// Sets the default values when the applet is first initialized.

@@ -40,7 +40,7 @@ namespace Welririx.CDR.Project
 
         #region Properties
 
-        protected string SessionPopupSource { get => ((Context)VContext).InstanceId + "_SOURCE"; }
+        protected string SessionPopupSource { get => VContext.InstanceId + "_SOURCE"; }
 
         private int NextGridVal
         {
@@ -123,7 +123,7 @@ namespace Welririx.CDR.Project
                 IReview reReview = (IReview)ServerApplication.NewComponent(REVIEWMONIKER, null, base.CurrentUser);
                 if (reReview != null)
                 {
-                    base.CompList.Add((IComponent)reReview, m_ProjReReview);
+                    base.CompList.Add(reReview, m_ProjReReview);
                 }
 
                 IReviewProblem ReviewCodeViolation = (IReviewProblem)ServerApplication.NewComponent("Welririx.CDR.Project.ReviewProblem", null, base.CurrentUser);

@@ -130,7 +130,7 @@ namespace Welririx.CDR.Project
         if (keys.Length > 1)
         {
           // multiple
-          result = this.CallChildApplet("Welririx.CDR.Project.ProjReviewRecordResultGroupApplet", null, (object)keys);
+          result = this.CallChildApplet("Welririx.CDR.Project.ProjReviewRecordResultGroupApplet", null, keys);
         }
         else
         {

@@ -38,7 +38,7 @@ namespace Welririx.CDR.Project
 
         protected string SessionPopupSource
         {
-            get { return (((Context)this.VContext).InstanceId + "_SOURCE"); }
+            get { return (this.VContext.InstanceId + "_SOURCE"); }
         }
         # endregion
 
@@ -412,7 +412,7 @@ namespace Welririx.CDR.Project
                             foreach (IReviewResultGroupLink objResGroupLink in objLinkCollection)
                             {
                                 IReviewResult objResult = (IReviewResult)NewComponent(typeof(ReviewResult), base.CurrentUser);
-                                ((IComponentCode)objResult).Code = ((IComponentCode)((IReviewResultGroupLinkBase)objResGroupLink).ReviewResult).Code;
+                                objResult.Code = objResGroupLink.ReviewResult.Code;
                                 res += objResult.LoadByKey();
                                 if (res.IsSuccess && !res.IsNoDataFound)
                                 {
