@@ -133,7 +133,7 @@ namespace Welririx.CDR.Project
             this.ClearStateValue(this.SessionPopupSource);
             this.ClearStateValue("IsZoomView");
             this.ClearStateValue("CurrentAction");
-            this.ClearStateValue("Updated");
+            this.ClearStateValue(UPDATED);
             VContext.Session.Remove(SessionPopupSource);
             VContext.Session.Remove(GridName);
             VContext.Session.Remove(ZoomColumn);
