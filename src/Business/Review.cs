@@ -52,8 +52,8 @@ namespace Welririx.CDR.Project
 		Result RecordReviewResult();
 		Result RecordReviewResult(IReview resultFrom);
 		Result RecordReviewResult(IReview reReview, IReviewProblem resolution);
-		Result RecordReviewResult(IReview resultFrom, IReviewProblem resolution, IReview reReview, bool flag1);
-		Result RecordReviewResult(IReview resultFrom, IReviewProblem resolution, IReview reReview, bool flag1, bool flag2);
+		Result RecordReviewResult(IReview resultFrom, IReviewProblem resolution, IReview reReview, bool resolveProblems);
+		Result RecordReviewResult(IReview resultFrom, IReviewProblem resolution, IReview reReview, bool resolveProblems, bool scheduleReReview);
 		Result RollBackTransaction();
 	}
 
