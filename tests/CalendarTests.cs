@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Welririx.CDR.Project.Tests
 {
-	// J32: the review calendar, filled through ICalendarPopulator as ReviewHost's calendar command does.
+	// The review calendar, filled through ICalendarPopulator as ReviewHost's calendar command does.
 	public class CalendarTests : HostTest
 	{
 		private const string Calendar = "Welririx.CDR.Project.ProjReviewCalendarApplet";

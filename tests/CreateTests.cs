@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Welririx.CDR.Project.Tests
 {
-	// J5-J7: creating a review, through the host as ReviewHost drives it, on the shipped data.
+	// Creating a review, through the host as ReviewHost drives it, on the shipped data.
 	public class CreateTests : HostTest
 	{
 		private const string c_Create = "Welririx.CDR.Project.CreateProjReviewApplet";
@@ -34,7 +34,7 @@ namespace Welririx.CDR.Project.Tests
 		}
 
 		[Fact]
-		public void J5_SaveAddsTheReviewUnderTheNextKeyAndHandsOn()
+		public void SaveAddsTheReviewUnderTheNextKeyAndHandsOn()
 		{
 			Open("admin", "P-2026-0001");
 			Set("ebReviewType", "STRUCT", "ebAssignedTo", "MBROWN", "ebDepartment", "FIRE",
@@ -55,7 +55,7 @@ namespace Welririx.CDR.Project.Tests
 		}
 
 		[Fact]
-		public void J5_AResultCodeMovesTheApplicationToItsNextState()
+		public void AResultCodeMovesTheApplicationToItsNextState()
 		{
 			Open("admin", "P-2026-0001");
 			Set("ebReviewType", "FIRE", "ebReviewResult", "APPR");
@@ -113,7 +113,7 @@ namespace Welririx.CDR.Project.Tests
 		}
 
 		[Fact]
-		public void J6_SeveralMatchesOpenThePopupAndTheChoiceFillsTheType()
+		public void SeveralMatchesOpenThePopupAndTheChoiceFillsTheType()
 		{
 			Open("admin", "P-2026-0001");
 			Set("ebReviewType", "ST%");
@@ -164,7 +164,7 @@ namespace Welririx.CDR.Project.Tests
 		}
 
 		[Fact]
-		public void J7_AReReviewResultSchedulesTheFollowUpReview()
+		public void AReReviewResultSchedulesTheFollowUpReview()
 		{
 			Open("admin", "P-2026-0001");
 			Set("ebReviewType", "STRUCT", "ebAssignedTo", "JSMITH", "ebDueDate", "2026-12-10", "ebReviewResult", "CORR");

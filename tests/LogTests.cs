@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Welririx.CDR.Project.Tests
 {
-	// J17 and J18: the review log grid and the inline problem and log grids, opened alone with
+	// The review log grid and the inline problem and log grids, opened alone with
 	// review 2 (log entries 61 and 62, problem 61), through the host as ReviewHost drives it.
 	public class LogTests : HostTest
 	{
@@ -25,7 +25,7 @@ namespace Welririx.CDR.Project.Tests
 		}
 
 		[Fact]
-		public void J17_AnEntryFilledInTheWindowIsStoredAndListed()
+		public void AnEntryFilledInTheWindowIsStoredAndListed()
 		{
 			OpenLogGrid();
 			m_Host.Call("OnLogAdd", new object[0]);
@@ -82,7 +82,7 @@ namespace Welririx.CDR.Project.Tests
 		}
 
 		[Fact]
-		public void J18_InlineRowsStoreChangeAndRemoveLogEntriesAndProblems()
+		public void InlineRowsStoreChangeAndRemoveLogEntriesAndProblems()
 		{
 			Assert.True(m_Host.Open("Welririx.CDR.Project.ProjReviewProbLogGridsApplet", 2).IsSuccess);
 			m_Host.AddRow("gEventLog", new System.Collections.Generic.Dictionary<string, string> {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Welririx.CDR.Project.Tests
 {
-	// J29-J31: plan copies assigned, checked out, checked in and reassigned, through the host as ReviewHost drives it.
+	// Plan copies assigned, checked out, checked in and reassigned, through the host as ReviewHost drives it.
 	public class PlanCopyTests : HostTest
 	{
 		public PlanCopyTests()
@@ -35,7 +35,7 @@ namespace Welririx.CDR.Project.Tests
 		}
 
 		[Fact]
-		public void J29_PopupListsUnheldActiveCopiesOnceAndTheChosenCopyIsAssigned()
+		public void PopupListsUnheldActiveCopiesOnceAndTheChosenCopyIsAssigned()
 		{
 			m_Host.Open("Welririx.CDR.Project.ProjPlanCopyAssignApplet", Load<Review>(4));
 			m_Host.Call("OnPlanCopyNoPopupRule", new object[0]);
@@ -58,7 +58,7 @@ namespace Welririx.CDR.Project.Tests
 		}
 
 		[Fact]
-		public void J30_CopyIsCheckedOutToTheAssigneeAndCheckedBackIn()
+		public void CopyIsCheckedOutToTheAssigneeAndCheckedBackIn()
 		{
 			m_Host.Open("Welririx.CDR.Project.ProjPlanCopyReviewerCheckOutApplet", Load<Review>(5), 7);
 			m_Host.Type("ebLocation", "REVDESK");
@@ -83,7 +83,7 @@ namespace Welririx.CDR.Project.Tests
 		}
 
 		[Fact]
-		public void J31_CopyIsAssignedAndCheckedOutToTheReviewer()
+		public void CopyIsAssignedAndCheckedOutToTheReviewer()
 		{
 			Save(5, true, "8");
 			Assert.Empty(m_Host.Windows);

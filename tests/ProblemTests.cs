@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Welririx.CDR.Project.Tests
 {
-	// J28: the review problem grid of review 28 and its record-problems window, through the host as
+	// The review problem grid of review 28 and its record-problems window, through the host as
 	// ReviewHost drives it, on the shipped data.
 	public class ProblemTests : HostTest
 	{

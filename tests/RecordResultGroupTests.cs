@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Welririx.CDR.Project.Tests
 {
-	// J25-J27: one result for several reviews, the result-code popup and the group's problems, through
+	// One result for several reviews, the result-code popup and the group's problems, through
 	// the host as ReviewHost drives it, on the shipped data.
 	public class RecordResultGroupTests : HostTest
 	{
@@ -21,7 +21,7 @@ namespace Welririx.CDR.Project.Tests
 		{
 		}
 
-		// The group window from the record-result search (J23), over the search.
+		// The group window from the record-result search, over the search.
 		private void OpenGroup(params string[] keys)
 		{
 			m_Host.Open(Search);
@@ -30,7 +30,7 @@ namespace Welririx.CDR.Project.Tests
 			Assert.IsType<ProjReviewRecordResultGroupApplet>(m_Host.Top.Applet);
 		}
 
-		// The group window from the viewer's history tab (J13), for reviews the search does not list.
+		// The group window from the viewer's history tab, for reviews the search does not list.
 		private void OpenGroupFromHistory(params string[] keys)
 		{
 			m_Host.Open(Viewer, 2);
@@ -41,7 +41,7 @@ namespace Welririx.CDR.Project.Tests
 		}
 
 		[Fact]
-		public void J25_OneResultIsRecordedForEveryReview()
+		public void OneResultIsRecordedForEveryReview()
 		{
 			OpenGroup("2", "5");
 			Assert.Equal(new[] { "61", "53", "54" }, Keys("gReviewProblems"));
@@ -132,7 +132,7 @@ namespace Welririx.CDR.Project.Tests
 		}
 
 		[Fact]
-		public void J26_ThePopupListsTheCodesOfTheReviewsTypeAndFillsTheResult()
+		public void ThePopupListsTheCodesOfTheReviewsTypeAndFillsTheResult()
 		{
 			OpenGroup("2", "5");
 			Call("OnResultCodePopup");
@@ -176,7 +176,7 @@ namespace Welririx.CDR.Project.Tests
 		}
 
 		[Fact]
-		public void J27_ProblemsAreAddedChangedAndRecordedOnEachReview()
+		public void ProblemsAreAddedChangedAndRecordedOnEachReview()
 		{
 			OpenGroup("2", "5");
 			Call("Rule_swpCodeViolationsGrid");
@@ -200,7 +200,7 @@ namespace Welririx.CDR.Project.Tests
 		}
 
 		[Fact]
-		public void J27_SelectedProblemsAreResolvedTogetherAndNoneSelectedIsRefused()
+		public void SelectedProblemsAreResolvedTogetherAndNoneSelectedIsRefused()
 		{
 			OpenGroup("2", "5");
 			Call("OnClickResolveProblems");

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Welririx.CDR.Project.Tests
 {
-	// J19-J24: recording a review's result, its record-result search and the to-do list, through the
+	// Recording a review's result, its record-result search and the to-do list, through the
 	// host as ReviewHost drives it, on the shipped data.
 	public class RecordResultTests : HostTest
 	{
@@ -34,7 +34,7 @@ namespace Welririx.CDR.Project.Tests
 		}
 
 		[Fact]
-		public void J19_APlainResultIsRecorded()
+		public void APlainResultIsRecorded()
 		{
 			m_Host.Open(RecordResult, 2);
 			m_Host.Type("ebReviewResult", "COMM");
@@ -60,7 +60,7 @@ namespace Welririx.CDR.Project.Tests
 		}
 
 		[Fact]
-		public void J20_AReReviewCodeSchedulesTheFollowUpReview()
+		public void AReReviewCodeSchedulesTheFollowUpReview()
 		{
 			int reviews = ReviewCount();
 			Save(2, "CORR");
@@ -103,7 +103,7 @@ namespace Welririx.CDR.Project.Tests
 		}
 
 		[Fact]
-		public void J21_ACloseCodeOnOpenProblemsAsksHowTheyAreResolved()
+		public void ACloseCodeOnOpenProblemsAsksHowTheyAreResolved()
 		{
 			int reviews = ReviewCount();
 			Save(5, "APPR");
@@ -152,7 +152,7 @@ namespace Welririx.CDR.Project.Tests
 		}
 
 		[Fact]
-		public void J22_TheResultCodeLookUpFillsTheResultField()
+		public void TheResultCodeLookUpFillsTheResultField()
 		{
 			m_Host.Open(RecordResult, 5);
 			m_Host.Type("ebReviewResult", "AP");
@@ -164,7 +164,7 @@ namespace Welririx.CDR.Project.Tests
 		}
 
 		[Fact]
-		public void J23_TheSearchRecordsTheSelectedReviewAndSearchesAgain()
+		public void TheSearchRecordsTheSelectedReviewAndSearchesAgain()
 		{
 			m_Host.Open(Search);
 			Assert.Equal(new[] { "2", "5" }, Keys("gProjReviews"));
@@ -199,7 +199,7 @@ namespace Welririx.CDR.Project.Tests
 		}
 
 		[Fact]
-		public void J24_TheToDoListRecordsAResultAndIsRefreshed()
+		public void TheToDoListRecordsAResultAndIsRefreshed()
 		{
 			m_Host.ToDo(ToDo);
 			Assert.Equal(new[] { "2", "5" }, Keys("gToDo"));

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Welririx.CDR.Project.Tests
 {
-	// J2, J3, J4: assign, delete and look-ups in the review search, through the host as ReviewHost drives it.
+	// Assign, delete and look-ups in the review search, through the host as ReviewHost drives it.
 	public class SearchActionsTests : HostTest
 	{
 		public SearchActionsTests()

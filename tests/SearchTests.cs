@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Welririx.CDR.Project.Tests
 {
-	// J1: the review search, through the host as ReviewHost drives it, on the shipped data.
+	// The review search, through the host as ReviewHost drives it, on the shipped data.
 	public class SearchTests : HostTest
 	{
 		public SearchTests()

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Welririx.CDR.Project.Tests
 {
-	// J8 to J16: the review viewer, its tabs and details, through the host as ReviewHost drives it.
+	// The review viewer, its tabs and details, through the host as ReviewHost drives it.
 	public class ViewerTests : HostTest
 	{
 		private const string Viewer = "Welririx.CDR.Project.ProjReviewViewerApplet";
