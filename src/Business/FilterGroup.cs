@@ -100,20 +100,12 @@ namespace Welririx.CDR.Project
 
 	#endregion
 
-	#region IReviewResultGroupLinkBase
-
-	public interface IReviewResultGroupLinkBase
-	{
-		IReviewResult ReviewResult { get; set; }
-	}
-
-	#endregion
-
 	#region IReviewResultGroupLink
 
-	public interface IReviewResultGroupLink : IReviewResultGroupLinkBase, IComponent
+	public interface IReviewResultGroupLink : IComponent
 	{
 		int ReviewResultGroupLinkKey { get; set; }
+		IReviewResult ReviewResult { get; set; }
 		IFilterGroup FilterGroup { get; set; }
 	}
 

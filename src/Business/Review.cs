@@ -7,19 +7,11 @@ using Welririx.Resources;
 
 namespace Welririx.CDR.Project
 {
-	#region IReviewBase
-
-	public interface IReviewBase
-	{
-		int ReviewKey { get; set; }
-	}
-
-	#endregion
-
 	#region IReview
 
-	public interface IReview : IReviewBase, IComponent
+	public interface IReview : IComponent
 	{
+		int ReviewKey { get; set; }
 		IProjectApplication ProjectApplication { get; set; }
 		IReviewType ReviewType { get; set; }
 		IReviewResult ReviewResult { get; set; }

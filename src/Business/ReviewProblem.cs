@@ -6,20 +6,12 @@ using Welririx.Resources;
 
 namespace Welririx.CDR.Project
 {
-	#region IReviewProblemBase
-
-	public interface IReviewProblemBase
-	{
-		IReview Review { get; set; }
-	}
-
-	#endregion
-
 	#region IReviewProblem
 
-	public interface IReviewProblem : IReviewProblemBase, IComponent
+	public interface IReviewProblem : IComponent
 	{
 		int ReviewProblemKey { get; set; }
+		IReview Review { get; set; }
 		ICodeViolation CodeViolation { get; set; }
 		string Comments { get; set; }
 		IEmployee RecordedBy { get; set; }

@@ -6,20 +6,11 @@ using Welririx.Core.Business;
 
 namespace Welririx.CDR.Project
 {
-	#region IComponentCode
-
-	public interface IComponentCode
-	{
-		string Code { get; set; }
-	}
-
-	#endregion
-
 	#region IReviewResult
 
-	public interface IReviewResult : IComponentCode, IComponent
+	public interface IReviewResult : IComponent
 	{
-		new string Code { get; set; }
+		string Code { get; set; }
 		string Description { get; set; }
 		ProjectReviewResultAction ResultAction { get; set; }
 		IProblemResolution AutoResolveProblem { get; set; }
