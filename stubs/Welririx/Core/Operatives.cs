@@ -335,8 +335,7 @@ namespace Welririx.Core.Data
 			var items = target as IEnumerable;
 			if (items != null && !(target is string))
 			{
-				List<object> found = items.Cast<object>().SelectMany(item => EvalAll(item, path)).ToList();
-				return found;
+				return items.Cast<object>().SelectMany(item => EvalAll(item, path)).ToList();
 			}
 			return EvalAll(Eval(target, part), rest);
 		}
