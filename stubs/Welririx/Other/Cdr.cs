@@ -62,7 +62,7 @@ namespace Welririx.CDR
 			List<Dictionary<string, object>> groups = Rows("FilterGroupReviewTypeLink")
 				.Where(link => Text(link, "ReviewType") == typeKey)
 				.Select(link => Database.Row("FilterGroup", Text(link, "FilterGroup")))
-				.Where(group => group != null && (int)BusinessComponent.ConvertTo(Text(group, "GroupType"), typeof(CDRFilterCodeGroupType)) == (int)type)
+				.Where(group => group != null && (CDRFilterCodeGroupType)BusinessComponent.ConvertTo(Text(group, "GroupType"), typeof(CDRFilterCodeGroupType)) == type)
 				.ToList();
 			if (groups.Count == 0 || groups.Any(group => (bool)BusinessComponent.ConvertTo(Text(group, "ShowAllCode"), typeof(bool))))
 			{
