@@ -129,11 +129,10 @@ public class ProjReviewCheckToDoListApplet : VisualApplet, IToDoList
 	public Result InitializeToDoListGrid(Grid grid,IAccessUser user, StringDictionary parameters)
 	{
 		//Initialize all the grids in here.
-		Grid orderGrid			= grid;
-		orderGrid.Columns.Clear();
-		orderGrid.UseBindForId	= true;
-		orderGrid.MultiSelect	= false;
-		orderGrid.SortColumn	= "SUSPDT";
+		grid.Columns.Clear();
+		grid.UseBindForId	= true;
+		grid.MultiSelect	= false;
+		grid.SortColumn	= "SUSPDT";
 
 		//Save the grid id, it will be used later for refresh the grid
 		SaveStateValue("GridID", grid.ID);
@@ -154,51 +153,51 @@ public class ProjReviewCheckToDoListApplet : VisualApplet, IToDoList
 		gridCol.DecimalPlaces				= 0;
 		gridCol.Moniker						= "Welririx.CDR.Project.Review";
 		gridCol.Zoom						= "Welririx.CDR.Project.ProjReviewViewerApplet";
-		orderGrid.Columns.Add( gridCol );
+		grid.Columns.Add( gridCol );
 
 
 		gridCol								= new GridColumn( "ADDRKEY", "Address", "Review.ProjectApplication.Address");		
 		gridCol.SourceMoniker				= "Welririx.Property.AddressColumnsApplet";
 		gridCol.SourceMode					= "Compact";
 		gridCol.Moniker						= "Welririx.CDR.Project.Review";
-		orderGrid.Columns.Add( gridCol );
+		grid.Columns.Add( gridCol );
 
 		gridCol								= new GridColumn( "REVIEWTYPE", "Review Type", "Review.ReviewType.Code" );
 		gridCol.Moniker						= "Welririx.CDR.Project.Review";
-		orderGrid.Columns.Add( gridCol );
+		grid.Columns.Add( gridCol );
 
 		gridCol								= new GridColumn( "TYPENO", "#", "Review.ReviewTypeNumber");
 		gridCol.Moniker						= "Welririx.CDR.Project.Review";
-		orderGrid.Columns.Add( gridCol );
+		grid.Columns.Add( gridCol );
 
 		gridCol								= new GridColumn( "APNO", "A/P #", "Review.ProjectApplication.ApplicationNumber" );
 		gridCol.ZoomColumn					= "APPROJKEY";
 		gridCol.Zoom						= "Welririx.CDR.Project.ProjApplicationViewerApplet";
 		gridCol.Moniker						= "Welririx.CDR.Project.Review";
 		gridCol.Width						= 100;
-		orderGrid.Columns.Add( gridCol );
+		grid.Columns.Add( gridCol );
 
 		gridCol								= new GridColumn( "APTYPE", "Application Type", "Review.ProjectApplication.ApplicationType.ApplicationType"  );
 		gridCol.Moniker						= "Welririx.CDR.Project.Review";
-		orderGrid.Columns.Add( gridCol );
+		grid.Columns.Add( gridCol );
 
 		gridCol								= new GridColumn( "ISSDTTM", "Issued", "Review.IssuedDateTime");
 		gridCol.Moniker						= "Welririx.CDR.Project.Review";
-		orderGrid.Columns.Add( gridCol );
+		grid.Columns.Add( gridCol );
 
 		gridCol								= new GridColumn( "SUSPDT", "Due Date", "Review.DueDate" );
 		gridCol.Moniker						= "Welririx.CDR.Project.Review";
-		orderGrid.Columns.Add( gridCol );
+		grid.Columns.Add( gridCol );
 
 		//Hidden column to hold the parent key of the review
 		gridCol								= new GridColumn( "APPROJKEY", "", "Review.ProjectApplication.ProjectApplicationKey" );
 		gridCol.HideAlways					= true;
 		gridCol.Moniker						= "Welririx.CDR.Project.Review";
-		orderGrid.Columns.Add( gridCol );
+		grid.Columns.Add( gridCol );
 
 		//key column should be specified to control the grid
-		orderGrid.KeyColumn				= "APPROJREVIEWKEY";
-		orderGrid.AddData(resultTable);
+		grid.KeyColumn				= "APPROJREVIEWKEY";
+		grid.AddData(resultTable);
 
 		//result of the data will be succeed, as long as we have created the grid successfully
 		Result result =  Result.Success;

@@ -206,15 +206,15 @@ namespace Welririx.CDR.Project
             // Get the base class's result for the first time in this lifecycle method.
             Result theResult = base.InitialLoad();
             String nAppID = ParentDelegate.AppletID;
-            Grid grdId = (Grid)FindControl("gReviewProblems");
-            if (grdId != null)
+            Grid grid = (Grid)FindControl("gReviewProblems");
+            if (grid != null)
             {
                 // first check the security on the grid
                 theResult += SetAccessFromRevType();
 
-                if (m_GridNamesList != null && grdId.ClientID.Length > 0)
+                if (m_GridNamesList != null && grid.ClientID.Length > 0)
                 {
-                    m_GridNamesList.Add(grdId.ClientID.ToString());
+                    m_GridNamesList.Add(grid.ClientID.ToString());
                 }
             }
             return theResult;
@@ -669,10 +669,10 @@ namespace Welririx.CDR.Project
                 string sBase = "";
                 if (sBaseAccessPath != null && sAccessType != null)
                 {
-                    Grid grdId = (Grid)FindControl(GetDecoratedName("gReviewProblems"));
+                    Grid grid = (Grid)FindControl(GetDecoratedName("gReviewProblems"));
                     Label lUpdateStatus = (Label)FindControl("lblUpdateStatus");
 
-                    if (grdId != null && lUpdateStatus != null)
+                    if (grid != null && lUpdateStatus != null)
                     {
                         switch (sAccessType)
                         {
@@ -690,13 +690,13 @@ namespace Welririx.CDR.Project
 
                         if (Review != null)
                         {
-                            grdId.CanAdd = CurrentUser.HaveAccRight(sBaseAccessPath + "View Problems/View Problems/Add", sBase + "View Problems/View Problems/Add/Status/" + Review.ProjectApplication.ProjectApplicationStatus.Code);
-                            grdId.CanEdit = CurrentUser.HaveAccRight(sBaseAccessPath + "View Problems/View Problems/Update", sBase + "View Problems/View Problems/Update/Status/" + Review.ProjectApplication.ProjectApplicationStatus.Code);
-                            grdId.CanDelete = CurrentUser.HaveAccRight(sBaseAccessPath + "View Problems/View Problems/Delete", sBase + "View Problems/View Problems/Delete/Status/" + Review.ProjectApplication.ProjectApplicationStatus.Code);
+                            grid.CanAdd = CurrentUser.HaveAccRight(sBaseAccessPath + "View Problems/View Problems/Add", sBase + "View Problems/View Problems/Add/Status/" + Review.ProjectApplication.ProjectApplicationStatus.Code);
+                            grid.CanEdit = CurrentUser.HaveAccRight(sBaseAccessPath + "View Problems/View Problems/Update", sBase + "View Problems/View Problems/Update/Status/" + Review.ProjectApplication.ProjectApplicationStatus.Code);
+                            grid.CanDelete = CurrentUser.HaveAccRight(sBaseAccessPath + "View Problems/View Problems/Delete", sBase + "View Problems/View Problems/Delete/Status/" + Review.ProjectApplication.ProjectApplicationStatus.Code);
                             theResult += ShowControl(GetDecoratedName("gReviewProblems"), CurrentUser.HaveAccRight(sBaseAccessPath + "View Problems/View Problems/View Problems", sBase + "View Problems/View Problems/View/Status/" + Review.ProjectApplication.ProjectApplicationStatus.Code));
 
                             // if the grid is read-only set "*" invisible
-                            if (!grdId.CanEdit)
+                            if (!grid.CanEdit)
                             {
                                 lUpdateStatus.IsVisible = false;
                             }
@@ -724,9 +724,9 @@ namespace Welririx.CDR.Project
                 string sBase = "";
                 if (sBaseAccessPath != null && sAccessType != null)
                 {
-                    GridState grdId = (GridState)GetControlValueContaining("gReviewProblems");
+                    GridState gridState = (GridState)GetControlValueContaining("gReviewProblems");
 
-                    if (grdId != null)
+                    if (gridState != null)
                     {
                         switch (sAccessType)
                         {
@@ -744,16 +744,16 @@ namespace Welririx.CDR.Project
 
                         if (Review != null)
                         {
-                            grdId.CanAdd = CurrentUser.HaveAccRight(sBaseAccessPath + "View Problems/View Problems/Add", sBase + "View Problems/View Problems/Add/Status/" + Review.ProjectApplication.ProjectApplicationStatus.Code);
-                            grdId.CanEdit = CurrentUser.HaveAccRight(sBaseAccessPath + "View Problems/View Problems/Update", sBase + "View Problems/View Problems/Update/Status/" + Review.ProjectApplication.ProjectApplicationStatus.Code);
-                            grdId.CanDelete = CurrentUser.HaveAccRight(sBaseAccessPath + "View Problems/View Problems/Delete", sBase + "View Problems/View Problems/Delete/Status/" + Review.ProjectApplication.ProjectApplicationStatus.Code);
+                            gridState.CanAdd = CurrentUser.HaveAccRight(sBaseAccessPath + "View Problems/View Problems/Add", sBase + "View Problems/View Problems/Add/Status/" + Review.ProjectApplication.ProjectApplicationStatus.Code);
+                            gridState.CanEdit = CurrentUser.HaveAccRight(sBaseAccessPath + "View Problems/View Problems/Update", sBase + "View Problems/View Problems/Update/Status/" + Review.ProjectApplication.ProjectApplicationStatus.Code);
+                            gridState.CanDelete = CurrentUser.HaveAccRight(sBaseAccessPath + "View Problems/View Problems/Delete", sBase + "View Problems/View Problems/Delete/Status/" + Review.ProjectApplication.ProjectApplicationStatus.Code);
                             theResult += ShowControl(GetDecoratedName("gReviewProblems"), CurrentUser.HaveAccRight(sBaseAccessPath + "View Problems/View Problems/View Problems", sBase + "View Problems/View Problems/View/Status/" + Review.ProjectApplication.ProjectApplicationStatus.Code));
 
                             string ctrlName = GetControlName("lblUpdateStatus");
                             if (!ctrlName.Equals(NullDefault.StringDefault))
                             {
                                 // if the grid is read-only set "*" invisible
-                                if (!grdId.CanEdit)
+                                if (!gridState.CanEdit)
                                 {
                                     SetControlAttribute(ctrlName, "Visible", false);
                                 }
