@@ -15,8 +15,6 @@ namespace Welririx.CDR.Project
     public class ProjReviewRecordResultApplet : InfoViewerApplet
     {
         private const string m_Review = "Review";
-        private const string m_PlanReReview = "ReReview";
-        private const string m_PlanResolutionInfo = "ReviewProblem";
         private const int m_nActionAdd = 1;
         private const int m_nActionUpd = 2;
         private const string ApplicationDetailMoniker = "Welririx.CDR.Project.ApplicationDetail";
@@ -162,13 +160,13 @@ namespace Welririx.CDR.Project
                 IReview reReview = (IReview)ServerApplication.NewComponent("Welririx.CDR.Project.Review", null, CurrentUser);
                 if (reReview != null)
                 {
-                    CompList.Add(reReview, m_PlanReReview);
+                    CompList.Add(reReview, m_ProjReReview);
                 }
 
                 IReviewProblem reviewProblem = (IReviewProblem)ServerApplication.NewComponent("Welririx.CDR.Project.ReviewProblem", null, CurrentUser);
                 if (reviewProblem != null)
                 {
-                    CompList.Add(reviewProblem, m_PlanResolutionInfo);
+                    CompList.Add(reviewProblem, m_ProjResolutionInfo);
                 }
 
                 SaveStateValue(UPDATED, false);
@@ -521,7 +519,7 @@ namespace Welririx.CDR.Project
 
             if (ValidatePageControls())
             {
-                IReview reReview = CompList.GetByID(m_PlanReReview) as IReview;
+                IReview reReview = CompList.GetByID(m_ProjReReview) as IReview;
                 if (reReview != null)
                 {
                     if (reReview.AssignedTo != null && reReview.AssignedTo.EmployeeID.Length > 0 &&
@@ -556,8 +554,8 @@ namespace Welririx.CDR.Project
         {
             Result result = Result.Success;
             IReview review = CompList.GetByID(m_Review) as IReview;
-            IReview reReview = CompList.GetByID(m_PlanReReview) as IReview;
-            IReviewProblem resolutionInfo = CompList.GetByID(m_PlanResolutionInfo) as IReviewProblem;
+            IReview reReview = CompList.GetByID(m_ProjReReview) as IReview;
+            IReviewProblem resolutionInfo = CompList.GetByID(m_ProjResolutionInfo) as IReviewProblem;
             if (review != null && reReview != null && resolutionInfo != null)
             {
 
